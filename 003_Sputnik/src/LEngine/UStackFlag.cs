@@ -1,0 +1,13 @@
+namespace Sputnik.LEngine {
+	/// <summary>
+	/// Control-flow signal kept as a byte: whether execution should redo, continue, break or
+	/// return.
+	/// </summary>
+	public enum UStackFlag : byte {
+		None,
+		Redo,
+		Continue,
+		Break,
+		Return
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace Sputnik.LEnums {
+	[Flags]
+	public enum UStripWsFlags : byte {
+		None                    =  0,
+		StripLeading            = (1 << 0),
+		StripTrailing           = (1 << 1),
+		StripLeadingAndTrailing = (StripLeading | StripTrailing),
+		StripDoubleSpaces       = (1 << 2),
+		StripAllSpaces          = (1 << 3),
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Sputnik.LInterfaces {
+	[ComVisible(true)]
+	public interface IUDisposable : IDisposable {
+		Boolean IsDisposed { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+using Sputnik.LNbt;
+
+namespace Sputnik.LInterfaces {
+	public interface IUNbtSerialize {
+
+		NbtTagCompound WriteToNbt();
+
+		void ReadFromNbt(NbtTagCompound nbt);
+	}
+}

@@ -1,0 +1,50 @@
+using Sputnik.LEnums;
+using Sputnik.LEngine;
+using Sputnik.LInterfaces;
+using Sputnik.LBinary;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LBinary.LCore
+{
+    /// <summary>
+    /// Script function binarydecodeascii85(text); takes exactly one argument and returns the bytes
+    /// from UByteString.FromAscii85.
+    /// </summary>
+    public class USpkFuncBinaryDecodeAscii85 : IUFunction
+    {
+        public USpkFuncBinaryDecodeAscii85() { }
+
+        public string FunctionName => "binarydecodeascii85";
+        public bool IsFunction => true;
+        public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+        public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+        public bool IsFunctionDisposed { get; set; }
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed)
+                return;
+
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+        {
+            return new USv();
+        }
+
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
+        {
+            if (args.Count != 1)
+            {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 param", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            // The argument is converted to text first, so non-string values are decoded from their
+            // string form.
+            string pInput = args[0].GetSv(paramStack).ToString();
+            stack.SetRetVar(UByteString.FromAscii85(pInput));
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+using Sputnik.LBinary;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LBinary.LCore
+{
+    /// <summary>
+    /// Script function binaryencode65536(data); takes exactly one argument and returns the
+    /// Base65536 text of its bytes.
+    /// </summary>
+    public class USpkFuncBinaryEncode65536 : IUFunction
+    {
+        public USpkFuncBinaryEncode65536() { }
+
+        public string FunctionName => "binaryencode65536";
+        public bool IsFunction => true;
+        public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+        public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+        public bool IsFunctionDisposed { get; set; }
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed)
+                return;
+
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+        {
+            return new USv();
+        }
+
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
+        {
+            if (args.Count != 1)
+            {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 param", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            // The argument is converted to binary first, so non-binary script values are encoded
+            // from their byte form.
+            UByteString pInput = args[0].GetSv(paramStack).ToBinary();
+            stack.SetRetVar(pInput.ToBase65536());
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using Sputnik.LBinary;
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+using Sputnik.LUtils;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LBinary {
+
+    /// <summary>
+    /// Script built-in "bt64": passes its one argument, read as an unsigned 64-bit value, to
+    /// UBinaryUtils.Bt64.
+    /// </summary>
+    public class USpkFuncBt64 : IUFunction {
+        public string FunctionName {
+            get {
+                return "bt64";
+            }
+        }
+
+        public bool IsFunction {
+            get {
+                return true;
+            }
+        }
+
+        public USpkFunctionArgs FunctionArgs {
+            get {
+                return new USpkFunctionArgs();
+            }
+        }
+
+        public UFunctionFlags FunctionFlags {
+            get {
+                return UFunctionFlags.None;
+            }
+        }
+
+        public bool IsFunctionDisposed { get; set; }
+
+
+        public void FunctionDispose() {
+            if(IsFunctionDisposed)
+                return;
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack) {
+            return new USv();
+        }
+
+        /// <summary>
+        /// Exactly one argument is required; otherwise an error is raised and an empty return value
+        /// is set.
+        /// </summary>
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack) {
+            if(args.Count != 1) {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 param", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+            // Converting to ulong decides how a negative script value reaches Bt64.
+            ulong a = args[0].GetSv(paramStack).ToUInt64();
+            stack.SetRetVar(UBinaryUtils.Bt64(a), true);
+        }
+    }
+}

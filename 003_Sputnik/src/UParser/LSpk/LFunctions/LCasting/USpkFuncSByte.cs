@@ -1,0 +1,38 @@
+using Sputnik.LEnums;
+using Sputnik.LEngine;
+using Sputnik.LInterfaces;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LCasting {
+    /// <summary>
+    /// Script function sbyte(): it narrows the argument to a signed 8-bit integer and stores the
+    /// result as a long.
+    /// </summary>
+    public class USpkFuncSByte : IUFunction {
+        public string FunctionName => "sbyte";
+        public bool IsFunction => true;
+        public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+        public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+        public bool IsFunctionDisposed { get; set; }
+        public void FunctionDispose() {
+            if (IsFunctionDisposed)
+                return;
+
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack) {
+            return new USv();
+        }
+
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack) {
+            if (args.Count != 1) {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, $"{FunctionName}() requires 1 param");
+                stack.ResetRetVar();
+                return;
+            }
+
+            // Sign-extending to long keeps the value between -128 and 127.
+            stack.SetRetVar(new USv((long)args[0].GetSv(paramStack).ToSByte()));
+        }
+    }
+}

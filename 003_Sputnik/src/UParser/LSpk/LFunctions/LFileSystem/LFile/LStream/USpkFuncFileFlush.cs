@@ -1,0 +1,74 @@
+using LumenWorks.Framework.IO.Csv;
+using Sputnik.LEnums;
+using Sputnik.LEngine;
+using Sputnik.LInterfaces;
+using Sputnik.LFileSystem;
+using Sputnik.LBinary;
+using Sputnik.LConsole;
+using Sputnik.LExtensions;
+using Sputnik.LText;
+using Sputnik.LUtils;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
+{
+    /// <summary>
+    /// Script function fileflush: pushes buffered data of the given open stream through and returns
+    /// the wrapper's result.
+    /// </summary>
+    public class USpkFuncFileFlush : IUFunction
+    {
+        public USpkFuncFileFlush()
+        {
+        }
+        public string FunctionName { get { return "fileflush"; } }
+        public bool IsFunction { get { return true; } }
+        
+        public USpkFunctionArgs FunctionArgs
+        {
+            get
+            {
+                USpkFunctionArgs aArgs = new USpkFunctionArgs();
+                return aArgs;
+            }
+        }
+        public UFunctionFlags FunctionFlags { get { return UFunctionFlags.None; } }
+        
+        public bool IsFunctionDisposed { get; set; }
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed)
+                return;
+            IsFunctionDisposed = true;
+        }
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+        {
+            return new USv();
+        }
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
+        {
+            // Exactly one argument, the stream, is required; any other count raises an error and
+            // clears the return value.
+            if (args.Count != 1)
+            {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 param", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+            USv aSv;
+            aSv = args[0].GetSv(paramStack);
+            UStreamRef aFile = aSv.GetObject<UStreamRef>();
+            // Flushing a null or disposed stream raises ObjectNull, not a false result.
+            if ((aFile == null)
+                || (aFile.IsDisposed))
+            {
+                stack.Handler.ThrowException(UError.ObjectNull, "%s() expects a file stream", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            // The wrapper's own success value is returned, so a failed flush shows up to the
+            // script as its result.
+            stack.SetRetVar(aFile.Flush());
+        }
+    }
+}

@@ -1,0 +1,114 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LExtensions;
+using Sputnik.LFileSystem;
+using Sputnik.LInterfaces;
+using Sputnik.LUtils;
+using System;
+using Sputnik.LBinary;
+using Sputnik.LFileSystem.LFileWatcher.LUtils;
+using System.Linq;
+using System.Text;
+using Sputnik.LConcurrency;
+using Sputnik.UParser.LSpk.LVm;
+using Sputnik.UParser.LSpk.LClasses.LFileSystem;
+using Sputnik.UParser.LSpk.LClasses.LFileSystem.LFile.LStream;
+
+using LEngine = Sputnik.LEngine;
+using LEnums = Sputnik.LEnums;
+using LExtensions = Sputnik.LExtensions;
+using LInterfaces = Sputnik.LInterfaces;
+using LUtils = Sputnik.LUtils;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile
+{
+    /// <summary>
+    /// fileappend( 
+    ///    <filesystem.fileref>, 
+    ///    <bin | string> [, <encoding | utf8:iso8859:ascii>]
+    /// ) : <bool>
+    /// </summary>
+    public class USpkFuncFileAppend : IUFunction
+    {
+        public USpkFuncFileAppend() { }
+
+        public string FunctionName { get { return "fileappend"; } }
+        public bool IsFunction { get { return true; } }
+        public USpkFunctionArgs FunctionArgs { get { return new USpkFunctionArgs(); } }
+        public UFunctionFlags FunctionFlags { get { return UFunctionFlags.None; } }
+        public bool IsFunctionDisposed { get; set; }
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed) return;
+            IsFunctionDisposed = true;
+        }
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+        {
+            return new USv();
+        }
+
+
+        //*----------------------------------------------------------------------*
+        public void FunctionExecute(USpkComputableList args, LEngine.UStack paramStack, LEngine.UStack stack)
+        {
+            // Two or three arguments are accepted: the target, the data, and an optional encoding
+            // name.
+            if (args.Count != 2 && args.Count != 3)
+            {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 2 or 3 params", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            // Get the File Reference
+            var fileRef = LExtensions.USvExt.GetFile(args[0].GetSv(paramStack));
+            // A missing file is allowed, because it is created just below. Folders are rejected.
+            if (fileRef == null || fileRef.IsDisposed || fileRef.IsFolder())
+            {
+                stack.Handler.ThrowException(UError.ObjectNull, "%s() expects a file ref", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            // Create File if not existing
+            fileRef.CreateFileIfNotExisting(); // needs creation rights !!!
+
+            // Get the file contents
+            USv fileData = args[1].GetSv(paramStack);
+            // The encoding defaults to "utf8" when no third argument is given.
+            Encoding encoding = Sputnik.LFileSystem.UFileRef.StrToEncoding(args.Count >= 3 ? args[2].GetSv(paramStack).ToString() : "utf8");
+
+            switch (fileData.Type)
+            {
+                // Save binary
+                case USvType.Binary:
+                    // Binary data is turned into a raw string so that the selected encoding is
+                    // applied when it is written.
+                    string bin_to_string = Sputnik.LUtils.UBinaryUtils.BinToRawString(fileData.ToBinary().Data);
+                    stack.SetRetVar(Sputnik.LFileSystem.UIo.File.AppendAllText(fileRef.GetAbsolutePath(), bin_to_string, encoding));
+                    return;
+
+                // Save unpacking an array
+                case USvType.Array:
+                    using (var fStrBuffer = new LString.UStringBuilder())
+                    {
+                        // Nested arrays are flattened recursively and their values joined with no
+                        // separator. For example, ["a",["b"]] appends "ab".
+                        foreach (var kvp in fileData.GetArray().GetHashRecursive())
+                        {
+                            fStrBuffer.Append(kvp.Value.ToString());
+                        }
+                        stack.SetRetVar(Sputnik.LFileSystem.UIo.File.AppendAllText(fileRef.GetAbsolutePath(), fStrBuffer.ToString(), encoding));
+                    }
+                    return;
+
+                // Save Raw
+                default:
+                    // Other types are appended using their string form.
+                    string toStr = fileData.ToString();
+                    stack.SetRetVar(Sputnik.LFileSystem.UIo.File.AppendAllText(fileRef.GetAbsolutePath(), toStr, encoding));
+                    return;
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using Sputnik.LEnums;
+using Sputnik.LFileSystem;
+using Sputnik.LEngine;
+using Sputnik.LDateTime;
+using Sputnik.LInterfaces;
+using Sputnik.LExtensions;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile
+{
+    /// <summary>
+    /// Script function filemodifytime: with one argument it returns the file's last modified time
+    /// as ticks, with two it sets that time from a tick count.
+    /// </summary>
+    public class USpkFuncFileModifyTime : IUFunction
+    {
+        public string FunctionName => "filemodifytime";
+
+        public bool IsFunction => true;
+
+        public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+
+        public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+        public bool IsFunctionDisposed { get; set; }
+
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed)
+                return;
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+        {
+            return new USv();
+        }
+
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
+        {
+            // Only one or two arguments are accepted; any other count raises a script error and
+            // clears the return value.
+            if (args.Count is not 1 and not 2)
+            {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 or 2 params", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            UFileRef argFile = args[0].GetSv(paramStack).GetFile();
+            // A missing, disposed or non-file reference is rejected before any time is read or
+            // written.
+            if (argFile == null || argFile.IsDisposed || !argFile.IsFile())
+            {
+                stack.Handler.ThrowException(UError.ObjectNull, "%s() expects a file ref", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            if (args.Count >= 2)
+            {
+                // The second argument is read as an unsigned 64-bit tick count, so a script passes
+                // back the same number a one-argument call returned.
+                ulong ticks = args[1].GetSv(paramStack).ToUInt64();
+                UDateTimeStamp dt = UDateTimeStamp.FromTicks(ticks);
+                // The setter's own result is returned, not the new time.
+                stack.SetRetVar(argFile.LastModifiedTime(dt));
+                return;
+            }
+            else
+            {
+                stack.SetRetVar(argFile.LastModifiedTime().ToTicks());
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+using Sputnik.UParser.LSpk.LLinq;
+using Sputnik.UParser.LSpk.LVariables;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LLinq
+{
+    /// <summary>
+    /// Perform linq-like wherenot in arrays
+    /// </summary>
+    public class USpkFuncWhereNot : IUFunction
+    {
+        /// <summary>
+        /// Perform linq-like wherenot in arrays
+        /// </summary>
+        public USpkFuncWhereNot() { }
+        /// <summary>
+        /// Name scripts use to call this function.
+        /// </summary>
+        public string FunctionName => "wherenot";
+
+        public bool IsFunction => true;
+
+        public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+
+        public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+        public bool IsFunctionDisposed { get; set; }
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed)
+                return;
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+        {
+            return new USv();
+        }
+
+        /// <summary>
+        /// Exactly two arguments; this is the WhereNot mode, the counterpart of where().
+        /// </summary>
+        public void FunctionExecute(USpkComputableList args, UStack paramStack,
+            UStack stack)
+        {
+            // A wrong count resets the return value, unlike the plugin functions, which return
+            // false.
+            if (args.Count != 2)
+            {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount,
+                    "%s() requires 2 params",
+                    FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            // The result is set by USpkLinq in WhereNot mode.
+            USpkLinq.Process(SpkLinqType.WhereNot, args,
+                paramStack, stack);
+        }
+    }
+}

@@ -1,0 +1,82 @@
+using System.Linq;
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LClass;
+
+/// <summary>
+/// Script built-in that returns an array of the class names a class inherits from.
+/// </summary>
+public class USpkFuncGetClassInherited : IUFunction
+{
+    #region Properties
+
+    public string FunctionName => "getclassinherited";
+    public bool IsFunction => true;
+
+    public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+    public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+    
+    public bool IsFunctionDisposed { get; set; }
+
+    #endregion
+
+    #region Engine Methods
+
+    public void FunctionDispose()
+    {
+        if (IsFunctionDisposed) return;
+        IsFunctionDisposed = true;
+    }
+
+    #endregion
+
+    public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+    {
+        return new USv();
+    }
+
+    public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
+    {
+        if (args.Count is not (0 or 1))
+        {
+            stack.Handler.ThrowException(UError.FunctionWrongParamCount,
+                "%s() requires 0 or 1 param", FunctionName);
+            stack.ResetRetVar();
+            return;
+        }
+
+        IUClass clssRef = null;
+
+        switch (args.Count)
+        {
+            case 0:
+                clssRef = UVariableTable.GetSvLocal("@this", paramStack).GetObject<IUClass>();
+                break;
+            case 1:
+                clssRef = args[0].GetSv(paramStack).GetObject<IUClass>();
+                break;
+        }
+        
+        
+        if (clssRef == null || !clssRef.IsClass())
+        {
+            stack.Handler.ThrowException(UError.FunctionWrongParamType,
+                "%s() could not find a class", FunctionName);
+            stack.ResetRetVar();
+            return;
+        }
+        
+        UAv inherited = new();
+        
+        // Only the keys of the inherited table are returned, in its hash order; the class objects
+        // themselves are not.
+        foreach (var pair in clssRef.GetClassInherited().GetHash())
+        {
+            inherited.Push(pair.Key);
+        }
+        
+        stack.SetRetVar( inherited );
+    }
+}

@@ -1,0 +1,63 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LFileSystem;
+using Sputnik.LInterfaces;
+using Sputnik.LObjects;
+using Sputnik.LTypes;
+using Sputnik.LUtils;
+using Sputnik.NetFramework;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LSerialization
+  {
+  /// <summary>
+  /// Script built-in unserialize(text): rebuilds a value from the text form made by serialize.
+  /// </summary>
+  public class USpkFuncUnserialize : IUFunction
+    {
+    public USpkFuncUnserialize ()
+      {
+      }
+
+    public string FunctionName => "unserialize";
+
+    public bool IsFunction => true;
+
+    public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+
+    public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+    public bool IsFunctionDisposed
+      {
+      get;
+      set;
+      }
+
+    public void FunctionDispose ()
+      {
+      if (IsFunctionDisposed)
+        return;
+      IsFunctionDisposed = true;
+      }
+
+    public USv FunctionGetDefaultArg (int index,UStack paramStack,UStack stack)
+      {
+      return new USv();
+      }
+
+    public void FunctionExecute (USpkComputableList args,UStack paramStack,UStack stack)
+      {
+      // Exactly one argument; other counts raise an error and reset the return.
+      if (args.Count != 1)
+        {
+        stack.Handler.ThrowException(UError.FunctionWrongParamCount,"%s() requires 1 param",FunctionName);
+        stack.ResetRetVar();
+        return;
+        }
+
+      string text = args[0].GetSv(paramStack).ToString();
+      // The result may be null and is returned unchanged.
+      USv? b = USv.Unserialize(text,stack);
+      stack.SetRetVar(b);
+      }
+    }
+  }

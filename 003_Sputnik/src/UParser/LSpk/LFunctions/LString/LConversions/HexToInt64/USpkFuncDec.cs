@@ -1,0 +1,61 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+using Sputnik.LUtils;
+
+// ReSharper disable once CheckNamespace
+namespace Sputnik.UParser.LSpk.LFunctions.LString.LConversions.HexToInt64;
+
+/// <inheritdoc />
+public class USpkFuncDec : IUFunction
+{
+    /// <inheritdoc />
+    public string FunctionName => "dec";
+
+    /// <inheritdoc />
+    public bool IsFunction => true;
+
+    /// <inheritdoc />
+    public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+
+    /// <inheritdoc />
+    public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+    /// <inheritdoc />
+    public bool IsFunctionDisposed { get; set; }
+
+    /// <inheritdoc />
+    public void FunctionDispose()
+    {
+        // Repeated calls after the first do nothing, so disposing twice is harmless.
+        if (IsFunctionDisposed) return;
+        IsFunctionDisposed = true;
+
+    }
+
+    /// <inheritdoc />
+    public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+    {
+        // dec supplies no parameter defaults here, so every request gets a fresh empty value.
+        USv res = new();
+        return res;
+    }
+
+    /// <inheritdoc />
+    public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
+    {
+        // Takes exactly one argument.
+        if (args.Count != 1)
+        {
+            stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 param", FunctionName);
+            stack.ResetRetVar();
+            return;
+        }
+
+        string s = args[0].GetSv(paramStack).ToString();
+        // The text is parsed as a base 16 number into a 64 bit integer; for example "ff" gives
+        // 255.
+        long r = UStringUtils.StrToL(s, 0, 16);
+        stack.SetRetVar(r);
+    }
+}

@@ -1,0 +1,36 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+using Sputnik.LUtils;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LString {
+	/// <summary>
+	/// Script function atoi(str, base) parses a 32-bit signed integer with no offset output.
+	/// </summary>
+	public class USpkFuncAtoi : IUFunction {
+		public string FunctionName => "atoi";
+		public bool IsFunction => true;
+		public USpkFunctionArgs FunctionArgs => new();
+		public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+		public bool IsFunctionDisposed { get; set; }
+		public void FunctionDispose() {
+			if (IsFunctionDisposed) {
+				return;
+			}
+			IsFunctionDisposed = true;
+		}
+		public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack) => new();
+		public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack) {
+			if (args.Count is not (1 or 2)) {
+				stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 or 2 params", FunctionName);
+				stack.ResetRetVar();
+				return;
+			}
+			string s = args[0].GetSv(paramStack).ToString();
+			// The base defaults to 0 when omitted.
+			int b = args.Count >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
+			int i = UStringUtils.Atoi(s, b);
+			stack.SetRetVar(i);
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+using Sputnik.LUtils;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LString {
+	/// <summary>
+	/// Script function splitsep(str, separators, value, asRef) splits a string by an array of
+	/// separators and returns the result of UStringUtils.Split.
+	/// </summary>
+	public class USpkFuncSplitSep : IUFunction {
+		public string FunctionName => "splitsep";
+		public bool IsFunction => true;
+		public USpkFunctionArgs FunctionArgs => new();
+		public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+		public bool IsFunctionDisposed { get; set; }
+		public void FunctionDispose() {
+			if (IsFunctionDisposed) {
+				return;
+			}
+			IsFunctionDisposed = true;
+		}
+		public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack) => new();
+		public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack) {
+			int c = args.Count;
+			if (c is not (2 or 3 or 4)) {
+				stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 2, 3 or 4 params", FunctionName);
+				stack.ResetRetVar();
+				return;
+			}
+			string s = args[0].GetSv(paramStack).ToString();
+			UAv sep = args[1].GetSv(paramStack).GetArray();
+			// When no third argument is given, an empty array is passed as value.
+			UAv value = c >= 3 ? args[2].GetSv(paramStack).GetArray() : new();
+			// asRef is false unless a fourth argument converts to true.
+			bool asRef = c >= 4 && args[3].GetSv(paramStack).ToBool();
+			stack.SetRetVar(UStringUtils.Split(s, sep, value, asRef));
+		}
+	}
+}

@@ -1,0 +1,39 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+using Sputnik.LUtils;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LString {
+	/// <summary>
+	/// Script function strnatcmp(left, right, flag) returns the integer result of a natural-order
+	/// string comparison.
+	/// </summary>
+	public class USpkFuncStrNatCmp : IUFunction {
+		public string FunctionName => "strnatcmp";
+		public bool IsFunction => true;
+		public USpkFunctionArgs FunctionArgs => new();
+		public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+		public bool IsFunctionDisposed { get; set; }
+		public void FunctionDispose() {
+			if (IsFunctionDisposed) {
+				return;
+			}
+			IsFunctionDisposed = true;
+		}
+		public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack) => new();
+		public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack) {
+			if (args.Count is not (2 or 3)) {
+				stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 2 or 3 param", FunctionName);
+				stack.ResetRetVar();
+				return;
+			}
+			string left = args[0].GetSv(paramStack).ToString();
+			string right = args[1].GetSv(paramStack).ToString();
+			// The optional third argument is converted to bool, and it is false when omitted.
+			bool flag = args.Count >= 3 && args[2].GetSv(paramStack).ToBool();
+
+			int c = UStringUtils.StrNatCmp(left, right, flag);
+			stack.SetRetVar(c);
+		}
+	}
+}

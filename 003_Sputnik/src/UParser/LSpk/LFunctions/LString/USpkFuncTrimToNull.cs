@@ -1,0 +1,51 @@
+using Sputnik.LEngine;
+using Sputnik.LEnums;
+using Sputnik.LInterfaces;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LString
+{
+    /// <summary>
+    /// Script builtin "trimtonull". It takes exactly one string and returns whatever TrimToNull
+    /// produces for it.
+    /// </summary>
+    public class USpkFuncTrimToNull : IUFunction
+    {
+        #region Public Props
+
+        public string FunctionName => "trimtonull";
+
+        public bool IsFunction => true;
+
+        public USpkFunctionArgs FunctionArgs => new();
+
+        public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+        public bool IsFunctionDisposed { get; set; }
+
+        #endregion
+
+        #region Public Methods
+
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed) return;
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack) => new();
+
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack) {
+            // Any count other than one raises the wrong-param-count error and leaves a reset
+            // return value.
+            if (args.Count != 1) {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount,"%s() requires 1 param", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            var str = args[0].GetSv(paramStack).ToString();
+            stack.SetRetVar(Sputnik.LUtils.UStringUtils.TrimToNull(str), true);
+        }
+        #endregion
+    }
+}

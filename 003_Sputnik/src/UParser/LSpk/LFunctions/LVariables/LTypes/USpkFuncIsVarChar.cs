@@ -1,0 +1,57 @@
+using System;
+using Sputnik.LEnums;
+using Sputnik.LEngine;
+using Sputnik.LExceptions;
+using Sputnik.LInterfaces;
+using Sputnik.LUtils;
+
+namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LTypes
+{
+    /// <summary>
+    /// Script builtin isvarchar(value): returns true only for a value stored as Char. A
+    /// one-character string is a different tag and gives false.
+    /// </summary>
+    public class USpkFuncIsVarChar : IUFunction
+    {
+        public USpkFuncIsVarChar()
+        {
+        }
+
+        public string FunctionName => "isvarchar";
+
+        public bool IsFunction => true;
+
+        public USpkFunctionArgs FunctionArgs => new USpkFunctionArgs();
+
+        public UFunctionFlags FunctionFlags => UFunctionFlags.None;
+
+        public bool IsFunctionDisposed { get; set; }
+
+        public void FunctionDispose()
+        {
+            if (IsFunctionDisposed) return;
+            IsFunctionDisposed = true;
+        }
+
+        public USv FunctionGetDefaultArg(int index, UStack paramStack, UStack stack)
+        {
+            return new USv();
+        }
+
+        public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
+        {
+            // Any count other than one raises the script error. The return value is then cleared
+            // before returning.
+            if (args.Count != 1)
+            {
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() requires 1 param", FunctionName);
+                stack.ResetRetVar();
+                return;
+            }
+
+            USv arg0 = args[0].GetSv(paramStack);
+            // This is an exact tag match.
+            stack.SetRetVar((arg0.Type == USvType.Char));
+        }
+    }
+}

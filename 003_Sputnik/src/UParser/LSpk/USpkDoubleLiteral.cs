@@ -1,0 +1,48 @@
+using Sputnik.LBinary;
+using Sputnik.LEngine;
+using Sputnik.LExtensions;
+using Sputnik.BSNParser.Semantic;
+
+namespace Sputnik.UParser.LSpk
+{
+      [Terminal("DoubleLiteral")]
+    public class USpkDoubleLiteral : USpkComputable
+    {
+        public double Value;
+        public USpkDoubleLiteral()
+        {
+        }
+        /// <summary>
+        /// Removes the one-character type suffix and the underscores before parsing, such as
+        /// "2_0.5d" to "20.5".
+        /// </summary>
+        public USpkDoubleLiteral(string value)
+        {
+            string valueN = value.Substring(0, value.Length - 1);
+            bool res = double.TryParse(valueN.Replace("_", ""), out Value);
+
+            // Invalid text becomes 0.
+            if(!res)
+            {
+                Value = 0;
+            }
+        }
+        //////////////
+        public override BSNParser.Parser.IToken Token => this;
+
+        public override USpkComputableType Type => USpkComputableType.Generic;
+
+        public override void Execute(UStack stack)
+        {
+            stack.SetRetVar(Value);
+        }
+        public override void Serialize(UByteBuffer stream)
+        {
+            stream.AppendPack('d', Value);
+        }
+        public override void Unserialize(UByteBuffer stream)
+        {
+            Value = stream.ReadUnpack('d').ToDouble();
+        }
+    }
+}

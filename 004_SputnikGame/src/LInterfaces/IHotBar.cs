@@ -1,0 +1,6 @@
+namespace SputnikGame.LInterfaces;
+
+public interface IHotBar
+{
+	bool HasFocus { get; }
+}
