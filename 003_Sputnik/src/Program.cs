@@ -9,8 +9,6 @@ using static Sputnik.UParser.ListUtils;
 using Sputnik.UParser.LSpk;
 
 using Sputnik.LBinary;
-using Sputnik.LEngine.LSyscalls;
-using Sputnik.UParser.LSpk.ASTNode;
 
 
 namespace Sputnik

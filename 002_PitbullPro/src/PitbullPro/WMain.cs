@@ -4,7 +4,6 @@ using System.Net.Sockets;
 using MySql.Data.MySqlClient;
 
 using Sputnik;
-using Sputnik.Logging;
 
 namespace PitbullPro
 {

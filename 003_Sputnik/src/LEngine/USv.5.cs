@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Sputnik.LBinary;
 using Sputnik.LEnums;
-using Sputnik.LExceptions;
 using Sputnik.LExtensions;
 using Sputnik.LInterfaces;
 

@@ -3,9 +3,7 @@ using System.Threading;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LVariant;
 using Sputnik.UParser.LSpk;
-using Sputnik.LExceptions;
 
 namespace Sputnik.LThreading
 {

@@ -8,7 +8,6 @@ using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LExtensions;
 using Sputnik.LGenerics;
-using Sputnik.LOutput;
 using Sputnik.LString;
 using Sputnik.UParser.LSpk;
 

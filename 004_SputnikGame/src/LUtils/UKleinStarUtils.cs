@@ -4,9 +4,7 @@ using SputnikGame.LInterfaces;
 using SputnikGame.LInventorySystem;
 using SputnikGame.LInventorySystem.LInventories;
 using SputnikGame.LInventorySystem.LItems;
-using SputnikGame.LTile.LBlockEntities.LSingleBlock;
 using SputnikGame.LWorld.LEntities.LTypes;
-using SputnikGame.LWorld.LWorlds;
 
 namespace SputnikGame.LUtils {
     public static class UKleinStarUtils {

@@ -14,14 +14,10 @@ using System.Linq;
 using System.Text;
 using System.Security.Cryptography;
 using System.Security;
-using Sputnik.LSql;
 using System.Runtime.InteropServices.ComTypes;
 using System.Security.Policy;
-using DynamicBuffer = GOLD.DynamicBuffer;
 using Encoding = System.Text.Encoding;
 using RegexOptions = System.Text.RegularExpressions.RegexOptions;
-using LZ4 = Fuzzy.LZ4.LZ4;
-using Console = Sputnik.Console;
 
 namespace Sputnik.UParser.LSpk
 {

@@ -1,7 +1,6 @@
 using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LInterfaces;
-using Sputnik.LSpace.UConsts;
 using System;
 using System.Security.Cryptography;
 using Sputnik.BSNParser.Parser;

@@ -9,8 +9,6 @@ using System.Runtime.ConstrainedExecution;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LLexer;
-using Sputnik.LLib;
 using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk

@@ -1,9 +1,6 @@
 using System;
 using Sputnik.BSNParser.Semantic;
 using Sputnik.BSNParser.Parser;
-using Sputnik.LParser.Lexer;
-using Sputnik.UAnalyser.Scopes;
-using Sputnik.UAnalyser.IL;
 using Sputnik.LEngine;
 using Sputnik.LBinary;
 

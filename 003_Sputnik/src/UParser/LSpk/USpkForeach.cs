@@ -7,14 +7,8 @@ using Sputnik.BSNParser.Parser;
 using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LException;
 using Sputnik.LInterfaces;
 using Sputnik.LString;
-using Sputnik.UParser.LCompiler;
-using Sputnik.UParser.LCompiler.LToken;
-using Sputnik.UParser.LEngine;
-using Sputnik.UParser.LGrammar;
-using Sputnik.UParser.LToken;
 
 namespace Sputnik.UParser.LSpk
 {

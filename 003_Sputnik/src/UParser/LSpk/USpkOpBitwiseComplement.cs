@@ -3,8 +3,6 @@ using Sputnik.BSNParser.Semantic;
 using Sputnik.LBinary;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
-using Sputnik.LObject;
-using Sputnik.LSerialisation;
 using System;
 
 namespace Sputnik.UParser.LSpk

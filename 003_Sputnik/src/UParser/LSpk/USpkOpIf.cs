@@ -4,8 +4,6 @@ using Sputnik.BSNParser.Semantic;
 using Sputnik.LBinary;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
-using Sputnik.LObject;
-using Sputnik.LSerialisation;
 
 namespace Sputnik.UParser.LSpk
 {

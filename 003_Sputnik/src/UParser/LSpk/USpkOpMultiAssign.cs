@@ -4,8 +4,6 @@ using Sputnik.LBinary;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
 using Sputnik.LInterfaces;
-using Sputnik.LObject;
-using Sputnik.LSerialisation;
 using Sputnik.LString;
 using Sputnik.LUtils;
 

@@ -3,8 +3,6 @@ using Sputnik.BSNParser.Parser;
 using Sputnik.BSNParser.Semantic;
 using Sputnik.LBinary;
 using Sputnik.LEngine;
-using Sputnik.LObject;
-using Sputnik.LSerialisation;
 
 namespace Sputnik.UParser.LSpk
 {

@@ -6,12 +6,10 @@ using Sputnik.BSNParser.Parser;
 using Sputnik.BSNParser.Semantic;
 using Sputnik.BSNParser.Syntax;
 using Sputnik.LBinary;
-using Sputnik.PathData;
 using Sputnik.LEnums;
 using Sputnik.UParser.LSpk;
 using Sputnik.LEngine;
 using Sputnik.LInterfaces;
-using Sputnik.UParser.LSpk.Singleton;
 
 namespace Sputnik.UParser.LSpk
 {

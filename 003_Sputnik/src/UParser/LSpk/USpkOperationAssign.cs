@@ -3,8 +3,6 @@ using Sputnik.LBinary;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
 using Sputnik.LInterfaces;
-using Sputnik.LObject;
-using Sputnik.LSerialisation;
 using Sputnik.LString;
 using Sputnik.LUtils;
 using Sputnik.BSNParser.Semantic;

@@ -1,7 +1,6 @@
 using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LInterfaces;
-using Sputnik.LSpace.UConsts;
 using Sputnik.LUtils;
 using System;
 using System.Collections.Generic;

@@ -4,10 +4,8 @@ using Sputnik.BSNParser.Utils;
 using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LExceptions;
 using Sputnik.LExtensions;
 using Sputnik.LInterfaces;
-using Sputnik.LOp;
 using Sputnik.UParser.LSpk;
 
 namespace Sputnik.UParser.LSpk {

@@ -2,7 +2,6 @@ using Sputnik;
 using SputnikGame.LEnums;
 using SputnikGame.LInterfaces;
 using SputnikGame.LInventorySystem.LSlots;
-using SputnikGame.LInventorySystem.LStacks;
 using SputnikGame.LWidgitSystem.LWidgits;
 using SputnikGame.LWorld.LBlocks;
 using SputnikGame.LWorld.LEntities.LTypes;

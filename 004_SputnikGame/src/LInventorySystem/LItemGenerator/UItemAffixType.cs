@@ -1,5 +1,4 @@
 using Sputnik.LBinary;
-using Sputnik.LDebug;
 using Sputnik.LGenerics;
 using SputnikGame.LMath;
 using System.Linq;

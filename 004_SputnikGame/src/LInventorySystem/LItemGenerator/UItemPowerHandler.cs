@@ -1,5 +1,4 @@
 using Sputnik.LBinary;
-using Sputnik.LDebug;
 using Sputnik.LString;
 using SputnikGame.LInventorySystem.LItemGenerator.Enums;
 using SputnikGame.LRpgCore.LMagic;

@@ -7,7 +7,6 @@ using SputnikGame.LInventorySystem;
 using SputnikGame.LInterfaces;
 using SputnikGame.LWorld.LBlocks.LTypes;
 using SputnikGame.LWorld.LEntities.LTypes;
-using SputnikGame.LWorld.LItems.LTypes;
 
 namespace SputnikGame.LWorld.LBlocks
 {

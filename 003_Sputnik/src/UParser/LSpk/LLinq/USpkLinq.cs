@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LGlobals;
 
 namespace Sputnik.UParser.LSpk.LLinq {
     public class USpkLinq {

@@ -19,7 +19,6 @@ namespace Sputnik.UParser.LSpk.LMacros
     using System.Linq;
     using System.Numerics;
 
-    using Sputnik.UParser.LSpk.LMacros.LCharSets;
     using Sputnik.UParser.LSpk.LMacros.LCustom;
 
     /// <summary>

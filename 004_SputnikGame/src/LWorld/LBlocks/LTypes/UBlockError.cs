@@ -1,5 +1,4 @@
 using SputnikGame.LInterfaces;
-using SputnikGame.LWorld.LLanguage;
 using SputnikUtils.LMath;
 using SputnikWin.LGraphics;
 

@@ -8,7 +8,6 @@ using SputnikGame.LInventorySystem.LCrafting;
 using SputnikGame.LInventorySystem.LInventories;
 using SputnikGame.LUtils;
 using SputnikGame.LWorld.LEntities.LTypes;
-using SputnikGame.LWorld.LTiles.LTypes;
 
 namespace SputnikGame.LWorld.LTileEntities.LTypes {
     public class UTileEntityFabricator : UTileEntity, ISidedInventory {

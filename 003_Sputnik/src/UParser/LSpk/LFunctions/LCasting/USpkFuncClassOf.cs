@@ -1,11 +1,6 @@
-using Sputnik.LDebug;
 using Sputnik.LEngine;
-using Sputnik.LParser;
 using Sputnik.LEnums;
-using Sputnik.LExec;
 using Sputnik.LInterfaces;
-using Sputnik.LConvert;
-using Sputnik.LVector;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LCasting
 {

@@ -1,7 +1,6 @@
 using System;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LFunctions;
 using Sputnik.LDateTime;
 using Sputnik.LInterfaces;
 using Sputnik.LBinary;

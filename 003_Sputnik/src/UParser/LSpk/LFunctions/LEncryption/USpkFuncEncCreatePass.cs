@@ -1,12 +1,8 @@
 using System;
 using Sputnik.LEncryption;
 using Sputnik.LEngine;
-using Sputnik.LParser;
 using Sputnik.LEnums;
-using Sputnik.LExec;
 using Sputnik.LInterfaces;
-using Sputnik.LConvert;
-using Sputnik.LVector;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
 {

@@ -1,15 +1,10 @@
 using System;
 using System.Security.Cryptography;
 using Sputnik.LBinary;
-using Sputnik.LDebug;
 using Sputnik.LEncryption;
 using Sputnik.LEngine;
-using Sputnik.LParser;
 using Sputnik.LEnums;
-using Sputnik.LExec;
 using Sputnik.LInterfaces;
-using Sputnik.LConvert;
-using Sputnik.LVector;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
 {

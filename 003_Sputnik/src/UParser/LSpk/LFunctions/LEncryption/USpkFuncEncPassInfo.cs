@@ -1,13 +1,9 @@
 using Sputnik.LBinary;
 using Sputnik.LEncryption;
 using Sputnik.LEngine;
-using Sputnik.LParser;
 using Sputnik.LEnums;
-using Sputnik.LExec;
 using Sputnik.LInterfaces;
-using Sputnik.LConvert;
 using Sputnik.LMath;
-using Sputnik.LVector;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
 {

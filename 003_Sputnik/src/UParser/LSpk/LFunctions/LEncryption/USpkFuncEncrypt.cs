@@ -1,11 +1,7 @@
 using Sputnik.LEncryption;
 using Sputnik.LEngine;
-using Sputnik.LParser;
 using Sputnik.LEnums;
-using Sputnik.LExec;
 using Sputnik.LInterfaces;
-using Sputnik.LConvert;
-using Sputnik.LVector;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
 {

@@ -2,8 +2,6 @@ using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LFileSystem;
 using Sputnik.LInterfaces;
-using Sputnik.LObjects;
-using Sputnik.LTypes;
 using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LGraphics

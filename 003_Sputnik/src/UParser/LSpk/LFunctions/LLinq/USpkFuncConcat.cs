@@ -2,7 +2,6 @@ using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
 using Sputnik.UParser.LSpk.LLinq;
-using Sputnik.UParser.LSpk.LVariables;
 using System;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LLinq

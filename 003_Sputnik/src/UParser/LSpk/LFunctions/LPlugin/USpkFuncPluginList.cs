@@ -1,7 +1,6 @@
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.UParser.LSpk.LVariables;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LPlugin
 {

@@ -2,9 +2,7 @@ using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LFileSystem;
 using Sputnik.LInterfaces;
-using Sputnik.LObjects;
 using Sputnik.LUtils;
-using Sputnik.NetFramework;
 using Sputnik.UParser.LSpk.LInternalCode.LClasses;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LProgram

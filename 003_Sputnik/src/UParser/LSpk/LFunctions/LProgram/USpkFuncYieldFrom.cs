@@ -4,9 +4,7 @@ using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LFileSystem;
 using Sputnik.LInterfaces;
-using Sputnik.LObjects;
 using Sputnik.LExtensions;
-using Sputnik.LFunctions;
 using System;
 using Sputnik.UParser.LSpk.LInternalCode.LClasses;
 

@@ -2,10 +2,7 @@ using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LFileSystem;
 using Sputnik.LInterfaces;
-using Sputnik.LObjects;
-using Sputnik.LTypes;
 using Sputnik.LUtils;
-using Sputnik.NetFramework;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LSerialization
   {

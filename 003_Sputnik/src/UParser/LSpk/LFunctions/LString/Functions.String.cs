@@ -4,7 +4,6 @@ using Sputnik.LEngine;
 using Sputnik.LUtils;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LEngine.LOperators;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString
 {

@@ -3,7 +3,6 @@ using Sputnik.LEngine;
 using Sputnik.LInterfaces;
 using Sputnik.LString;
 using Sputnik.LEncryption.LBCrypt;
-using Sputnik.LCore;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString
 {

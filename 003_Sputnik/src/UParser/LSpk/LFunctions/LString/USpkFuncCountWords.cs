@@ -3,7 +3,6 @@ using System.Linq;
 
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 

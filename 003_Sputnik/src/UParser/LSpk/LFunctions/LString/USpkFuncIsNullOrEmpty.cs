@@ -1,7 +1,6 @@
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LSystemClasses;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString
 {

@@ -2,7 +2,6 @@ using System;
 
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 

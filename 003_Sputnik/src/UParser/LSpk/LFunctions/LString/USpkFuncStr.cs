@@ -3,7 +3,6 @@ using System.Globalization;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
 using Sputnik.LEngine;
-using Sputnik.LStockFuncs;
 using Sputnik.LString;
 using Sputnik.LUtils;
 

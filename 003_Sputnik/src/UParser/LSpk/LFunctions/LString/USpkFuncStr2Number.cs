@@ -4,7 +4,6 @@ using Sputnik.LEngine;
 using Sputnik.LInterfaces;
 using Sputnik.LString;
 using Sputnik.LUtils;
-using Sputnik.LCore;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString
 {

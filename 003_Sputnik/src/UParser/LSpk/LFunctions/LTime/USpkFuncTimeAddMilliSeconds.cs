@@ -1,6 +1,5 @@
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LFunctions;
 using Sputnik.LInterfaces;
 using Sputnik.LDateTime;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LFunctions;
 using Sputnik.LInterfaces;
 using Sputnik.LDateTime;
 

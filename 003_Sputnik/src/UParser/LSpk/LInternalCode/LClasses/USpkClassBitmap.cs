@@ -7,8 +7,6 @@ using System;
 using System.Collections.Generic;
 using Sputnik.LEngine;
 using Sputnik.LExtensions;
-using Sputnik.LGlobals;
-using Sputnik.LSql;
 using Sputnik.UParser.LSpk.LInternalCode.LClasses;
 
 namespace Sputnik.UParser.LSpk.LInternalCode.LClasses {

@@ -3,9 +3,7 @@ using System.Linq;
 
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LEvents;
 using Sputnik.LExtensions;
-using Sputnik.LLexer;
 using Sputnik.LString;
 using Sputnik.LUtils;
 

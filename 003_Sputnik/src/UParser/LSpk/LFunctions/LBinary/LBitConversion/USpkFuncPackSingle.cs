@@ -1,4 +1,3 @@
-using Sputnik.LFsSystem;
 using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LEnums;

@@ -3,9 +3,7 @@ using System.IO;
 using Sputnik.LBinary;
 using Sputnik.LFileSystem;
 using Sputnik.LUtils;
-using Sputnik.LText;
 using Sputnik.LEngine;
-using Sputnik.LConsole;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
 

@@ -4,9 +4,7 @@ using Sputnik.LEngine;
 using Sputnik.LInterfaces;
 using Sputnik.LFileSystem;
 using Sputnik.LBinary;
-using Sputnik.LConsole;
 using Sputnik.LExtensions;
-using Sputnik.LText;
 using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LDirectory

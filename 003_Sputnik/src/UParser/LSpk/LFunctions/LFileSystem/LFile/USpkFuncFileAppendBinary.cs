@@ -6,12 +6,7 @@ using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 using System;
 using Sputnik.LBinary;
-using Sputnik.LFileSystem.LFileWatcher.LUtils;
 using System.Linq;
-using Sputnik.LConcurrency;
-using Sputnik.UParser.LSpk.LVm;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem.LFile.LStream;
 
 using LEngine = Sputnik.LEngine;
 using LEnums = Sputnik.LEnums;

@@ -6,13 +6,8 @@ using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 using System;
 using Sputnik.LBinary;
-using Sputnik.LFileSystem.LFileWatcher.LUtils;
 using System.Linq;
 using System.Text;
-using Sputnik.LConcurrency;
-using Sputnik.UParser.LSpk.LVm;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem.LFile.LStream;
 
 using LEngine = Sputnik.LEngine;
 using LEnums = Sputnik.LEnums;

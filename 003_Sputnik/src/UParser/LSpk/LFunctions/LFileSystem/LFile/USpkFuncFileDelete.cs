@@ -4,12 +4,7 @@ using Sputnik.LExtensions;
 using Sputnik.LFileSystem;
 using Sputnik.LInterfaces;
 using Sputnik.LBinary;
-using Sputnik.LFileSystem.LFileWatcher.LUtils;
-using Sputnik.LConcurrency;
 using Sputnik.LUtils;
-using Sputnik.UParser.LSpk.LVm;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem.LFile.LStream;
 
 using LEngine = Sputnik.LEngine;
 using LEnums = Sputnik.LEnums;

@@ -3,10 +3,7 @@ using System.Linq;
 using Sputnik.LInterfaces;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.GNetLib;
-using Sputnik.SpkThreads;
 
-using Sputnik.UParser.LSpk.LEngine.LStruct;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LEnum
 {

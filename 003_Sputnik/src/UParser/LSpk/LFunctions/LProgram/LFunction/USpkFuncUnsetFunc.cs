@@ -3,8 +3,6 @@ using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LSpk.LFunctions;
-using Sputnik.LSpk.LSm;
 using Sputnik.LUtils;
 using System;
 using System.Collections;
@@ -25,7 +23,6 @@ using System.Xml;
 using System.Runtime.InteropServices;
 using WMI = System.Management;
 using Microsoft.CSharp;
-using Sputnik.UParser.LSpk.LFunctions.Attrib;
 
 
 namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LFunction

@@ -5,10 +5,7 @@ using Sputnik.LInterfaces;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LThreading;
-using Sputnik.GNetLib;
-using Sputnik.SpkThreads;
 
-using Sputnik.UParser.LSpk.LEngine.LStruct;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads
 {

@@ -1,7 +1,6 @@
 using System;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
-using Sputnik.LGlobal;
 using Sputnik.LInterfaces;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LCommon

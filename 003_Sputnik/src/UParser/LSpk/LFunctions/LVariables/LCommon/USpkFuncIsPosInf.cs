@@ -3,8 +3,6 @@ using Sputnik.LEngine;
 using Sputnik.LInterfaces;
 using Sputnik.LEnums;
 using LumenWorks.Framework.IO.Csv;
-using Sputnik.LCore;
-using Sputnik.LConstants;
 using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LCommon

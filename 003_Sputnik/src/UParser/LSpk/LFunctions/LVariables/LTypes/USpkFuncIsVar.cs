@@ -2,7 +2,6 @@ using System;
 using Sputnik.LUtils;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LTypes

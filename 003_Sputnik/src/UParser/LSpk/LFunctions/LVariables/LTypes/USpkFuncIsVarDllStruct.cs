@@ -1,7 +1,6 @@
 using Sputnik.LMarshal;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 

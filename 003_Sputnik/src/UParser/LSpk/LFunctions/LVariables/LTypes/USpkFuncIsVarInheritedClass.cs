@@ -1,7 +1,6 @@
 using Sputnik.LEnums;
 using Sputnik.LEngine;
 using Sputnik.LInterfaces;
-using Sputnik.LExceptions;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LTypes
 {

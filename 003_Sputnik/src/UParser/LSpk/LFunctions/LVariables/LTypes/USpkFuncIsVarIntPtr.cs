@@ -2,7 +2,6 @@ using System;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
 using Sputnik.LMarshal;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 

@@ -1,6 +1,5 @@
 using Sputnik.LEnums;
 using Sputnik.LEngine;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 

@@ -1,7 +1,6 @@
 using Sputnik.LUtils;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LTypes

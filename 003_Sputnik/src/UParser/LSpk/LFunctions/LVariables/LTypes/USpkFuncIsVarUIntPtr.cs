@@ -2,7 +2,6 @@ using System;
 using Sputnik.LMarshal;
 using Sputnik.LEnums;
 using Sputnik.LEngine;
-using Sputnik.LExceptions;
 using Sputnik.LInterfaces;
 using Sputnik.LUtils;
 

@@ -5,13 +5,8 @@ using Sputnik.LExtensions;
 using Sputnik.LFileSystem;
 using Sputnik.LInterfaces;
 using System;
-using Sputnik.LFileSystem.LFileWatcher.LUtils;
 using System.Linq;
-using Sputnik.LConcurrency;
 using Sputnik.LUtils;
-using Sputnik.UParser.LSpk.LVm;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem;
-using Sputnik.UParser.LSpk.LClasses.LFileSystem.LFile.LStream;
 
 using LBinary = Sputnik.LBinary;
 using LEngine = Sputnik.LEngine;
