@@ -1,6 +1,6 @@
 using System;
 using PitbullPro;
-using Sputnik;
+using Sputnik.LUtils;
 using System.Linq;
 
 namespace Pitbull
@@ -44,7 +44,8 @@ namespace Pitbull
 				if (words.Any(w => ignoreCase ? Name.ToLower().Contains(w.ToLower()) : Name.Contains(w))) { return true; }
 				if (words.Any(w => ignoreCase ? Desc.ToLower().Contains(w.ToLower()) : Desc.Contains(w))) { return true; }
 			}
-			if (WMain.P.GetBoolean("TrackerRegexFilter"))
+			// An empty pattern would match every name, so like an empty word list it flags nothing.
+			if (WMain.P.GetBoolean("TrackerRegexFilter") && WMain.P.GetString("TrackerFilerRegexPattern") != "")
 			{
 				var ignoreCase = WMain.P.GetBoolean("TrackerRegexFilterIgnoreCase");
 				var pattern = WMain.P.GetString("TrackerFilerRegexPattern");
@@ -52,13 +53,13 @@ namespace Pitbull
 				// so settings changes apply at once.
 				if (ignoreCase)
 				{
-					if (ParserRegex.MatchI(Name, pattern)) { return true; }
-					if (ParserRegex.MatchI(Desc, pattern)) { return true; }
+					if (URegexUtils.MatchI(Name, pattern)) { return true; }
+					if (URegexUtils.MatchI(Desc, pattern)) { return true; }
 				}
 				else
 				{
-					if (ParserRegex.Match(Name, pattern)) { return true; }
-					if (ParserRegex.Match(Desc, pattern)) { return true; }
+					if (URegexUtils.Match(Name, pattern)) { return true; }
+					if (URegexUtils.Match(Desc, pattern)) { return true; }
 				}
 			}
 			return false;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PitbullPro;
-using Sputnik;
+using Sputnik.LEngine;
+using Sputnik.LEnums;
 
 namespace Pitbull
 {
@@ -23,18 +24,18 @@ namespace Pitbull
 			lock (_accessListLock)
 			{
 				// A missing key is created empty so GetAv has something to read.
-				if (!WMain.P.KeyExists("TrackerAccess")) { WMain.P.SetAv("TrackerAccess", new AV()); }
+				if (!WMain.P.KeyExists("TrackerAccess")) { WMain.P.SetAv("TrackerAccess", new UAv()); }
 				var access = WMain.P.GetAv("TrackerAccess");
 				_accessList.Clear();
 				foreach (var item in access.GetHash())
 				{
-					if (item.Value.DataType() != SvType.Array) { continue; }
+					if (item.Value.Type != USvType.Array) { continue; }
 					var upwd = item.Value.GetArray();
 					// Only two-element arrays count as a login and password pair; anything else is
 					// skipped.
 					if (upwd.Count != 2) { continue; }
-					var login = upwd.Get("0").ToString(false);
-					var pass = upwd.Get("1").ToString(false);
+					var login = upwd.Get("0").ToString();
+					var pass = upwd.Get("1").ToString();
 					var userpwd = new TrackerAccess(login, pass);
 					if (!_accessList.ContainsKey(userpwd))
 					{
@@ -48,16 +49,16 @@ namespace Pitbull
 		{
 			lock (_accessListLock)
 			{
-				if (!WMain.P.KeyExists("TrackerAccess")) { WMain.P.SetAv("TrackerAccess", new AV()); }
+				if (!WMain.P.KeyExists("TrackerAccess")) { WMain.P.SetAv("TrackerAccess", new UAv()); }
 				var list = WMain.P.GetAv("TrackerAccess");
 				// The stored array is emptied and refilled in place rather than replaced by SetAv.
 				list.Clear(false);
 				foreach (var item in _accessList.Keys)
 				{
-					var upwd = new AV();
-					upwd.Push(new SV(item.Login));
-					upwd.Push(new SV(item.Password));
-					var data = new SV();
+					var upwd = new UAv();
+					upwd.Push(new USv(item.Login));
+					upwd.Push(new USv(item.Password));
+					var data = new USv();
 					data.SetValueArray(upwd, false);
 					list.Push(data);
 				}

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using PitbullPro;
-using Sputnik;
+using Sputnik.LWrappers;
 using System.Globalization;
 
 namespace Pitbull {
@@ -30,7 +30,7 @@ namespace Pitbull {
 			InitializeComponent();
 			// Prefs are loaded and saved before TrackerCore is built. HTracker is static, so each
 			// new WTracker replaces it.
-			WMain.P = new Prefs();
+			WMain.P = new UPrefs();
 			WMain.LoadPrefs();
 			WMain.SavePrefs();
 			HTracker = new TrackerCore(this);

@@ -3,7 +3,8 @@ namespace PitbullPro {
 	using System.Diagnostics;
 	using System.Net.Sockets;
 	using System.Runtime.InteropServices;
-	using Sputnik;
+	using Sputnik.LBinary;
+	using Sputnik.LInterfaces;
 	using System.Threading;
 	using System.Net;
 
@@ -13,7 +14,7 @@ namespace PitbullPro {
 	/// <summary>
 	/// a class for managing sockets.
 	/// </summary>
-	public class HSocket : ISputnikDisposable {
+	public class HSocket : IUDisposable {
 		public bool IsDisposed { get; set; }
 
 		/// <summary>
@@ -210,7 +211,7 @@ namespace PitbullPro {
 		/// <summary>
 		/// shuts down and closes the socket, optionally pausing between the steps
 		/// </summary>
-		public void SafeClose(bool safeWait) {
+		public void SafeClose(bool safeWait = false) {
 			// The closed flag is set first so a forced receive loop on another thread stops even
 			// if closing throws.
 			_closed = true;
@@ -509,7 +510,7 @@ namespace PitbullPro {
 			// A P-String is one length byte (0–255) followed by that many bytes. A zero length
 			// makes the second receive return a non-error empty result, and because its size
 			// matches, an empty string is returned.
-			var size = SputnikHelper.UnpackSingle('C', 0, sd.Data).ToByte(false);
+			var size = UBitConverter.UnpackSingle("C", 0, sd.Data).ToByte();
 			sd = SocketReceive(size, true, timeOut);
 
 			if (sd.Size != size || sd.Error)

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Sputnik.LEngine;
+using Sputnik.LEnums;
 
 namespace PitbullPro
 {
@@ -34,15 +36,15 @@ namespace PitbullPro
 				_banList.Clear();
 				foreach (var item in read.GetHash())
 				{
-					if (item.Value.DataType() != Sputnik.SvType.Array) { continue; }
+					if (item.Value.Type != USvType.Array) { continue; }
 					var data = item.Value.GetArray();
 					// Entries that are not four-element arrays are skipped, so malformed saved
 					// data is dropped on the next Save.
 					if (data.Count != 4) { continue; }
-					var ip = data.Get("0").ToString(false);
-					var date = data.Get("1").ToString(false);
-					var info = data.Get("2").ToString(false);
-					var enabled = data.Get("3").ToBool(false);
+					var ip = data.Get("0").ToString();
+					var date = data.Get("1").ToString();
+					var info = data.Get("2").ToString();
+					var enabled = data.Get("3").ToBool();
 					var ban = new PermBan(ip, date, info, enabled);
 					// A duplicate IP keeps the first entry read.
 					if (!_banList.ContainsKey(ip))
@@ -57,16 +59,16 @@ namespace PitbullPro
 		{
 			lock (_banListLock)
 			{
-				var list = new Sputnik.AV();
+				var list = new UAv();
 				foreach (var item in _banList)
 				{
-					var data = new Sputnik.SV();
+					var data = new USv();
 					data.SetValueArray();
 					var asv = data.GetArray();
-					asv.Push(new Sputnik.SV(item.Value.Ip));
-					asv.Push(new Sputnik.SV(item.Value.Date));
-					asv.Push(new Sputnik.SV(item.Value.Info));
-					asv.Push(new Sputnik.SV(item.Value.Enabled));
+					asv.Push(new USv(item.Value.Ip));
+					asv.Push(new USv(item.Value.Date));
+					asv.Push(new USv(item.Value.Info));
+					asv.Push(new USv(item.Value.Enabled));
 					list.Push(data);
 				}
 				WMain.P.SetAv(_name, list);

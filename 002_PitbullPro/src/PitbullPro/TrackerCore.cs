@@ -7,6 +7,9 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
+using Sputnik.LBinary;
+using Sputnik.LEngine;
+using Sputnik.LEnums;
 
 namespace PitbullPro
 {
@@ -238,22 +241,22 @@ namespace PitbullPro
         public void LoadFakeServers()
         {
             if (!WMain.P.KeyExists("TrackerFakeServers"))
-                WMain.P.SetAv("TrackerFakeServers", new Sputnik.AV());
+                WMain.P.SetAv("TrackerFakeServers", new UAv());
             var av = WMain.P.GetAv("TrackerFakeServers");
 
             _fakeServerList.Clear();
 
             foreach (var entry in av.GetHash())
             {
-                if (entry.Value.DataType() != Sputnik.SvType.Array) continue; //Catch all errors
+                if (entry.Value.Type != USvType.Array) continue; //Catch all errors
                 var ra = entry.Value.GetArray(); //read array
 
                 if (ra.Count != 5) continue; //Catch all erorrs
-                var ip = ra.Get("0").ToString(false);
-                var name = ra.Get("1").ToString(false);
-                var desc = ra.Get("2").ToString(false);
-                var port = ra.Get("3").ToUInt16(false);
-                var users = ra.Get("4").ToUInt16(false);
+                var ip = ra.Get("0").ToString();
+                var name = ra.Get("1").ToString();
+                var desc = ra.Get("2").ToString();
+                var port = ra.Get("3").ToUInt16();
+                var users = ra.Get("4").ToUInt16();
 
                 var server = new Pitbull.TrackedServer(ip, name, desc, port, users, 0, 0);
                 _fakeServerList.Add(server);
@@ -267,22 +270,22 @@ namespace PitbullPro
         public void SaveFakeServers()
         {
             if (!WMain.P.KeyExists("TrackerFakeServers"))
-                WMain.P.SetAv("TrackerFakeServers", new Sputnik.AV());
+                WMain.P.SetAv("TrackerFakeServers", new UAv());
             var av = WMain.P.GetAv("TrackerFakeServers");
 
             av.Clear(false);
 
             foreach (var server in _fakeServerList.All())
             {
-                var ra = new Sputnik.AV();
+                var ra = new UAv();
 
-                ra.Push(new Sputnik.SV(server.Ip));
-                ra.Push(new Sputnik.SV(server.Name));
-                ra.Push(new Sputnik.SV(server.Desc));
-                ra.Push(new Sputnik.SV(server.Port));
-                ra.Push(new Sputnik.SV(server.Users));
+                ra.Push(new USv(server.Ip));
+                ra.Push(new USv(server.Name));
+                ra.Push(new USv(server.Desc));
+                ra.Push(new USv(server.Port));
+                ra.Push(new USv(server.Users));
 
-                var sv = new Sputnik.SV();
+                var sv = new USv();
                 sv.SetValueArray(ra, false);
 
                 av.Push(sv);
@@ -390,8 +393,10 @@ namespace PitbullPro
 
         public void Begin()
         {
-            new Thread(ClientAccepterThread).Start();
-            new Thread(ClientProcessorThread).Start();
+            // Background threads: they loop for as long as the program runs and must not keep it
+            // alive once the window has closed.
+            new Thread(ClientAccepterThread) { IsBackground = true }.Start();
+            new Thread(ClientProcessorThread) { IsBackground = true }.Start();
             ServerHandlerBegin();
         }
 
@@ -423,19 +428,19 @@ namespace PitbullPro
 
                 if (!sock.SocketConnect(host[0], port)) return false; //Couldn't Connect
 
-                if (sock.SocketSend(SputnikHelper.Pack("z0n", "HTRK", 1)) == -1) return false; //Couldn't Send
+                if (sock.SocketSend(UBitConverter.Pack("z0n", "HTRK", 1)) == -1) return false; //Couldn't Send
 
                 uint pos = 0;
 
                 var sdataH = sock.SocketReceive(6, true, HSocket.MinRecvTime);
                 if (sdataH.Error) return false; //No reply from server
 
-                var tag = (uint)SputnikHelper.UnpackSingle('N', pos, sdataH.Data);
+                var tag = (uint)UBitConverter.UnpackSingle("N", pos, sdataH.Data);
                 pos += 4;
 
                 if (tag != Utils.TB("HTRK")) return false; //Invalid Header
 
-                var ver = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                var ver = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                 pos += 2;
 
                 if (ver != 1 && ver != 2) return false; //Incorrect Version
@@ -445,18 +450,18 @@ namespace PitbullPro
                 sdataH = sock.SocketReceive(8, true, HSocket.MinRecvTime);
                 if (sdataH.Error) return false; //No reply from server
 
-                var reply = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                var reply = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                 pos += 2;
 
                 if (reply != 1) return false; //No reply to send the list was sent
 
-                var dsize = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                var dsize = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                 pos += 2;
 
-                var count = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                var count = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                 pos += 2;
 
-                var newCount = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                var newCount = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                 pos += 2;
 
                 if (count != newCount) return false; //Something when horribly wrong
@@ -469,6 +474,10 @@ namespace PitbullPro
 
                 long umsize = msize;
                 long usentSize = 0;
+                // Nothing queued yet gives an empty non-error result: wait a little, and give up
+                // after MinRecvTime seconds without data instead of spinning forever on a peer
+                // that sent less than it announced.
+                var idle = System.Diagnostics.Stopwatch.StartNew();
 
                 while (usentSize < msize)
                 {
@@ -477,7 +486,15 @@ namespace PitbullPro
                         false, HSocket.MinRecvTime);
 
                     if (sdataH.Error) return false;
-                    ms.Write(sdataH.Data);
+                    if (sdataH.Size == 0)
+                    {
+                        if (idle.ElapsedMilliseconds > HSocket.MinRecvTime * 1000) return false;
+                        Thread.Sleep(1);
+                        continue;
+                    }
+                    idle.Restart();
+                    // Only the bytes received are kept; the buffer past Size is unused.
+                    ms.Write(sdataH.Data, 0, (int)sdataH.Size);
 
                     usentSize += sdataH.Size;
                     umsize -= sdataH.Size;
@@ -488,25 +505,25 @@ namespace PitbullPro
 
                 for (int i = 0; i < count; i++)
                 {
-                    var newip1 = (byte)SputnikHelper.UnpackSingle('C', pos, sdataH.Data);
+                    var newip1 = (byte)UBitConverter.UnpackSingle("C", pos, sdataH.Data);
                     pos += 1;
-                    var newip2 = (byte)SputnikHelper.UnpackSingle('C', pos, sdataH.Data);
+                    var newip2 = (byte)UBitConverter.UnpackSingle("C", pos, sdataH.Data);
                     pos += 1;
-                    var newip3 = (byte)SputnikHelper.UnpackSingle('C', pos, sdataH.Data);
+                    var newip3 = (byte)UBitConverter.UnpackSingle("C", pos, sdataH.Data);
                     pos += 1;
-                    var newip4 = (byte)SputnikHelper.UnpackSingle('C', pos, sdataH.Data);
+                    var newip4 = (byte)UBitConverter.UnpackSingle("C", pos, sdataH.Data);
                     pos += 1;
 
-                    var newPort = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                    var newPort = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                     pos += 2;
 
-                    var newUserCount = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                    var newUserCount = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                     pos += 2;
 
-                    var newFlags = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+                    var newFlags = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
                     pos += 2;
 
-                    var newNameLength = (byte)SputnikHelper.UnpackSingle('C', pos, sdataH.Data);
+                    var newNameLength = (byte)UBitConverter.UnpackSingle("C", pos, sdataH.Data);
                     pos += 1;
 
                     var tempServerNameByte = new byte[newNameLength];
@@ -516,7 +533,7 @@ namespace PitbullPro
 
                     var newServerName = Utils.BinToString(tempServerNameByte);
 
-                    var newDescLength = (byte)SputnikHelper.UnpackSingle('C', pos, sdataH.Data);
+                    var newDescLength = (byte)UBitConverter.UnpackSingle("C", pos, sdataH.Data);
                     pos += 1;
 
                     var tempServerDescByte = new byte[newDescLength];
@@ -761,7 +778,7 @@ namespace PitbullPro
                 return false;
             }
 
-            var tag = (uint)SputnikHelper.UnpackSingle('N', pos, sdataH.Data);
+            var tag = (uint)UBitConverter.UnpackSingle("N", pos, sdataH.Data);
             pos += 4;
 
             if (tag != Utils.TB("HTRK"))
@@ -771,7 +788,7 @@ namespace PitbullPro
                 return false;
             }
 
-            var ver = (ushort)SputnikHelper.UnpackSingle('n', pos, sdataH.Data);
+            var ver = (ushort)UBitConverter.UnpackSingle("n", pos, sdataH.Data);
             pos += 2;
 
             switch (ver)
@@ -856,7 +873,7 @@ namespace PitbullPro
                         }
                     }
 
-                    if (c.SocketSend(SputnikHelper.Pack("z0n", "HTRK", 1)) == -1)
+                    if (c.SocketSend(UBitConverter.Pack("z0n", "HTRK", 1)) == -1)
                     {
                         if (WMain.P.GetBoolean("TrackerHostLogErrors"))
                             MyServer.LogTrackerError("{0}, Failed to send Welcome", ip);
@@ -867,7 +884,7 @@ namespace PitbullPro
                     var slistbin = GetServerListBin(out scount);
                     var ssize = slistbin.Length + 4;
 
-                    if (c.SocketSend(SputnikHelper.Pack("nn", 1, ssize)) == -1)
+                    if (c.SocketSend(UBitConverter.Pack("nn", 1, ssize)) == -1)
                     {
                         if (WMain.P.GetBoolean("TrackerHostLogErrors"))
                             MyServer.LogTrackerError("{0}, Failed to send Server Information Header", ip);
@@ -876,7 +893,7 @@ namespace PitbullPro
 
                     var count = scount;
 
-                    if (c.SocketSend(SputnikHelper.Pack("nn", count, count)) == -1)
+                    if (c.SocketSend(UBitConverter.Pack("nn", count, count)) == -1)
                     {
                         if (WMain.P.GetBoolean("TrackerHostLogErrors"))
                             MyServer.LogTrackerError("{0}, Failed to send Server List Count", ip);
@@ -927,13 +944,13 @@ namespace PitbullPro
 
             foreach (var entry in fakeList)
             {
-                ms.Write(entry);
+                ms.Write(entry, 0, entry.Length);
                 serverCount++;
             }
 
             foreach (var entry in serverList)
             {
-                ms.Write(entry);
+                ms.Write(entry, 0, entry.Length);
                 serverCount++;
             }
 
@@ -1088,28 +1105,28 @@ namespace PitbullPro
             {
                 uint rpos = 0;
 
-                var action = SputnikHelper.UnpackSingle('n', rpos, data);
+                var action = UBitConverter.UnpackSingle("n", rpos, data);
                 rpos += 2;
 
-                switch (action.ToUInt16(false))
+                switch (action.ToUInt16())
                 {
                     case 1: //Add or Modify Server
                         if (dlen > 14)
                         {
-                            var port = SputnikHelper.UnpackSingle('n', rpos, data).ToUInt16(false); //Port
+                            var port = UBitConverter.UnpackSingle("n", rpos, data).ToUInt16(); //Port
                             rpos += 2;
-                            var users = SputnikHelper.UnpackSingle('n', rpos, data).ToUInt16(false); //Players
+                            var users = UBitConverter.UnpackSingle("n", rpos, data).ToUInt16(); //Players
                             rpos += 2;
-                            var flags = SputnikHelper.UnpackSingle('n', rpos, data).ToUInt16(false);
+                            var flags = UBitConverter.UnpackSingle("n", rpos, data).ToUInt16();
                             rpos += 2;
-                            var passId = SputnikHelper.UnpackSingle('N', rpos, data).ToUInt32(false);
+                            var passId = UBitConverter.UnpackSingle("N", rpos, data).ToUInt32();
                             rpos += 4;
-                            var name = Utils.Resize(SputnikHelper.UnpackPString(ref rpos, data), 64);
-                            var desc = Utils.Resize(SputnikHelper.UnpackPString(ref rpos, data), 255);
+                            var name = Utils.Resize(Utils.UnpackPString(ref rpos, data), 64);
+                            var desc = Utils.Resize(Utils.UnpackPString(ref rpos, data), 255);
                             switch (WMain.P.GetInteger("HostTrackerAuthType"))
                             {
                                 case 1:
-                                    var password = SputnikHelper.UnpackPString(ref rpos, data);
+                                    var password = Utils.UnpackPString(ref rpos, data);
                                     if (!HasAccess(password))
                                     {
                                         if (WMain.P.GetBoolean("TrackerHostLogInvalidAccess"))
@@ -1118,8 +1135,8 @@ namespace PitbullPro
                                     }
                                     break;
                                 case 2:
-                                    var username = SputnikHelper.UnpackPString(ref rpos, data);
-                                    var password1 = SputnikHelper.UnpackPString(ref rpos, data);
+                                    var username = Utils.UnpackPString(ref rpos, data);
+                                    var password1 = Utils.UnpackPString(ref rpos, data);
                                     if (!HasAccess(username, password1))
                                     {
                                         if (WMain.P.GetBoolean("TrackerHostLogInvalidAccess"))
@@ -1206,6 +1223,15 @@ namespace PitbullPro
                 {
                     var newName = name + namePostFix.ToString(CultureInfo.InvariantCulture);
                     found = FindServer(newName);
+
+                    // A suffixed listing of this same server (same address or pass id) is its own
+                    // earlier registration: refresh that one rather than adding a new suffix on
+                    // every update.
+                    if (found != null && ((found.Ip == ip) || (found.PassId == passId)))
+                    {
+                        RegisterServer(ip, port, userCount, flags, passId, newName, desc, dontLog);
+                        return;
+                    }
 
                     if (found == null) //we found our unused name
                     {

@@ -1,8 +1,11 @@
 namespace PitbullPro {
 	using System.Windows.Forms;
 	using System;
-	using Sputnik;
-	using SpkIo = Sputnik.SpkIo;
+	using Sputnik.LBinary;
+	using Sputnik.LEngine;
+	using Sputnik.LUtils;
+	using Sputnik.LWrappers;
+	using SpkIo = Sputnik.LFileSystem.UIo;
 	using System.Globalization;
 	using System.Net;
 	using System.Text;
@@ -69,7 +72,7 @@ namespace PitbullPro {
 		/// <summary>
 		/// checks if an ip is valid
 		/// </summary>
-		public static bool IsValidIp(string ip, bool allowWildcards) {
+		public static bool IsValidIp(string ip, bool allowWildcards = false) {
 			// The wildcard form only checks for four dot-separated parts, each "*" or an integer.
 			// The numbers are not range-checked, so "1.2.999.*" passes.
 			if (allowWildcards && ip.Contains("*")) {
@@ -92,7 +95,7 @@ namespace PitbullPro {
 			}
 
 			// just a standard ip to test
-			if (Sputnik.ParserRegex.Match(ip, "\\b\\d{1,3}\\.\\d{1,3}\\.\\d{1,3}\\.\\d{1,3}\\b") == false)
+			if (URegexUtils.Match(ip, "\\b\\d{1,3}\\.\\d{1,3}\\.\\d{1,3}\\.\\d{1,3}\\b") == false)
 				return false;
 
 			// it can be converted into an IP address object correctly:
@@ -173,14 +176,30 @@ namespace PitbullPro {
 
 			// The four characters are packed as bytes and read back as one big-endian 32-bit
 			// number.
-			return (uint) SputnikHelper.UnpackSingle('N', 0, SputnikHelper.PackSingle('0', str));
+			return (uint) UBitConverter.UnpackSingle("N", 0, UBitConverter.PackSingle("z0", str));
 		}
 
 		/// <summary>
 		/// converts a type to a string
 		/// </summary>
 		public static string BT(uint data) {
-			return (string) SputnikHelper.UnpackSingle('0', 0, SputnikHelper.PackSingle('N', new SV(data)));
+			return (string) UBitConverter.UnpackSingle("z0", 0, UBitConverter.PackSingle("N", new USv(data)));
+		}
+
+		/// <summary>
+		/// reads a Hotline-style P-String (one length byte, then that many bytes of text in the
+		/// TextEncoding setting) at pos and moves pos past it. Past the end of the data it gives
+		/// "" and a string cut short by the end of the data gives what is there.
+		/// </summary>
+		public static string UnpackPString(ref uint pos, byte[] data) {
+			if (data == null || pos >= data.Length)
+				return "";
+			var size = (int) Math.Min(data[pos], data.Length - pos - 1);
+			pos++;
+			var bytes = new byte[size];
+			Array.Copy(data, pos, bytes, 0, size);
+			pos += (uint) size;
+			return BinToString(bytes);
 		}
 
 		/// <summary>
@@ -205,7 +224,7 @@ namespace PitbullPro {
 		/// <summary>
 		/// loads window position / size from the preferences object
 		/// </summary>
-		public static void LoadWindowPos(Prefs p, Form window, bool loadSize = false) {
+		public static void LoadWindowPos(UPrefs p, Form window, bool loadSize = false) {
 			if (p.KeyExists("Left")) {
 				var x = p.GetInteger("Left");
 				// Negative stored values are skipped, so a window saved at a negative position on
@@ -237,7 +256,7 @@ namespace PitbullPro {
 		/// <summary>
 		/// saves window pos to the preferences object:
 		/// </summary>
-		public static void SaveWindowPos(Prefs p, Form window, bool saveSize = false) {
+		public static void SaveWindowPos(UPrefs p, Form window, bool saveSize = false) {
 			p.SetInteger("Left", window.Left);
 			p.SetInteger("Top", window.Top);
 			// When size is not saved, any old size is removed so a later load with size does not

@@ -3,7 +3,8 @@ using System.Windows.Forms;
 using System.Net.Sockets;
 using MySql.Data.MySqlClient;
 
-using Sputnik;
+using Sputnik.LFileSystem;
+using Sputnik.LWrappers;
 
 namespace PitbullPro
 {
@@ -14,7 +15,7 @@ namespace PitbullPro
     public class WMain
     {
         //global variables.
-        static public Prefs P = new Prefs();
+        static public UPrefs P = new UPrefs();
 
         static public void LoadPrefs()
         {
@@ -69,7 +70,7 @@ namespace PitbullPro
         {
             // The folder must exist before saving, since the first run may have no Data folder
             // yet.
-            if (!SpkIo.Directory.Exists("./Data")) { SpkIo.Directory.CreateDirectory("./Data"); }
+            if (!UIo.Directory.Exists("./Data")) { UIo.Directory.CreateDirectory("./Data"); }
             P.Save("./Data/ConfigTracker.dat");
         }
 }

@@ -291,7 +291,9 @@ namespace PitbullPro
             // comparison below can tell whether anything changed.
             bool oEnabled = WMain.P.GetBoolean("TrackerSqlEnabled");
             string oAddress = WMain.P.GetString("TrackerSqlAddress");
-            string oPort = WMain.P.GetString("TrackerSqlPort");
+            // The port is stored as an integer (see below), so it is read as one and compared as
+            // text the way the box shows it.
+            string oPort = WMain.P.GetInteger("TrackerSqlPort").ToString(System.Globalization.CultureInfo.InvariantCulture);
             string oLogin = WMain.P.GetString("TrackerSqlLogin");
             string oPassword = WMain.P.GetString("TrackerSqlPassword");
             string oDatabase = WMain.P.GetString("TrackerSqlDatabase");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Sputnik.LBinary;
 using Sputnik.LEnums;

@@ -148,6 +148,14 @@ public class USerializerJson : IUDisposable
 
     public List<object> RecursionStack;
 
+    /// <summary>
+    /// Without a stack: enough for plain values and arrays (decode objects as arrays), but not
+    /// for script classes, which need a stack to be built or to serialize themselves.
+    /// </summary>
+    public USerializerJson() : this(null)
+    {
+    }
+
     public USerializerJson(UStack stack)
     {
         Stack = stack;
@@ -518,17 +526,17 @@ public class USerializerJson : IUDisposable
             {
                 if ((numberInfo & UStringUtils.NumberInfo.Integer) != 0)
                 {
-                    J.WriteString(inumber.ToString(CultureInfo.InvariantCulture), false);
+                    J.WriteRawValue(inumber.ToString(CultureInfo.InvariantCulture));
                 }
 
                 if ((numberInfo & UStringUtils.NumberInfo.LongInteger) != 0)
                 {
-                    J.WriteString(rnumber.ToString(CultureInfo.InvariantCulture), false);
+                    J.WriteRawValue(rnumber.ToString(CultureInfo.InvariantCulture));
                 }
 
                 if ((numberInfo & UStringUtils.NumberInfo.Double) != 0)
                 {
-                    J.WriteString(dnumber.ToString(CultureInfo.InvariantCulture), false);
+                    J.WriteRawValue(dnumber.ToString(CultureInfo.InvariantCulture));
                 }
 
                 return;
@@ -541,7 +549,7 @@ public class USerializerJson : IUDisposable
             sb.Append(EncodeStringIncremental(value, ref i));
         }
 
-        J.WriteString(sb.ToString(), false);
+        J.WriteRawValue("\"" + sb + "\"");
     }
 
     private void WriteBinary(UByteString value)

@@ -8,6 +8,10 @@ namespace Sputnik.LEngine {
 		Redo,
 		Continue,
 		Break,
-		Return
+		Return,
+		// An exception is unwinding the statements.
+		Except,
+		// Execution restarts from the beginning of the whole statement list.
+		RedoAll
 	}
 }

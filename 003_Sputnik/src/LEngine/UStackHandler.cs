@@ -151,11 +151,10 @@ namespace Sputnik.LEngine
             ExceptionMsg = UStringUtils.Sprintf(format, args);
             if (exceptionObject == null)
             {
-                USpkComputableList list = new USpkComputableList
-                {
+                USpkComputableList list = new USpkComputableList(
                     new USpkSvLink(new USv(ExceptionMsg)),
                     new USpkSvLink(new USv((long) errorCode))
-                };
+                );
                 // The argument list is only needed for construction and is disposed right after,
                 // whether or not the class was found.
                 IUClass exception = Stack.Spk.NewClass("exception", Stack, list, true);

@@ -195,6 +195,11 @@ namespace Sputnik.LEngine {
 				return new UAv();
 			}
 
+			// An array value is already array-castable: its own array is returned, like binary data.
+			if (x.Type == USvType.Array) {
+				return x.GetArray();
+			}
+
 			if (x.Type == USvType.Object) {
 				var o     = x.GetObject();
 				var data  = o.Object();

@@ -125,6 +125,7 @@ namespace Sputnik.LEngine
         {
             lock (stack.Spk.VariableLock)
             {
+                scope = ResolveScope(scope, name, stack);
                 switch (scope)
                 {
                     case USpkVarScope.Any:
@@ -180,6 +181,7 @@ namespace Sputnik.LEngine
         {
             lock (stack.Spk.VariableLock)
             {
+                scope = ResolveScope(scope, name, stack);
                 switch (scope)
                 {
                     // N_A deletes nothing.
@@ -219,6 +221,7 @@ namespace Sputnik.LEngine
         {
             lock (stack.Spk.VariableLock)
             {
+                scope = ResolveScope(scope, name, stack);
                 switch (scope)
                 {
                     case USpkVarScope.Any:
@@ -244,6 +247,7 @@ namespace Sputnik.LEngine
         /// <param name="stack"> stack this variable stuff in</param>
         public static void SetSvRef(USpkVarScope scope, string name, USv value, UStack stack)
         {
+            scope = ResolveScope(scope, name, stack);
             // Outside the global scope, a stack that keeps its own variables always resolves to
             // Local, so Any never falls through to globals here. This runs before DelSv, so the
             // delete and the set act on the same table.
@@ -292,6 +296,7 @@ namespace Sputnik.LEngine
             {
                 // Same scope narrowing as SetSvRef, done inside the lock so the scope and the
                 // tables are read together.
+                scope = ResolveScope(scope, name, stack);
                 if (scope != USpkVarScope.Global && stack.UseStackVariables) scope = USpkVarScope.Local;
                 // Plain assignment discards the old entry first, so the value is stored fresh as a
                 // clone instead of being combined with the old value. Compound operations keep the
@@ -430,6 +435,18 @@ namespace Sputnik.LEngine
                 // instance. A missing name gives a new empty USv.
                 return vs.KeyExists(name) ? (HasConst(name, stack) == true ? vs.Get(name).Clone() : vs.Get(name)) : new USv();
             }
+        }
+
+        /// <summary>
+        /// FlowGraceLocal becomes Local when the name exists locally (directly or through
+        /// "@this"), Global when only a global of that name exists, and Local otherwise, so a new
+        /// variable lands in the local table. Every other scope is returned unchanged.
+        /// </summary>
+        private static USpkVarScope ResolveScope(USpkVarScope scope, string name, UStack stack)
+        {
+            if (scope != USpkVarScope.FlowGraceLocal) return scope;
+            if (LocalExists(name, stack)) return USpkVarScope.Local;
+            return GlobalExists(name, stack) ? USpkVarScope.Global : USpkVarScope.Local;
         }
 
         public static string VarScopeToString(USpkVarScope scope)

@@ -80,6 +80,14 @@ namespace Sputnik.LEnums {
 		AbbrevDateText     = 0x04,
 		LongDateText       = 0x08,
 		TimeText           = 0x10,
-		TimeWithSecsText   = 0x20
+		TimeWithSecsText   = 0x20,
+		/// <summary>
+		/// Numeric month/day/year with a two-digit year, the same bit as ShortDateText.
+		/// </summary>
+		NumDateText        = ShortDateText,
+		/// <summary>
+		/// Numeric month/day/year with the full year, the same bit as ShortDateFullYearText.
+		/// </summary>
+		NumDateText4       = ShortDateFullYearText
 	}
 }

@@ -28,6 +28,13 @@ namespace Sputnik.LEnums {
 		ArrayPush,
 		ArrayUnshift,
 		PrintArrayList,
-		PrintArrayHash
+		PrintArrayHash,
+		// Names used by the [<=>] and [<>] array printers; they share the values of the print kinds
+		// above (keys are the hash side, values the list side).
+		ArrayPrintKeys = PrintArrayHash,
+		ArrayPrintValues = PrintArrayList,
+		// The parser gives "<<" and "<<=" one kind, so the plain names share the Eq values.
+		BitwiseShiftLeft = BitwiseShiftLeftEq,
+		BitwiseShiftLeftUnsigned = BitwiseShiftLeftUnsignedEq
 	}
 }

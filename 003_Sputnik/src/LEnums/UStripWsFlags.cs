@@ -9,5 +9,7 @@ namespace Sputnik.LEnums {
 		StripLeadingAndTrailing = (StripLeading | StripTrailing),
 		StripDoubleSpaces       = (1 << 2),
 		StripAllSpaces          = (1 << 3),
+		// Both ends and everything between: no whitespace is left anywhere in the text.
+		WsBoth                  = (StripLeadingAndTrailing | StripAllSpaces),
 	}
 }

@@ -18,6 +18,10 @@ namespace Sputnik.LEnums {
 		UIntPtr = 10,
 		Binary  = 11,
 		Array   = 12,
-		Object  = 13
+		Object  = 13,
+		// A value that was never given any content, such as a macro with nothing to report.
+		Undefined = 14,
+		// No kind assigned yet; RawType starts here until a SetValue call records the stored kind.
+		None    = 15
 	}
 }

@@ -46,6 +46,13 @@ namespace Sputnik.LNbt
         #endregion
 
 
+        /// <summary>
+        /// An unnamed tag, the same as passing a null name.
+        /// </summary>
+        protected NbtBase() : this(null)
+        {
+        }
+
         protected NbtBase(string key)
         {
             // A null name is stored as an empty string, so GetName and GetCoreHash never see null.

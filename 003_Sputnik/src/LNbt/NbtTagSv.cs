@@ -25,13 +25,13 @@ namespace Sputnik.LNbt
         // Deserialize data from stream
         public override void Load(UByteBuffer stream)
         {
-            this.Data = USv.UnserializeOctets(stream.ReadOctets());
+            this.Data = USv.UnserializeOctets(stream.ReadOctets(), null);
         }
 
         // Serialize data to stream
         public override void Write(UByteBuffer stream)
         {
-            stream.AppendOctets(this.Data.SerializeOctets());
+            stream.AppendOctets(this.Data.SerializeOctets(null));
         }
 
         public override byte GetId()

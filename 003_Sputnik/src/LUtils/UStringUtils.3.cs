@@ -383,7 +383,7 @@ namespace Sputnik.LUtils
             }
         }
 
-        public static UAv Split(string text, int width, string delim)
+        public static UAv Split(this string text, int width, string delim)
         {
             var wres = Split(text, width);
             foreach (var v in wres.GetHash())
@@ -397,7 +397,7 @@ namespace Sputnik.LUtils
         /// "abcdefg" with width 3 gives "abc","def","g". A width of 0 or less never equals the
         /// counter, so the whole text comes back as one piece.
         /// </summary>
-        public static UAv Split(string text, int width)
+        public static UAv Split(this string text, int width)
         {
             UAv ret = new UAv();
             if (width < 0) width = 0;
@@ -442,7 +442,7 @@ namespace Sputnik.LUtils
         /// Every value is cast to string and used as a separator. StringSplitOptions.None keeps
         /// empty entries, so "a,,b" split on "," gives "a","","b".
         /// </summary>
-        public static UAv Split(string subject, UAv delims)
+        public static UAv Split(this string subject, UAv delims)
         {
             var ret = new UAv();
             var strDelims = new string[delims.Count];
@@ -543,7 +543,7 @@ namespace Sputnik.LUtils
         /// A pattern that fails to recompile gives an empty result, and an empty pattern splits
         /// into single characters.
         /// </summary>
-        public static UAv Split(string subject, URegexMatch regex)
+        public static UAv Split(this string subject, URegexMatch regex)
         {
             var ret = new UAv();
             if (!regex.Recompile()) return ret;
@@ -572,7 +572,7 @@ namespace Sputnik.LUtils
         /// If skipEnd is set, no end is appended after the last full chunk.
         /// Returns an empty string if chunklen is nonpositive or bigger than src's length.
         /// </summary>
-        public static string ChunkSplit(string src, string end, int chunklen)
+        public static string ChunkSplit(this string src, string end, int chunklen)
         {
             return ChunkSplit(src, end, chunklen, false);
         }
@@ -680,7 +680,7 @@ namespace Sputnik.LUtils
 
 
 
-        public static string StripTags(string str)
+        public static string StripTags(this string str)
         {
             return StripTags(str, null);
         }
@@ -695,7 +695,7 @@ namespace Sputnik.LUtils
         /// comment. Only characters seen in state 0 reach the output, plus whole tags whose name is
         /// in allowableTags. The final state is written back through state.
         /// </summary>
-        public static string StripTags(string str, string allowableTags, ref int state)
+        public static string StripTags(this string str, string allowableTags, ref int state)
         {
             // A null input yields an empty string and leaves state as passed.
             if (str == null) return Empty;
@@ -962,7 +962,7 @@ namespace Sputnik.LUtils
         }
 
 
-        public static int Levenshtein(string src, string dst)
+        public static int Levenshtein(this string src, string dst)
         {
             return Levenshtein(src, dst, 1, 1, 1);
         }
@@ -971,7 +971,7 @@ namespace Sputnik.LUtils
         /// of dst, using the given costs. With unit costs, "kitten" to "sitting" is 3. Null strings
         /// count as empty.
         /// </summary>
-        public static int Levenshtein(string src, string dst, int insertCost, int replaceCost, int deleteCost)
+        public static int Levenshtein(this string src, string dst, int insertCost, int replaceCost, int deleteCost)
         {
             if (src == null) src = Empty;
             if (dst == null) dst = Empty;

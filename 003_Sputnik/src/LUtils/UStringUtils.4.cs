@@ -28,7 +28,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="str">Input string</param>
         /// <returns> Metaphone value.</returns>
-        public static string Metaphone(string str)
+        public static string Metaphone(this string str)
         {
             if (str == null)
             {
@@ -543,7 +543,7 @@ namespace Sputnik.LUtils
         /// <param name="txt">The text to search in.</param>
         /// <param name="pattern">The pattern to search for.</param>
         /// <returns>A tuple containing the starting and ending indices of the first match, or (-1, -1) if no match is found.</returns>
-        public static (int, int) RabinKarpFind(string txt, string pattern)
+        public static (int, int) RabinKarpFind(this string txt, string pattern)
         {
             int m = pattern.Length;
             int n = txt.Length;
@@ -617,7 +617,7 @@ namespace Sputnik.LUtils
         /// <param name="txt">The text to search in.</param>
         /// <param name="pattern">The pattern to search for.</param>
         /// <returns>An array of tuples containing the starting and ending indices of each match.</returns>
-        public static (int, int)[] RabinKarpFindAll(string txt, string pattern)
+        public static (int, int)[] RabinKarpFindAll(this string txt, string pattern)
         {
             List<(int, int)> ret = new List<(int, int)>();
 
@@ -687,7 +687,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="str">The string to get the first character from.</param>
         /// <returns>The first character as an integer, or -1 if the string is empty or null.</returns>
-        public static int FirstCharacter(string str)
+        public static int FirstCharacter(this string str)
         {
             if (string.IsNullOrEmpty(str))
             {
@@ -707,7 +707,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="str">The string to get the last character from.</param>
         /// <returns>The last character as an integer, or -1 if the string is empty or null.</returns>
-        public static int LastCharacter(string str)
+        public static int LastCharacter(this string str)
         {
             if (string.IsNullOrEmpty(str))
             {
@@ -750,7 +750,7 @@ namespace Sputnik.LUtils
         /// <param name="str">The string to search in.</param>
         /// <param name="c">The string containing characters to count.</param>
         /// <returns>The total number of occurrences of any character from the second string.</returns>
-        public static int CountChars(string str, string c)
+        public static int CountChars(this string str, string c)
         {
             return str?.Count(t => c.Contains(t)) ?? 0;
         }
@@ -1038,7 +1038,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="c">The string to check.</param>
         /// <returns>True if the string consists only of hexadecimal digits; otherwise, false.</returns>
-        public static bool IsXDigit(string c)
+        public static bool IsXDigit(this string c)
         {
             return c.Length > 0 && c.All(UCharUtils.IsXDigit);
         }
@@ -1048,7 +1048,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="value">The string to check.</param>
         /// <returns>True if no character is a lowercase letter; otherwise, false.</returns>
-        public static bool IsUpper(string value)
+        public static bool IsUpper(this string value)
         {
             if (value.Length > 0)
             {
@@ -1062,7 +1062,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="value">The string to check.</param>
         /// <returns>True if no character is an uppercase letter; otherwise, false.</returns>
-        public static bool IsLower(string value)
+        public static bool IsLower(this string value)
         {
             if (value.Length > 0)
             {
@@ -1076,7 +1076,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="value">The string to check.</param>
         /// <returns>True if all characters are ASCII; otherwise, false.</returns>
-        public static bool IsAscii(string value)
+        public static bool IsAscii(this string value)
         {
             return value.Length > 0 && value.All(UCharUtils.IsAscii);
         }
@@ -1086,7 +1086,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="value">The string to check.</param>
         /// <returns>True if all characters are printable symbols; otherwise, false.</returns>
-        public static bool IsSymbol(string value)
+        public static bool IsSymbol(this string value)
         {
             return value.Length > 0 && value.All(UCharUtils.IsSymbol);
         }
@@ -1106,7 +1106,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="value">The string to check.</param>
         /// <returns>True if all characters are whitespace; otherwise, false.</returns>
-        public static bool IsWhiteSpace(string value)
+        public static bool IsWhiteSpace(this string value)
         {
             return value.Length > 0 && value.All(UCharUtils.IsWhiteSpace);
         }
@@ -1116,7 +1116,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="value">The string to check.</param>
         /// <returns>True if all characters are space or control whitespace; otherwise, false.</returns>
-        public static bool IsSpace(string value)
+        public static bool IsSpace(this string value)
         {
             return value.Length > 0 && value.All(UCharUtils.IsSpace);
         }
@@ -1186,7 +1186,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="value">The string to check.</param>
         /// <returns>True if all characters are digits; otherwise, false.</returns>
-        public static bool IsDigit(string value)
+        public static bool IsDigit(this string value)
         {
             return value.Length > 0 && value.All(UCharUtils.IsDigit);
         }

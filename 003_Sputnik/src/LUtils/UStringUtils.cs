@@ -79,7 +79,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="strText">String to hash</param>
         /// <returns>32-bit hash checksum</returns>
-        public static UInt32 Hash32(string strText)
+        public static UInt32 Hash32(this string strText)
         {
             var hash = (uint)0;
             var text = strText;
@@ -101,7 +101,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="strText">String to hash</param>
         /// <returns>64-bit hash checksum</returns>
-        public static UInt64 Hash64(string strText)
+        public static UInt64 Hash64(this string strText)
         {
             var hash = 0uL;
 
@@ -295,7 +295,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="strData">Text to compute</param>
         /// <returns>SHA-384 digest of string.</returns>
-        public static string Sha384(string strData)
+        public static string Sha384(this string strData)
         {
             using (var hash = new SHA384Managed())
             {
@@ -311,7 +311,7 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="strData">Text to compute</param>
         /// <returns>SHA-512 digest of string.</returns>
-        public static string Sha512(string strData)
+        public static string Sha512(this string strData)
         {
             using (var hash = new SHA512Managed())
             {
@@ -506,7 +506,7 @@ namespace Sputnik.LUtils
         /// <param name="str">String data</param>
         /// <param name="resolveFloat">True to resolve float, otherwise false</param>
         /// <returns>Returns signed int</returns>
-        public static int StringToInt32(string str, bool resolveFloat = false)
+        public static int StringToInt32(this string str, bool resolveFloat = false)
         {
             // The 64-bit result is truncated to its low 32 bits, so values beyond the int range
             // wrap.
@@ -1110,7 +1110,7 @@ namespace Sputnik.LUtils
         /// <param name="format">Format</param>
         /// <param name="args">Arguments</param>
         /// <returns>Returns formatted text</returns>
-        public static string Sprintf(string format, params object[] args)
+        public static string Sprintf(this string format, params object[] args)
         {
             using (var textOut = new UStringBuilder())
             {

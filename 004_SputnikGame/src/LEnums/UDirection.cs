@@ -15,4 +15,9 @@ public enum UDirection : byte
     /// Unknown lies outside the three opposite pairs, so the ^ 1 rule does not apply to it.
     /// </summary>
     Unknown = 6,
+    /// <summary>
+    /// Every face at once, for inventories reachable from any side. Like Unknown, it has no
+    /// opposite pair.
+    /// </summary>
+    All     = 7,
 }

@@ -21,6 +21,10 @@ public enum UGamePacketFieldType
 public enum UGamePacketType
 {
     /// <summary>
+    /// No packet; a packet without an id field reads as this.
+    /// </summary>
+    None = 0,
+    /// <summary>
     /// AssignInventory is 1 and each following member counts up, so GuiUpdate is 12.
     /// </summary>
     AssignInventory = 1,
@@ -40,4 +44,10 @@ public enum UGamePacketType
     /// </summary>
     PlaySound = 20,
     Message = 21,
+    /// <summary>
+    /// The names the server-side builders use. They are the same ids as Message and
+    /// AssignInventory, so the client reads them with those cases.
+    /// </summary>
+    ChatMessage = Message,
+    InventoryAssignment = AssignInventory,
 }

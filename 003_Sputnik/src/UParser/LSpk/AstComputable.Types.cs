@@ -24,7 +24,14 @@ namespace Sputnik.UParser.LSpk {
 	public enum USpkVarScope : Byte {
 		Any,
 		Global,
-		Local
+		Local,
+		// Not applicable: lookups, stores and deletes do nothing.
+		N_A,
+		// No scope written in the source; assignments through a list treat it as Local.
+		None,
+		// Local when the name exists locally, global when only a global exists, otherwise a new
+		// local.
+		FlowGraceLocal
 	}
 
 	/// <summary>

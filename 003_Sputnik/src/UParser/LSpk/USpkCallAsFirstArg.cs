@@ -113,10 +113,9 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream
-                .AppendPBinaryN(VVar.ToBinary())
-                .AppendPBinaryN(VType.ToBinary())
-                .AppendPBinaryN(VPar.ToBinary());
+            stream.AppendPBinaryN(VVar.ToBinary());
+            stream.AppendPBinaryN(VType.ToBinary());
+            stream.AppendPBinaryN(VPar.ToBinary());
         }
 
         public override void Unserialize(UByteBuffer stream)

@@ -114,10 +114,8 @@ namespace Sputnik.UParser.LSpk
         {
             // Either field may be null, so the safe helpers write both. Expr comes first, then Id,
             // matching Unserialize.
-            stream
-                .AppendPBinaryN(ToBinarySafe(Expr))
-                .AppendPBinaryN(ToBinarySafe(Id))
-                ;
+            stream.AppendPBinaryN(ToBinarySafe(Expr));
+            stream.AppendPBinaryN(ToBinarySafe(Id));
         }
 
         public override void Unserialize(UByteBuffer stream)
@@ -274,10 +272,8 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream
-                .AppendPBinaryN(ToBinarySafe(Expr))
-                .AppendPBinaryN(ToBinarySafe(Id))
-                ;
+            stream.AppendPBinaryN(ToBinarySafe(Expr));
+            stream.AppendPBinaryN(ToBinarySafe(Id));
         }
 
         public override void Unserialize(UByteBuffer stream)
@@ -339,10 +335,8 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream
-                .AppendPBinaryN(ToBinarySafe(Expr))
-                .AppendPBinaryN(ToBinarySafe(Id))
-                ;
+            stream.AppendPBinaryN(ToBinarySafe(Expr));
+            stream.AppendPBinaryN(ToBinarySafe(Id));
         }
 
         public override void Unserialize(UByteBuffer stream)

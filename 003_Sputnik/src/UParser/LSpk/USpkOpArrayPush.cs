@@ -1,6 +1,5 @@
 using System;
 using LumenWorks.Framework.IO.Csv;
-using org.mariuszgromada.math.mxparser;
 using Newtonsoft.Json.Linq;
 using System.Data.SQLite;
 using System.Data;

@@ -97,9 +97,8 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream
-                .AppendPBinaryN(ThTok.ToBinary())
-                .AppendPBinaryN(Value.ToBinary());
+            stream.AppendPBinaryN(ThTok.ToBinary());
+            stream.AppendPBinaryN(Value.ToBinary());
         }
 
         public override void Unserialize(UByteBuffer stream)

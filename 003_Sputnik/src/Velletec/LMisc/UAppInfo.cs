@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.CompilerServices;
-using Velletec.LBinary;
-using Velletec.LInterfaces;
-using Velletec.LNbt;
-using Velletec.LUtils;
+using Sputnik.LBinary;
+using Sputnik.LInterfaces;
+using Sputnik.LNbt;
+using Sputnik.LUtils;
 
 namespace Velletec.LMisc
 {

@@ -10,4 +10,17 @@ public enum UGIveItemType : byte
 	PrioritizeHotBar,
 	Inventory,
 	HotBar,
+	/// <summary>
+	/// The three below take the default path of GiveStack: merge into partial stacks in the hot
+	/// bar and the inventory first, then use empty slots in either.
+	/// </summary>
+	Automatic,
+	/// <summary>
+	/// Named for the order it fills in: merge first, then empty slots.
+	/// </summary>
+	MergeEmpty,
+	/// <summary>
+	/// Anywhere in the player's hot bar or inventory.
+	/// </summary>
+	Player,
 }

@@ -109,6 +109,11 @@ public enum UItemQuality
     Unique,
     Rare,
     Legendary,
+    /// <summary>
+    /// No magic quality: the same value as Normal, for checks that read "has no quality to
+    /// identify".
+    /// </summary>
+    None = Normal,
 }
 
 /// <summary>

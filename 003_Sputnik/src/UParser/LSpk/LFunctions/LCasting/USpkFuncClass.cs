@@ -33,7 +33,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LCasting {
 
             // A cast node is built on the fly with the type name "class". It must be initialised
             // before it runs, and it writes its result to the stack itself.
-            USpkCast toCast = new USpkCast(new USpkIdentifier("class"), args[0]);
+            USpkCast toCast = new USpkCast(new USpkIdentifier("class"), new USpkSvLink(args[0].GetSv(paramStack)));
             toCast.Init();
             toCast.Execute(stack);
         }

@@ -32,8 +32,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LCasting
 
             // The class name is lowercased before lookup, so names match regardless of case.
             var classType = args[0].GetSv(paramStack).ToStringLc();
-            // The second argument is passed unevaluated, so the cast node evaluates it itself.
-            var cast = new USpkCast(new USpkIdentifier(classType), args[1]);
+            // The second argument is evaluated in the caller's frame (this function runs on a frame of
+            // its own) and handed to the cast node as a value.
+            var cast = new USpkCast(new USpkIdentifier(classType), new USpkSvLink(args[1].GetSv(paramStack)));
 
             // The cast node must be initialized before it runs; its execution sets the return
             // value on the stack.

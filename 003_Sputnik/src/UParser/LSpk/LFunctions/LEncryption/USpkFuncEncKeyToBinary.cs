@@ -35,7 +35,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
             // exporting just the public part.
             if (incPriv && !key.ContainsPrivateKey()) { stack.ResetRetVar(); return; }
 
-            stack.SetRetVar(new LBinary.UByteString(key.ToBinary(incPriv), true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(key.ToBinary(incPriv), true));
         }
     }
 }

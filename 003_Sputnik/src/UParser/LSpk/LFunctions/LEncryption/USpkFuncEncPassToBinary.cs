@@ -32,7 +32,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
             // result instead of catching errors.
             if (p == null || p.IsDisposed) { stack.ResetRetVar(); return; }
 
-            stack.SetRetVar(new LBinary.UByteString(p.ToBinary(), true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(p.ToBinary(), true));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
             var enc = UCrypto.Encrypt(data.Data, key);
             if (enc == null) { stack.ResetRetVar(); return; }
 
-            stack.SetRetVar(new LBinary.UByteString(enc, true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(enc, true));
         }
     }
 }

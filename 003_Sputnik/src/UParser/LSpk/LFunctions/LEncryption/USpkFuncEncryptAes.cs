@@ -36,7 +36,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
             // A null from the AES routine is passed to the script as null.
             if (enc == null) { stack.ResetRetVar(); return; }
 
-            stack.SetRetVar(new LBinary.UByteString(enc, true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(enc, true));
         }
     }
 }

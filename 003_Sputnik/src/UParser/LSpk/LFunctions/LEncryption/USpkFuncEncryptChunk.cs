@@ -44,7 +44,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
             // A null from the encryption routine becomes a script null.
             if (enc == null) { stack.ResetRetVar(); return; }
 
-            stack.SetRetVar(new LBinary.UByteString(enc, true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(enc, true));
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
             // A failed encryption reports as null, matching the other encryption functions.
             if (enc == null) { stack.ResetRetVar(); return; }
 
-            stack.SetRetVar(new LBinary.UByteString(enc, true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(enc, true));
         }
     }
 }

@@ -35,7 +35,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEncryption
             var enc = UCrypto.Sign(data.Data, key);
             // Unlike the encryption functions, the signing result is wrapped without a separate
             // null check.
-            stack.SetRetVar(new LBinary.UByteString(enc, true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(enc, true));
         }
     }
 }

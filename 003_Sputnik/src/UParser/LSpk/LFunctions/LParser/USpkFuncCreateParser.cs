@@ -1,5 +1,4 @@
 using GOLDBuilder.LUtils;
-using Sputnik.LBSNParser.LParser;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LExtensions;

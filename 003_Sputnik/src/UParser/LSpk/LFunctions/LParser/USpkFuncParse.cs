@@ -1,6 +1,5 @@
 using GOLDBuilder.LUtils;
 using Sputnik.BSNParser.Semantic;
-using Sputnik.LBSNParser.LParser;
 using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LExtensions;

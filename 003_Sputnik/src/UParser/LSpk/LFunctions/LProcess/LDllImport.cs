@@ -552,13 +552,13 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProcess
 					{
 						// A plain path loads an existing library directly, with no source
 						// generation or compile step.
-						UDllImport		imp	= new UDllImport(stack.Spk, fileN);
+						UDllImport		impFile	= new UDllImport(stack.Spk, fileN);
 
 						// Load the DLLImport()
-						if (!imp.Load())
+						if (!impFile.Load())
 						{
 							stack.SetRetVar(false);
-							stack.Handler.ThrowException(UError.ParseError, FunctionName + "() failed to generate DLLImport: " + imp.ErrorStr);
+							stack.Handler.ThrowException(UError.ParseError, FunctionName + "() failed to generate DLLImport: " + impFile.ErrorStr);
 							return;
 						}
 

@@ -67,7 +67,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LTime
 
             // The argument is converted to a byte string, and only its raw Data bytes are handed
             // to the decoder.
-            LBinary.UByteString datastr = args[0].GetSv(paramStack).ToBinary();
+            Sputnik.LBinary.UByteString datastr = args[0].GetSv(paramStack).ToBinary();
 
             UDateTimeStamp date = UDateTimeStamp.FromBinary(datastr.Data);
             stack.SetRetVar(date.ToTicks());

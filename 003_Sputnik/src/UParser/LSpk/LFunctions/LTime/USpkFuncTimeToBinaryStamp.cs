@@ -70,7 +70,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LTime
             // This goes through UDateTimeStamp, not UCalendarDate, to match the decoder used by
             // timefrombinarystamp.
             UDateTimeStamp date = UDateTimeStamp.FromTicks(timestamp);
-            stack.SetRetVar(new LBinary.UByteString(date.ToBinary(), true));
+            stack.SetRetVar(new Sputnik.LBinary.UByteString(date.ToBinary(), true));
         }
     }
 }

@@ -70,7 +70,7 @@ public class USpkClassBigInt : USpkClass
 	public USpkClassInstance NewCls(USpkClassInstance cls)
 	{
 		using UStack stack = cls.Stack.Spk.NewStack();
-		if ((cls.Stack.Spk.NewClass(cls.Template, stack, null) as USpkClassInstance) is USpkClassInstance uSpkClassInstance && uSpkClassInstance.IsClass())
+		if ((cls.Stack.Spk.NewClass(cls.Template, stack, (USpkComputableList)null) as USpkClassInstance) is USpkClassInstance uSpkClassInstance && uSpkClassInstance.IsClass())
 		{
 			return uSpkClassInstance;
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using LumenWorks.Framework.IO.Csv;
-using GOLDParser;
+using Sputnik.LEngine;
 using Sputnik.LEnums;
 using Sputnik.LUtils;
 using System.Management;

@@ -85,7 +85,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile
 
                 // Save unpacking an array
                 case USvType.Array:
-                    using (var fStrBuffer = new LString.UStringBuilder())
+                    using (var fStrBuffer = new Sputnik.LString.UStringBuilder())
                     {
                         // Nested arrays are flattened recursively and their values joined with no
                         // separator. For example, ["a",["b"]] appends "ab".

@@ -76,13 +76,13 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile
                 // Save binary
                 case USvType.Binary:
                     // Binary values are appended byte for byte.
-                    LBinary.UByteString fileData_bin = fileData.ToBinary();
+                    UByteString fileData_bin = fileData.ToBinary();
                     stack.SetRetVar(Sputnik.LFileSystem.UIo.File.AppendAllBinary(fileRef.GetAbsolutePath(), fileData_bin.Data));
                     return;
 
                 // Save unpacking an array
                 case USvType.Array:
-                    using (var fBuffer = new LBinary.UByteBuffer())
+                    using (var fBuffer = new UByteBuffer())
                     {
                         // Array values are walked recursively. Each one is converted to binary,
                         // and the results are concatenated with no separator into a single append.

@@ -105,7 +105,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile
 
                 // Save unpacking an array
                 case USvType.Array:
-                    using (var fStrBuffer = new LString.UStringBuilder())
+                    using (var fStrBuffer = new Sputnik.LString.UStringBuilder())
                     {
                         // Array values are walked recursively and joined with no separator. For
                         // example, [1,[2,3]] writes "123".

@@ -2,7 +2,7 @@ using Sputnik.LEngine;
 using Sputnik.LMarshal;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LMarshal.UDllStructManager;
+using static Sputnik.LMarshal.UDllStructManager;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LMemory.DllStruct
 {
@@ -33,9 +33,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LMemory.DllStruct
 
         public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
         {
-            if (args.Count != 0 && args.Count != 1)
+            if (args.Count != 1)
             {
-                stack.Handler.ThrowException(UError.FunctionWrongParamCount, @"%s() requires 0 or 1 params", FunctionName);
+                stack.Handler.ThrowException(UError.FunctionWrongParamCount, @"%s() requires 1 param", FunctionName);
                 stack.ResetRetVar();
                 return;
             }

@@ -3,7 +3,7 @@ using Sputnik.LEngine;
 using Sputnik.LMarshal;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LMarshal.UDllStructManager;
+using static Sputnik.LMarshal.UDllStructManager;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LMemory.DllStruct
 {
@@ -49,8 +49,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LMemory.DllStruct
                 return;
             }
 
-            // pos adds up the sizes of the fields already visited and is added to each field's own
-            // Location.
+            // pos adds up the sizes of the fields already visited.
             var pos = 0;
 
             var ret = new UAv();
@@ -60,9 +59,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LMemory.DllStruct
                 var isArray = item.IsArray;
                 var isStruct = !string.IsNullOrEmpty(item.StructName);
 
-                // Example: if Location is 8 and earlier fields total 12 bytes, the pointer is the
-                // base plus 20.
-                var ptr = new IntPtr(dllStruct.StructPtr.ToInt64() + item.Location + pos);
+                // Location is already the field's offset from the struct start (0 for every field
+                // of a union), so the pointer is the base plus Location.
+                var ptr = new IntPtr(dllStruct.StructPtr.ToInt64() + item.Location);
 
                 var array = new USv();
                 array.SetValueArray();

@@ -2,7 +2,7 @@ using Sputnik.LEnums;
 using Sputnik.LEngine;
 using System.Collections.Generic;
 using Sputnik.LInterfaces;
-using Sputnik.LMarshal.UDllStructManager;
+using static Sputnik.LMarshal.UDllStructManager;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LMemory.DllStruct
 {

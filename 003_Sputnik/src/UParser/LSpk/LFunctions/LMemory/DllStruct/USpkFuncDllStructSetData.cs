@@ -2,7 +2,7 @@ using Sputnik.LEngine;
 using Sputnik.LMarshal;
 using Sputnik.LEnums;
 using Sputnik.LInterfaces;
-using Sputnik.LMarshal.UDllStructManager;
+using static Sputnik.LMarshal.UDllStructManager;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LMemory.DllStruct
 {

@@ -56,7 +56,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
             var fileWriteAsArg = args[0].GetSv(paramStack);
             // Only a live stream reference is accepted. A disposed stream raises an error instead
             // of being read.
-            var fileStreamRef = fileWriteAsArg.GetObject<LBinary.UStreamRef>();
+            var fileStreamRef = fileWriteAsArg.GetObject<UStreamRef>();
             if (fileStreamRef == null || fileStreamRef.IsDisposed)
             {
                 stack.Handler.ThrowException(UError.ObjectNull, "%s() expects a file stream", FunctionName);
@@ -69,7 +69,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
 
             // This is optimized for embeded call in the file.* default functions
             // Filesystem.file_stream.file_read( 0x04 ) -> "myStr"
-            stack.SetRetVar(new LBinary.UByteString(fileStreamRef.Read(data_len), true));
+            stack.SetRetVar(new UByteString(fileStreamRef.Read(data_len), true));
         }
     }
 }

@@ -55,7 +55,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
             // Get the Stream Reference
             var fileWriteAsArg = args[0].GetSv(paramStack);
             // A null or disposed stream raises an error rather than returning a byte value.
-            var fileStreamRef = fileWriteAsArg.GetObject<LBinary.UStreamRef>();
+            var fileStreamRef = fileWriteAsArg.GetObject<UStreamRef>();
             if (fileStreamRef == null || fileStreamRef.IsDisposed)
             {
                 stack.Handler.ThrowException(UError.ObjectNull, "%s() expects a file stream", FunctionName);

@@ -58,7 +58,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
 
             // Get the Stream Reference
             var fileWriteAsArg = args[0].GetSv(paramStack);
-            var fileStreamRef = fileWriteAsArg.GetObject<LBinary.UStreamRef>();
+            var fileStreamRef = fileWriteAsArg.GetObject<UStreamRef>();
             if (fileStreamRef == null || fileStreamRef.IsDisposed)
             {
                 stack.Handler.ThrowException(UError.ObjectNull, "%s() expects a file stream", FunctionName);
@@ -72,7 +72,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
             // the caller's variable type.
             if (arg1.Type != LEnums.USvType.Binary)
             {
-                arg1.SetValueBinary(new LBinary.UByteString());
+                arg1.SetValueBinary(new UByteString());
             }
 
             // the binary "target"

@@ -58,7 +58,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
             }
 
             // Get the Stream Reference
-            var fileStream = args[0].GetSv(paramStack).GetObject<LBinary.UStreamRef>();
+            var fileStream = args[0].GetSv(paramStack).GetObject<UStreamRef>();
             if (fileStream == null || fileStream.IsDisposed)
             {
                 stack.Handler.ThrowException(UError.ObjectNull, "%s() expects a file stream", FunctionName);

@@ -135,8 +135,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LNetwork.LSockets.LTcp
             //poll
             bool result = socket.Poll(microSeconds, selectMode);
 
-            //exit
-            stack.SetRetVar(!result);
+            //exit: true when the socket is ready in the asked mode
+            stack.SetRetVar(result);
         }
         #endregion
     }

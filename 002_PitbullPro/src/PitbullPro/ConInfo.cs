@@ -1,0 +1,23 @@
+namespace PitbullPro
+{
+	/// <summary>
+	/// What AntiFlooding remembers about one address: when it last came (Utils.GetSeconds
+	/// units), how often it came in the current window, and Extra, set once a client listing was
+	/// served to it (the refresh limit only applies after that).
+	/// </summary>
+	public class ConInfo
+	{
+		public string LastConnectAddress;
+		public ulong LastConnectTime;
+		public uint LastConnectCount;
+		public bool Extra;
+
+		public ConInfo()
+		{
+			LastConnectAddress = "";
+			LastConnectTime = 0;
+			LastConnectCount = 0;
+			Extra = false;
+		}
+	}
+}

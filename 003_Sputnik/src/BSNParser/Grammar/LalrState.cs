@@ -1,0 +1,42 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace Sputnik.BSNParser.Grammar {
+	/// <summary>
+	/// A state of the LALR parse table with its actions keyed by symbol.
+	/// </summary>
+	public sealed class LalrState {
+		private readonly Int32 index;
+		private readonly List<LalrAction> actions = new List<LalrAction>();
+		private readonly Dictionary<Int32, LalrAction> bySymbol = new Dictionary<Int32, LalrAction>();
+
+		internal LalrState(Int32 index) {
+			this.index = index;
+		}
+
+		public Int32 Index => index;
+
+		public ReadOnlyCollection<LalrAction> Actions => actions.AsReadOnly();
+
+		internal void AddAction(LalrAction action) {
+			actions.Add(action);
+			// A repeated symbol keeps its first action, as the table lists them in order.
+			if (!bySymbol.ContainsKey(action.Symbol.Index)) {
+				bySymbol.Add(action.Symbol.Index, action);
+			}
+		}
+
+		/// <summary>
+		/// The action for symbol, or null when the symbol is not expected here.
+		/// </summary>
+		public LalrAction GetAction(Symbol symbol) {
+			LalrAction action;
+			return bySymbol.TryGetValue(symbol.Index, out action) ? action : null;
+		}
+
+		public override String ToString() {
+			return "LALR " + index;
+		}
+	}
+}
