@@ -83,7 +83,11 @@ namespace Sputnik
                 if(System.Console.CursorLeft != 0)
                     spk.Console.WriteLine("");
                 spk.Console.Write("> ");
-                input += spk.Console.ReadLine();
+                var read = spk.Console.ReadLine();
+                // The end of the input (Ctrl+D, or the end of piped lines) closes the shell.
+                if(read == null)
+                    Environment.Exit(0);
+                input += read;
 
 
                 // Commands must match exactly, so " exit" or "Exit" is parsed as code.
@@ -112,6 +116,8 @@ namespace Sputnik
                     else
                     {
                         spk.AddTokens(line.ComputableList, frame);
+                        // Cleared first, so a line that returns nothing does not echo the one before.
+                        frame.ResetRetVar();
                         spk.Execute(frame, line.ComputableList);
 
 
@@ -211,7 +217,8 @@ namespace Sputnik
                 var fileToOpenLower = fileToOpen.ToLower();
                 // The extension check is case-insensitive, so ".spk" files are always parsed as
                 // source even if their content looks binary.
-                if(ext != ".spk")
+                // A missing file is left to the existence check below.
+                if(ext != ".spk" && LFileSystem.UIo.File.Exists(fileToOpen))
                 {
                     // Binary input is handed to the script-side CodeExec through the $argb local
                     // rather than being parsed here.
@@ -253,7 +260,7 @@ namespace Sputnik
             if(!LFileSystem.UIo.File.Exists(fileToOpen))
             {
                 frame.Handler.ThrowException(UError.Error, "%s file not found", fileToOpen);
-                spk.Terminate();
+                spk.ShowException(frame);
             }
 
 

@@ -63,7 +63,9 @@ namespace Pitbull {
 			// The timestamp is added here, so the file and the box get the same line, newline
 			// included.
 			s = String.Format("{0} {1}", Utils.GetFullTimeOnly(), s);
-			Utils.LogToFile("Tracker.txt", s, true, false);
+			// LogToFile ends the line itself, so the box's "\r\n" is left off the file's copy
+			// (it gave an empty line after every entry).
+			Utils.LogToFile("Tracker.txt", s.TrimEnd('\r', '\n'), true, false);
 			c.AppendText(s);
 			c.SelectionStart = c.TextLength;
 			c.ScrollToCaret();
@@ -84,6 +86,11 @@ namespace Pitbull {
 		}
 
 		void bClose_Click(object sender, EventArgs e) { Close(); }
+
+		/// <summary>
+		/// Empties the log box; the log file keeps its lines.
+		/// </summary>
+		void bClearTracker_Click(object sender, EventArgs e) { tTracker.Clear(); }
 
 		void bProps_Click(object sender, EventArgs e) {
 			WProperties window = new WProperties(); window.ShowDialog(); window.Dispose();
@@ -225,6 +232,7 @@ namespace Pitbull {
 			this.bClearTracker.TabIndex = 39;
 			this.bClearTracker.Text = "Clear";
 			this.bClearTracker.UseVisualStyleBackColor = true;
+			this.bClearTracker.Click += new System.EventHandler(this.bClearTracker_Click);
 			//
 			// tTracker
 			//

@@ -396,9 +396,9 @@ namespace Sputnik.LBinary
             Insert(index, output);
         }
 
-        public void InsertBt64(int index, uint value)
+        public void InsertBt64(int index, ulong value)
         {
-            byte[] output = UBitConverter.PackSingle("z0", UBinaryUtils.Bt64((ulong)value));
+            byte[] output = UBitConverter.PackSingle("z0", UBinaryUtils.Bt64(value));
             Insert(index, output);
         }
 

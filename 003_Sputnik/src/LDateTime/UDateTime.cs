@@ -343,7 +343,8 @@ namespace Sputnik.LDateTime
         }
 
         public static ulong Epoch() {
-            UCalendarDate now = UCalendarDate.GetCalendarDateNow();
+            // Unix time counts from 1970-01-01 UTC, so the UTC clock is read (as EpochMil does).
+            UCalendarDate now = UCalendarDate.GetCalendarDateUtcNow();
             return now.ToUnixTime();
         }
 

@@ -76,6 +76,7 @@ namespace Sputnik.LDateTime
 			}
 
 			Output.Clear();
+			Error = false;
 
 			int n    = format.Length;
 			int pos  = 0;
@@ -94,14 +95,17 @@ namespace Sputnik.LDateTime
 			{
 				cd = UCalendarDate.FromTicks( date );
 				t  = cd.ToDateTime();
+				// An explicit date is a local calendar date; %Z/%z read the local zone unless an
+				// earlier call on this instance chose one.
+				Zone ??= TimeZoneInfo.Local;
 			}
 			else if ( format[ pos ] == '!' )
 			{
 				cd = UCalendarDate.GetCalendarDateUtcNow();
 				t  = cd.ToDateTime();
 				pos++;
-				// Zone is set only on the "now" branches. With an explicit date it keeps whatever
-				// value it had before, and %Z/%z read it.
+				// The "now" branches choose the zone; with an explicit date a zone chosen before is
+				// kept (else the local one), and %Z/%z read it.
 				Zone = TimeZoneInfo.Utc;
 			}
 			else
@@ -125,7 +129,7 @@ namespace Sputnik.LDateTime
 					{ UFormatTimeRetType.Month, new USv( cd.Month      ) },
 					{ UFormatTimeRetType.Year, new USv( cd.Year        ) },
 					{ UFormatTimeRetType.WDay, new USv( cd.WeekDay     ) },
-					{ UFormatTimeRetType.YDay, new USv( cd.GetYearDays()       ) },
+					{ UFormatTimeRetType.YDay, new USv( t.DayOfYear            ) },
 					{ UFormatTimeRetType.IsDst, new USv( t.IsDaylightSavingTime() ) },
 				};
 				return new UFormatTimeRet( map );
@@ -158,7 +162,14 @@ namespace Sputnik.LDateTime
 				pos++;
 			}
 
-			return new UFormatTimeRet( Output.ToString() );
+			// The text is kept, but an invalid specifier marks the result invalid with its message.
+			UFormatTimeRet ret = new UFormatTimeRet( Output.ToString() );
+			if ( Error )
+			{
+				ret.SetError( LastError );
+			}
+
+			return ret;
 		}
 
 		private bool IsValidFormat( string format, int pos )
@@ -190,7 +201,12 @@ namespace Sputnik.LDateTime
 
 			for ( int pos = 0; pos < n; pos ++ )
 			{
-				if ( format[ pos ] == '%' )
+				// Text between specifiers of a nested format ("%m/%d/%y") is copied as it is.
+				if ( format[ pos ] != '%' )
+				{
+					AddString( format[ pos ].ToString() );
+				}
+				else
 				{
 					pos++;
 
@@ -221,9 +237,8 @@ namespace Sputnik.LDateTime
 							AddString( t.ToString( "MMM", Culture ) );
 							break;
 						case 'C':
-							// TmYearBase is DateTime.MinValue.Year, so a year of 2024 gives
-							// (2024+1)/100 = 20.
-							AddFormattedNumber( ( t.Year + TmYearBase ) / 100, "%02d" );
+							// The century: 1999 gives 19, 2024 gives 20.
+							AddFormattedNumber( t.Year / 100, "%02d" );
 							break;
 						case 'c':
 							var fmt = Culture.DateTimeFormat.FullDateTimePattern;

@@ -186,8 +186,9 @@ namespace Sputnik.LEngine
 		public int NonHashCount => _intCount;
 
 		/// <summary>
-		/// Length of the list at the front of the array: the first entries in order whose keys are
-		/// 0, 1, 2 ... without a gap.
+		/// Length of the list side: the integer keys, taken in array order, as far as they run 0,
+		/// 1, 2 ... without a gap. Hash keys in between do not break the run; for ["a" => 1, 5, 6]
+		/// it is 2.
 		/// </summary>
 		public int ListCount
 		{
@@ -196,7 +197,11 @@ namespace Sputnik.LEngine
 				var n = 0;
 				foreach (var entry in Live())
 				{
-					if (!entry.IsInt || entry.IntKey != n)
+					if (!entry.IsInt)
+					{
+						continue;
+					}
+					if (entry.IntKey != n)
 					{
 						break;
 					}
@@ -210,7 +215,7 @@ namespace Sputnik.LEngine
 		/// True when the whole array is a plain list with keys 0, 1, 2 ... in order (an empty
 		/// array included).
 		/// </summary>
-		public bool IsList => ListCount == Count;
+		public bool IsList => _intCount == _map.Count && ListCount == Count;
 
 		/// <summary>
 		/// Same test as IsList: the array can be used as a plain list.

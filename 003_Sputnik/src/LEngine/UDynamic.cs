@@ -134,10 +134,11 @@ namespace Sputnik.LEngine
 
         /// <summary>
         /// Calls the public method of that name (exact case first, then ignoring case) whose
-        /// parameters the arguments can be converted to. Gives the result wrapped (a void method
-        /// gives an empty wrapper). failed is true when nothing could be called: no such method,
-        /// no overload fitting the arguments, or the method threw (the wrapper then has Error set
-        /// and the reason in ErrorStr).
+        /// parameters the arguments fit best: an overload taking the argument types as they are
+        /// wins over one needing numeric conversions, which wins over one needing text or boolean
+        /// conversions. Gives the result wrapped (a void method gives an empty wrapper). failed is
+        /// true when nothing could be called: no such method, no overload fitting the arguments,
+        /// or the method threw (the wrapper then has Error set and the reason in ErrorStr).
         /// </summary>
         public UDynamic InvokeMethod(out bool failed, string name, object[] args)
         {
@@ -152,30 +153,41 @@ namespace Sputnik.LEngine
             MethodInfo[] methods = type.GetMethods(MemberFlags);
             foreach (bool ignoreCase in new[] { false, true })
             {
+                MethodInfo best = null;
+                object[] bestArgs = null;
+                int bestCost = int.MaxValue;
                 foreach (MethodInfo method in methods)
                 {
-                    if (!string.Equals(method.Name, name, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
+                    if (method.IsGenericMethodDefinition ||
+                        !string.Equals(method.Name, name, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal))
                     {
                         continue;
                     }
                     object[] callArgs;
-                    if (!TryBindArgs(method.GetParameters(), args, out callArgs))
+                    int cost;
+                    if (TryBindArgs(method.GetParameters(), args, out callArgs, out cost) && cost < bestCost)
                     {
-                        continue;
+                        best = method;
+                        bestArgs = callArgs;
+                        bestCost = cost;
                     }
-                    try
-                    {
-                        object result = method.Invoke(Target, callArgs);
-                        failed = false;
-                        return new UDynamic(result);
-                    }
-                    catch (Exception ex)
-                    {
-                        UDynamic err = new UDynamic((object)null);
-                        err.Error = true;
-                        err.ErrorStr = (ex is TargetInvocationException && ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
-                        return err;
-                    }
+                }
+                if (best == null)
+                {
+                    continue;
+                }
+                try
+                {
+                    object result = best.Invoke(Target, bestArgs);
+                    failed = false;
+                    return new UDynamic(result);
+                }
+                catch (Exception ex)
+                {
+                    UDynamic err = new UDynamic((object)null);
+                    err.Error = true;
+                    err.ErrorStr = (ex is TargetInvocationException && ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
+                    return err;
                 }
             }
             return null;
@@ -222,11 +234,13 @@ namespace Sputnik.LEngine
         /// <summary>
         /// Fits script arguments to the parameters: missing trailing arguments take the
         /// parameter defaults, nulls go to reference types, and values are converted when the
-        /// parameter type is a primitive, an enum or a string.
+        /// parameter type is a primitive, an enum or a string. cost adds up how far each argument
+        /// had to be converted (see TryConvert).
         /// </summary>
-        private static bool TryBindArgs(ParameterInfo[] parameters, object[] args, out object[] callArgs)
+        private static bool TryBindArgs(ParameterInfo[] parameters, object[] args, out object[] callArgs, out int cost)
         {
             callArgs = null;
+            cost = 0;
             if (args.Length > parameters.Length)
             {
                 return false;
@@ -242,41 +256,67 @@ namespace Sputnik.LEngine
                         return false;
                     }
                     result[i] = parameters[i].DefaultValue;
+                    cost += 1;
                     continue;
                 }
                 object converted;
-                if (!TryConvert(args[i], pt, out converted))
+                int argCost;
+                if (!TryConvert(args[i], pt, out converted, out argCost))
                 {
                     return false;
                 }
                 result[i] = converted;
+                cost += argCost;
             }
             callArgs = result;
             return true;
         }
 
-        private static bool TryConvert(object value, Type type, out object converted)
+        private static bool IsNumeric(Type t)
+        {
+            switch (Type.GetTypeCode(t))
+            {
+                case TypeCode.SByte:
+                case TypeCode.Byte:
+                case TypeCode.Int16:
+                case TypeCode.UInt16:
+                case TypeCode.Int32:
+                case TypeCode.UInt32:
+                case TypeCode.Int64:
+                case TypeCode.UInt64:
+                case TypeCode.Single:
+                case TypeCode.Double:
+                case TypeCode.Decimal:
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Converts one argument to the parameter type. cost: 0 for the exact type (or null), 1
+        /// for a base type or interface, 2 between number types or to an enum, 4 to or from text,
+        /// 5 for anything else (number to boolean or character ...).
+        /// </summary>
+        private static bool TryConvert(object value, Type type, out object converted, out int cost)
         {
             converted = null;
+            cost = 0;
             if (type.IsByRef)
             {
                 type = type.GetElementType();
+            }
+            if (value is UDynamic)
+            {
+                value = ((UDynamic)value).Obj;
             }
             if (value == null)
             {
                 return !type.IsValueType || Nullable.GetUnderlyingType(type) != null;
             }
-            if (value is UDynamic)
-            {
-                value = ((UDynamic)value).Obj;
-                if (value == null)
-                {
-                    return !type.IsValueType;
-                }
-            }
             if (type.IsInstanceOfType(value))
             {
                 converted = value;
+                cost = value.GetType() == type ? 0 : 1;
                 return true;
             }
             Type target = Nullable.GetUnderlyingType(type) ?? type;
@@ -285,11 +325,18 @@ namespace Sputnik.LEngine
                 if (target.IsEnum)
                 {
                     converted = value is string ? Enum.Parse(target, (string)value, true) : Enum.ToObject(target, Convert.ToInt64(value, CultureInfo.InvariantCulture));
+                    cost = 2;
                     return true;
                 }
                 if ((target.IsPrimitive || target == typeof(string) || target == typeof(decimal)) && value is IConvertible)
                 {
                     converted = Convert.ChangeType(value, target, CultureInfo.InvariantCulture);
+                    if (IsNumeric(target) && IsNumeric(value.GetType()))
+                        cost = 2;
+                    else if (target == typeof(string) || value is string)
+                        cost = 4;
+                    else
+                        cost = 5;
                     return true;
                 }
             }
@@ -329,6 +376,11 @@ namespace Sputnik.LEngine
         }
 
         #region IUCastable
+        /// <summary>
+        /// An empty or failed wrapper casts only to null (so it reads as null); a live one casts
+        /// to string always, to numbers, booleans and characters when the object is
+        /// IConvertible, to binary from byte arrays and text, and to an array when enumerable.
+        /// </summary>
         public bool IsCastable(UCastType castType)
         {
             if (!IsValid())
@@ -337,10 +389,11 @@ namespace Sputnik.LEngine
             }
             switch (castType)
             {
-                case UCastType.Null:
                 case UCastType.String:
-                case UCastType.Object:
                     return true;
+                case UCastType.Null:
+                case UCastType.Object:
+                    return false;
                 case UCastType.Binary:
                     return Obj is byte[] || Obj is string;
                 case UCastType.Array:
@@ -374,8 +427,6 @@ namespace Sputnik.LEngine
                         return new USv();
                     case UCastType.String:
                         return new USv(ToString());
-                    case UCastType.Object:
-                        return new USv(new UOv(this));
                     case UCastType.Bool:
                         return new USv(Convert.ToBoolean(Obj, CultureInfo.InvariantCulture));
                     case UCastType.Char:

@@ -591,7 +591,8 @@ public class USerializerJson : IUDisposable
             }
 
             Stack.ResetRetVar();
-            Stack.Spk.CallFunction(f, Stack, Stack);
+            // The object's own stack supplies @this, so JsonSerialize sees the object's variables.
+            Stack.Spk.CallFunction(f, cls.GetStack(), Stack);
             Serialize(Stack.GetRetVar());
             Stack.ResetRetVar();
             return;

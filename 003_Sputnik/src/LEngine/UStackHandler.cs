@@ -155,9 +155,13 @@ namespace Sputnik.LEngine
                     new USpkSvLink(new USv(ExceptionMsg)),
                     new USpkSvLink(new USv((long) errorCode))
                 );
+                // Building the instance runs the class's script code, which moves the current
+                // token; it is put back so warnings and lineinfo() still name the failing line.
+                var token = Stack.Spk.CurrentToken;
                 // The argument list is only needed for construction and is disposed right after,
                 // whether or not the class was found.
                 IUClass exception = Stack.Spk.NewClass("exception", Stack, list, true);
+                Stack.Spk.CurrentToken = token;
                 list.Dispose();
                 if (exception == null)
                 {

@@ -39,6 +39,16 @@ namespace Sputnik.LEngine
             if (CorrectDivideByZero(x, x2)) {
                 return x;
             }
+            // A divisor that CorrectDivideByZero does not check (null, an array, text that is no
+            // number ...) and that is 0 as an integer gives the same NaN or infinity, instead of
+            // failing the integer division.
+            var integer = x.Type == USvType.Bool || x.Type == USvType.Char || x.Type == USvType.Int64 || x.Type == USvType.UInt64 ||
+                          x.Type == USvType.IntPtr || x.Type == USvType.UIntPtr || (x.Type == USvType.String && !x.IsFloatCapable());
+            if (integer && (x.Type == USvType.Char ? (int)x2 : (long)x2) == 0) {
+                var dividend = (long)x;
+                x.SetValueDouble(dividend == 0 ? Double.NaN : dividend > 0 ? Double.PositiveInfinity : Double.NegativeInfinity);
+                return x;
+            }
             switch (x.Type) {
                 case USvType.Bool: {
                     // A Bool result is true only when the integer quotient is positive. For
@@ -120,8 +130,9 @@ namespace Sputnik.LEngine
         }
 
         /// <summary>
-        /// Applies modulo in place on x. Unlike division, there is no conversion step and no zero
-        /// check before the switch.
+        /// Applies modulo in place on x. Unlike division, there is no conversion step; an integer
+        /// remainder by a divisor that is zero as an integer gives NaN, as the floating remainder
+        /// by zero does.
         /// </summary>
         public static USv operator %(USv x, USv x2)
         {
@@ -132,6 +143,12 @@ namespace Sputnik.LEngine
                 x2.ReInit();
             }
             if (HandleVops(x, x2, UVops.Modulo)) {
+                return x;
+            }
+            var integer = x.Type == USvType.Bool || x.Type == USvType.Char || x.Type == USvType.Int64 || x.Type == USvType.UInt64 ||
+                          x.Type == USvType.IntPtr || x.Type == USvType.UIntPtr || (x.Type == USvType.String && !x.IsFloatCapable());
+            if (integer && (x.Type == USvType.Char ? (int)x2 : (long)x2) == 0) {
+                x.SetValueDouble(Double.NaN);
                 return x;
             }
             switch (x.Type) {

@@ -236,16 +236,11 @@ namespace Sputnik.LEngine
 		}
 
 		/// <summary>
-		/// Shares the byte string given. The shared empty instance is never stored, because binary
-		/// values may be grown or changed in place.
+		/// Shares the byte string given; null gives an empty one.
 		/// </summary>
 		public void SetValueBinary(UByteString value)
 		{
-			if (value is null || ReferenceEquals(value, UByteString.Empty))
-			{
-				value = new UByteString();
-			}
-			Store(USvType.Binary, value);
+			Store(USvType.Binary, value ?? new UByteString());
 		}
 
 		/// <summary>
@@ -253,12 +248,7 @@ namespace Sputnik.LEngine
 		/// </summary>
 		public void SetValueBinary(byte[] value)
 		{
-			var copy = new byte[value?.Length ?? 0];
-			if (value != null)
-			{
-				Buffer.BlockCopy(value, 0, copy, 0, value.Length);
-			}
-			Store(USvType.Binary, new UByteString(copy, true));
+			Store(USvType.Binary, new UByteString(value, false));
 		}
 
 		/// <summary>

@@ -605,11 +605,11 @@ namespace Sputnik.LEngine
 
 				case USvType.Float:
 					// A whole value has no remainder: 3.0 % 1 is 0, so it counts as whole, while
-					// 3.5 % 1 is 0.5, so it does not.
-					return ((Single)this.Data) % 1 < float.Epsilon;
+					// 3.5 % 1 is 0.5 (and -3.5 % 1 is -0.5), so it does not.
+					return Math.Abs(((Single)this.Data) % 1) < float.Epsilon;
 
 				case USvType.Double:
-					return ((Double)this.Data) % 1 < Double.Epsilon;
+					return Math.Abs(((Double)this.Data) % 1) < Double.Epsilon;
 			}
 			return false;
 		}
@@ -635,8 +635,11 @@ namespace Sputnik.LEngine
 				case USvType.UIntPtr:
 					return true;
 
-				// Float and Double fall through to false here, unlike IsWholeNumberOnly, which
-				// tests their fraction.
+				// Float and Double are whole when IsWholeNumberOnly finds no fraction.
+				case USvType.Float:
+				case USvType.Double:
+					return this.IsWholeNumberOnly();
+
 				case USvType.String:
 					return UStringUtils.IsIntegerCapable(this.Data as string);
 			}

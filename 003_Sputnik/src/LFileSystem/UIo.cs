@@ -1062,7 +1062,8 @@ namespace Sputnik.LFileSystem
                         using (var crc = new UCrc32())
                         {
                             var hash = crc.ComputeHash(stream);
-                            return UBitConverter.ToInt32(hash, 0);
+                            // The digest holds the checksum most significant byte first.
+                            return UBitConverter.ToInt32(hash, UEndian.Big, 0);
                         }
                     }
                 }
@@ -1080,7 +1081,7 @@ namespace Sputnik.LFileSystem
                         using (var crc = new UCrc64Iso())
                         {
                             var hash = crc.ComputeHash(stream);
-                            return UBitConverter.ToInt64(hash, 0);
+                            return UBitConverter.ToInt64(hash, UEndian.Big, 0);
                         }
                     }
                 }
@@ -1931,6 +1932,13 @@ namespace Sputnik.LFileSystem
                     }
                     else
                         encoding = Encoding.Default;
+                    // Encoding.Default carries a UTF-8 preamble under Mono; when the file has no
+                    // such BOM, the writer's preamble is skipped in the comparison below.
+                    var preamble = encoding.GetPreamble();
+                    var skip = 0;
+                    for (var i = 0; i < preamble.Length && skip == 0; i++)
+                        if (i >= size || buffer[i] != preamble[i])
+                            skip = preamble.Length;
                     using (var str = new StreamReader(re))
                     {
                         str.Read(ans, 0, ans.Length);
@@ -1947,7 +1955,7 @@ namespace Sputnik.LFileSystem
                                 // The comparison is bounded by the bytes actually read, not by the
                                 // length of GetBuffer, which can include unused capacity.
                                 for (var i = 0; i < size && rValue; i++)
-                                    rValue = buffer[i] == tmpBuf[i];
+                                    rValue = buffer[i] == tmpBuf[i + skip];
                             }
                         }
                     }

@@ -245,8 +245,9 @@ public sealed class UMersenneTwister
 
         var buffer = new byte[8];
         NextBytes(ref buffer);
-        var r = UBitConverter.ToInt64(buffer, 0);
-        return Math.Abs(r % (max - long.MinValue)) + long.MinValue;
+        var r = UBitConverter.ToUInt64(buffer, 0);
+        // The span is taken in ulong: from long.MinValue to any max >= 0 it passes long.MaxValue.
+        return unchecked((long)(r % ((ulong)max - (ulong)long.MinValue) + (ulong)long.MinValue));
     }
 
 	/// <summary>
@@ -261,8 +262,9 @@ public sealed class UMersenneTwister
 
         var buffer = new byte[8];
         NextBytes(ref buffer);
-        var r = UBitConverter.ToInt64(buffer, 0);
-        return Math.Abs(r % (max - min)) + min;
+        var r = UBitConverter.ToUInt64(buffer, 0);
+        // The span is taken in ulong, as from -10 to long.MaxValue it passes long.MaxValue.
+        return unchecked((long)(r % ((ulong)max - (ulong)min) + (ulong)min));
     }
 
 	/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using Sputnik.LDateTime;
@@ -277,8 +278,7 @@ namespace Sputnik.LNetwork
                 try
                 {
                     EnsureFamily(ip.AddressFamily);
-                    if (Environment.OSVersion.Platform == PlatformID.Unix || Environment.OSVersion.Platform == PlatformID.MacOSX)
-                        _socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                    AllowRebind(_socket);
                     _socket.Bind(new IPEndPoint(ip, port));
                     _socket.Listen((int)SocketOptionName.MaxConnections);
                     _listening = true;
@@ -291,6 +291,29 @@ namespace Sputnik.LNetwork
                     CloseSocket(true);
                     return false;
                 }
+            }
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int setsockopt(IntPtr socket, int level, int name, ref int value, int length);
+
+        /// <summary>
+        /// On Linux, lets a listener bind its port again while old connections of an earlier
+        /// listener are still in TIME_WAIT (SO_REUSEADDR). Socket.ReuseAddress is not used: Mono
+        /// also sets SO_REUSEPORT with it, and then a second listener could bind a port that is
+        /// in use.
+        /// </summary>
+        private static void AllowRebind(Socket socket)
+        {
+            if (Environment.OSVersion.Platform != PlatformID.Unix || !System.IO.Directory.Exists("/proc/self"))
+                return;
+            try
+            {
+                int on = 1;
+                setsockopt(socket.Handle, 1 /* SOL_SOCKET */, 2 /* SO_REUSEADDR */, ref on, sizeof(int));
+            }
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+            {
             }
         }
 

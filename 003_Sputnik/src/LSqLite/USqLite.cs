@@ -101,7 +101,30 @@ namespace Sputnik.LSqLite
             {
                 try
                 {
-                    return true;
+                    // A loaded database is closed and forgotten first, so its file is not held
+                    // open when it is removed.
+                    if (_dbs.KeyExists(dbName))
+                    {
+                        SQLiteConnection conn = _dbs.Get(dbName).GetObject<SQLiteConnection>();
+                        if (conn != null)
+                        {
+                            conn.Close();
+                            conn.Dispose();
+                        }
+                        _dbs.Delete(dbName);
+                    }
+                    if (CurrentDatabase == dbName)
+                    {
+                        _currentDatabase = null;
+                        CurrentDatabase = "";
+                    }
+
+                    string fpath = DatabaseNameToFile(dbName);
+                    if (UIo.File.Exists(fpath))
+                    {
+                        UIo.File.Delete(fpath);
+                    }
+                    return !UIo.File.Exists(fpath);
                 }
                 catch
                 {

@@ -432,7 +432,8 @@ namespace Sputnik.LString
                 spk.CallFunction(func, args, ustack, ustack);
                 args.Clear();
 
-                return ustack.GetRetVar();
+                // Disposing the stack disposes its return value, so a copy is handed back.
+                return ustack.GetRetVar()?.Clone();
             }
         }
 

@@ -342,9 +342,10 @@ namespace Sputnik.LString
             // Without an exponent, the parts are rebuilt from the original r, which undoes the
             // normalisation.
             fracPart = withExp > 0 ? fracPart : UMathUtils.ModF(r, out intPart);
-            // The shortened form spends part of its significant digits on the integer part, and
-            // what is left becomes fraction digits.
-            precision -= isShortened > 0 ? (int)Math.Ceiling(Math.Log10(intPart)) + ((Math.Abs(intPart - 0.0) > double.Epsilon) ? 1 : 0) : 0;
+            // The shortened form spends part of its significant digits on the integer part (one
+            // digit with an exponent, exponent + 1 without, which for 0.05 gives fraction digits
+            // past the leading zeros), and what is left becomes fraction digits.
+            precision -= isShortened > 0 ? (withExp > 0 ? 1 : (int)exponent + 1) : 0;
 
             if (precision < 0)
             {
@@ -360,9 +361,21 @@ namespace Sputnik.LString
             }
             fracPart = Math.Round(fracPart);
             // Rounding can give vbase^floatLen, as when 0.996 at 2 digits becomes 100. That
-            // carries 1 into the integer part, and the fraction is then cleared.
+            // carries 1 into the integer part, and the fraction is then cleared (no fraction
+            // digits are left, so the shortened form prints none and the others pad with zeros).
             intPart = precision > 0 ? ((Math.Abs(fracPart - Math.Pow(vbase, floatLen)) > double.Epsilon) ? intPart : intPart + 1.0) : Math.Round(intPart + fracPart);
-            fracPart = (Math.Abs(fracPart - Math.Pow(vbase, floatLen)) > double.Epsilon) ? fracPart : 0;
+            if (Math.Abs(fracPart - Math.Pow(vbase, floatLen)) <= double.Epsilon)
+            {
+                fracPart = 0;
+                floatLen = 0;
+            }
+            // The shortened form drops the trailing zeros rounding leaves ("1.10000" is "1.1"),
+            // unless '#' asks to keep them.
+            while (isShortened > 0 && (ops & OpsFlagWithSpec) <= 0 && floatLen > 0 && UMathUtils.FMod(fracPart, vbase) == 0)
+            {
+                fracPart /= vbase;
+                floatLen--;
+            }
             // A carry can make the normalised integer part reach vbase, for example 9.99e2
             // rounding to 10.0, so it is renormalised and the exponent raised.
             if (withExp > 0 && intPart >= vbase)

@@ -137,8 +137,8 @@ namespace Sputnik.LString
                     }
                     chLast = ch;
                 }
-                // The search part keeps its "\/" as written. Only the replace part is unescaped
-                // here.
+                // An escaped slash stands for a plain '/' in both parts.
+                spaceFinal = spaceFinal.Replace("\\/", "/");
                 spaceTemp = spaceTemp.Replace("\\/", "/");
 
                 if (ResolveSearch)
@@ -201,11 +201,12 @@ namespace Sputnik.LString
                             char chh = source[i + 1];
                             ushort u = Math.Min(chl, chh);
                             ushort v = Math.Max(chl, chh);
-                            // The loop stops before the larger bound, which is then added by the
-                            // next iteration as an ordinary character. That is why appendChar is
+                            // Both bounds are written here and the second one is skipped, so a
+                            // reversed range gives the same characters. That is why appendChar is
                             // false here.
-                            for (int j = (int)u; j < (int)v; j++)
+                            for (int j = (int)u; j <= (int)v; j++)
                                 b.Append(((char)j).ToString(CultureInfo.InvariantCulture));
+                            i++;
                         }
 
                         if (appendChar) b.Append(ch);

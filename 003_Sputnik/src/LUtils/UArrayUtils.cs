@@ -128,6 +128,13 @@ namespace Sputnik.LUtils
                 {
                     ret.Set(ctr, new USv(low));
                     ++ctr;
+                    // The gap is checked before adding (as an unsigned span, which cannot
+                    // overflow), so a high near long.MaxValue ends the range instead of wrapping.
+                    if (unchecked((ulong)(high - low)) < (ulong)step)
+                    {
+                        break;
+                    }
+
                     low += step;
                 }
             }
@@ -138,6 +145,11 @@ namespace Sputnik.LUtils
                 {
                     ret.Set(ctr, new USv(low));
                     ++ctr;
+                    if (unchecked((ulong)(low - high)) < (ulong)step)
+                    {
+                        break;
+                    }
+
                     low -= step;
                 }
             }
@@ -250,6 +262,13 @@ namespace Sputnik.LUtils
                 {
                     ret.Set(ctr, new USv(low));
                     ++ctr;
+                    // As for whole numbers, the gap is checked first so '\uffff' and '\0' end
+                    // the range instead of wrapping round.
+                    if (high - low < step)
+                    {
+                        break;
+                    }
+
                     low += (char)step;
                 }
             }
@@ -260,6 +279,11 @@ namespace Sputnik.LUtils
                 {
                     ret.Set(count, new USv(low));
                     ++count;
+                    if (low - high < step)
+                    {
+                        break;
+                    }
+
                     low -= (char)step;
                 }
             }

@@ -209,11 +209,11 @@ namespace Sputnik.LUtils
         public static bool IsSymbol(char c) => char.IsSymbol(c);
 
         /// <summary>
-        /// Whether it blank
+        /// Whether it blank (a space or a tab, as C's isblank)
         /// </summary>
         /// <param name="c"></param>
         /// <returns></returns>
-        public static bool IsBlank(char c) => c == '\n' || c == ' ';
+        public static bool IsBlank(char c) => c == '\t' || c == ' ';
 
         /// <summary>
         /// Tells whether a character is an alphabetic letter.

@@ -6,6 +6,7 @@ using System.Numerics;
 using System.Security.Cryptography;
 using System.Text;
 using Sputnik.LEngine;
+using Sputnik.LEnums;
 using Sputnik.LInterfaces;
 using Sputnik.LMath;
 
@@ -548,13 +549,17 @@ namespace Sputnik.LUtils
             }
         }
 
+        /// <summary>
+        /// The values are hashed by content (see Hash64Of), so equal values give equal hashes
+        /// from run to run.
+        /// </summary>
         public static int CombineHash32(USv[] values)
         {
             var hashes = new List<int>();
             if (values != null)
             {
                 foreach (USv value in values)
-                    hashes.Add(value?.GetHashCode() ?? 0);
+                    hashes.Add(Hash32Of(value));
             }
             return CombineHash32(hashes);
         }
@@ -568,7 +573,7 @@ namespace Sputnik.LUtils
             if (array != null)
             {
                 foreach (var item in array.GetHash())
-                    hashes.Add(item.Value?.GetHashCode() ?? 0);
+                    hashes.Add(Hash32Of(item.Value));
             }
             return CombineHash32(hashes);
         }
@@ -624,13 +629,69 @@ namespace Sputnik.LUtils
             return CombineHash64(hashes);
         }
 
-        private static long Hash64Of(object value)
+        private static int Hash32Of(USv value)
         {
-            if (value == null)
+            long hash = Hash64Of(value);
+            return unchecked((int)hash ^ (int)(hash >> 32));
+        }
+
+        /// <summary>
+        /// A script value's hash by content: whole numbers, chars and bools are their value,
+        /// floating values their IEEE bits, text an FNV-1a hash of its chars, arrays the combined
+        /// hash of their values (nested ones opened up), and host objects their own hash
+        /// (GetHash64 where provided).
+        /// </summary>
+        private static long Hash64Of(USv value)
+        {
+            if (value == null || value.IsDisposed)
                 return 0;
-            if (value is IUProvidesHash provider)
-                return unchecked((long)provider.GetHash64());
-            return value.GetHashCode();
+            unchecked
+            {
+                switch (value.Type)
+                {
+                    case USvType.Bool:
+                    case USvType.Char:
+                    case USvType.Int64:
+                    case USvType.IntPtr:
+                        return value.ToInt64();
+                    case USvType.UInt64:
+                    case USvType.UIntPtr:
+                        return (long)value.ToUInt64();
+                    case USvType.Float:
+                    case USvType.Double:
+                        return BitConverter.DoubleToInt64Bits(value.ToDouble());
+                    case USvType.String:
+                        {
+                            ulong hash = 14695981039346656037uL;
+                            foreach (char c in value.ToString())
+                            {
+                                hash ^= c;
+                                hash *= 1099511628211uL;
+                            }
+                            return (long)hash;
+                        }
+                    case USvType.Array:
+                        {
+                            // The leaves of nested arrays, so an array holding itself ends.
+                            var hashes = new List<long>();
+                            foreach (var item in value.GetArray().GetHashRecursive())
+                                hashes.Add(Hash64Of(item.Value));
+                            return CombineHash64(hashes);
+                        }
+                    case USvType.Binary:
+                    case USvType.Object:
+                        {
+                            object held = value.ToObject();
+                            if (held == null)
+                                return 0;
+                            if (held is IUProvidesHash provider)
+                                return (long)provider.GetHash64();
+                            return held.GetHashCode();
+                        }
+                    default:
+                        return 0;
+                }
+            }
         }
 
         #endregion

@@ -91,8 +91,9 @@ namespace Sputnik.LUtils
             {
                 return Read(UBinaryUtils.Decompress(data));
             }
-            catch (Exception ex) when (ex is System.IO.InvalidDataException || ex is IndexOutOfRangeException ||
-                                       ex is ArgumentException)
+            // Mono reports a damaged gzip stream as IOException rather than InvalidDataException.
+            catch (Exception ex) when (ex is System.IO.InvalidDataException || ex is System.IO.IOException ||
+                                       ex is IndexOutOfRangeException || ex is ArgumentException)
             {
                 return new NbtTagCompound();
             }

@@ -820,15 +820,38 @@ namespace Sputnik.LUtils
         public static int IndexNotOfAny(string haystack, string[] needle, int startIndex, int length,
             bool ignoreCase, bool useLength)
         {
-            // The result comes from the first needle, in array order, that yields a non-negative
-            // index, not the smallest index across all needles.
-            foreach (var check in needle)
+            // The first position of the window where none of the needles begins. Empty needles
+            // are left out; with none left the result is -1, as IndexNotOf gives for an empty
+            // needle.
+            var checks = needle.Where(n => !string.IsNullOrEmpty(n)).ToArray();
+            if (checks.Length == 0) return -1;
+            if (string.IsNullOrEmpty(haystack)) return 0;
+
+            var elem = UMathUtils.OffsetCalc(haystack.Length, startIndex, useLength, length);
+            if (!elem.IsValid) return -1;
+
+            for (int i = elem.Start, j = 0; i < haystack.Length && j < elem.Length; i++, j++)
             {
-                var index = IndexNotOf(haystack, check, startIndex, length, ignoreCase, useLength);
-                if (index >= 0) return index;
+                if (!checks.Any(n => NeedleAt(haystack, n, i, ignoreCase))) return i;
             }
 
             return -1;
+        }
+
+        /// <summary>
+        /// True when the whole needle stands in haystack at position i.
+        /// </summary>
+        private static bool NeedleAt(string haystack, string needle, int i, bool ignoreCase)
+        {
+            if (i + needle.Length > haystack.Length) return false;
+            for (var k = 0; k < needle.Length; k++)
+            {
+                var h = ignoreCase ? char.ToLower(haystack[i + k]) : haystack[i + k];
+                var n = ignoreCase ? char.ToLower(needle[k]) : needle[k];
+                if (h != n) return false;
+            }
+
+            return true;
         }
 
         public static int IndexNotOfAny(string haystack, UAv needle)
@@ -1022,12 +1045,11 @@ namespace Sputnik.LUtils
         public static int LastIndexOfAny(string haystack, string[] needle, int startIndex, int length,
             bool ignoreCase, bool useLength)
         {
-            // Each needle is searched forward with IndexOf and the largest first-occurrence
-            // position is kept; a later second occurrence of a needle is not considered.
+            // The last occurrence of each needle is looked up and the largest position is kept.
             var lastMin = -1;
             foreach (var check in needle)
             {
-                var index = IndexOf(haystack, check, startIndex, length, ignoreCase, useLength);
+                var index = LastIndexOf(haystack, check, startIndex, length, ignoreCase, useLength);
                 // Needles that are not found are skipped, so -1 is returned only when none of them
                 // occurs.
                 if (index < 0) continue; //not found

@@ -64,17 +64,24 @@ namespace Sputnik.LUtils
             return LastIndexNotOfAny(haystack, needle, startIndex, length, ignoreCase, true);
         }
         /// <summary>
-        /// Needles are tried in order, and the first non-negative result is returned, not the
-        /// largest index over all needles. An empty needle list gives -1.
+        /// The last position of the window where none of the needles begins. Empty needles are
+        /// left out; an empty needle list gives -1.
         /// </summary>
         public static int LastIndexNotOfAny(string haystack, string[] needle, int startIndex, int length, bool ignoreCase, bool useLength)
         {
-            foreach (string st in needle)
+            string[] checks = needle.Where(n => !string.IsNullOrEmpty(n)).ToArray();
+            if (checks.Length == 0) return -1;
+            if (string.IsNullOrEmpty(haystack)) return 0;
+
+            var elem = UMathUtils.OffsetCalc(haystack.Length, startIndex, useLength, length);
+            if (!elem.IsValid) return -1;
+
+            int last = -1;
+            for (int i = elem.Start, j = 0; i < haystack.Length && j < elem.Length; i++, j++)
             {
-                int i = LastIndexNotOf(haystack, st, startIndex, length, ignoreCase, useLength);
-                if (i >= 0) return i;
+                if (!checks.Any(n => NeedleAt(haystack, n, i, ignoreCase))) last = i;
             }
-            return -1;
+            return last;
         }
 
         public static int LastIndexNotOfAny(string haystack, UAv needle)
@@ -639,10 +646,11 @@ namespace Sputnik.LUtils
         /// <summary>
         /// Replaces up to maxMatch occurrences, or all of them when maxMatch is negative. With
         /// ignoreCase the search runs on uppercased copies, but text is copied from original at the
-        /// positions found there.
+        /// positions found there. An empty pattern matches nothing, so original is returned.
         /// </summary>
         public static string Replace(string original, string pattern, string replacement, bool ignoreCase, int maxMatch)
         {
+            if (string.IsNullOrEmpty(pattern)) return original;
             var count = 0;
             int position0;
             int position1;
@@ -792,9 +800,9 @@ namespace Sputnik.LUtils
                                     var okTag = false;
                                     var tagState = 0;
                                     // Normalizes the collected tag to "<name>": it is lowercased,
-                                    // a leading '/' is dropped, and it is cut at the first
-                                    // whitespace after the name or at '>'. Both "</B>" and "<b
-                                    // class=x>" give "<b>".
+                                    // a leading '/' and a '/' just before '>' are dropped, and it
+                                    // is cut at the first whitespace after the name or at '>'.
+                                    // "</B>", "<b class=x>" and "<b/>" all give "<b>".
                                     int len2 = allowTemp.Length, i2 = 0;
                                     for ( ; i2 < len2; i2++)
                                     {
@@ -815,7 +823,7 @@ namespace Sputnik.LUtils
                                                         tagState = 1;
                                                         if (c != '/') tag.Append(c);
                                                     }
-                                                    else
+                                                    else if (c != '/' || i2 + 1 >= len2 || allowTemp[i2 + 1] != '>')
                                                     {
                                                         tag.Append(c);
                                                     }

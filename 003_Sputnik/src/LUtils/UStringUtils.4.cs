@@ -1626,11 +1626,18 @@ namespace Sputnik.LUtils
         /// Decompress a string.
         /// </summary>
         /// <param name="str">String to be decompressed.</param>
-        /// <returns>Decompressed string.</returns>
+        /// <returns>Decompressed string, or an empty one when str was not made by Compress.</returns>
         public static string Decompress(string str)
         {
             byte[] bin = UBinaryUtils.RawStringToBin(str);
-            return UBinaryUtils.BinToString(UBinaryUtils.Decompress(bin));
+            try
+            {
+                return UBinaryUtils.BinToString(UBinaryUtils.Decompress(bin));
+            }
+            catch (Exception ex) when (ex is System.IO.IOException || ex is System.IO.InvalidDataException)
+            {
+                return Empty;
+            }
         }
 
         /// <summary>
@@ -1649,11 +1656,18 @@ namespace Sputnik.LUtils
         /// Decompress a string that was compressed using LZ4 compression.
         /// </summary>
         /// <param name="str">String to be decompressed.</param>
-        /// <returns>Decompressed string.</returns>
+        /// <returns>Decompressed string, or an empty one when str was not made by CompressLz4.</returns>
         public static string DecompressLz4(string str)
         {
             byte[] bin = UBinaryUtils.RawStringToBin(str);
-            return UBinaryUtils.BinToString(UBinaryUtils.DecompressLz4(bin));
+            try
+            {
+                return UBinaryUtils.BinToString(UBinaryUtils.DecompressLz4(bin));
+            }
+            catch (Exception)
+            {
+                return Empty;
+            }
         }
         #endregion Compression / Decompression Methods
 

@@ -773,41 +773,60 @@ namespace Sputnik.LUtils
 
         #region Seconds to text
 
-        private static readonly (ulong Seconds, string Short, string Long)[] TimeUnits =
+        private static readonly (ulong Seconds, string Long)[] TimeUnits =
         {
-            (29030400uL, "y", "year"),
-            (2419200uL, "mo", "month"),
-            (604800uL, "w", "week"),
-            (86400uL, "d", "day"),
-            (3600uL, "h", "hour"),
-            (60uL, "m", "minute"),
-            (1uL, "s", "second")
+            (29030400uL, "year"),
+            (2419200uL, "month"),
+            (604800uL, "week"),
+            (86400uL, "day"),
+            (3600uL, "hour"),
+            (60uL, "minute"),
+            (1uL, "second")
         };
 
         /// <summary>
-        /// Short duration text with the unit lengths TextToSeconds uses (a month is 4 weeks, a year
-        /// 12 such months), leaving out units that are zero: 3725 gives "1h 2m 5s" and 0 gives
-        /// "0s".
+        /// Short duration text in the form TextToSeconds reads: colon-separated fields from the
+        /// highest unit that is not zero down to seconds (year, month, week, day, hour, minute,
+        /// second, with a month of 4 weeks and a year of 12 such months), at least minutes and
+        /// seconds, every field after the first with two digits: 3725 gives "1:02:05", 90061
+        /// gives "1:01:01:01" and 0 gives "0:00".
         /// </summary>
         public static string SecondsToText(ulong seconds)
         {
-            return SecondsToText(seconds, false);
+            var fields = new System.Collections.Generic.List<ulong>();
+            foreach (var unit in TimeUnits)
+            {
+                var count = seconds / unit.Seconds;
+                seconds -= count * unit.Seconds;
+                if (fields.Count > 0 || count > 0 || unit.Seconds <= 60)
+                {
+                    fields.Add(count);
+                }
+            }
+
+            var sb = new StringBuilder();
+            for (var i = 0; i < fields.Count; i++)
+            {
+                if (i > 0)
+                {
+                    sb.Append(':');
+                }
+
+                sb.Append(fields[i].ToString(i == 0 ? "0" : "00", CultureInfo.InvariantCulture));
+            }
+
+            return sb.ToString();
         }
 
         /// <summary>
-        /// Long duration text: 3725 gives "1 hour, 2 minutes, 5 seconds" and 0 gives
-        /// "0 seconds".
+        /// Long duration text, leaving out units that are zero: 3725 gives "1 hour, 2 minutes,
+        /// 5 seconds" and 0 gives "0 seconds".
         /// </summary>
         public static string SecondsToTextLong(ulong seconds)
         {
-            return SecondsToText(seconds, true);
-        }
-
-        private static string SecondsToText(ulong seconds, bool longForm)
-        {
             if (seconds == 0)
             {
-                return longForm ? "0 seconds" : "0s";
+                return "0 seconds";
             }
 
             var parts = new System.Collections.Generic.List<string>();
@@ -820,13 +839,10 @@ namespace Sputnik.LUtils
                 }
 
                 seconds -= count * unit.Seconds;
-                var number = count.ToString(CultureInfo.InvariantCulture);
-                parts.Add(longForm
-                    ? number + " " + unit.Long + (count == 1 ? "" : "s")
-                    : number + unit.Short);
+                parts.Add(count.ToString(CultureInfo.InvariantCulture) + " " + unit.Long + (count == 1 ? "" : "s"));
             }
 
-            return string.Join(longForm ? ", " : " ", parts);
+            return string.Join(", ", parts);
         }
 
         #endregion

@@ -68,20 +68,21 @@ namespace Sputnik.LUtils
         }
 
         /// <summary>
-        /// Reads a big integer from str starting at start.
+        /// Reads a big integer in base numBase (0 takes it from a prefix) from str.
         /// </summary>
-        public static UBigInt Atob(string str, int start)
+        public static UBigInt Atob(string str, int numBase)
         {
-            return StrToB(str, start);
+            return StrToB(str, numBase);
         }
 
         /// <summary>
-        /// Reads a big integer from str starting at start, without reporting where it ended.
+        /// Reads a big integer in base numBase (0 takes it from a prefix) from str, without
+        /// reporting where it ended.
         /// </summary>
-        public static UBigInt StrToB(string str, int start)
+        public static UBigInt StrToB(string str, int numBase)
         {
             var endptr = 0;
-            return StrToB(str, start, ref endptr);
+            return StrToB(str, numBase, ref endptr);
         }
 
         #endregion

@@ -29,8 +29,8 @@ namespace Sputnik.LUtils
         /// <returns>Returns total seconds.</returns>
         public static UInt64 TextToSeconds(string value)
         {
-            // Splits on ':' and reads fields from the right, so "90" is 0 seconds (one field is
-            // ignored), "1:30" is 90 seconds and "1:00:00" is 3600 seconds.
+            // Splits on ':' and reads fields from the right, so "90" is 90 seconds, "1:30" is 90
+            // seconds and "1:00:00" is 3600 seconds.
             string[] chunks = value.Split(':');
 
             // Drops one leading zero from each field, so "05" becomes "5"; a field of a single "0"
@@ -47,9 +47,8 @@ namespace Sputnik.LUtils
                 chunks[i] = chunk.Substring(1);
             }
 
-            // A value with no ':' yields zero, because seconds are only read when there are at
-            // least two fields.
-            var sec = (UInt64)(chunks.Length >= 2 ? StringToUInt64(chunks[chunks.Length - 1]) : 0);
+            // A value with no ':' is a count of seconds.
+            var sec = (UInt64)(chunks.Length >= 1 ? StringToUInt64(chunks[chunks.Length - 1]) : 0);
             var min = (UInt64)(chunks.Length >= 2 ? StringToUInt64(chunks[chunks.Length - 2]) : 0);
             // Up to seven fields are read: year, month, week, day, hour, minute, second. Extra
             // fields further to the left are ignored.
@@ -225,15 +224,11 @@ namespace Sputnik.LUtils
         /// <returns>Returns a 32-bit cyclic redundancy checksum.</returns>
         public static Int32 Crc32(string str)
         {
-            using (var cCrc32 = new UCrc32())
-            {
-                var bytes = USpk.SpkEncoding.GetBytes(str);
-                var result = cCrc32.ComputeHash(bytes);
+            var bytes = USpk.SpkEncoding.GetBytes(str);
 
-                // Reads the first four bytes of the digest, in the order UBitConverter uses, as a
-                // signed value. A negative result is possible.
-                return UBitConverter.ToInt32(result, 0);
-            }
+            // The checksum itself (as UByteString's crc), read as a signed value. A negative
+            // result is possible.
+            return unchecked((int)UCrc32.Compute(bytes));
         }
         /// <summary>
         /// Computes a 64-bit cyclic redundancy checksum from string.
@@ -243,15 +238,10 @@ namespace Sputnik.LUtils
         /// <returns>Returns a 64-bit cyclic redundancy checksum.</returns>
         public static Int64 Crc64(string str)
         {
-            using (var cCrc64 = new UCrc64Iso())
-            {
-                var bytes = USpk.SpkEncoding.GetBytes(str);
-                var result = cCrc64.ComputeHash(bytes);
+            var bytes = USpk.SpkEncoding.GetBytes(str);
 
-                // Reads the first eight bytes of the digest as a signed value, so a negative
-                // result is possible.
-                return UBitConverter.ToInt64(result, 0);
-            }
+            // The checksum itself, read as a signed value, so a negative result is possible.
+            return unchecked((long)UCrc64Iso.Compute(bytes));
         }
         /// <summary>
         /// Compute SHA-1 digest of string.
@@ -343,9 +333,9 @@ namespace Sputnik.LUtils
                 {
                     foreach (var bChar in hash)
                     {
-                        // Each byte is formatted by UHexUtils.ConvHex, so the width and letter
-                        // case of the result come from that method.
-                        strBuilder.Append(UHexUtils.ConvHex(bChar));
+                        // Two upper-case hex digits per byte, so a byte below 0x10 keeps its
+                        // leading zero.
+                        strBuilder.Append(UHexUtils.ConvHex(bChar, 2));
                     }
 
                     // Return the hexadecimal string.

@@ -161,7 +161,7 @@ namespace Sputnik.UParser
                 // the caller's original source.
                 UParserInfo.SourceLines = new UAv(UStringUtils.GetLines(input));
 
-                var spk = new SemanticProcessor<T>(new StringReader(input), _actions);
+                var spk = new SemanticProcessor<T>(new StringReader(input), _actions, uniqueName);
                 try
                 {
                     var message = spk.ParseAll();

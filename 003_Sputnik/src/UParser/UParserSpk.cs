@@ -170,7 +170,8 @@ namespace Sputnik.UParser
 				source.AppendLine("using Sputnik.UParser;");
 				source.AppendLine("using Sputnik.UParser.LSpk;");
 
-				foreach (var trim in TrimRules.GetHash())
+				// Trim rules are optional (createparser's fourth argument).
+				foreach (var trim in TrimRules?.GetHash() ?? Enumerable.Empty<KeyValuePair<string, USv>>())
 				{
 					// Each trim rule becomes an assembly-level RuleTrim attribute that binds to
 					// the generated TokenName base type. The key and value are pasted between
@@ -376,12 +377,12 @@ namespace Sputnik.UParser
 				// Token lines are 1-based, so the current line is lines[Line - 1]. The line above
 				// is printed only when Line >= 2, and the line below only when Line <
 				// lines.Length.
-				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tif(token.Position.Line - 2 >= 0) Error.AppendLine(\"Line Above: '\" + lines[token.Position.Line - 2].TrimEnd());");
+				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tif(token.Position.Line - 2 >= 0) Error.AppendLine(\"Line Above: '\" + lines[token.Position.Line - 2].TrimEnd() + \"'\");");
 				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"Could not parse: '\" + lines[token.Position.Line - 1].TrimEnd() + \"'\");");
-				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tif(token.Position.Line < lines.Length) Error.AppendLine(\"Line Below: '\" + lines[token.Position.Line].TrimEnd());");
+				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tif(token.Position.Line < lines.Length) Error.AppendLine(\"Line Below: '\" + lines[token.Position.Line].TrimEnd() + \"'\");");
 				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"Error type: '\" + parseMessage + \"'\");");
 				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"at line: '\" + token.Position.Line + \"'\");");
-				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"at column: '\" + token.Position.Column);");
+				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"at column: '\" + token.Position.Column + \"'\");");
 				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"got symbol: '\" + token.Symbol + \"'\");");
 				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"got text: '\" + token.Position.Text + \"'\");");
 				source.AppendLine(UStringUtils.GenTabs(indent) + "\t\t    \tError.AppendLine(\"got line text: '\" + (token.Position.LineText.Trim()) + \"'\");");

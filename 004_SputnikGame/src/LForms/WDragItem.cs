@@ -14,8 +14,25 @@ namespace SputnikGame.LForms
         private IGame _client;
         private readonly PictureBox _pictureBox;
         private int _hash;
+        /// <summary>
+        /// The window that had the keyboard focus when this was made.
+        /// </summary>
+        private readonly Form _focusOwner;
         
         protected override bool ShowWithoutActivation => true;
+
+        /// <summary>
+        /// Where showing activates the window anyway (Mono does), the focus goes straight back to
+        /// the window that had it, so that window keeps getting its keys.
+        /// </summary>
+        protected override void OnGotFocus(EventArgs e)
+        {
+            base.OnGotFocus(e);
+            if (_focusOwner is { IsDisposed: false })
+            {
+                _focusOwner.Focus();
+            }
+        }
         
         public WDragItem()
         {
@@ -24,20 +41,27 @@ namespace SputnikGame.LForms
             _pictureBox.Dock = DockStyle.Fill;
             Controls.Add(_pictureBox);
             Location = Offset();
+            foreach (Form form in Application.OpenForms)
+            {
+                if (form.ContainsFocus)
+                {
+                    _focusOwner = form;
+                }
+            }
         }
 
         protected override CreateParams CreateParams
         {
             get
             {
-                const int WS_CHILD = 0x40000000;
+                const int WS_POPUP = unchecked((int)0x80000000);
                 const int WS_EX_NOACTIVATE = 0x08000000;
                 const int WS_EX_TOOLWINDOW = 0x00000080;
 
                 CreateParams cp = base.CreateParams;
                 // Style is assigned rather than OR-ed, so every base style bit is dropped and only
-                // WS_CHILD remains.
-                cp.Style = WS_CHILD;
+                // WS_POPUP remains (a WS_CHILD window without a parent is never shown).
+                cp.Style = WS_POPUP;
                 cp.ExStyle |= WS_EX_TOOLWINDOW | WS_EX_NOACTIVATE;
                 return cp;
             }

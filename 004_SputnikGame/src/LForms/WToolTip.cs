@@ -20,6 +20,10 @@ namespace SputnikGame.LForms {
         private readonly PictureBox _pictureBox;
         private Point _p;
         public Bitmap Current;
+        /// <summary>
+        /// The window that had the keyboard focus when the tooltip was made.
+        /// </summary>
+        private readonly Form _focusOwner;
 
         public WToolTip() {
             //
@@ -33,13 +37,19 @@ namespace SputnikGame.LForms {
             _p = Offset();
             Location = _p;
             Current = null;
+            foreach (Form form in Application.OpenForms) {
+                if (form.ContainsFocus) {
+                    _focusOwner = form;
+                }
+            }
         }
         protected override CreateParams CreateParams {
             get {
                 var cp = base.CreateParams;
                 // Style is replaced outright rather than OR-ed, so none of the base form style
-                // bits remain.
-                cp.Style = 0x40000000;
+                // bits remain: a bare pop-up (WS_POPUP; a WS_CHILD window without a parent is
+                // never shown).
+                cp.Style = unchecked((int)0x80000000);
                 cp.ExStyle |= 0x08000000 | 0x80;
                 return cp;
             }
@@ -51,6 +61,17 @@ namespace SputnikGame.LForms {
         protected override bool ShowWithoutActivation {
             get {
                 return true;
+            }
+        }
+
+        /// <summary>
+        /// Where showing activates the tooltip anyway (Mono does), the focus goes straight back
+        /// to the window that had it, so that window keeps getting its keys.
+        /// </summary>
+        protected override void OnGotFocus(EventArgs e) {
+            base.OnGotFocus(e);
+            if (_focusOwner is { IsDisposed: false }) {
+                _focusOwner.Focus();
             }
         }
 

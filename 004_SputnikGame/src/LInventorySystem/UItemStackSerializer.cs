@@ -14,6 +14,17 @@ namespace SputnikGame.LInventorySystem
         /// </summary>
         private static readonly USafeDictionary<string, Type> Serializers = new USafeDictionary<string, Type>();
 
+        /// <summary>
+        /// The library's own tag types are known from the start, so a stack's default tag (display
+        /// name, Klein star charge, tablet data) and an item meta survive NBT and packets without
+        /// the host registering them.
+        /// </summary>
+        static UItemStackSerializer()
+        {
+            RegisterTagSerializable(new UItemStackTagDefault().GetTagSerializeName(), typeof(UItemStackTagDefault));
+            RegisterTagSerializable(new LItemGenerator.UItemMeta().GetTagSerializeName(), typeof(LItemGenerator.UItemMeta));
+        }
+
         #region Registration
 
         /// <summary>

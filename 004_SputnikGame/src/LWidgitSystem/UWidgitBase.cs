@@ -8,8 +8,6 @@ using Sputnik.LGenerics;
 using SputnikGame.LInterfaces;
 using SputnikGame.LWorld.LEntities;
 
-using SputnikUtils.LMath;
-
 using SputnikWin.LApplication;
 using SputnikWin.LInput;
 

@@ -350,7 +350,15 @@ namespace Sputnik.UParser.LSpk{
         public UThread GetCurrentThread(){
             // Entries that are not UThread objects are skipped; null means the caller is not a
             // script-managed thread.
-            var enu = from c in Threads.GetHash().Select(c => c.Value.GetObject<UThread>()) where c != null select c;
+            // Every running script thread asks this on each statement list while others may add or
+            // remove threads, so the table is read under its own monitor (as the thread functions
+            // change it).
+            System.Collections.Generic.KeyValuePair<string, USv>[] entries;
+            lock (Threads){
+                entries = Threads.GetHash().ToArray();
+            }
+
+            var enu = from c in entries.Select(c => c.Value.GetObject<UThread>()) where c != null select c;
             UThread th = enu.FirstOrDefault(c => c.IsCurrentThread());
             return th;
         }
@@ -967,6 +975,9 @@ namespace Sputnik.UParser.LSpk{
                 }
                 case USvType.Object:{
                     UOv ovObj = sv.GetObject();
+                    // The held object is disposed as well (a class instance runs "__destruct", a
+                    // file or stream closes); the holder alone only drops its reference.
+                    (ovObj.Object() as IDisposable)?.Dispose();
                     ovObj.Dispose();
                     break;
                 }
@@ -1147,7 +1158,9 @@ namespace Sputnik.UParser.LSpk{
                             list.Add(new USpkSvLink(stThis.GetRetVar()));
                             using (UStack stVargen = st.Spk.NewStack()){
                                 stVargen.TakeThis(paramStack);
-                                genEndFunc.FunctionExecute(list, stVargen, stVargen);
+                                // Called through CallFunction so that a script hook gets the three
+                                // values bound to its parameters.
+                                CallFunction(genEndFunc, list, stVargen, stVargen);
                             }
                         }
                     }

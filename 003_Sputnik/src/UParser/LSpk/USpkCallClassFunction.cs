@@ -54,6 +54,7 @@ namespace Sputnik.UParser.LSpk
                 if (!stack.Spk.ClassList.KeyExists(ClsRef.ClsName))
                 {
                     stack.Handler.ThrowException(UError.FunctionWrongParamType, "%s() could not find a class named '%s'"
+                                                     , ClsRef.FuncName
                                                      , ClsRef.ClsName);
                 }
                 else

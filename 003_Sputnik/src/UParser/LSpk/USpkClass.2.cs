@@ -195,6 +195,7 @@ namespace Sputnik.UParser.LSpk
         /// </summary>
         public void HandleInherit(UStack stack, string name, USpkClass cls)
         {
+            int at = 0;
             foreach (USpkComputable computable in cls.Decls.Computables)
             {
                 if (computable.Type == USpkComputableType.Function)
@@ -242,9 +243,10 @@ namespace Sputnik.UParser.LSpk
                 }
                 else
                 {
-                    // Non-method declarations of the parent are appended to this class's
-                    // declarations.
-                    Decls.Add(computable);
+                    // Non-method declarations of the parent go before this class's own, in the
+                    // parent's order, so they run first and the class's own initial values win
+                    // (a grandparent's, inserted later, run before the parent's).
+                    Decls.Insert(at++, computable);
                 }
             }
             // Every live abstract method of the parent must be present here and marked as an

@@ -587,12 +587,13 @@ namespace Sputnik.UParser.LSpk
                   if (svresult != null)
                   {
                     var arr = svresult.GetArray();
-                    var keys = arr.Keys;
-                    // A result with no keys is skipped without counting toward the start position.
-                    if (keys.Length == 0)
+                    // A result that is no array (such as the empty one after the last step) or
+                    // has no keys is skipped without counting toward the start position.
+                    if (arr == null || arr.Keys.Length == 0)
                     {
                       continue;
                     }
+                    var keys = arr.Keys;
                     // Only the first key and value of each generator result are used for the pair.
                     var firstKey = keys[0];
                     var firstValue = arr.Get(firstKey);
@@ -793,11 +794,11 @@ namespace Sputnik.UParser.LSpk
                     if (svresult != null)
                     {
                       var arr = svresult.GetArray();
-                      var keys = arr.Keys;
-                      if (keys.Length == 0)
+                      if (arr == null || arr.Keys.Length == 0)
                       {
                         continue;
                       }
+                      var keys = arr.Keys;
                       var firstKey = keys[0];
                       var firstValue = arr.Get(firstKey);
                       if (i < this.Ptr)

@@ -339,6 +339,15 @@ public static class USpkFuncUtils
             }
             USv ret = _func(instance, args.ToSvArray(paramStack));
             stack.SetRetVar(ret);
+            // Native methods raise their errors on the instance's own stack; they are moved to the
+            // calling stack so the caller's try/catch (or the uncaught report) sees them.
+            UStack own = instance.GetStack();
+            if (own != null && own != stack && own.Handler.ExceptionTriggered)
+            {
+                if (!stack.Handler.ExceptionTriggered)
+                    stack.TakeException(own);
+                own.Handler.ResetException();
+            }
         }
     }
     

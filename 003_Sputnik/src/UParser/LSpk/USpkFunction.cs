@@ -392,8 +392,6 @@ namespace Sputnik.UParser.LSpk
         public USpkFunction(USpkIdentifier identifier, USpkComputable decl)
         {
             Options = null;
-            Console.WriteLine(identifier.ValueLower);
-
             Id = identifier;
             Args = new USpkComputableList();
             Block = new USpkBlock();

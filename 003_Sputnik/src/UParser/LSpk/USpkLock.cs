@@ -59,19 +59,22 @@ namespace Sputnik.UParser.LSpk
         public override void Execute(UStack stack)
         {
             // The lock object is created the first time the name is used and shared through
-            // ThreadLocks with every later user of the same name.
-            if (!stack.Spk.ThreadLocks.KeyExists(this.LockName))
+            // ThreadLocks with every later user of the same name. The table is only touched under
+            // its own monitor, and the entry is kept: removing it while another thread waits on
+            // the object would let a third thread create a new object and enter alongside.
+            object @object;
+            lock (stack.Spk.ThreadLocks)
             {
-                stack.Spk.ThreadLocks.Set(this.LockName, new USv(new UOv(new object())));
+                if (!stack.Spk.ThreadLocks.KeyExists(this.LockName))
+                {
+                    stack.Spk.ThreadLocks.Set(this.LockName, new USv(new UOv(new object())));
+                }
+                @object = stack.Spk.ThreadLocks.Get(this.LockName).GetObject().Object();
             }
-            object @object = stack.Spk.ThreadLocks.Get(this.LockName).GetObject().Object();
             lock (@object)
             {
                 stack.Spk.Execute(stack, this.ComputableList);
             }
-            // The entry is removed once the body ends, so the next use of the name creates a new
-            // lock object.
-            stack.Spk.ThreadLocks.Delete(this.LockName, true);
         }
 
         public override void Serialize(UByteBuffer stream)

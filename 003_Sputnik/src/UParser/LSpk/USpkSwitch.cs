@@ -290,6 +290,9 @@ namespace Sputnik.UParser.LSpk
                                         stack.Handler.Flag = UStackFlag.None;
                                         break;
                                     }
+                                    // The body has run once for this case, so the case's other
+                                    // expressions are neither tested nor run again on fall-through.
+                                    break;
                                 }
                                 if (jumped || breakOut)
                                 {

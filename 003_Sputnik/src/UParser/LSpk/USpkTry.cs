@@ -118,7 +118,7 @@ public override void Execute(UStack stack)
 			// whose when-filter passes runs and the search stops.
 			foreach (var c in CatchList.Where(c => string.IsNullOrEmpty(c.Exception.ClassName)))
 			{
-				if (c.Cmp == null || c.Cmp.GetSv(stack).IsTrue())
+				if (WhenPasses(c, stack))
 				{
 					try
 					{
@@ -152,12 +152,13 @@ public override void Execute(UStack stack)
 					var exceptionClassName = exceptionClass.GetClassName();
 
 					// Clauses with no class name act as catch-alls, tested in order with the named
-					// ones.
+					// ones; a named clause also takes the classes that inherit the name.
 					foreach (var c in CatchList.Where(c =>
 						         string.IsNullOrEmpty(c.Exception.ClassName) ||
-						         c.Exception.ClassName == exceptionClassName))
+						         c.Exception.ClassName == exceptionClassName ||
+						         exceptionClass.HasInheritedClass(c.Exception.ClassName)))
 					{
-						if (c.Cmp == null || c.Cmp.GetSv(stack).IsTrue())
+						if (WhenPasses(c, stack))
 						{
 							try
 							{
@@ -188,6 +189,18 @@ public override void Execute(UStack stack)
 	
 	if (Finally != null)
 	{
+		// What the try or catch left pending (an uncaught exception, a return with its value, a
+		// break or continue) is put back after the finally block unless that block sets its own.
+		var h         = stack.Handler;
+		var pendExc   = h.ExceptionTriggered;
+		var pendMsg   = h.ExceptionMsg;
+		var pendCode  = h.ExceptionCode;
+		var pendObj   = h.ExceptionObject;
+		var pendFlag  = h.Flag;
+		var pendBreak = h.Breaks;
+		var pendTo    = h.BreakTo;
+		var pendCont  = h.ContinueTo;
+		var pendRet   = stack.GetRetVar();
 		try
 		{
 			stack.Handler.Breaks = 0;
@@ -201,12 +214,55 @@ public override void Execute(UStack stack)
 		{
 			if (stack.Handler.Flag == UStackFlag.Redo) continue;
 		}
+
+		if (!h.ExceptionTriggered && h.Flag == UStackFlag.None)
+		{
+			h.ExceptionTriggered = pendExc;
+			h.ExceptionMsg       = pendMsg;
+			h.ExceptionCode      = pendCode;
+			h.ExceptionObject    = pendObj;
+			h.Flag               = pendFlag;
+			h.Breaks             = pendBreak;
+			h.BreakTo            = pendTo;
+			h.ContinueTo         = pendCont;
+			if (pendExc || pendFlag == UStackFlag.Return)
+				stack.SetRetVar(pendRet);
+		}
 	}
 	
 	break;
 	}
 	// Resources are disposed once, after the final pass.
 	Resources.End(stack);
+}
+
+/// <summary>
+/// Binds the catch variable and runs the clause's when-filter, if any. The filter runs with the
+/// exception state cleared (a pending exception stops every call in it) and the state is put
+/// back afterwards; an exception inside the filter counts as false.
+/// </summary>
+private static bool WhenPasses(USpkTryCatch c, UStack stack)
+{
+	if (c.Cmp == null)
+		return true;
+
+	var h    = stack.Handler;
+	var exc  = h.ExceptionTriggered;
+	var msg  = h.ExceptionMsg;
+	var code = h.ExceptionCode;
+	var obj  = h.ExceptionObject;
+
+	if (c.Exception.Sv != null)
+		UVariableTable.SetSvLocalRef(c.Exception.Sv.ValueLower, obj, stack);
+
+	h.ResetException();
+	var pass = c.Cmp.GetSv(stack).IsTrue() && !h.ExceptionTriggered;
+
+	h.ExceptionTriggered = exc;
+	h.ExceptionMsg       = msg;
+	h.ExceptionCode      = code;
+	h.ExceptionObject    = obj;
+	return pass;
 }
 
 public override void Serialize(UByteBuffer stream)

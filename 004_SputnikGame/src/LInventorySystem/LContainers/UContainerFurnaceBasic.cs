@@ -182,7 +182,7 @@ namespace SputnikGame.LInventorySystem.LContainers
 					sb.AppendLine(" ");
 					sb.AppendLine("The output item appear in the output slot at the right"); 
 					UWindowMsgBox msgBox = new UWindowMsgBox(Game, "Furnace Help", "Smelting Items",
-						sb.ToString(), UMsgBoxIconType.Information, UMsgBoxButtonType.Ok);
+						sb.ToString(), UMsgBoxIconType.Information, UMsgBoxButtonType.Ok, null);
 					Game.Client.OpenWidgit(msgBox);
 				}
 			};

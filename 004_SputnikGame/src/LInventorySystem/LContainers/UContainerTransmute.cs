@@ -629,7 +629,7 @@ namespace SputnikGame.LInventorySystem.LContainers
 				{
 					sb.AppendLine("You transmute items from one type to another here.");
 					UWindowMsgBox msgBox = new UWindowMsgBox(Game, "Transmutation Help", "Transmuting Items",
-						sb.ToString(), UMsgBoxIconType.Information, UMsgBoxButtonType.Ok);
+						sb.ToString(), UMsgBoxIconType.Information, UMsgBoxButtonType.Ok, null);
 					Game.Client.OpenWidgit(msgBox);
 				}
 			};

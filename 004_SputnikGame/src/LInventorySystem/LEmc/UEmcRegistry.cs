@@ -399,9 +399,9 @@ public class UEmcRegistry
             return false;
         }
 
-        // This uses the two-argument UItemStack constructor and not the (x, 1, meta) form that
-        // GetEmc and AddEmc use.
-        var k = new UItemStack(item, meta);
+        // The (x, 1, meta) form, as in GetEmc and AddEmc; the two-argument constructor used here
+        // before took meta as the stack size and looked up metadata 0.
+        var k = new UItemStack(item, 1, meta);
         return _valueMap.HasMatch(k);
     }
 
@@ -420,7 +420,7 @@ public class UEmcRegistry
             return false;
         }
 
-        var k = new UItemStack(block, meta);
+        var k = new UItemStack(block, 1, meta);
         return _valueMap.HasMatch(k);
     }
 
@@ -439,7 +439,7 @@ public class UEmcRegistry
             return false;
         }
 
-        var k = new UItemStack(blockInfo, meta);
+        var k = new UItemStack(blockInfo, 1, meta);
         return _valueMap.HasMatch(k);
     }
 

@@ -572,7 +572,8 @@ namespace SputnikGame.LInventorySystem.LItemGenerator
             MinStr = itemData.MinStr;
             MinChi = itemData.MinChi;
             MinDex = itemData.MinDex;
-            MinChi = itemData.MinChi;
+            // Charisma is copied here; this line used to repeat MinChi, which left MinCha unset.
+            MinCha = itemData.MinCha;
             MinArc = itemData.MinArc;
             MinCon = itemData.MinCon;
             
@@ -1117,12 +1118,12 @@ namespace SputnikGame.LInventorySystem.LItemGenerator
             ItemId = nbt.GetUInt("ItemId");
             Seed = nbt.GetInt("Seed");
             CreateInfo = nbt.GetInt("CreateInfo");
-            Type = nbt.GetInt("Type");
+            Type = (UItemType)nbt.GetInt("Type");
             Quality = (UItemQuality)nbt.GetInt("Quality");
-            Material = nbt.GetInt("Material");
+            Material = (UMagicId)nbt.GetInt("Material");
 
-            EquipType = nbt.GetInt("EquipType");
-            Class = nbt.GetInt("Class");
+            EquipType = (UItemEquipType)nbt.GetInt("EquipType");
+            Class = (UItemClass)nbt.GetInt("Class");
 
             // Sets Value on the existing RealType instead of assigning a new one as the other ids
             // do.
@@ -1130,8 +1131,8 @@ namespace SputnikGame.LInventorySystem.LItemGenerator
 
             BaseFlags.Set(nbt.GetByteArray("BaseFlags"));
 
-            MiscId = nbt.GetInt("MiscId");
-            Spell = nbt.GetInt("Spell");
+            MiscId = (UItemMiscId)nbt.GetInt("MiscId");
+            Spell = (USpellId)nbt.GetInt("Spell");
 
             Identified = nbt.GetBoolean("Identified");
 

@@ -46,6 +46,11 @@ namespace SputnikGame.LRpgCore.LMagic
         }
         public bool IsInvalid { get { return Value == -1; } }
 
+        /// <summary>
+        /// The registered name of this magic type, or "" when it is not registered.
+        /// </summary>
+        public string GetMagicName() => UMagicDatabase.GetMagicName(this);
+
         public static USafeList<UMagicId> Types = new USafeList<UMagicId>();
         public static UMagicId Invalid = new UMagicId(-1);
 

@@ -441,12 +441,11 @@ namespace SputnikGame.LRpgCore.LRaces {
                 return 0;
             }
             double baseValue = wMeta.IsRanged ? stats.Dexterity : stats.Strength;
-            // At level 0 or 1 this is 0, so the division below yields NaN and the int cast gives
-            // an unspecified result.
             double levelCap = stats.Level >> 1;
-            // This equals baseValue + 1 whenever levelCap is nonzero; for example a strength of 30
-            // gives 31.
-            double x = (baseValue * levelCap + levelCap) / levelCap;
+            // This equals baseValue + 1; for example a strength of 30 gives 31. At level 0 or 1
+            // levelCap is 0 and the division would give NaN (and an int cast of NaN garbage), so
+            // those levels take baseValue + 1 directly.
+            double x = levelCap > 0 ? (baseValue * levelCap + levelCap) / levelCap : baseValue + 1;
             double wClass;
             if (wMeta.Type != UItemType.Invalid) {
                 // CurrentDamage is in tenths: 45 becomes 4.5, so x = 31 returns (int)139.5 = 139.

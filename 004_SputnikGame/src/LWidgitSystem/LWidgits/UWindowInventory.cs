@@ -1395,7 +1395,7 @@ public sealed class UWindowInventory : UWindow
         }
 
         // Our draw area
-        var texture = stack.GetTexture(game, game.Player);
+        var texture = stack.GetTexture(game, game.Player, 0);
 
         // In case not set
         if (texture == null)
@@ -1439,7 +1439,7 @@ public sealed class UWindowInventory : UWindow
         }
 
         // Our draw area
-        var texture = stack.GetTexture(game, game.Player);
+        var texture = stack.GetTexture(game, game.Player, 0);
 
         // Draw background
         g.DrawImage(SlotEmptyIcon, x, y);

@@ -105,6 +105,14 @@ namespace SputnikGame.LWorld.LTileEntities
             return Name;
         }
 
+        /// <summary>
+        /// True when this machine is a T, or derives from or implements it.
+        /// </summary>
+        public bool IsType<T>()
+        {
+            return this is T;
+        }
+
         public virtual bool IsUseableByClient(UEntityPlayer player)
         {
             return true;

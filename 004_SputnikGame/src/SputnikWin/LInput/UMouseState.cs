@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
-using System.Windows.Input;
 using SputnikWin.LApplication;
+using MouseButtonState = System.Windows.Input.MouseButtonState;
 
 namespace SputnikWin.LInput
 {

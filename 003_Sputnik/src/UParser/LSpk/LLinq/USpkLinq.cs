@@ -27,11 +27,10 @@ namespace Sputnik.UParser.LSpk.LLinq {
             USpkSvScope key;
             USpkSvScope value;
 
-            // Concat only reads Params[1] onward, so the source array itself is not included in
-            // the result.
+            // Concat joins the source array and every array after it, in order.
             if (type == SpkLinqType.Concat) {
                 UAv arr = new UAv();
-                for (int i = 1; i < Params.Count; i++) {
+                for (int i = 0; i < Params.Count; i++) {
                     var vX = Params[i].GetSv(paramStack);
                     if (vX.Type == USvType.Array) {
                         // Non-array arguments are skipped silently.

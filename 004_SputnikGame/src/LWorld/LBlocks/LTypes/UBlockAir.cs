@@ -1,5 +1,5 @@
 using SputnikGame.LInterfaces;
-using SputnikUtils.LMath;
+using Sputnik.LMath;
 using SputnikWin.LGraphics;
 
 namespace SputnikGame.LWorld.LBlocks.LTypes

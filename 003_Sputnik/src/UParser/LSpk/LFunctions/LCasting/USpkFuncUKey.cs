@@ -61,7 +61,19 @@ namespace Sputnik.UParser.LSpk.LFunctions.LCasting
                 // string constructor.
                 default:
                     {
-                        var hexKey = new UKey(param.ToString());
+                        // The text is the Base64 form a key prints as; other text is a script
+                        // error, not a host exception.
+                        UKey hexKey;
+                        try
+                        {
+                            hexKey = new UKey(param.ToString());
+                        }
+                        catch (FormatException)
+                        {
+                            stack.ResetRetVar();
+                            stack.Handler.ThrowException(UError.FunctionWrongParamType, "%s() requires the Base64 text of a key", FunctionName);
+                            return;
+                        }
                         stack.SetRetVar(hexKey, true);
                         return;
                     }

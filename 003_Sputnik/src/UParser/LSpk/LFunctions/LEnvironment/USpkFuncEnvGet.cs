@@ -49,7 +49,14 @@ namespace Sputnik.UParser.LSpk.LFunctions.LEnvironment
 			}
 
 			string key = args[0].GetSv(paramStack).ToString();
-			stack.SetRetVar(UEnvironmentUtils.EnvGet(key));
+			string value = UEnvironmentUtils.EnvGet(key);
+			// An unset variable gives null to the script, so it can be told from an empty one.
+			if (value == null)
+			{
+				stack.ResetRetVar();
+				return;
+			}
+			stack.SetRetVar(value);
 		}
 	}
 }

@@ -188,7 +188,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LParser
 				return;
 			}
 
-			stack.SetRetVar(parser);
+			// Wrapped as an object value so parse() gets the parser back with GetObject.
+			stack.SetRetVar(parser, true);
 		}
 	}
 }

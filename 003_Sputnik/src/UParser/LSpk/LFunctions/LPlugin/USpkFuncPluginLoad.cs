@@ -61,6 +61,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LPlugin
             // The result array is set as the return value before any check, so an early plain
             // return still hands the script an empty array.
             USv result = new USv();
+            result.SetValueArray();
             UAv resultArray = result.GetArray();
             stack.SetRetVar(result);
 

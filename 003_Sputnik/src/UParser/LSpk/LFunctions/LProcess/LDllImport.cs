@@ -1127,7 +1127,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProcess
 			// added only when set, so callers must check that a key exists.
 			if (!String.IsNullOrEmpty(entry.FunctionArgs.Base()))
 			{
-				retA.Set("Args", entry.FunctionArgs);
+				retA.Set("Args", entry.FunctionArgs.Base());
 			}
 
 			if (UEnumUtils.HasFlag(entry.FunctionFlags, UFunctionFlags.DontSpawnStack))

@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function atod(str, base) parses a double with no offset output.
+	/// Script function atod(str, start) parses a double with no offset output.
 	/// </summary>
 	public class USpkFuncAtod : IUFunction {
 		public string FunctionName => "atod";
@@ -28,7 +28,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			// Without a second argument the base is 0.
+			// Without a second argument reading starts at index 0.
 			int b = c >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			double dbl = UStringUtils.Atod(s, b);
 			stack.SetRetVar(dbl);

@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function atof(str, base) parses a single-precision float with no offset output.
+	/// Script function atof(str, start) parses a single-precision float with no offset output.
 	/// </summary>
 	public class USpkFuncAtof : IUFunction {
 		public string FunctionName => "atof";
@@ -28,7 +28,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			// Without a second argument the base is 0.
+			// Without a second argument reading starts at index 0.
 			int b = c >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			float fl = UStringUtils.Atof(s, b);
 			stack.SetRetVar(fl);

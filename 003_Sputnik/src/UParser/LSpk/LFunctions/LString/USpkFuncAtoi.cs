@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function atoi(str, base) parses a 32-bit signed integer with no offset output.
+	/// Script function atoi(str, start) parses a 32-bit signed integer with no offset output.
 	/// </summary>
 	public class USpkFuncAtoi : IUFunction {
 		public string FunctionName => "atoi";
@@ -27,7 +27,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			// The base defaults to 0 when omitted.
+			// The start index defaults to 0 when omitted.
 			int b = args.Count >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			int i = UStringUtils.Atoi(s, b);
 			stack.SetRetVar(i);

@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function atol(str, base) parses a signed 64-bit integer with no offset output.
+	/// Script function atol(str, start) parses a signed 64-bit integer with no offset output.
 	/// </summary>
 	public class USpkFuncAtol : IUFunction {
 		public string FunctionName => "atol";
@@ -27,7 +27,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			// The base defaults to 0 when omitted.
+			// The start index defaults to 0 when omitted.
 			int b = args.Count >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			long l = UStringUtils.Atol(s, b);
 			stack.SetRetVar(l);

@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function atou(str, base) parses a 32-bit unsigned integer with no offset output.
+	/// Script function atou(str, start) parses a 32-bit unsigned integer with no offset output.
 	/// </summary>
 	public class USpkFuncAtou : IUFunction {
 		public string FunctionName => "atou";
@@ -27,7 +27,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			// The base defaults to 0 when omitted.
+			// The start index defaults to 0 when omitted.
 			int b = args.Count >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			uint r = UStringUtils.Atou(s, b);
 			stack.SetRetVar(r);

@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function atoul(str, base) parses an unsigned 64-bit integer with no offset output.
+	/// Script function atoul(str, start) parses an unsigned 64-bit integer with no offset output.
 	/// </summary>
 	public class USpkFuncAtouL : IUFunction {
 		public string FunctionName => "atoul";
@@ -27,7 +27,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			// The base defaults to 0 when omitted.
+			// The start index defaults to 0 when omitted.
 			int b = args.Count >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			ulong l = UStringUtils.AtouL(s, b);
 			stack.SetRetVar(l);

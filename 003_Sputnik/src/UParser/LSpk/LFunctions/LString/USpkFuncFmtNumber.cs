@@ -72,9 +72,21 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 						return;
 					}
 
-				// With three arguments nothing is computed and the return value is left as it was.
+				// With three arguments the thousands separator is given and the decimal one stays
+				// ".".
 				case 3:
-					return;
+					{
+						int precision = args[1].GetSv(paramStack).ToInt32();
+						string thousandSep = args[2].GetSv(paramStack).ToString();
+						string r = UMathUtils.FormatNumber(number, precision, thousandSep);
+						if (r == null)
+						{
+							stack.ResetRetVar();
+							return;
+						}
+						stack.SetRetVar(r, true);
+						return;
+					}
 
 				case 4:
 					{

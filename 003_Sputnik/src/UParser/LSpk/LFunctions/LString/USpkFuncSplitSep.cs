@@ -29,9 +29,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			UAv sep = args[1].GetSv(paramStack).GetArray();
+			// A value that is not an array is one separator (or one spacer) on its own.
+			USv sepSv = args[1].GetSv(paramStack);
+			UAv sep = sepSv.GetArray() ?? new UAv(new[] { sepSv.ToString() });
 			// When no third argument is given, an empty array is passed as value.
-			UAv value = c >= 3 ? args[2].GetSv(paramStack).GetArray() : new();
+			USv valueSv = c >= 3 ? args[2].GetSv(paramStack) : null;
+			UAv value = valueSv == null ? new() : valueSv.GetArray() ?? new UAv(new[] { valueSv.ToString() });
 			// asRef is false unless a fourth argument converts to true.
 			bool asRef = c >= 4 && args[3].GetSv(paramStack).ToBool();
 			stack.SetRetVar(UStringUtils.Split(s, sep, value, asRef));

@@ -70,7 +70,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 			string outRaw = UStringUtils.Copy(raw);
 			using (var outPtr = new UCharPtr(outRaw))
 			{
-				for (int i = elem.Start; i < elem.Length; i++)
+				for (int i = elem.Start; i < elem.Start + elem.Length; i++)
 				{
 					// Only the low byte of each char is used, and any higher bits are dropped. The
 					// sum is not wrapped at 255, so 200 + 100 gives char 300.

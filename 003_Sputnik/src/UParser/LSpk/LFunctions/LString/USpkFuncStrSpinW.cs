@@ -71,7 +71,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 			string outRaw = UStringUtils.Copy(raw);
 			using (var outPtr = new UCharPtr(outRaw))
 			{
-				for (int i = elem.Start; i < elem.Length; i++)
+				for (int i = elem.Start; i < elem.Start + elem.Length; i++)
 				{
 					ushort raw2 = outPtr[i];
 					// Char arithmetic wraps modulo 65536. With offset -100, 'A' (65) becomes 100 -

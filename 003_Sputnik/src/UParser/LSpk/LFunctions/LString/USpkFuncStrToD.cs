@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function strtod(str, base, offset) parses a double.
+	/// Script function strtod(str, start, offset) parses a double.
 	/// </summary>
 	public class USpkFuncStrToD : IUFunction {
 		public string FunctionName => "strtod";
@@ -31,7 +31,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 			// neither computed nor written back.
 			bool s3 = c is >= 3 && args[2] is not USpkNull;
 			string s = args[0].GetSv(paramStack).ToString();
-			// When the base is omitted it is 0.
+			// When the start index is omitted it is 0.
 			int b = c >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			USv offSv = s3 ? args[2].GetSv(paramStack) : null;
 			int off = 0;

@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function strtof(str, base, offset) parses a single-precision float.
+	/// Script function strtof(str, start, offset) parses a single-precision float.
 	/// </summary>
 	public class USpkFuncStrToF : IUFunction {
 		public string FunctionName => "strtof";
@@ -30,7 +30,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 			// A literal null third argument means no offset is requested.
 			bool s3 = c is >= 3 && args[2] is not USpkNull;
 			string s = args[0].GetSv(paramStack).ToString();
-			// The base defaults to 0 when omitted.
+			// The start index defaults to 0 when omitted.
 			int b = c >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			USv offSv = s3 ? args[2].GetSv(paramStack) : null;
 			int off = 0;

@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function strtol(str, base, offset, d) parses a signed 64-bit value.
+	/// Script function strtol(str, start, offset, radix) parses a signed 64-bit value.
 	/// </summary>
 	public class USpkFuncStrToL : IUFunction {
 		public string FunctionName => "strtol";

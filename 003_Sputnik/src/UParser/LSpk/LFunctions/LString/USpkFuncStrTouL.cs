@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function strtoul(str, base, offset, d) parses an unsigned 64-bit value.
+	/// Script function strtoul(str, start, offset, radix) parses an unsigned 64-bit value.
 	/// </summary>
 	public class USpkFuncStrTouL : IUFunction {
 		public string FunctionName => "strtoul";

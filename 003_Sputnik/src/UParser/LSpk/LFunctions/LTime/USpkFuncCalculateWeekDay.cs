@@ -47,13 +47,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LTime
                 return;
             }
 
-            // The argument order is day, month, year, but CalculateWeekDay is called in that same
-            // order, unlike time(), which passes year, month, day.
+            // The script passes day, month, year; CalculateWeekDay takes year, month, day.
             uint day = args[0].GetSv(paramStack).ToUInt32();
             uint mon = args[1].GetSv(paramStack).ToUInt32();
             uint year = args[2].GetSv(paramStack).ToUInt32();
 
-            uint wDay = UDateTime.CalculateWeekDay(day, mon, year);
+            uint wDay = UDateTime.CalculateWeekDay(year, mon, day);
 
             stack.SetRetVar(wDay);
         }

@@ -57,8 +57,7 @@ public class USpkClassBigInt : USpkClass
 		}
 		return uSpkClassInstance.GetClassName() switch
 		{
-			"point" => uSpkClassInstance, 
-			"pointf" => uSpkClassInstance, 
+			"bigint" => uSpkClassInstance, 
 			_ => null, 
 		};
 	}
@@ -220,14 +219,14 @@ public class USpkClassBigInt : USpkClass
 	}
 
 	/// <summary>
-	/// A right operand that GetCls rejects is compared as zero and is not converted, so ordering
-	/// against a plain number compares with 0.
+	/// A right operand that GetCls rejects is converted as the arithmetic does, so a BigInt of 10
+	/// equals the plain number 10.
 	/// </summary>
 	public void GetValues(USpkClassInstance cls, USv value, out UBigInt bigInt1, out UBigInt bigInt2)
 	{
 		bigInt1 = GetInt(cls);
 		USpkClassInstance cls2 = GetCls(value);
-		bigInt2 = ((cls2 != null) ? GetInt(cls2) : UBigInt.Zero);
+		bigInt2 = ((cls2 != null) ? GetInt(cls2) : UBigInt.SvToBigInt(value));
 	}
 
 	public bool IsValid(USv value)
@@ -871,8 +870,7 @@ public class USpkClassBigInt : USpkClass
 	}
 
 	/// <summary>
-	/// This is the negation of the loose equality, so a rejected operand is treated as zero here
-	/// too.
+	/// This is the negation of the loose equality, so a rejected operand is converted here too.
 	/// </summary>
 	public USv __OpEquateNot(USpkClassInstance cls, params USv[] args)
 	{

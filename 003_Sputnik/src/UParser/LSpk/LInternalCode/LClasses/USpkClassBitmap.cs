@@ -90,8 +90,8 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses {
         }
 
         public USv IsEmpty(USpkClassInstance cls, params USv[] args) {
-            // Returns true when a bitmap exists, so it reads as the opposite of its name.
-            return new USv(GetBitmap(cls) != null);
+            // Empty means no bitmap was loaded (the constructor failed).
+            return new USv(GetBitmap(cls) == null);
         }
 
         public USv GetWidth(USpkClassInstance cls, params USv[] args) {

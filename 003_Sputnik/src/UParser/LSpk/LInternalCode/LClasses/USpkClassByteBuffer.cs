@@ -539,9 +539,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
             }
             else
             {
-                // Only the 32-bit conversion of the argument reaches the 64-bit form, so values
-                // above the uint range do not pass through as given.
-                x.InsertTb64(start, (ulong)value.ToUInt32());
+                x.InsertTb64(start, value.ToUInt64());
             }
 
             return new USv(true);
@@ -580,7 +578,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
             }
             else
             {
-                x.InsertBt64(start, value.ToUInt32());
+                x.InsertBt64(start, value.ToUInt64());
             }
 
             return new USv(true);
@@ -897,9 +895,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
             }
             else
             {
-                // As in InsertTb64, a numeric argument is narrowed to uint before it is widened to
-                // ulong.
-                x.AppendTb64((ulong)value.ToUInt32());
+                x.AppendTb64(value.ToUInt64());
             }
 
             return new USv(true);
@@ -933,7 +929,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
             }
             else
             {
-                x.AppendBt64((ulong)value.ToUInt32());
+                x.AppendBt64(value.ToUInt64());
             }
 
             return new USv(true);

@@ -76,6 +76,12 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
             }
         }
 
+        /// <summary>
+        /// Called by yield and yieldfrom on the generator's own thread after handing over a value.
+        /// When the generator was finished meanwhile (a loop over it stopped early), that thread
+        /// is ended here; otherwise the function would run on in the background with nobody
+        /// waiting for its values.
+        /// </summary>
         public void Wait(USpkClassInstance cls)
         {
             USv state = cls.GetLocalVar("state");
@@ -84,6 +90,12 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
             while (state.ToInt32() == 0 && (!isfinished.ToBool() && !cls.IsDisposed))
             {
                 Thread.Sleep(1);
+            }
+
+            if (!cls.IsDisposed && isfinished.ToBool()
+                && cls.GetLocalVar("thread").GetObject<Thread>() == Thread.CurrentThread)
+            {
+                Thread.CurrentThread.Abort();
             }
         }
 

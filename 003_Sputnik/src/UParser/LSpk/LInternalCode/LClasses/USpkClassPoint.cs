@@ -202,10 +202,12 @@ public class USpkClassPoint : USpkClass
 				 
 				var tx = GetXVar(newCls);
 				var ty = GetYVar(newCls);
-				// In value mode the new instance's own fresh values are combined with this.x +
-				// other.x first, so (1,2) plus (3,4) under MinusEq becomes newX - (1+3).
-				USv.DoOperation(tx, new(GetX(cls) + ox), op);
-				USv.DoOperation(ty, new(GetY(cls) + oy), op);
+				// In value mode the new instance starts as a copy of this one and the operation
+				// is applied to it, so (1,2) minus (3,4) gives (-2,-2) and this is left as it is.
+				tx.SetValueInt64(GetX(cls));
+				ty.SetValueInt64(GetY(cls));
+				USv.DoOperation(tx, new(ox), op);
+				USv.DoOperation(ty, new(oy), op);
 		
 				newOv = new(newCls);
 			}
@@ -213,8 +215,10 @@ public class USpkClassPoint : USpkClass
 			{
 				var tx = GetXVar(newCls);
 				var ty = GetYVar(newCls);
-				USv.DoOperation(tx, new(GetX(cls) + value.ToInt64()), op);
-				USv.DoOperation(ty, new(GetY(cls) + value.ToInt64()), op);
+				tx.SetValueInt64(GetX(cls));
+				ty.SetValueInt64(GetY(cls));
+				USv.DoOperation(tx, new(value.ToInt64()), op);
+				USv.DoOperation(ty, new(value.ToInt64()), op);
 		
 				newOv = new(newCls);
 			}

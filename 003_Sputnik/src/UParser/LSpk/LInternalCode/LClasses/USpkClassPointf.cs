@@ -162,10 +162,12 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
 					var argvs1 = GetXVar(objclass);
 					var argvs2 = GetYVar(objclass);
 
-					// The new instance's variable is combined with the sum of this point's and the
-					// operand's coordinate, not with the operand alone.
-					USv.DoOperation(argvs1, new USv(GetX(cls) + x), op);
-					USv.DoOperation(argvs2, new USv(GetY(cls) + y), op);
+					// The new instance starts as a copy of this point and the operation is applied
+					// to it with the operand's coordinate.
+					argvs1.SetValueDouble(GetX(cls));
+					argvs2.SetValueDouble(GetY(cls));
+					USv.DoOperation(argvs1, new USv(x), op);
+					USv.DoOperation(argvs2, new USv(y), op);
 
 					oresult = new UOv(objclass);
 				}
@@ -174,8 +176,10 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
 					var argvs1 = GetXVar(objclass);
 					var argvs2 = GetYVar(objclass);
 
-					USv.DoOperation(argvs1, new USv(GetX(cls) + vs.ToDouble()), op);
-					USv.DoOperation(argvs2, new USv(GetY(cls) + vs.ToDouble()), op);
+					argvs1.SetValueDouble(GetX(cls));
+					argvs2.SetValueDouble(GetY(cls));
+					USv.DoOperation(argvs1, new USv(vs.ToDouble()), op);
+					USv.DoOperation(argvs2, new USv(vs.ToDouble()), op);
 
 					oresult = new UOv(objclass);
 				}

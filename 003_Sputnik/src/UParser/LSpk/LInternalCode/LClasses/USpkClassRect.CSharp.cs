@@ -174,12 +174,16 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     USv xVY = GetYVar(newInstance);
                     USv xVWidth = GetWidthVar(newInstance);
                     USv xVHeight = GetHeightVar(newInstance);
-                    // Here the operand passed to op is the sum of this rect's component and the
-                    // other rect's component, and op is applied to the new instance's own field.
-                    USv.DoOperation(xVX, new USv(GetX(cls) + xX), op);
-                    USv.DoOperation(xVY, new USv(GetY(cls) + xY), op);
-                    USv.DoOperation(xVWidth, new USv(GetWidth(cls) + xWidth), op);
-                    USv.DoOperation(xVHeight, new USv(GetHeight(cls) + xHeight), op);
+                    // The new instance starts as a copy of this rect and op is applied to its
+                    // fields with the other rect's components.
+                    xVX.SetValueInt64(GetX(cls));
+                    xVY.SetValueInt64(GetY(cls));
+                    xVWidth.SetValueInt64(GetWidth(cls));
+                    xVHeight.SetValueInt64(GetHeight(cls));
+                    USv.DoOperation(xVX, new USv(xX), op);
+                    USv.DoOperation(xVY, new USv(xY), op);
+                    USv.DoOperation(xVWidth, new USv(xWidth), op);
+                    USv.DoOperation(xVHeight, new USv(xHeight), op);
                     replacement = new UOv(newInstance);
                 }
                 else
@@ -188,10 +192,14 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     USv xVY = GetYVar(newInstance);
                     USv xVWidth = GetWidthVar(newInstance);
                     USv xVHeight = GetHeightVar(newInstance);
-                    USv.DoOperation(xVX, new USv(GetX(cls) + v.ToInt64()), op);
-                    USv.DoOperation(xVY, new USv(GetY(cls) + v.ToInt64()), op);
-                    USv.DoOperation(xVWidth, new USv(GetWidth(cls) + v.ToInt64()), op);
-                    USv.DoOperation(xVHeight, new USv(GetHeight(cls) + v.ToInt64()), op);
+                    xVX.SetValueInt64(GetX(cls));
+                    xVY.SetValueInt64(GetY(cls));
+                    xVWidth.SetValueInt64(GetWidth(cls));
+                    xVHeight.SetValueInt64(GetHeight(cls));
+                    USv.DoOperation(xVX, new USv(v.ToInt64()), op);
+                    USv.DoOperation(xVY, new USv(v.ToInt64()), op);
+                    USv.DoOperation(xVWidth, new USv(v.ToInt64()), op);
+                    USv.DoOperation(xVHeight, new USv(v.ToInt64()), op);
                     replacement = new UOv(newInstance);
                 }
             }

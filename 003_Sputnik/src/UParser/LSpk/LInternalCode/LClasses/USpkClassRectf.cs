@@ -208,13 +208,16 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     var y = GetYVar(cls2);
                     var w = GetWidthVar(cls2);
                     var h = GetHeightVar(cls2);
-                    // The new instance's field is set to this field plus the right-hand field
-                    // before op is applied to it. With x = 2, x2 = 3 and PlusEq, the result passes
-                    // 5 to the operation rather than only 3.
-                    USv.DoOperation(x, new USv(GetX(cls) + x2), op);
-                    USv.DoOperation(y, new USv(GetY(cls) + y2), op);
-                    USv.DoOperation(w, new USv(GetWidth(cls) + w2), op);
-                    USv.DoOperation(h, new USv(GetHeight(cls) + h2), op);
+                    // The new instance starts as a copy of this rectangle and op is applied to
+                    // its fields with the right-hand fields.
+                    x.SetValueDouble(GetX(cls));
+                    y.SetValueDouble(GetY(cls));
+                    w.SetValueDouble(GetWidth(cls));
+                    h.SetValueDouble(GetHeight(cls));
+                    USv.DoOperation(x, new USv(x2), op);
+                    USv.DoOperation(y, new USv(y2), op);
+                    USv.DoOperation(w, new USv(w2), op);
+                    USv.DoOperation(h, new USv(h2), op);
                     return new USv(new UOv(cls2));
                 }
                 else
@@ -223,10 +226,14 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     var y = GetYVar(cls2);
                     var w = GetWidthVar(cls2);
                     var h = GetHeightVar(cls2);
-                    USv.DoOperation(x, new USv(GetX(cls) + rvalue.ToDouble()), op);
-                    USv.DoOperation(y, new USv(GetY(cls) + rvalue.ToDouble()), op);
-                    USv.DoOperation(w, new USv(GetWidth(cls) + rvalue.ToDouble()), op);
-                    USv.DoOperation(h, new USv(GetHeight(cls) + rvalue.ToDouble()), op);
+                    x.SetValueDouble(GetX(cls));
+                    y.SetValueDouble(GetY(cls));
+                    w.SetValueDouble(GetWidth(cls));
+                    h.SetValueDouble(GetHeight(cls));
+                    USv.DoOperation(x, new USv(rvalue.ToDouble()), op);
+                    USv.DoOperation(y, new USv(rvalue.ToDouble()), op);
+                    USv.DoOperation(w, new USv(rvalue.ToDouble()), op);
+                    USv.DoOperation(h, new USv(rvalue.ToDouble()), op);
                     return new USv(new UOv(cls2));
                 }
             }

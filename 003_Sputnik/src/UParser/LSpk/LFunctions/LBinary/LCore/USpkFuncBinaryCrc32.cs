@@ -6,8 +6,8 @@ using Sputnik.LBinary;
 namespace Sputnik.UParser.LSpk.LFunctions.LBinary.LCore
 {
     /// <summary>
-    /// Script function binarycrc32(data); takes exactly one argument and returns the 16-bit value
-    /// from GetCrc16, not a 32-bit one.
+    /// Script function binarycrc32(data); takes exactly one argument and returns the 32-bit value
+    /// from GetCrc32.
     /// </summary>
     public class USpkFuncBinaryCrc32 : IUFunction
     {
@@ -44,8 +44,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LBinary.LCore
             // The argument is converted to binary first, so the checksum covers the byte form of a
             // script value.
             UByteString pInput = args[0].GetSv(paramStack).ToBinary();
-            ushort pCrc16 = pInput.GetCrc16();
-            stack.SetRetVar(pCrc16);
+            int pCrc32 = pInput.GetCrc32();
+            stack.SetRetVar(pCrc32);
         }
     }
 }

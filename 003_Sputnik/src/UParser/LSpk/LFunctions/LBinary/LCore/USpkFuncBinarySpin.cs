@@ -102,7 +102,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LBinary.LCore
             // The work is done on a copy, so the caller's byte string is left unchanged.
             UByteString data = new UByteString(bin);
 
-            for (int j = off.Start; j < off.Length; j++)
+            for (int j = off.Start; j < off.Start + off.Length; j++)
             {
                 if (!isNeg)
                 {

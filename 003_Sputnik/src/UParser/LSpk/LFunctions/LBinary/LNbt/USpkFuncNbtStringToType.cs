@@ -64,7 +64,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LBinary.LNbt
 
             // Any argument is converted to its string form before the lookup.
             string str = args[ 0 ].GetSv( paramStack ).ToString( );
-            stack.SetRetVar( NbtBase.StringToType( str ) );
+            // The id is returned as a number, like nbtgetid, not as the enum's name.
+            stack.SetRetVar( ( byte )NbtBase.StringToType( str ) );
         }
     }
 }

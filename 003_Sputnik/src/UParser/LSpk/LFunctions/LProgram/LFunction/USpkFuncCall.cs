@@ -44,7 +44,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LFunction {
             // The list starts at index 1, so the name itself is not passed along.
             using (USpkComputableList newList = new USpkComputableList(args, 1)) {
                 string funcNameString = null;
-                UStack execStack = stack;
+                UStack execStack = paramStack;
                 if(funcName.Type == USvType.Array) {
                     UAv funcAv = funcName.GetArray();
                     IUClass owner = funcAv.Get("0").GetObject<IUClass>();
@@ -70,7 +70,10 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LFunction {
                 }
 
                 USpkCall call = new USpkCall(new USpkIdentifier(funcNameString), newList);
-                call.Execute(execStack);
+                // The arguments are computables of the caller, so they are evaluated on the
+                // caller's stack; the result is then handed to this call's own stack.
+                call.Execute(execStack, paramStack);
+                stack.SetRetVar(paramStack.GetRetVar());
             }
         }
     }

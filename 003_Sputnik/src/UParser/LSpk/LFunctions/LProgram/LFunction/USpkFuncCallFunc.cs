@@ -44,7 +44,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LFunction {
             // The list takes args from index 1 on, so the function reference itself is not passed
             // along.
             using (USpkComputableList newList = new USpkComputableList(args, 1)) {
-                UStack execStack = stack;
+                UStack execStack = paramStack;
                 IUFunction func = null;
                 // An array value means a method reference: element "0" is the class, element "1"
                 // the function object.
@@ -73,7 +73,10 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LFunction {
                 }
 
                 USpkCall call = new USpkCall(func, newList);
-                call.Execute(execStack);
+                // The arguments are computables of the caller, so they are evaluated on the
+                // caller's stack; the result is then handed to this call's own stack.
+                call.Execute(execStack, paramStack);
+                stack.SetRetVar(paramStack.GetRetVar());
             }
         }
     }

@@ -73,7 +73,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LFunction {
                 }
 
                 USpkCall call = new USpkCall(func, newList);
-                call.Execute(execStack);
+                // execStack supplies @this; the result goes to this call's own stack, not the
+                // owner's.
+                call.Execute(execStack, stack);
             }
         }
     }

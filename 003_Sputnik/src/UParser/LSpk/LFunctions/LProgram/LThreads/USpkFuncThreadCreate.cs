@@ -49,7 +49,11 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
             }
 
             // Duplicate names are refused, so an existing thread is never replaced silently.
-            if (stack.Spk.Threads.KeyExists(threadID)) {
+            bool exists;
+            lock (stack.Spk.Threads) {
+                exists = stack.Spk.Threads.KeyExists(threadID);
+            }
+            if (exists) {
                 stack.ResetRetVar();
                 stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() there is already a thread called '%s'", FunctionName, threadID);
                 return;
@@ -95,7 +99,11 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
             }
             // The thread is stored in the table before Start, so it can already find itself by
             // name once it runs.
-            stack.Spk.Threads.Set(threadID, new USv(new UOv(thread)));
+            // Running threads read the table (USpk.GetCurrentThread), so it is changed under its
+            // monitor.
+            lock (stack.Spk.Threads) {
+                stack.Spk.Threads.Set(threadID, new USv(new UOv(thread)));
+            }
             thread.Start();
             stack.SetRetVar(true);
         }

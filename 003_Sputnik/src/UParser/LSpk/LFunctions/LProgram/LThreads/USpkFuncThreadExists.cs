@@ -37,7 +37,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
 
             // Names are stored lower-cased, so "Worker" and "worker" refer to the same thread.
             string key = args[0].GetSv(paramStack).ToStringLc();
-            stack.SetRetVar(stack.Spk.Threads.KeyExists(key));
+            lock (stack.Spk.Threads) {
+                stack.SetRetVar(stack.Spk.Threads.KeyExists(key));
+            }
         }
     }
 }

@@ -39,7 +39,10 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
             string name = args[0].GetSv(paramStack).ToStringLc();
             // A missing name yields an object that is not a UThread, so the null check below
             // covers it.
-            UThread thread = stack.Spk.Threads.Get(name).GetObject<UThread>();
+            UThread thread;
+            lock (stack.Spk.Threads) {
+                thread = stack.Spk.Threads.Get(name).GetObject<UThread>();
+            }
             if (thread == null) {
                 stack.ResetRetVar();
                 stack.Handler.ThrowException(UError.FunctionWrongParamCount, "%s() there is no thread named '%s'", FunctionName, name);
@@ -49,7 +52,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
             // The thread is disposed before its entry is deleted, so the table never holds a
             // disposed thread after a successful call.
             thread.Dispose();
-            stack.Spk.Threads.Delete(name, true);
+            lock (stack.Spk.Threads) {
+                stack.Spk.Threads.Delete(name, true);
+            }
             stack.SetRetVar(true);
         }
     }

@@ -31,6 +31,15 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
             return new USv();
         }
 
+        /// <summary>
+        /// A copy of the thread table, taken under its monitor since running threads change it.
+        /// </summary>
+        private static System.Collections.Generic.KeyValuePair<string, USv>[] ThreadEntries(UStack stack) {
+            lock (stack.Spk.Threads) {
+                return stack.Spk.Threads.GetHash().ToArray();
+            }
+        }
+
         public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack) {
             if (args.Count != 0 && args.Count != 1) {
                 stack.ResetRetVar();
@@ -50,7 +59,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
                 match.Matcher.Recompile();
 
                 UAv caps = new UAv();
-                foreach (UThread thread in stack.Spk.Threads.GetHash().Select((c) => { return c.Value.GetObject<UThread>(); }).Where((c) => c != null)) {
+                foreach (UThread thread in ThreadEntries(stack).Select((c) => { return c.Value.GetObject<UThread>(); }).Where((c) => c != null)) {
                     // Captures are cleared per thread so that one thread's match never leaks into
                     // the next one.
                     caps.Clear(false);
@@ -71,7 +80,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
                 return;
             }
 
-            foreach (UThread thread in stack.Spk.Threads.GetHash().Select((c) => { return c.Value.GetObject<UThread>(); }).Where((c) => c != null)) {
+            foreach (UThread thread in ThreadEntries(stack).Select((c) => { return c.Value.GetObject<UThread>(); }).Where((c) => c != null)) {
                 USv item = new USv();
                 item.SetValueArray();
                 UAv vAv = item.GetArray();

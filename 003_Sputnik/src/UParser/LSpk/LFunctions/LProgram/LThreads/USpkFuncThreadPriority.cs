@@ -55,7 +55,10 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads
 
             // The name is lowercased before lookup; a missing entry or a non-thread object both
             // end up as null and raise an error.
-            UThread uThread = stack.Spk.Threads.Get(threadName).GetObject<UThread>();
+            UThread uThread;
+            lock (stack.Spk.Threads) {
+                uThread = stack.Spk.Threads.Get(threadName).GetObject<UThread>();
+            }
 
             if(uThread == null)
             {

@@ -38,7 +38,10 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LThreads {
 
             // The name is lower-cased to match how threadcreate stores keys.
             string name = args[0].GetSv(paramStack).ToStringLc();
-            UThread thread = stack.Spk.Threads.Get(name).GetObject<UThread>();
+            UThread thread;
+            lock (stack.Spk.Threads) {
+                thread = stack.Spk.Threads.Get(name).GetObject<UThread>();
+            }
             // An unknown name raises a script error and leaves the return value reset.
             if (thread == null) {
                 stack.ResetRetVar();

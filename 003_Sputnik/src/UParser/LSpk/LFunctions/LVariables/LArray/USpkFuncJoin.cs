@@ -40,8 +40,13 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
                 return;
             };
 
-            // As in joinkv, the argument is not checked to be an array before GetArray is called.
+            // As in joinkv, a value that is not an array joins to an empty string.
             var array = args[0].GetSv(paramStack).GetArray();
+            if (array == null)
+            {
+                stack.SetRetVar(string.Empty, true);
+                return;
+            }
             var glue = args.Count >= 2 ? args[1].GetSv(paramStack).ToString() : string.Empty;
 
             stack.SetRetVar(array.JoinArray(glue), true);

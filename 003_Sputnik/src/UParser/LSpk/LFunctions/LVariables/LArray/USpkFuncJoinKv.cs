@@ -41,8 +41,13 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
                 return;
             };
 
-            // There is no type check here; a non-array argument is passed straight to GetArray.
+            // A value that is not an array joins to an empty string.
             var array = args[0].GetSv(paramStack).GetArray();
+            if (array == null)
+            {
+                stack.SetRetVar(String.Empty, true);
+                return;
+            }
             var orderedGlue = args.Count >= 2 ? args[1].GetSv(paramStack).ToString() : String.Empty;
             var notOrderedGlue = args.Count >= 3 ? args[2].GetSv(paramStack).ToString() : String.Empty;
 

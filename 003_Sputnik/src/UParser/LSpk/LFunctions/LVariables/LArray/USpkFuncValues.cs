@@ -72,8 +72,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
             }
 
             var firstParam = args[0].GetSv(paramStack);
-            // With one argument the flag defaults to 1, so only the integer-key branch is taken.
-            var flag = args.Count >= 2 ? args[1].GetSv(paramStack).ToInt32() : 1;
+            // Flags: 1 keeps integer keys, 2 string keys, 4 opens nested arrays; with neither 1
+            // nor 2 (as with one argument, the default 0) every key is kept.
+            var flag = args.Count >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
             // With fewer than three arguments the type code is 0, which the switch below must map
             // to an existing case or fall through to the raw value.
             var valType = (USvType)(args.Count < 3 ? 0 : args[2].GetSv(paramStack).ToByte());
@@ -96,18 +97,10 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
             foreach (var kv in recursive ? svArr.GetHashRecursive() : svArr.GetHash().ToList())
             {
                 bool isValidKey = false;
-                if (accepetIntegerKey)
+                bool isIntegerKey = UStringUtils.IsDigit(kv.Key);
+                if (accepetIntegerKey || accepetStringKey)
                 {
-                    // The integer-key flag keeps keys for which IsDigit is false, and the
-                    // string-key flag keeps keys for which it is true.
-                    if (!UStringUtils.IsDigit(kv.Key))
-                    {
-                        isValidKey = true;
-                    }
-                }
-                else if (accepetStringKey)
-                {
-                    if (UStringUtils.IsDigit(kv.Key))
+                    if ((accepetIntegerKey && isIntegerKey) || (accepetStringKey && !isIntegerKey))
                     {
                         isValidKey = true;
                     }

@@ -53,9 +53,12 @@ public class USpkFuncClone : IUFunction
 		case USvType.Bool:
 		case USvType.Char:
 		case USvType.Int64:
+		case USvType.UInt64:
 		case USvType.Float:
 		case USvType.Double:
+		case USvType.String:
 		case USvType.IntPtr:
+		case USvType.UIntPtr:
 		case USvType.Binary:
 			// These types are copied through USv.Clone on the value itself.
 			stack.SetRetVar( var.Clone() ); break;
@@ -118,9 +121,7 @@ public class USpkFuncClone : IUFunction
 				return;
 			}
 			
-			// CloneObj is called a second time here, so the returned object is not the one checked
-			// for null above.
-			stack.SetRetVar( cloneable.CloneObj(), true );
+			stack.SetRetVar( obj, true );
 			return;
 		}
 		

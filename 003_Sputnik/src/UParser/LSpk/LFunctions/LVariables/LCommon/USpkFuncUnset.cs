@@ -81,6 +81,8 @@ public class USpkFuncUnset : IUFunction
 				}
 			}
 			
+			// The index is evaluated first: that is what records the array and key it names.
+			arrayIndex.GetSv(paramStack);
 			UAv list = arrayIndex.ParentList;
 			if(list != null)
 			{
@@ -93,6 +95,9 @@ public class USpkFuncUnset : IUFunction
 					item.SetValueNull();
 				}
 				list.Delete(arrayIndex.ParentString, true);
+				// Done: evaluating the index again would name the element moved into its place.
+				stack.SetRetVar( new USv(true) );
+				return;
 			}
 		}
 		

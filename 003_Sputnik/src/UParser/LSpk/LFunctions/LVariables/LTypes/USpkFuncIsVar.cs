@@ -56,7 +56,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LTypes
             string typeToCheck = args[1].GetSv(paramStack).ToString();
             string typeToCheckLc = typeToCheck.ToLower();
 
-            bool isAssignable = UTypeUtils.IsTypeAssignableFrom(arg0, typeToCheckLc, typeToCheck, checkInheritance);
+            // The last parameter is strict: an exact match unless inherited types are asked for.
+            bool isAssignable = UTypeUtils.IsTypeAssignableFrom(arg0, typeToCheckLc, typeToCheck, !checkInheritance);
             stack.SetRetVar(isAssignable);
         }
     }

@@ -71,7 +71,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LTypes
                 }
 
                 bool checkInheritance = args.Count >= 3 && args[2].GetSv(paramStack).ToBool();
-                if (checkInheritance)
+                if (!checkInheritance)
                 {
                     stack.SetRetVar(false);
                     return;

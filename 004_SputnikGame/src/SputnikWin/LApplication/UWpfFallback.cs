@@ -1,0 +1,144 @@
+using System;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Windows.Forms;
+using System.Windows.Input;
+using SputnikWin.LInput;
+
+namespace SputnikWin.LApplication
+{
+    /// <summary>
+    /// The widgets read mouse buttons as WPF's MouseButtonState and ask WPF's Keyboard whether a
+    /// key is held. Both live in PresentationCore, which Mono does not have: a method that names
+    /// either of them cannot even be compiled there. When PresentationCore cannot be found, this
+    /// hands the runtime a small stand-in assembly of that name holding just those two types, the
+    /// enum with WPF's values and a Keyboard whose IsKeyDown answers from UKeyManager. Where WPF
+    /// exists (Windows) the real assembly loads and this is never asked.
+    /// </summary>
+    /// <remarks>
+    /// Registration has to happen before the first method naming those types is compiled. Every
+    /// such method either takes a UMouseState or belongs to a window whose construction has used
+    /// USpriteFont, so the static constructors of those two call <see cref="Register"/>.
+    /// </remarks>
+    public static class UWpfFallback
+    {
+        private const string PresentationCoreName = "PresentationCore";
+
+        private static readonly object _lock = new object();
+        private static bool            _registered;
+        private static Assembly        _standIn;
+
+        /// <summary>
+        /// Hooks assembly resolution once per application domain.
+        /// </summary>
+        internal static void Register()
+        {
+            lock (_lock)
+            {
+                if (_registered)
+                { return; }
+
+                AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
+                _registered = true;
+            }
+        }
+
+        /// <summary>
+        /// What the stand-in Keyboard.IsKeyDown calls: whether the key is held according to the
+        /// key messages UKeyManager has seen. It must be public, since the stand-in is another
+        /// assembly.
+        /// </summary>
+        public static bool IsKeyDown(Key key)
+        {
+            Keys keys = ToKeys(key);
+            return keys != Keys.None && UKeyManager.IsKeyDown(keys);
+        }
+
+        private static Assembly OnAssemblyResolve(object sender, ResolveEventArgs args)
+        {
+            if (!string.Equals(new AssemblyName(args.Name).Name, PresentationCoreName, StringComparison.OrdinalIgnoreCase))
+            { return null; }
+
+            lock (_lock)
+            { return _standIn ??= BuildStandIn(); }
+        }
+
+        private static Assembly BuildStandIn()
+        {
+            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(
+                new AssemblyName(PresentationCoreName), AssemblyBuilderAccess.Run);
+            ModuleBuilder module = assembly.DefineDynamicModule(PresentationCoreName);
+
+            // public enum MouseButtonState { Released = 0, Pressed = 1 }
+            EnumBuilder buttonState = module.DefineEnum("System.Windows.Input.MouseButtonState", TypeAttributes.Public, typeof(int));
+            buttonState.DefineLiteral("Released", 0);
+            buttonState.DefineLiteral("Pressed", 1);
+            buttonState.CreateType();
+
+            // public static class Keyboard { public static bool IsKeyDown(Key key) => UWpfFallback.IsKeyDown(key); }
+            TypeBuilder keyboard = module.DefineType("System.Windows.Input.Keyboard",
+                TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed | TypeAttributes.Class);
+            MethodBuilder isKeyDown = keyboard.DefineMethod("IsKeyDown",
+                MethodAttributes.Public | MethodAttributes.Static, typeof(bool), new[] { typeof(Key) });
+            ILGenerator il = isKeyDown.GetILGenerator();
+            il.Emit(OpCodes.Ldarg_0);
+            il.Emit(OpCodes.Call, typeof(UWpfFallback).GetMethod(nameof(IsKeyDown), new[] { typeof(Key) }));
+            il.Emit(OpCodes.Ret);
+            keyboard.CreateType();
+
+            return assembly;
+        }
+
+        /// <summary>
+        /// WPF key to WinForms key. WPF's own KeyInterop is not implemented on Mono, so the ranges
+        /// and the usual single keys are mapped here; the modifier keys map to the plain Shift,
+        /// Control and Menu keys that key messages report.
+        /// </summary>
+        private static Keys ToKeys(Key key)
+        {
+            if (key >= Key.D0 && key <= Key.D9)
+            { return Keys.D0 + (key - Key.D0); }
+
+            if (key >= Key.A && key <= Key.Z)
+            { return Keys.A + (key - Key.A); }
+
+            if (key >= Key.NumPad0 && key <= Key.NumPad9)
+            { return Keys.NumPad0 + (key - Key.NumPad0); }
+
+            if (key >= Key.F1 && key <= Key.F24)
+            { return Keys.F1 + (key - Key.F1); }
+
+            switch (key)
+            {
+                case Key.Back:       return Keys.Back;
+                case Key.Tab:        return Keys.Tab;
+                case Key.Return:     return Keys.Return;
+                case Key.Escape:     return Keys.Escape;
+                case Key.Space:      return Keys.Space;
+                case Key.PageUp:     return Keys.PageUp;
+                case Key.PageDown:   return Keys.PageDown;
+                case Key.End:        return Keys.End;
+                case Key.Home:       return Keys.Home;
+                case Key.Left:       return Keys.Left;
+                case Key.Up:         return Keys.Up;
+                case Key.Right:      return Keys.Right;
+                case Key.Down:       return Keys.Down;
+                case Key.Insert:     return Keys.Insert;
+                case Key.Delete:     return Keys.Delete;
+                case Key.Multiply:   return Keys.Multiply;
+                case Key.Add:        return Keys.Add;
+                case Key.Subtract:   return Keys.Subtract;
+                case Key.Decimal:    return Keys.Decimal;
+                case Key.Divide:     return Keys.Divide;
+                case Key.LeftShift:
+                case Key.RightShift: return Keys.ShiftKey;
+                case Key.LeftCtrl:
+                case Key.RightCtrl:  return Keys.ControlKey;
+                case Key.LeftAlt:
+                case Key.RightAlt:   return Keys.Menu;
+            }
+
+            return Keys.None;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Diagnostics;
+using System.IO;
+
+namespace Sputnik.Tests
+{
+    /// <summary>Runs Sputnik.exe as a user does: a script file in a fresh folder, under Mono.</summary>
+    public static class SpkRun
+    {
+        public static string Exe => Path.Combine(Path.GetDirectoryName(new System.Uri(typeof(SpkRun).Assembly.CodeBase).LocalPath), "Sputnik.exe");
+
+        /// <summary>Writes the script (and any extra files) to a new folder, runs it, returns what it printed.</summary>
+        public static string Script(string source, string stdin = null, params (string name, string text)[] files)
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "spk-test-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(Path.Combine(dir, "test.spk"), source);
+            foreach (var (name, text) in files)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(dir, name)));
+                File.WriteAllText(Path.Combine(dir, name), text);
+            }
+            return Run(dir, "test.spk", stdin);
+        }
+
+        /// <summary>Runs Sputnik.exe in the folder with the arguments, returns stdout and stderr.</summary>
+        public static string Run(string dir, string args, string stdin = null)
+        {
+            var psi = new ProcessStartInfo("mono", "\"" + Exe + "\" " + args)
+            {
+                WorkingDirectory = dir,
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            };
+            using (var p = Process.Start(psi))
+            {
+                if (stdin != null) p.StandardInput.Write(stdin);
+                p.StandardInput.Close();
+                var err = p.StandardError.ReadToEndAsync();
+                var output = p.StandardOutput.ReadToEnd();
+                p.WaitForExit(60000);
+                return (output + err.Result).Replace("\r\n", "\n");
+            }
+        }
+    }
+}

@@ -1,0 +1,166 @@
+using System.Drawing;
+using System.Windows.Forms;
+using SputnikGame.LEnums;
+using SputnikGame.LForms;
+using SputnikGame.LInterfaces;
+using SputnikGame.LInventorySystem;
+using SputnikGame.LInventorySystem.LContainers;
+using SputnikGame.LWidgitSystem.LWidgits;
+using Xunit;
+
+namespace SputnikGame.Tests
+{
+    /// <summary>
+    /// The widget windows in their WinForms hosts on screen, worked with real X clicks and keys.
+    /// </summary>
+    [Collection("widgets")]
+    public class WidgetTests
+    {
+        private readonly WidgetFixture _f;
+
+        public WidgetTests(WidgetFixture fixture) { _f = fixture; }
+
+        private IGame Game => _f.Client.ClientGame;
+
+        private static Point Centre(Rectangle r) { return new Point(r.X + r.Width / 2, r.Y + r.Height / 2); }
+
+        [Fact]
+        public void MessageBoxButtonClosesIt()
+        {
+            UMsgBoxResult? answer = null;
+            var (box, form) = _f.Ui(() =>
+            {
+                var b = new UWindowMsgBox(Game, "Test", "Question", "Close this box?", UMsgBoxIconType.Question, UMsgBoxButtonType.OkCancel,
+                    (w, text, result) => { answer = result; return true; });
+                var wrapper = new WWidgitWrapper();
+                wrapper.Init(Game, b);
+                wrapper.Show();
+                return (b, wrapper);
+            });
+            Assert.True(WidgetFixture.WaitFor(() => box.Visible));
+
+            // Button1 is the rightmost button, OK for OkCancel.
+            _f.Click(form, Centre(box.Controls.GetWidgit("Button1").Bounds));
+
+            Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
+            Assert.Equal(UMsgBoxResult.Ok, answer);
+            Assert.False(box.Visible);
+        }
+
+        [Fact]
+        public void InputBoxReturnsTheTypedText()
+        {
+            string typed = null;
+            var (box, form) = _f.Ui(() =>
+            {
+                var b = new UWindowInputBox(Game, "Test", "Your name?", (w, submitted, text) => { typed = submitted ? text : null; return true; });
+                var wrapper = new WWidgitWrapper();
+                wrapper.Init(Game, b);
+                wrapper.Show();
+                return (b, wrapper);
+            });
+            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => form.Focused) && box.HasFocus));
+
+            foreach (var c in "sput 1") { _f.Key(form, c); }
+            _f.Key(form, 0xff0d); // Return
+
+            Assert.True(WidgetFixture.WaitFor(() => typed != null));
+            Assert.Equal("sput 1", typed);
+            Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
+        }
+
+        [Fact]
+        public void InventoryWindowMovesAStackByMouse()
+        {
+            var player = _f.Client.ServerPlayer;
+            _f.Ui(() =>
+            {
+                player.Inventory.Clear();
+                player.Inventory.SetStack(0, new UItemStack(UItems.Coal, 5));
+                _f.Client.Sync();
+            });
+            var (window, form) = _f.Ui(() =>
+            {
+                var w = new UWindowInventory(Game);
+                var inventory = new WInventory();
+                inventory.Init(Game, w);
+                inventory.Show();
+                return (w, inventory);
+            });
+            Assert.True(WidgetFixture.WaitFor(() => window.Visible));
+
+            // Slots start under the container's name line, one 32 px tile each, 15 to a row.
+            Point Slot(int i) => _f.Ui(() =>
+            {
+                var body = window.RectBody;
+                var nameHeight = SputnikGame.LGraphics.USpriteFont.MeasureStringC(SputnikGame.LGraphics.USpriteFont.FontArial8B,
+                    "&c(You) " + Game.Player.Container.GetName(Game)).Height;
+                var slot = Game.Player.Container.GetSlot(i);
+                return new Point(body.X + slot.DisplayPosX + 16, body.Y + 2 + nameHeight + slot.DisplayPosY + 16);
+            });
+
+            _f.Click(form, Slot(0));
+            _f.Ui(() => _f.Client.Sync());
+            Assert.Equal(5, _f.Client.Player.HeldStack?.StackSize);
+
+            _f.Click(form, Slot(3));
+            _f.Ui(() => _f.Client.Sync());
+            Assert.Null(_f.Client.Player.HeldStack);
+            Assert.Null(_f.Client.Player.Inventory.GetStack(0));
+            Assert.Equal(5, _f.Client.Player.Inventory.GetStack(3)?.StackSize);
+            Assert.Equal(5, player.Inventory.GetStack(3)?.StackSize);
+
+            _f.Ui(() => form.Close());
+        }
+
+        private sealed class ChatLine : IHotBar
+        {
+            public bool HasFocus => true;
+        }
+
+        [Fact]
+        public void HotBarClickSelectsItsSlot()
+        {
+            var player = _f.Client.ServerPlayer;
+            _f.Ui(() =>
+            {
+                player.SetItemStack(null);
+                player.InventoryHotBar.Clear();
+                player.InventoryHotBar.SetStack(2, new UItemStack(UItems.Coal, 3));
+                _f.Client.Sync();
+            });
+            var (bar, form) = _f.Ui(() =>
+            {
+                var host = new Form { FormBorderStyle = FormBorderStyle.None, ClientSize = new Size(533, 32), StartPosition = FormStartPosition.CenterScreen };
+                var hotBar = new WHotBarCtrl { Dock = DockStyle.Fill };
+                host.Controls.Add(hotBar);
+                hotBar.Init(Game, new ChatLine());
+                host.Show();
+                return (hotBar, host);
+            });
+
+            // The bar centres its slot strip in the control.
+            var at = _f.Ui(() =>
+            {
+                var strip = new UContainerClientHotBar(Game, Game.Player);
+                var x = System.Math.Max(0, bar.Width / 2 - (strip.SlotMaxX - strip.SlotMinX) / 2);
+                return new Point(x + strip.GetSlot(2).DisplayPosX + 16, 16);
+            });
+            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => bar.IsHandleCreated && bar.Visible)));
+
+            _f.Click(bar, at);
+            _f.Ui(() => _f.Client.Sync());
+
+            Assert.Equal(3, _f.Client.Player.HeldStack?.StackSize);
+            Assert.Null(_f.Client.Player.InventoryHotBar.GetStack(2));
+
+            _f.Ui(() =>
+            {
+                player.SetItemStack(null);
+                _f.Client.Sync();
+                bar.Dispose();
+                form.Close();
+            });
+        }
+    }
+}
