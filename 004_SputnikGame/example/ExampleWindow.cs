@@ -25,6 +25,12 @@ namespace SputnikGameExample
         /// </summary>
         public static bool Inventory(ExampleClient client, string shotPath)
         {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
+            {
+                Console.WriteLine("   no X display: run it under xvfb-run");
+                return false;
+            }
+
             shotPath = Path.GetFullPath(shotPath);
             // The library loads its images as ./LImages/..., copied beside this program.
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
@@ -94,11 +100,11 @@ namespace SputnikGameExample
                     shot.Save(shotPath, ImageFormat.Png);
                 }
                 form.Close();
-                return true;
+                return File.Exists(shotPath);
             });
             ui.Join(10000);
             Console.WriteLine("   screenshot saved to " + shotPath);
-            return moved && picked && saved && File.Exists(shotPath);
+            return moved && picked && saved;
         }
 
         private static bool WaitFor(Func<bool> cond)

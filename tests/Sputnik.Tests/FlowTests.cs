@@ -41,6 +41,28 @@ namespace Sputnik.Tests
         }
 
         [Fact]
+        public void GlobalListsAndExceptionsInsideExpressionsAndHostExceptions()
+        {
+            // `global $a, $b` made only $a global; an exception inside an expression let the
+            // statement go on (the call still ran, with the exception object as a value); a .NET
+            // exception in a built-in or internal-class method was dropped in try, fatal outside.
+            var output = SpkRun.Script(
+                "global $a, $b;\n" +
+                "function f() { $a = 1; $b = 2; }\n" +
+                "function g() { throw new Exception('boom'); }\n" +
+                "function h($s) { println('h ran'); }\n" +
+                "f(); println($a . ' ' . $b);\n" +
+                "try { println('x' . g()); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }\n" +
+                "try { h(g()); } catch (Exception $e) { println('h not run'); }\n" +
+                "try { println(string(guid('!!'))); } catch (Exception $e) { println('guid'); }\n" +
+                "$big = new BigInt(1);\n" +
+                "try { $r = $big / 0; println('r'); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }\n" +
+                "println($big / 0); println('not reached');");
+            Assert.Equal(Lines("1 2", "caught boom", "h not run", "guid", "caught Attempted to divide by zero.",
+                "Exception (Exception):", "Attempted to divide by zero."), output);
+        }
+
+        [Fact]
         public void GeneratorsYieldToForeachAndKeepTheirReturn()
         {
             var output = SpkRun.Script(

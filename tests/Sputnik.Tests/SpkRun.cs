@@ -38,9 +38,14 @@ namespace Sputnik.Tests
                 if (stdin != null) p.StandardInput.Write(stdin);
                 p.StandardInput.Close();
                 var err = p.StandardError.ReadToEndAsync();
-                var output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit(60000);
-                return (output + err.Result).Replace("\r\n", "\n");
+                var output = p.StandardOutput.ReadToEndAsync();
+                // A script that never ends fails its test instead of holding up the whole run.
+                if (!p.WaitForExit(60000))
+                {
+                    p.Kill();
+                    return "(timed out) " + output.Result;
+                }
+                return (output.Result + err.Result).Replace("\r\n", "\n");
             }
         }
     }

@@ -176,14 +176,15 @@ namespace Sputnik.Tests
         {
             var output = SpkRun.Script("""
                 $t = timefromunix(946684799);
-                println(date("%D|%F|%T|%C|%u %w|", $t) . strlen(date("%Z %z", $t)));
+                println(date("%D|%F|%T|%C|%U %W %V %G|%P %%|", $t) . date("%U %W %V", timefromunix(978307200)) . "|" . strlen(date("%Z %z", $t)));
                 $a = date("*t", $t); println($a["yday"], $a["wday"], date("%F", time($a)), calculateweekday(1, 1, 2000), calculateweekday(31, 2, 2000));
                 try { date("%Y %q"); } catch (Exception $e) { println($e->GetMessage()); }
                 """);
-            // Nested formats (%D %F %T) dropped their separators, %C of 1999 gave 20, %Z/%z with a
-            // given time threw, yday held the length of the year and calculateweekday swapped the
-            // day and the year.
-            Assert.True(output.StartsWith("12/31/99|1999-12-31|23:59:59|19|5 5|"), output);
+            // Nested formats (%D %F %T) dropped their separators, %C of 1999 gave 20, the week
+            // numbers counted the day of the year from 1 (31 Dec 1999 was ISO week 53, 1 Jan 2001
+            // Sunday-week 01), %P and %% were refused or empty, %Z/%z with a given time threw,
+            // yday held the length of the year and calculateweekday swapped the day and the year.
+            Assert.True(output.StartsWith("12/31/99|1999-12-31|23:59:59|19|52 52 52 1999|pm %|00 01 01|"), output);
             Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'"), output);
         }
 

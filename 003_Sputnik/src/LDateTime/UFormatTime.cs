@@ -176,7 +176,7 @@ namespace Sputnik.LDateTime
 		{
 			if ( pos < format.Length )
 			{
-				if ( UStringUtils.IndexOf( "AaBbCcDdEeFfHhIiJjKkLlMmNnOopRrSsTtUuVGgvWwXxyYZz+-/:%", format[ pos ].ToString() ) > -1 )
+				if ( UStringUtils.IndexOf( "AaBbCcDdEeFfHhIiJjKkLlMmNnOoPpQRrSsTtUuVGgvWwXxyYZz+-/:%", format[ pos ].ToString() ) > -1 )
 				{
 					return true;
 				}
@@ -346,9 +346,9 @@ namespace Sputnik.LDateTime
 							AddString( "\t" );
 							break;
 						case 'U':
-							// Sunday-based week number: days before the first Sunday give week 00.
-							// For 1 Jan on a Wednesday, (1+7-3)/7 = 0.
-							AddFormattedNumber( ( t.DayOfYear + DaysPerWeek - (int) t.DayOfWeek ) / DaysPerWeek, "%02d" );
+							// Sunday-based week number from the 0-based day of the year: days before
+							// the first Sunday give week 00. For 1 Jan on a Monday, (0+7-1)/7 = 0.
+							AddFormattedNumber( ( t.DayOfYear - 1 + DaysPerWeek - (int) t.DayOfWeek ) / DaysPerWeek, "%02d" );
 							break;
 						case 'u':
 							AddFormattedNumber( (int) t.DayOfWeek == 0 ? 7 : (int) t.DayOfWeek, "%d" );
@@ -358,7 +358,8 @@ namespace Sputnik.LDateTime
 						case 'g':
 							{
 								uint   year = (uint) t.Year;
-								int    yday = t.DayOfYear;
+								// The week arithmetic below counts days of the year from 0.
+								int    yday = t.DayOfYear - 1;
 								long   wday = (int) t.DayOfWeek;
 
 								int yearNumber;
@@ -427,7 +428,7 @@ namespace Sputnik.LDateTime
 						case 'W':
 							// Monday-based week number. DayOfWeek is remapped so Monday is 0 and
 							// Sunday is 6 before the same division as %U.
-							AddFormattedNumber( ( t.DayOfYear + DaysPerWeek - ( ( (int) t.DayOfWeek > 0 ) ? (int) t.DayOfWeek - 1 : 6 ) ) / DaysPerWeek, "%02d" );
+							AddFormattedNumber( ( t.DayOfYear - 1 + DaysPerWeek - ( ( (int) t.DayOfWeek > 0 ) ? (int) t.DayOfWeek - 1 : 6 ) ) / DaysPerWeek, "%02d" );
 							break;
 						case 'w':
 							AddFormattedNumber( (int) t.DayOfWeek, "%d" );
@@ -508,6 +509,9 @@ namespace Sputnik.LDateTime
 							break;
 						case '+':
 							AddFormat( "%a, %d %b %Y %H:%M:%S", cd, t );
+							break;
+						case '%':
+							AddString( "%" );
 							break;
 					}
 				}

@@ -893,7 +893,15 @@ namespace Sputnik.UParser.LSpk{
                     UDateTime.Sleep(1);
                 }
 
-                comp.Execute(stack);
+                try{
+                    comp.Execute(stack);
+                }
+                catch (USpkUnwind unwind){
+                    // An exception raised inside an expression ended the statement there; it is
+                    // handled below like one raised by the statement itself.
+                    unwind.MoveTo(stack);
+                }
+
                 switch (stack.Handler.Flag){
                     // An unlabelled break leaves this list with the flag still set so an enclosing
                     // loop handles it. A labelled break that names a block here resumes just after
@@ -1075,72 +1083,88 @@ namespace Sputnik.UParser.LSpk{
                 stThis.TakeThis(paramStack);
             }
 
-            if (fArgCount > 0){
-                for (int i = 0; i < fArgCount; i++){
-                    USpkFunctionArg fArg = fArgs.GetArg(i);
-                    // A variadic parameter takes every argument from its own position onward, e.g.
-                    // args (1,2,3) with variadic at index 1 gives [2,3]. Later parameters still
-                    // bind by their own index.
-                    if (fArg.IsVariadic){
-                        USv sVariadic = new USv();
-                        sVariadic.SetValueArray();
-                        UAv avVariadic = sVariadic.GetArray();
-                        for (int j = i; j < args.Computables.Length; j++){
-                            USpkComputable comp = args.Computables[j];
-                            USv svArg = comp.GetSv(st);
-                            // Ref-resolver parameters follow a reference to its target before
-                            // storing it.
-                            if (fArg.IsRefResolver && svArg.IsRef()){
-                                svArg = svArg.GetRef();
+            try{
+                if (fArgCount > 0){
+                    for (int i = 0; i < fArgCount; i++){
+                        USpkFunctionArg fArg = fArgs.GetArg(i);
+                        // A variadic parameter takes every argument from its own position onward,
+                        // e.g. args (1,2,3) with variadic at index 1 gives [2,3]. Later parameters
+                        // still bind by their own index.
+                        if (fArg.IsVariadic){
+                            USv sVariadic = new USv();
+                            sVariadic.SetValueArray();
+                            UAv avVariadic = sVariadic.GetArray();
+                            for (int j = i; j < args.Computables.Length; j++){
+                                USpkComputable comp = args.Computables[j];
+                                USv svArg = comp.GetSv(st);
+                                // Ref-resolver parameters follow a reference to its target before
+                                // storing it.
+                                if (fArg.IsRefResolver && svArg.IsRef()){
+                                    svArg = svArg.GetRef();
+                                }
+
+                                avVariadic.Push(fArg.IsRef ? svArg : svArg.Clone());
                             }
 
-                            avVariadic.Push(fArg.IsRef ? svArg : svArg.Clone());
+                            UVariableTable.SetSvLocalRef(fArg.Name, sVariadic, stThis);
                         }
+                        else if (fArg.HasDefault){
+                            // The default is used only when the argument is absent; it is evaluated
+                            // with both stacks, so it can see parameters bound earlier.
+                            USv sArg = args.Exists(i) ? args[i].GetSv(st) : func.FunctionGetDefaultArg(i, st, stThis);
+                            if (fArg.IsRefResolver && sArg.IsRef()){
+                                sArg = sArg.GetRef();
+                            }
 
-                        UVariableTable.SetSvLocalRef(fArg.Name, sVariadic, stThis);
-                    }
-                    else if (fArg.HasDefault){
-                        // The default is used only when the argument is absent; it is evaluated
-                        // with both stacks, so it can see parameters bound earlier.
-                        USv sArg = args.Exists(i) ? args[i].GetSv(st) : func.FunctionGetDefaultArg(i, st, stThis);
-                        if (fArg.IsRefResolver && sArg.IsRef()){
-                            sArg = sArg.GetRef();
-                        }
-
-                        if (fArg.IsRef){
-                            UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
+                            if (fArg.IsRef){
+                                UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
+                            }
+                            else{
+                                UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
+                            }
                         }
                         else{
-                            UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
-                        }
-                    }
-                    else{
-                        // A missing required argument becomes an undefined value rather than an
-                        // error.
-                        USv sArg = args.Exists(i) ? args[i].GetSv(st) : new USv();
-                        if (fArg.IsRefResolver && sArg.IsRef()){
-                            sArg = sArg.GetRef();
-                        }
+                            // A missing required argument becomes an undefined value rather than an
+                            // error.
+                            USv sArg = args.Exists(i) ? args[i].GetSv(st) : new USv();
+                            if (fArg.IsRefResolver && sArg.IsRef()){
+                                sArg = sArg.GetRef();
+                            }
 
-                        if (fArg.IsRef){
-                            UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
-                        }
-                        else{
-                            UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
+                            if (fArg.IsRef){
+                                UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
+                            }
+                            else{
+                                UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
+                            }
                         }
                     }
                 }
-            }
 
-            if (Sputnik.LUtils.UEnumUtils.HasFlag(func.FunctionFlags, UFunctionFlags.Synchronized)){
-                // Synchronized functions lock on the function object, so concurrent calls to that
-                // function are serialised.
-                lock (func){
+                if (Sputnik.LUtils.UEnumUtils.HasFlag(func.FunctionFlags, UFunctionFlags.Synchronized)){
+                    // Synchronized functions lock on the function object, so concurrent calls to
+                    // that function are serialised.
+                    lock (func){
+                        func.FunctionExecute(args, st, stThis);
+                    }
+                }
+                else{
                     func.FunctionExecute(args, st, stThis);
                 }
             }
-            else{
-                func.FunctionExecute(args, st, stThis);
+            catch (Exception e) when (!(e is System.Threading.ThreadAbortException)){
+                // A script exception raised while an argument is bound stops the call before the
+                // body runs, one raised inside the body ends it there (USpkUnwind); a host (.NET)
+                // exception thrown by a built-in or an internal-class method becomes a script
+                // exception the caller can catch, or that is reported when uncaught.
+                if (e is USpkUnwind unwind){
+                    if (unwind.Stack != st){
+                        unwind.MoveTo(stThis);
+                    }
+                }
+                else if (!stThis.Handler.ExceptionTriggered){
+                    stThis.Handler.ThrowException(UError.Exception, "%s", e.Message);
+                }
             }
 
             #region Run Generator func end

@@ -596,6 +596,12 @@ namespace Sputnik.UParser.LSpk
                 this.Stack.Spk.CallFunction(func, args, this.Stack, this.Stack);
                 USv retVar = this.Stack.GetRetVar();
                 this.Stack.ResetRetVar();
+                // The overload's exception lands on this instance's stack; the operation stops and
+                // the statement or call evaluating it takes the exception over.
+                if (this.Stack.Handler.ExceptionTriggered)
+                {
+                    throw new USpkUnwind(this.Stack);
+                }
                 return retVar;
             }
         }
@@ -633,6 +639,12 @@ namespace Sputnik.UParser.LSpk
                 this.Stack.Spk.CallFunction(func, args, this.Stack, this.Stack);
                 USv retVar = this.Stack.GetRetVar();
                 this.Stack.ResetRetVar();
+                // The overload's exception lands on this instance's stack; the operation stops and
+                // the statement or call evaluating it takes the exception over.
+                if (this.Stack.Handler.ExceptionTriggered)
+                {
+                    throw new USpkUnwind(this.Stack);
+                }
                 return retVar;
             }
         }

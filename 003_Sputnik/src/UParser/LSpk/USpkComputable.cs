@@ -18,15 +18,24 @@ namespace Sputnik.UParser.LSpk
 		public abstract void Unserialize(UByteBuffer stream);
 		/// <summary>
 		/// Resets the return slot before and after execution so a stale value from an earlier node
-		/// is never returned, and the caller gets the value while the stack is left cleared.
+		/// is never returned, and the caller gets the value while the stack is left cleared. A
+		/// script exception raised while computing the value throws USpkUnwind, so the expression
+		/// that asked for it stops (one already pending before, e.g. while the exception object is
+		/// built, does not).
 		/// </summary>
 		public virtual USv GetSv(UStack stack)
 		{
+			bool pending = stack.Handler.ExceptionTriggered;
 			stack.ResetRetVar();
 			Execute(stack);
 
 			USv ret = stack.GetRetVar();
 			stack.ResetRetVar();
+
+			if (!pending && stack.Handler.ExceptionTriggered)
+			{
+				throw new USpkUnwind(stack);
+			}
 
 			return ret;
 		}

@@ -39,6 +39,7 @@ namespace Sputnik.UParser.LSpk
 					ComputableList.Insert(0, expr);
 				}
 
+				CarryScope(expr);
 				return;
 			}
 			else
@@ -55,7 +56,27 @@ namespace Sputnik.UParser.LSpk
 					ComputableList.Insert(0, expr);
 				}
 
+				CarryScope(expr);
 				return;
+			}
+		}
+
+		/// <summary>
+		/// A scope written before the head variable covers the plain variables that follow it, so
+		/// `global $a, $b;` (likewise `my`, `const`) declares both; a variable with a scope of its
+		/// own ends the run (the tail was built first, so its runs are already carried).
+		/// </summary>
+		private void CarryScope(USpkComputable head)
+		{
+			if (!(head is USpkSvScope scoped) || !(scoped.Scope is USpkToken))
+			{
+				return;
+			}
+
+			for (int i = 1; i < ComputableList.Count && ComputableList[i] is USpkSvScope next && !(next.Scope is USpkToken); i++)
+			{
+				next.Scope = scoped.Scope;
+				next.Init();
 			}
 		}
 		#region SpkComputable

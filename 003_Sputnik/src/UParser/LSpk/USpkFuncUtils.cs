@@ -268,7 +268,8 @@ public static class USpkFuncUtils
         public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
         {
             // Arguments are evaluated against paramStack and the result is stored on stack. An
-            // exception from the delegate propagates to the caller.
+            // exception from the delegate propagates to USpk.CallFunction, which raises it as a
+            // script exception.
             USv ret = _func(args.ToSvArray(paramStack));
             stack.SetRetVar(ret);
         }

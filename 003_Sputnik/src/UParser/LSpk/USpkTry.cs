@@ -256,7 +256,16 @@ private static bool WhenPasses(USpkTryCatch c, UStack stack)
 		UVariableTable.SetSvLocalRef(c.Exception.Sv.ValueLower, obj, stack);
 
 	h.ResetException();
-	var pass = c.Cmp.GetSv(stack).IsTrue() && !h.ExceptionTriggered;
+	bool pass;
+	try
+	{
+		pass = c.Cmp.GetSv(stack).IsTrue() && !h.ExceptionTriggered;
+	}
+	catch (USpkUnwind unwind)
+	{
+		unwind.MoveTo(stack);
+		pass = false;
+	}
 
 	h.ExceptionTriggered = exc;
 	h.ExceptionMsg       = msg;

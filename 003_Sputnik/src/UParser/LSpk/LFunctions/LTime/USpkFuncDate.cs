@@ -67,7 +67,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LTime
             if (!ret.IsValid)
             {
                 stack.ResetRetVar();
-                stack.Handler.ThrowException(UError.Warning, ret.Error);
+                stack.Handler.ThrowException(UError.Warning, "%s", ret.Error);
                 return;
             }
 
