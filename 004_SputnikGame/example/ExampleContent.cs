@@ -8,14 +8,17 @@ using SputnikGame.LInventorySystem.LItemGenerator;
 using SputnikGame.LInventorySystem.LItemGenerator.Enums;
 using SputnikGame.LInventorySystem.LItemGenerator.Structs;
 using SputnikGame.LInventorySystem.LItems;
+using SputnikGame.LRpgCore.LRaces;
 using SputnikGame.LRpgCore.LSpells;
+using SputnikGame.LWorld.LBlocks;
+using SputnikGame.LWorld.LEntities;
 
 namespace SputnikGameExample
 {
     /// <summary>
-    /// The game data a host brings: its own items, recipes, smelting, EMC values and the item
-    /// generator's base items and affixes. The library's registries are process-wide, so this
-    /// runs once however often it is called.
+    /// The game data a host brings: its own items, recipes, smelting, EMC values, the item
+    /// generator's base items and affixes, a block, a kind of creature and a race. The library's
+    /// registries are process-wide, so this runs once however often it is called.
     /// </summary>
     public static class ExampleContent
     {
@@ -41,6 +44,9 @@ namespace SputnikGameExample
         public static UItemPowerData Sharp;
         public static UItemPowerData Slaying;
 
+        public static UBlock Stone;
+        public static URaceBase Dwarf;
+
         public static void Register()
         {
             lock (Lock)
@@ -53,6 +59,7 @@ namespace SputnikGameExample
                 RegisterRecipes();
                 RegisterEmc();
                 RegisterItemGenerator();
+                RegisterWorldAndRaces();
             }
         }
 
@@ -114,6 +121,18 @@ namespace SputnikGameExample
                     value += power.Add;
                 }
             };
+        }
+
+        private static void RegisterWorldAndRaces()
+        {
+            Stone = UBlocks.AddBlock(new UBlock("Stone", "stone"));
+            UEntities.AddEntity(new ExampleSheep(), typeof(ExampleSheep));
+
+            // Base strength, chi, dexterity, constitution, arcane, charisma and chance to block,
+            // then the most each attribute can be raised to.
+            Dwarf = URaceDatabase.AddRace(new URaceBase("dwarf", "Dwarf", "Dwarves",
+                30, 10, 20, 25, 5, 15, 10,
+                60, 30, 40, 50, 20, 30));
         }
     }
 }

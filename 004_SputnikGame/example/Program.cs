@@ -10,8 +10,13 @@ using SputnikGame.LInventorySystem.LEmc;
 using SputnikGame.LInventorySystem.LItemGenerator;
 using SputnikGame.LInventorySystem.LItemGenerator.Enums;
 using SputnikGame.LMath;
+using SputnikGame.LMath.LDice;
 using SputnikGame.LNetwork;
+using SputnikGame.LRpgCore;
 using SputnikGame.LUtils;
+using SputnikGame.LWorld;
+using SputnikGame.LWorld.LBlocks;
+using SputnikGame.LWorld.LEntities;
 using SputnikGame.LWorld.LTileEntities;
 using SputnikGame.LWorld.LTileEntities.LTypes;
 
@@ -49,6 +54,10 @@ namespace SputnikGameExample
                 Run("A stack round-trips through NBT", () => Nbt());
                 Run("Client and server packets are built and read back", () => Packets(client));
                 Run("A* finds a path around a wall", () => PathFinding());
+                Run("A dwarf's stats follow the race's rules and grow with its level", () => RpgData());
+                Run("A world keeps its blocks, a furnace and a sheep through a save", () => World(client));
+                Run("Dice results keep their roll through binary", () => Dice());
+                Run("Chat colour codes are read and stripped", () => ChatColours(client));
             }
 
             Console.WriteLine(_failures == 0 ? "All jobs done." : _failures + " job(s) failed.");
@@ -178,20 +187,20 @@ namespace SputnikGameExample
         public static bool Furnace(ExampleClient client)
         {
             var furnace = (UTileEntityFurnace)client.ServerPlayer.InventoryObjects[UTileEntities.Furnace.Id];
-            furnace.SetStack(UTileEntityFurnace.InputSlot, new UItemStack(ExampleContent.IronOre, 2));
-            furnace.SetStack(UTileEntityFurnace.FuelSlot, new UItemStack(UItems.Coal, 1));
+            furnace.SetStack(furnace.InputSlot, new UItemStack(ExampleContent.IronOre, 2));
+            furnace.SetStack(furnace.FuelSlot, new UItemStack(UItems.Coal, 1));
 
             int ticks = 0;
-            while (furnace.GetStack(UTileEntityFurnace.InputSlot) != null && ticks < 1000)
+            while (furnace.GetStack(furnace.InputSlot) != null && ticks < 1000)
             {
                 furnace.OnUpdate(null, 0, 0, 0);
                 ticks++;
             }
 
-            UItemStack output = furnace.GetStack(UTileEntityFurnace.OutputSlot);
-            Console.WriteLine("   " + ticks + " ticks: output " + Show(output) + ", fuel " + Show(furnace.GetStack(UTileEntityFurnace.FuelSlot))
+            UItemStack output = furnace.GetStack(furnace.OutputSlot);
+            Console.WriteLine("   " + ticks + " ticks: output " + Show(output) + ", fuel " + Show(furnace.GetStack(furnace.FuelSlot))
                 + ", still burning for " + furnace.FurnaceBurnTime + " ticks");
-            return output?.ItemId == ExampleContent.IronIngot.Id && output.StackSize == 2 && ticks == 2 * UTileEntityFurnace.CookTime;
+            return output?.ItemId == ExampleContent.IronIngot.Id && output.StackSize == 2 && ticks == 2 * furnace.CookTime;
         }
 
         /// <summary>
@@ -323,6 +332,111 @@ namespace SputnikGameExample
             Console.WriteLine("   found " + found + ", " + path.Count + " steps: " + string.Join(" ", Array.ConvertAll(path.Content, c => "(" + c + ")")));
             return found && path.Count == 14 && path.Content[path.Count - 1] == new UVec2i(6, 0)
                 && Array.TrueForAll(path.Content, c => !(c.X == 3 && c.Y < 4));
+        }
+
+        /// <summary>
+        /// A new dwarf takes its attributes from the race, and hit points and mana from them; at
+        /// level 10 with constitution raised to the race's limit its sheet changes to match.
+        /// </summary>
+        public static bool RpgData()
+        {
+            var dwarf = ExampleContent.Dwarf;
+            var stats = new URpgStats { RaceData = dwarf };
+            dwarf.OnCreateRace(stats);
+            dwarf.SetStrength(stats, dwarf.BaseStrength);
+            dwarf.SetDexterity(stats, dwarf.BaseDexterity);
+            dwarf.SetConstitution(stats, dwarf.BaseConstitution);
+            dwarf.SetChi(stats, dwarf.BaseChi);
+            dwarf.SetArcane(stats, dwarf.BaseArcane);
+            dwarf.SetCharisma(stats, dwarf.BaseCharisma);
+            dwarf.AssignStrength(stats, 0);
+            dwarf.AssignDexterity(stats, 0);
+            dwarf.AssignConstitution(stats, 0);
+            dwarf.AssignChi(stats, 0);
+            dwarf.AssignArcane(stats, 0);
+            dwarf.AssignCharisma(stats, 0);
+            dwarf.AssignHitPoints(stats, 0);
+            // SetChi sets only the mana maximum; a new character starts full.
+            stats.ManaBase = stats.MaxManaBase;
+            dwarf.AssignMana(stats, 0);
+            int hitPoints = stats.MaxHitPoints >> URpgStats.HitPointShift;
+            Console.WriteLine("   new dwarf: " + hitPoints + " hit points, " + (stats.MaxMana >> URpgStats.ManaShift) + " mana, "
+                + stats.ResolvedAccuracy + "% to hit");
+
+            stats.Level = 10;
+            dwarf.ModifyConstitution(stats, 40);
+            foreach (string line in URpgStatUtils.GetStatDisplay(stats).TrimEnd().Split('\n'))
+                Console.WriteLine("   " + line.TrimEnd('\r'));
+            return hitPoints == 50 && stats.Mana == stats.MaxMana && stats.Constitution == dwarf.MaxConstitution
+                && stats.MaxHitPoints >> URpgStats.HitPointShift == 100 && stats.ResolvedMaxDamage == 10;
+        }
+
+        /// <summary>
+        /// A stone with its metadata, a lit furnace and a sheep that walks until the stone stops
+        /// it; the world is saved and loaded into another of the same size.
+        /// </summary>
+        public static bool World(ExampleClient client)
+        {
+            var game = client.ServerGame;
+            var world = new UWorld(game, 4, 2, 2);
+            world.SetTile(2, 0, 0, new UBlockInfo(ExampleContent.Stone, 5u));
+            int pos = world.PosToInt(1, 1, 1);
+            var furnace = (UTileEntityFurnace)UTileEntities.CreateTileEntity(game, world, pos, UTileEntities.Furnace.Id);
+            furnace.SetStack(furnace.InputSlot, new UItemStack(ExampleContent.IronOre));
+            furnace.SetStack(furnace.FuelSlot, new UItemStack(UItems.Coal));
+            world.TileEntities.Set(pos, furnace);
+            UEntity sheep = UEntities.CreateEntity(game, world.Entities.NextId(), world, UVec3.Zero, typeof(ExampleSheep));
+            world.Entities.Set(sheep.Id, sheep);
+            for (int tick = 0; tick < 3; tick++)
+                world.Update();
+
+            var nbt = new Sputnik.LNbt.NbtTagCompound();
+            world.Entities.WriteToNbt(nbt);
+            world.TileEntities.WriteToNbt(nbt);
+            var loaded = new UWorld(game, 4, 2, 2);
+            loaded.UnserializeBlocks(world.SerializeBlocks());
+            loaded.Entities.ReadFromNbt(nbt);
+            loaded.TileEntities.ReadFromNbt(nbt);
+            UBlockInfo stone = loaded.GetTile(2, 0, 0);
+            var loadedFurnace = loaded.TileEntities.Get<UTileEntityFurnace>(1, 1, 1);
+            var loadedSheep = loaded.Entities.Get<ExampleSheep>(sheep.Id);
+            Console.WriteLine("   after loading: " + UChatColor.StripColor(stone.GetBlock().GetDisplayName(game, null, null)) + " with meta " + stone.Meta
+                + " at (2, 0, 0), furnace cooked " + loadedFurnace?.FurnaceCookTime + " ticks, sheep at x " + loadedSheep?.PositionX);
+            return stone.Id == ExampleContent.Stone.Id && stone.Meta == 5 && loadedFurnace?.FurnaceCookTime == 3 && loadedSheep?.PositionX == 1;
+        }
+
+        /// <summary>
+        /// Six-sided rolls from a seeded generator, 4 and up a hit, each result saved as bytes
+        /// and read back.
+        /// </summary>
+        public static bool Dice()
+        {
+            var rng = new URng();
+            rng.SetRndSeed(42);
+            bool same = true;
+            for (int roll = 0; roll < 5; roll++)
+            {
+                int value = rng.IntInclusive(5) + 1;
+                var die = new UDie(value, roll, value >= 4 ? UDieType.Hit : UDieType.Miss);
+                UDie back = UDie.FromBinary(die.ToBinary());
+                Console.WriteLine("   " + back);
+                same &= back == die && back.GetDieType() == die.GetDieType();
+            }
+            return same;
+        }
+
+        /// <summary>
+        /// A block's coloured name reaches the player without its codes; codes are found by
+        /// colour name and taken out of chat text.
+        /// </summary>
+        public static bool ChatColours(ExampleClient client)
+        {
+            client.ServerPlayer.CanSpawnItems = true;
+            client.SendPacket(UGameClientPackets.CreatePacketSpawnStack(client, new UItemStack(ExampleContent.Stone, 2L)));
+            string message = client.Messages[client.Messages.Count - 1];
+            string text = UChatColor.Parse("gold") + "Gold " + UChatColor.Parse("LIME") + "and lime";
+            Console.WriteLine("   server said '" + message + "'; '" + text + "' shows as '" + UChatColor.StripColor(text) + "'");
+            return message == "Spawned Stone x 2" && UChatColor.StripColor(text) == "Gold and lime" && UChatColor.StartsWithColor(text);
         }
     }
 }

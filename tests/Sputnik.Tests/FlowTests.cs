@@ -92,6 +92,23 @@ namespace Sputnik.Tests
         }
 
         [Fact]
+        public void ExceptionsInAGeneratorOrAWalkCallbackReachTheirConsumer()
+        {
+            // A throw in a generator's body or arguments, or in a walk callback, was dropped (it
+            // ran on the generator's or callback's own stack) and the loop or walk went on.
+            var output = SpkRun.Script(
+                "'g' function gen($n) { yield(1); throw new Exception('body'); yield(2); }\n" +
+                "function bad() { throw new Exception('arg'); }\n" +
+                "try { foreach ($x in gen(1)) println($x); println('no'); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }\n" +
+                "try { foreach ($x in gen(bad())) println($x); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }\n" +
+                "$w = array(1, 2, 3);\n" +
+                "try { walk($w, function($k, $v) { if ($v == 2) throw new Exception('walk'); return $v * 10; }); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }\n" +
+                "println(join($w, ','));\n" +
+                "foreach ($x in gen(1)) println($x); println('not reached');");
+            Assert.Equal(Lines(1, "caught body", "caught arg", "caught walk", "10,2,3", 1, "Exception (Throw):", "body"), output);
+        }
+
+        [Fact]
         public void ThreadsRunFunctionsAndCodeAndLocksSerialiseThem()
         {
             var output = SpkRun.Script(

@@ -90,10 +90,10 @@ namespace Sputnik.Tests
         {
             var output = SpkRun.Script(
                 "println(decbin(10), bindec('1010'), decoct(64), hex(255), dec('ff'), decrom(1994), romdec('MCMXCIV'));\n" +
-                "println(str2hex('Hi'), hex2str('4869'), strtob('777', 8), strtob('zz', 36, $o), $o, atob('0x10'));\n" +
+                "println(str2hex('Hi'), hex2str('4869'), strtob('n=0777', 2), strtob(' 0x4FFz', 0, $o), $o, atob('0x10'));\n" +
                 "println(atoi('abc12', 3), strtol('x7f', 1, $o2, 16), $o2, sectostr(90061), strtosec(sectostr(90061)));");
             Assert.Equal(Lines(1010, 10, 100, "FF", 255, "MCMXCIV", 1994,
-                "4869", "Hi", 511, 1295, 2, 16,
+                "4869", "Hi", 511, 1279, 6, 16,
                 12, 127, 3, "1:01:01:01", 90061), output);
         }
 

@@ -1,15 +1,23 @@
 using Sputnik.LGenerics;
 using Sputnik.LMath;
+using Sputnik.LNbt;
 using Sputnik.LUtils;
 using SputnikGame.LEnums;
+using SputnikGame.LGraphics;
 using SputnikGame.LInventorySystem;
 using SputnikGame.LInventorySystem.LContainers;
 using SputnikGame.LInventorySystem.LEmc;
 using SputnikGame.LInventorySystem.LItemGenerator;
 using SputnikGame.LInventorySystem.LItemGenerator.Enums;
 using SputnikGame.LMath;
+using SputnikGame.LMath.LDice;
 using SputnikGame.LNetwork;
+using SputnikGame.LRpgCore;
+using SputnikGame.LRpgCore.LRaces;
 using SputnikGame.LUtils;
+using SputnikGame.LWorld;
+using SputnikGame.LWorld.LBlocks;
+using SputnikGame.LWorld.LEntities;
 using SputnikGame.LWorld.LTileEntities;
 using SputnikGame.LWorld.LTileEntities.LTypes;
 using SputnikGameExample;
@@ -93,14 +101,14 @@ namespace SputnikGame.Tests
         public void FurnaceSmeltsWithFuelOverTicks()
         {
             var furnace = new UTileEntityFurnace(_client.ServerGame);
-            furnace.SetStack(UTileEntityFurnace.InputSlot, new UItemStack(ExampleContent.IronOre, 2));
-            furnace.SetStack(UTileEntityFurnace.FuelSlot, new UItemStack(UItems.Coal));
-            for (int tick = 1; tick < UTileEntityFurnace.CookTime; tick++)
+            furnace.SetStack(furnace.InputSlot, new UItemStack(ExampleContent.IronOre, 2));
+            furnace.SetStack(furnace.FuelSlot, new UItemStack(UItems.Coal));
+            for (int tick = 1; tick < furnace.CookTime; tick++)
                 furnace.OnUpdate(null, 0, 0, 0);
-            Assert.Null(furnace.GetStack(UTileEntityFurnace.OutputSlot));
+            Assert.Null(furnace.GetStack(furnace.OutputSlot));
 
             furnace.OnUpdate(null, 0, 0, 0);
-            Assert.Equal(ExampleContent.IronIngot.Id, furnace.GetStack(UTileEntityFurnace.OutputSlot).ItemId);
+            Assert.Equal(ExampleContent.IronIngot.Id, furnace.GetStack(furnace.OutputSlot).ItemId);
             Assert.True(furnace.IsBurning());
         }
 
@@ -192,6 +200,92 @@ namespace SputnikGame.Tests
             Assert.True(finder.FindPath(path, new UVec2i(0, 0), new UVec2i(4, 0)));
             Assert.Equal(10, path.Count);
             Assert.Contains(new UVec2i(2, 3), path.Content);
+        }
+
+        [Fact]
+        public void ARaceSetsACharactersStatsAndLevellingRaisesThem()
+        {
+            URaceBase dwarf = URaceDatabase.GetRace(ExampleContent.Dwarf.Id);
+            var stats = new URpgStats { RaceData = dwarf };
+            dwarf.SetDexterity(stats, dwarf.BaseDexterity);
+            dwarf.SetConstitution(stats, dwarf.BaseConstitution);
+            dwarf.SetChi(stats, dwarf.BaseChi);
+            dwarf.AssignDexterity(stats, 0);
+            dwarf.AssignConstitution(stats, 0);
+            dwarf.AssignHitPoints(stats, 0);
+            Assert.Equal(50, stats.MaxHitPoints >> URpgStats.HitPointShift);
+            Assert.Equal(20, stats.MaxMana >> URpgStats.ManaShift);
+            Assert.Equal(60, stats.ResolvedAccuracy);
+
+            stats.Level = 10;
+            dwarf.ModifyConstitution(stats, 40);
+            Assert.Equal(50, stats.Constitution);
+            string sheet = URpgStatUtils.GetStatDisplay(stats);
+            Assert.Contains("Age Mature (Level: 10)", sheet);
+            Assert.Contains("Health: 100% (100 / 100)", sheet);
+            Assert.Contains("Damage: 5-10", sheet);
+        }
+
+        [Fact]
+        public void WorldKeepsBlocksTileEntitiesAndEntitiesThroughASave()
+        {
+            var game = _client.ServerGame;
+            var world = new UWorld(game, 4, 2, 2);
+            world.SetTile(2, 0, 0, new UBlockInfo(ExampleContent.Stone, 5u));
+            world.SetTileMetadata(2, 0, 0, new UBlockMeta(1, 2));
+            int pos = world.PosToInt(1, 1, 1);
+            var furnace = (UTileEntityFurnace)UTileEntities.CreateTileEntity(game, world, pos, UTileEntities.Furnace.Id);
+            furnace.SetStack(furnace.InputSlot, new UItemStack(ExampleContent.IronOre));
+            furnace.SetStack(furnace.FuelSlot, new UItemStack(UItems.Coal));
+            world.TileEntities.Set(pos, furnace);
+            UEntity sheep = UEntities.CreateEntity(game, world.Entities.NextId(), world, UVec3.Zero, typeof(ExampleSheep));
+            world.Entities.Set(sheep.Id, sheep);
+            for (int tick = 0; tick < 3; tick++)
+                world.Update();
+            Assert.Equal(1, sheep.PositionX);
+
+            var nbt = new NbtTagCompound();
+            world.Entities.WriteToNbt(nbt);
+            world.TileEntities.WriteToNbt(nbt);
+            var loaded = new UWorld(game, 4, 2, 2);
+            loaded.UnserializeBlocks(world.SerializeBlocks());
+            loaded.Entities.ReadFromNbt(nbt);
+            loaded.TileEntities.ReadFromNbt(nbt);
+            Assert.Equal(ExampleContent.Stone.Id, loaded.GetTile(2, 0, 0).Id);
+            Assert.Equal(2, loaded.GetTileMetadata(2, 0, 0).FlagB);
+            Assert.Equal(3, loaded.TileEntities.Get<UTileEntityFurnace>(1, 1, 1).FurnaceCookTime);
+            Assert.Equal(1, loaded.Entities.Get<ExampleSheep>(sheep.Id).PositionX);
+        }
+
+        [Fact]
+        public void DieResultsKeepTheirRollThroughBinary()
+        {
+            var rng = new URng();
+            rng.SetRndSeed(7);
+            for (int roll = 0; roll < 10; roll++)
+            {
+                int value = rng.IntInclusive(5) + 1;
+                var die = new UDie(value, roll, value >= 4 ? UDieType.Hit : UDieType.Miss);
+                Assert.True(UDie.FromBinary(die.ToBinary()) == die);
+            }
+
+            Assert.NotEqual(new UDie(6, 3, UDieType.Hit), new UDie(6, 3, UDieType.Miss));
+            Assert.Equal("Die roll:6 rolled at:3 type:Hit", new UDie(6, 3, UDieType.Hit).ToString());
+            Assert.Equal("Die roll:2", new UDie(2, -1, UDieType.Miss).ToString());
+            Assert.Equal(UDieType.Error, UDie.StringToDieType(UDie.DieTypeToString((UDieType)9)));
+        }
+
+        [Fact]
+        public void ChatColourCodesAreLookedUpAndStripped()
+        {
+            _client.ServerPlayer.CanSpawnItems = true;
+            _client.SendPacket(UGameClientPackets.CreatePacketSpawnStack(_client, new UItemStack(ExampleContent.Stone, 2L)));
+            Assert.Equal("Spawned Stone x 2", _client.Messages[_client.Messages.Count - 1]);
+
+            string text = UChatColor.Parse("GOLD") + "Gold &zstays &" + UChatColor.Red + "red";
+            Assert.Equal("Gold &zstays &red", UChatColor.StripColor(text));
+            Assert.Equal("lime", UChatColor.Name(UChatColor.ColorCodes[10]));
+            Assert.Equal("Lime", UChatColor.BinaryCodeToEnglishName(1 << 10));
         }
     }
 }

@@ -6,6 +6,7 @@ using SputnikGame.LInterfaces;
 using SputnikGame.LInventorySystem;
 using SputnikGame.LInventorySystem.LContainers;
 using SputnikGame.LWidgitSystem.LWidgits;
+using SputnikGameExample;
 using Xunit;
 
 namespace SputnikGame.Tests
@@ -40,7 +41,7 @@ namespace SputnikGame.Tests
             Assert.True(WidgetFixture.WaitFor(() => box.Visible));
 
             // Button1 is the rightmost button, OK for OkCancel.
-            _f.Click(form, Centre(box.Controls.GetWidgit("Button1").Bounds));
+            X11Input.Click(form, Centre(box.Controls.GetWidgit("Button1").Bounds));
 
             Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
             Assert.Equal(UMsgBoxResult.Ok, answer);
@@ -61,8 +62,8 @@ namespace SputnikGame.Tests
             });
             Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => form.Focused) && box.HasFocus));
 
-            foreach (var c in "sput 1") { _f.Key(form, c); }
-            _f.Key(form, 0xff0d); // Return
+            foreach (var c in "sput 1") { X11Input.Key(form, c); }
+            X11Input.Key(form, 0xff0d); // Return
 
             Assert.True(WidgetFixture.WaitFor(() => typed != null));
             Assert.Equal("sput 1", typed);
@@ -99,11 +100,11 @@ namespace SputnikGame.Tests
                 return new Point(body.X + slot.DisplayPosX + 16, body.Y + 2 + nameHeight + slot.DisplayPosY + 16);
             });
 
-            _f.Click(form, Slot(0));
+            X11Input.Click(form, Slot(0));
             _f.Ui(() => _f.Client.Sync());
             Assert.Equal(5, _f.Client.Player.HeldStack?.StackSize);
 
-            _f.Click(form, Slot(3));
+            X11Input.Click(form, Slot(3));
             _f.Ui(() => _f.Client.Sync());
             Assert.Null(_f.Client.Player.HeldStack);
             Assert.Null(_f.Client.Player.Inventory.GetStack(0));
@@ -148,7 +149,7 @@ namespace SputnikGame.Tests
             });
             Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => bar.IsHandleCreated && bar.Visible)));
 
-            _f.Click(bar, at);
+            X11Input.Click(bar, at);
             _f.Ui(() => _f.Client.Sync());
 
             Assert.Equal(3, _f.Client.Player.HeldStack?.StackSize);

@@ -732,13 +732,14 @@ namespace Sputnik.LBinary
                 Append(data, 0, (int)size);
         }
 
-        public void AppendPBinaryN(byte[] data)
+        public UByteBuffer AppendPBinaryN(byte[] data)
         {
             long size = Math.Min(4294967295, (long)data.Length);
             byte[] size4 = UBitConverter.PackSingle("N", size);
             Append(size4);
             if (size4.Length > 0)
                 Append(data, 0, (int)size);
+            return this;
         }
 
         public void AppendPString(string text)

@@ -153,14 +153,6 @@ namespace Sputnik.LBinary
             TextEncoding = other.TextEncoding;
         }
 
-        public void Assign(byte[] data, bool useDirectly = false)
-        {
-            if (data == null)
-                _data = EmptyByteArray;
-            else
-                _data = useDirectly ? data : UBinaryUtils.Copy(data);
-        }
-
         /// <summary>
         /// Adds size bytes of filler at the end. A size below one changes nothing.
         /// </summary>
@@ -214,31 +206,11 @@ namespace Sputnik.LBinary
         }
 
         /// <summary>
-        /// A new string without the leading bytes that occur anywhere in trim.
-        /// </summary>
-        public UByteString TrimStart(UByteString trim)
-        {
-            byte[] set = trim?._data ?? EmptyByteArray;
-            int start = 0;
-            while (start < _data.Length && Array.IndexOf(set, _data[start]) >= 0)
-                start++;
-
-            var result = new byte[_data.Length - start];
-            Buffer.BlockCopy(_data, start, result, 0, result.Length);
-            return new UByteString(result, true) { TextEncoding = TextEncoding };
-        }
-
-        /// <summary>
         /// An independent copy, TextEncoding included.
         /// </summary>
         public UByteString Copy()
         {
             return new UByteString(this);
-        }
-
-        public UByteString Clone()
-        {
-            return Copy();
         }
 
         /// <summary>
@@ -278,21 +250,11 @@ namespace Sputnik.LBinary
             return -1;
         }
 
-        public int IndexOf(UByteString needle, int start = 0)
-        {
-            return IndexOf(needle, start, _data.Length);
-        }
-
         public int IndexOf(byte needle, int start, int length)
         {
             if (!Window(ref start, ref length))
                 return -1;
             return Array.IndexOf(_data, needle, start, length);
-        }
-
-        public int IndexOf(byte needle, int start = 0)
-        {
-            return IndexOf(needle, start, _data.Length);
         }
 
         /// <summary>
@@ -318,30 +280,9 @@ namespace Sputnik.LBinary
             return IndexOf(needle, start, length) >= 0;
         }
 
-        public bool Contains(UByteString needle)
-        {
-            return IndexOf(needle, 0, _data.Length) >= 0;
-        }
-
         public bool Contains(byte needle, int start, int length)
         {
             return IndexOf(needle, start, length) >= 0;
-        }
-
-        public bool Contains(byte needle)
-        {
-            return IndexOf(needle, 0, _data.Length) >= 0;
-        }
-
-        /// <summary>
-        /// An empty needle matches any string.
-        /// </summary>
-        public bool StartsWith(UByteString needle)
-        {
-            byte[] find = needle?._data ?? EmptyByteArray;
-            if (find.Length > _data.Length)
-                return false;
-            return Compare(_data, 0, find, 0, find.Length, false) == 0;
         }
 
         /// <summary>

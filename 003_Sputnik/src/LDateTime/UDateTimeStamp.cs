@@ -509,7 +509,7 @@ public partial class UDateTimeStamp
 	{
 		UFormatTime uFormatTime = new UFormatTime("");
 		ulong ticks = ToTicks();
-		UFormatTimeRet uFormatTimeRet = uFormatTime.Format(format, ticks, true);
+		UFormatTimeRet uFormatTimeRet = uFormatTime.Format(format, ticks, useDate: true);
 		// An array result has no single text, so an empty string is returned.
 		if (uFormatTimeRet.IsArray)
 		{

@@ -334,21 +334,6 @@ namespace Sputnik.LEngine
 			return key != null && _map.ContainsKey(key);
 		}
 
-		public bool KeyExists(long key)
-		{
-			return _map.ContainsKey(KeyText(key));
-		}
-
-		/// <summary>
-		/// By key: reading a missing key gives a new Null value (as Get), writing stores the value
-		/// under the key.
-		/// </summary>
-		public USv this[string key]
-		{
-			get => Get(key);
-			set => Set(key, value);
-		}
-
 		/// <summary>
 		/// By position in array order, whatever the keys: reading past the end gives a new Null
 		/// value; writing replaces the value at that position, or pushes when the position is the
@@ -457,11 +442,6 @@ namespace Sputnik.LEngine
 		public void Set(string key, object value)
 		{
 			Set(key, value as USv ?? new USv(value));
-		}
-
-		public void Set(long key, object value)
-		{
-			Set(KeyText(key), value);
 		}
 
 		/// <summary>
@@ -634,11 +614,6 @@ namespace Sputnik.LEngine
 				Order();
 			}
 			return true;
-		}
-
-		public bool Delete(long key, bool reindex = false)
-		{
-			return Delete(KeyText(key), reindex);
 		}
 
 		/// <summary>

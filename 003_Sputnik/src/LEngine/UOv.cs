@@ -67,19 +67,6 @@ namespace Sputnik.LEngine
 		}
 
 		/// <summary>
-		/// The held object as T, or the default of T when it is something else.
-		/// </summary>
-		public T Object<T>()
-		{
-			return Object() is T t ? t : default;
-		}
-
-		public bool Is<T>()
-		{
-			return Object() is T;
-		}
-
-		/// <summary>
 		/// A new holder of the same object. A disposed holder clones into a disposed one.
 		/// </summary>
 		public UOv Clone()

@@ -44,12 +44,6 @@ namespace Sputnik.LEngine
 		private string _text;
 		private int _pos;
 
-		public USerializer()
-		{
-			_stack = null;
-			IsDisposed = false;
-		}
-
 		public USerializer(UStack stack)
 		{
 			_stack = stack;

@@ -526,17 +526,17 @@ public class USerializerJson : IUDisposable
             {
                 if ((numberInfo & UStringUtils.NumberInfo.Integer) != 0)
                 {
-                    J.WriteRawValue(inumber.ToString(CultureInfo.InvariantCulture));
+                    J.WriteString(inumber.ToString(CultureInfo.InvariantCulture), false);
                 }
 
                 if ((numberInfo & UStringUtils.NumberInfo.LongInteger) != 0)
                 {
-                    J.WriteRawValue(rnumber.ToString(CultureInfo.InvariantCulture));
+                    J.WriteString(rnumber.ToString(CultureInfo.InvariantCulture), false);
                 }
 
                 if ((numberInfo & UStringUtils.NumberInfo.Double) != 0)
                 {
-                    J.WriteRawValue(dnumber.ToString(CultureInfo.InvariantCulture));
+                    J.WriteString(dnumber.ToString(CultureInfo.InvariantCulture), false);
                 }
 
                 return;
@@ -549,7 +549,7 @@ public class USerializerJson : IUDisposable
             sb.Append(EncodeStringIncremental(value, ref i));
         }
 
-        J.WriteRawValue("\"" + sb + "\"");
+        J.WriteString(sb.ToString(), true);
     }
 
     private void WriteBinary(UByteString value)

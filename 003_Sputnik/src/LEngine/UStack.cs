@@ -209,9 +209,10 @@ namespace Sputnik.LEngine
             _retVar = new USv(o);
         }
 
-        public void SetRetVar(string o, bool addAsRef)
+        public void SetRetVar(string o, bool cloned)
         {
-            _retVar = new USv(o, addAsRef);
+            // A string the caller has already cloned is its own copy and is stored as it is.
+            _retVar = new USv(o, cloned);
         }
 
         public void SetRetVar(byte[] bin)

@@ -20,17 +20,9 @@ namespace Sputnik.LEngine
 		/// </summary>
 		public static class VOperation
 		{
-			public const UVops And = UVops.And;
-			public const UVops Or = UVops.Or;
-			public const UVops Xor = UVops.Xor;
 			public const UVops Add = UVops.Add;
 			public const UVops Sub = UVops.Sub;
 			public const UVops Mul = UVops.Mul;
-			public const UVops Divide = UVops.Divide;
-			public const UVops Modulo = UVops.Modulo;
-			public const UVops LeftShift = UVops.LeftShift;
-			public const UVops RightShift = UVops.RightShift;
-			public const UVops Power = UVops.Power;
 		}
 
 		/// <summary>
@@ -222,26 +214,16 @@ namespace Sputnik.LEngine
 		}
 
 		/// <summary>
-		/// Exponentiation by squaring; like the other integer operators it wraps on overflow.
+		/// Signed power through the unsigned one: two's-complement products wrap to the same bits.
 		/// </summary>
 		private static long IntPow(long value, ulong exponent)
 		{
-			long result = 1;
-			unchecked
-			{
-				while (exponent > 0)
-				{
-					if ((exponent & 1) != 0)
-					{
-						result *= value;
-					}
-					value *= value;
-					exponent >>= 1;
-				}
-			}
-			return result;
+			return unchecked((long)IntPow((ulong)value, exponent));
 		}
 
+		/// <summary>
+		/// Exponentiation by squaring; like the other integer operators it wraps on overflow.
+		/// </summary>
 		private static ulong IntPow(ulong value, ulong exponent)
 		{
 			ulong result = 1;

@@ -87,11 +87,6 @@ namespace Sputnik.LGenerics
             return _items.Contains(item);
         }
 
-        public int IndexOf(T item)
-        {
-            return _items.IndexOf(item);
-        }
-
         public void Clear()
         {
             _items.Clear();

@@ -23,15 +23,6 @@ namespace Sputnik.LHashers
             return crc;
         }
 
-        /// <summary>
-        /// The checksum as two bytes, most significant first.
-        /// </summary>
-        public static byte[] ComputeChecksumBytes(byte[] bytes)
-        {
-            ushort crc = ComputeChecksum(bytes);
-            return new[] { (byte)(crc >> 8), (byte)crc };
-        }
-
         private static ushort[] BuildTable()
         {
             var table = new ushort[256];

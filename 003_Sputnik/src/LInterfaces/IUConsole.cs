@@ -16,8 +16,6 @@ namespace Sputnik.LInterfaces {
 
 		ConsoleKeyInfo ReadKey();
 
-		Int32 Read();
-
 		String ReadLine();
 
 		void Write(String format, params Object[] args);

@@ -70,25 +70,9 @@ namespace Sputnik.LMarshal
                 get { return ObjectSize * ArraySize; }
             }
 
-            public bool IsText
-            {
-                get { return VType == UDllStructVarType.Char || VType == UDllStructVarType.WChar; }
-            }
-
             public UDllStructItemInfo Clone()
             {
                 return (UDllStructItemInfo)MemberwiseClone();
-            }
-
-            /// <summary>
-            /// The field as it would be written in a definition, e.g. "char name[32]".
-            /// </summary>
-            public string ToDefString()
-            {
-                string ret = TypeName + " " + Name;
-                if (IsArray)
-                    ret += "[" + ArraySize + "]";
-                return ret;
             }
 
             /// <summary>

@@ -163,11 +163,6 @@ namespace Sputnik.LMarshal
             return (char)(ushort)Marshal.ReadInt16(ptr, offset);
         }
 
-        public static bool ReadBool(IntPtr ptr, int offset = 0)
-        {
-            return Marshal.ReadByte(ptr, offset) != 0;
-        }
-
         public static byte ReadByte(IntPtr ptr, int offset = 0)
         {
             return Marshal.ReadByte(ptr, offset);
@@ -254,11 +249,6 @@ namespace Sputnik.LMarshal
         public static void WriteChar(IntPtr ptr, char value, int offset = 0)
         {
             Marshal.WriteInt16(ptr, offset, (short)value);
-        }
-
-        public static void WriteBool(IntPtr ptr, bool value, int offset = 0)
-        {
-            Marshal.WriteByte(ptr, offset, value ? (byte)1 : (byte)0);
         }
 
         public static void WriteByte(IntPtr ptr, byte value, int offset = 0)

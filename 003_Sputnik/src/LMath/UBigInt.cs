@@ -29,11 +29,6 @@ namespace Sputnik.LMath
             RawInt = value;
         }
 
-        public UBigInt(long value)
-        {
-            RawInt = new BigInteger(value);
-        }
-
         /// <summary>
         /// Decimal text with an optional sign; anything else gives zero.
         /// </summary>
@@ -55,8 +50,6 @@ namespace Sputnik.LMath
         /// changes another one.
         /// </summary>
         public static UBigInt Zero => new UBigInt(BigInteger.Zero);
-
-        public static UBigInt One => new UBigInt(BigInteger.One);
 
         public bool IsZero => RawInt.IsZero;
         public bool IsOne => RawInt.IsOne;
@@ -231,11 +224,6 @@ namespace Sputnik.LMath
         public static explicit operator string(UBigInt value)
         {
             return value?.ToString() ?? "0";
-        }
-
-        public static implicit operator BigInteger(UBigInt value)
-        {
-            return value?.RawInt ?? BigInteger.Zero;
         }
 
         #endregion

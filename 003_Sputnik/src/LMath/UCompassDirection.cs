@@ -25,13 +25,9 @@ namespace Sputnik.LMath
         }
 
         public static UCompassDirection N => new UCompassDirection(new UVec2i(0, -1));
-        public static UCompassDirection NE => new UCompassDirection(new UVec2i(1, -1));
         public static UCompassDirection E => new UCompassDirection(new UVec2i(1, 0));
-        public static UCompassDirection SE => new UCompassDirection(new UVec2i(1, 1));
         public static UCompassDirection S => new UCompassDirection(new UVec2i(0, 1));
-        public static UCompassDirection SW => new UCompassDirection(new UVec2i(-1, 1));
         public static UCompassDirection W => new UCompassDirection(new UVec2i(-1, 0));
-        public static UCompassDirection NW => new UCompassDirection(new UVec2i(-1, -1));
 
         /// <summary>
         /// The unit step; a new vector on each read.

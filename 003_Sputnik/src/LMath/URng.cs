@@ -32,11 +32,6 @@ namespace Sputnik.LMath
             _seed = (uint)Environment.TickCount ^ (uint)Guid.NewGuid().GetHashCode();
         }
 
-        public URng(int seed)
-        {
-            _seed = (uint)seed;
-        }
-
         /// <summary>
         /// Sets the state; the next draw is the first one of the sequence for this seed.
         /// </summary>
@@ -67,12 +62,19 @@ namespace Sputnik.LMath
         }
 
         /// <summary>
-        /// The same draw as Int(max). The first argument only names the call site, so callers can
-        /// tell their rolls apart when tracing; it does not change the result.
+        /// 0 to max - 1 like Int(max), salted with a number naming the kind of roll: the draw is
+        /// mixed with source, so rolls of different sources made from the same seed differ, while
+        /// the same seed and source still give the same result. A max of zero or less gives 0
+        /// without drawing.
         /// </summary>
         public int Int(int source, int max)
         {
-            return Int(max);
+            if (max <= 0)
+                return 0;
+            // Xor with a fixed value keeps the draw uniform; the odd multiplier spreads small
+            // source numbers into the high bits that the scaling below uses.
+            uint draw = Next() ^ unchecked((uint)source * 0x9E3779B9u);
+            return (int)(((ulong)draw * (ulong)max) >> 32);
         }
 
         /// <summary>

@@ -18,11 +18,6 @@ namespace Sputnik.LMath
             Meta = 0;
         }
 
-        public USplitUInt32(uint meta)
-        {
-            Meta = meta;
-        }
-
         /// <summary>
         /// Bits 0 to 7.
         /// </summary>

@@ -23,12 +23,6 @@ namespace Sputnik.LMath
             Y = y;
         }
 
-        public UVec2i(UVec2i other)
-        {
-            X = other.X;
-            Y = other.Y;
-        }
-
         /// <summary>
         /// Two nulls are equal; one null is not.
         /// </summary>

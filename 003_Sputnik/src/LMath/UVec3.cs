@@ -28,28 +28,10 @@ namespace Sputnik.LMath
             Z = z;
         }
 
-        public UVec3(UVec3 other)
-        {
-            X = other.X;
-            Y = other.Y;
-            Z = other.Z;
-        }
-
         /// <summary>
         /// A new (0, 0, 0) on every access, so changing one never changes another.
         /// </summary>
         public static UVec3 Zero => new UVec3(0, 0, 0);
-
-        public double Length => Math.Sqrt((double)X * X + (double)Y * Y + (double)Z * Z);
-
-        public static UVec3 operator +(UVec3 a, UVec3 b) => new UVec3(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
-        public static UVec3 operator -(UVec3 a, UVec3 b) => new UVec3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
-        public static UVec3 operator *(UVec3 a, float s) => new UVec3(a.X * s, a.Y * s, a.Z * s);
-
-        public double DistanceTo(UVec3 other)
-        {
-            return UMathUtils.Distance3D(X, Y, Z, other.X, other.Y, other.Z);
-        }
 
         #region NBT
 

@@ -1,6 +1,7 @@
 using System;
 using System.Numerics;
 using Sputnik.LMath;
+using Sputnik.LUtils;
 
 namespace Sputnik.LString
 {
@@ -111,21 +112,20 @@ namespace Sputnik.LString
         }
 
         /// <summary>
-        /// strtol for big integers: skips leading white space, reads an optional sign, then the
-        /// digits of numBase (2 to 36). A base of 0 picks it from the prefix: "0x" hexadecimal,
-        /// "0b" binary, a leading "0" octal, else decimal; base 16 and 2 also accept their prefix.
-        /// endptr receives the index just past the last digit read, or 0 when there were no
-        /// digits (the result is then 0 too). An unsupported base reads nothing.
+        /// strtol for big integers, reading from index start: skips leading white space, reads an
+        /// optional sign, then digits in the base the prefix gives: "0x" hexadecimal, "0b" binary,
+        /// a leading "0" octal, else decimal. endptr receives the index just past the last digit
+        /// read, or start when there were no digits (the result is then 0).
         /// </summary>
-        public static UBigInt StrToB(UCharPtr ptr, int numBase, ref int endptr)
+        public static UBigInt StrToB(UCharPtr ptr, int start, ref int endptr)
         {
-            endptr = 0;
-            if (numBase != 0 && (numBase < 2 || numBase > 36))
+            if (start < 0)
             {
-                return new UBigInt(BigInteger.Zero);
+                start = 0;
             }
 
-            int i = 0;
+            endptr = start;
+            int i = start;
             while (IsSpace(ptr[i]))
             {
                 i++;
@@ -140,35 +140,32 @@ namespace Sputnik.LString
 
             // A prefix only counts when a digit of its base follows it; otherwise the "0" alone is
             // the number, as with strtol reading "0x" or "0b".
+            int numBase = 10;
             if (ptr[i] == '0')
             {
                 char next = char.ToLowerInvariant(ptr[i + 1]);
-                if ((numBase == 0 || numBase == 16) && next == 'x' && DigitValue(ptr[i + 2]) is >= 0 and < 16)
+                if (next == 'x' && UStringUtils.AlphaNumericToDigit(ptr[i + 2]) < 16)
                 {
                     numBase = 16;
                     i += 2;
                 }
-                else if ((numBase == 0 || numBase == 2) && next == 'b' && DigitValue(ptr[i + 2]) is >= 0 and < 2)
+                else if (next == 'b' && UStringUtils.AlphaNumericToDigit(ptr[i + 2]) < 2)
                 {
                     numBase = 2;
                     i += 2;
                 }
-                else if (numBase == 0)
+                else
                 {
                     numBase = 8;
                 }
-            }
-            else if (numBase == 0)
-            {
-                numBase = 10;
             }
 
             BigInteger value = BigInteger.Zero;
             int digits = 0;
             while (true)
             {
-                int d = DigitValue(ptr[i]);
-                if (d < 0 || d >= numBase)
+                int d = UStringUtils.AlphaNumericToDigit(ptr[i]);
+                if (d >= numBase)
                 {
                     break;
                 }
@@ -190,26 +187,6 @@ namespace Sputnik.LString
         private static bool IsSpace(char c)
         {
             return c == ' ' || c == '\t' || c == '\n' || c == '\r' || c == '\v' || c == '\f';
-        }
-
-        private static int DigitValue(char c)
-        {
-            if (c >= '0' && c <= '9')
-            {
-                return c - '0';
-            }
-
-            if (c >= 'a' && c <= 'z')
-            {
-                return c - 'a' + 10;
-            }
-
-            if (c >= 'A' && c <= 'Z')
-            {
-                return c - 'A' + 10;
-            }
-
-            return -1;
         }
     }
 }

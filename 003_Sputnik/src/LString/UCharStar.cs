@@ -160,11 +160,6 @@ namespace Sputnik.LString
             return text == null ? Null : new UCharStar(text);
         }
 
-        public static explicit operator string(UCharStar ptr)
-        {
-            return ptr?.ToString();
-        }
-
         public static UCharStar operator +(UCharStar ptr, int count)
         {
             return ptr.IsNull ? Null : new UCharStar(ptr._data, ptr._index + count);
@@ -186,11 +181,6 @@ namespace Sputnik.LString
             }
 
             return end._index - start._index;
-        }
-
-        public static UCharStar operator ++(UCharStar ptr)
-        {
-            return ptr + 1;
         }
 
         public static UCharStar operator --(UCharStar ptr)

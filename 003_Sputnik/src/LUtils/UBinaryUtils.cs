@@ -531,11 +531,6 @@ namespace Sputnik.LUtils
             return UHashXx.Hash32(data ?? EmptyArray);
         }
 
-        public static ulong Hash64Xx(byte[] data)
-        {
-            return UHashXx.Hash64(data ?? EmptyArray);
-        }
-
         #endregion
 
         #region Compression

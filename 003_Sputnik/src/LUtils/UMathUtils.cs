@@ -578,11 +578,6 @@ namespace Sputnik.LUtils
             return CombineHash32(hashes);
         }
 
-        public static long CombineHash64(params long[] hashes)
-        {
-            return CombineHash64((IEnumerable<long>)hashes);
-        }
-
         /// <summary>
         /// FNV-1a over the hash values, in order.
         /// </summary>
@@ -831,8 +826,8 @@ namespace Sputnik.LUtils
             BigInteger value = BigInteger.Zero;
             foreach (char c in text)
             {
-                int digit = DigitValue(c);
-                if (digit < 0 || digit >= fromBase)
+                int digit = UStringUtils.AlphaNumericToDigit(c);
+                if (digit >= fromBase)
                     return "invalid digit '" + c + "' for base " + fromBase.ToString(CultureInfo.InvariantCulture);
                 value = value * fromBase + digit;
             }
@@ -852,17 +847,6 @@ namespace Sputnik.LUtils
             if (negative)
                 sb.Insert(0, '-');
             return sb.ToString();
-        }
-
-        private static int DigitValue(char c)
-        {
-            if (c >= '0' && c <= '9')
-                return c - '0';
-            if (c >= 'a' && c <= 'z')
-                return c - 'a' + 10;
-            if (c >= 'A' && c <= 'Z')
-                return c - 'A' + 10;
-            return -1;
         }
 
         #endregion

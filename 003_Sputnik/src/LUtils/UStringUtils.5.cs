@@ -18,16 +18,16 @@ namespace Sputnik.LUtils
         /// Converts a <see langword="string"/> to a <see cref="UBigInt"/> in the given base.
         /// </summary>
         /// <param name="str">The string to convert.</param>
-        /// <param name="numBase">The base of the numeral, 2 to 36, or 0 to take it from a prefix.</param>
+        /// <param name="start">The start of the numeral in the string.</param>
         /// <param name="endptr">A pointer to the character after the converted number in the string.</param>
         /// <returns>The converted <see cref="UBigInt"/>.</returns>
-        public static UBigInt StrToB(string str, int numBase, ref int endptr)
+        public static UBigInt StrToB(string str, int start, ref int endptr)
         {
             // The pointer wrapper is disposed as soon as the number is read, so only the returned
             // value and endptr survive this call.
             using (UCharPtr ucp = new UCharPtr(str))
             {
-                UBigInt ret = UCharPtr.StrToB(ucp, numBase, ref endptr);
+                UBigInt ret = UCharPtr.StrToB(ucp, start, ref endptr);
                 return ret;
             }
         }

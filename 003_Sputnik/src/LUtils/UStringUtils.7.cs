@@ -68,21 +68,22 @@ namespace Sputnik.LUtils
         }
 
         /// <summary>
-        /// Reads a big integer in base numBase (0 takes it from a prefix) from str.
+        /// Reads a big integer from str starting at start, in the base its prefix gives ("0x"
+        /// hexadecimal, "0b" binary, a leading 0 octal, else decimal).
         /// </summary>
-        public static UBigInt Atob(string str, int numBase)
+        public static UBigInt Atob(string str, int start)
         {
-            return StrToB(str, numBase);
+            return StrToB(str, start);
         }
 
         /// <summary>
-        /// Reads a big integer in base numBase (0 takes it from a prefix) from str, without
-        /// reporting where it ended.
+        /// Reads a big integer from str starting at start like Atob, without reporting where it
+        /// ended.
         /// </summary>
-        public static UBigInt StrToB(string str, int numBase)
+        public static UBigInt StrToB(string str, int start)
         {
             var endptr = 0;
-            return StrToB(str, numBase, ref endptr);
+            return StrToB(str, start, ref endptr);
         }
 
         #endregion

@@ -224,11 +224,15 @@ namespace Sputnik.LUtils
         /// <returns>Returns a 32-bit cyclic redundancy checksum.</returns>
         public static Int32 Crc32(string str)
         {
-            var bytes = USpk.SpkEncoding.GetBytes(str);
+            using (var cCrc32 = new UCrc32())
+            {
+                var bytes = USpk.SpkEncoding.GetBytes(str);
+                var result = cCrc32.ComputeHash(bytes);
 
-            // The checksum itself (as UByteString's crc), read as a signed value. A negative
-            // result is possible.
-            return unchecked((int)UCrc32.Compute(bytes));
+                // Reads the four bytes of the digest, most significant first, as a signed value.
+                // A negative result is possible.
+                return UBitConverter.ToInt32(result, UEndian.Big, 0);
+            }
         }
         /// <summary>
         /// Computes a 64-bit cyclic redundancy checksum from string.
@@ -238,10 +242,15 @@ namespace Sputnik.LUtils
         /// <returns>Returns a 64-bit cyclic redundancy checksum.</returns>
         public static Int64 Crc64(string str)
         {
-            var bytes = USpk.SpkEncoding.GetBytes(str);
+            using (var cCrc64 = new UCrc64Iso())
+            {
+                var bytes = USpk.SpkEncoding.GetBytes(str);
+                var result = cCrc64.ComputeHash(bytes);
 
-            // The checksum itself, read as a signed value, so a negative result is possible.
-            return unchecked((long)UCrc64Iso.Compute(bytes));
+                // Reads the first eight bytes of the digest as a signed value, so a negative
+                // result is possible.
+                return UBitConverter.ToInt64(result, UEndian.Big, 0);
+            }
         }
         /// <summary>
         /// Compute SHA-1 digest of string.
@@ -507,11 +516,14 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="str">String data</param>
         /// <param name="resolveFloat">True to resolve float, otherwise false</param>
+        /// <param name="cutSuffix">True to drop the last character, a literal's type suffix such as the u of 0x1Fu</param>
         /// <returns>Returns signed long</returns>
-        public static long StringToInt64(string str, bool resolveFloat = false)
+        public static long StringToInt64(string str, bool resolveFloat = false, bool cutSuffix = false)
         {
             // Null input throws. Surrounding whitespace is ignored.
             str = str.Trim();
+            if (cutSuffix && str.Length > 0)
+                str = str.Substring(0, str.Length - 1);
 
             //Convert Hexa to number
             if (StartsWith0X(str))
@@ -583,11 +595,14 @@ namespace Sputnik.LUtils
         /// </summary>
         /// <param name="str">String data</param>
         /// <param name="resolveFloat">True to resolve float, otherwise false</param>
+        /// <param name="cutSuffix">True to drop the last character, a literal's type suffix such as the u of 0x1Fu</param>
         /// <returns>Returns unsigned long</returns>
-        public static ulong StringToUInt64(string str, bool resolveFloat = false)
+        public static ulong StringToUInt64(string str, bool resolveFloat = false, bool cutSuffix = false)
         {
             // Null input throws. Surrounding whitespace is ignored.
             str = str.Trim();
+            if (cutSuffix && str.Length > 0)
+                str = str.Substring(0, str.Length - 1);
 
             //Convert Hexa to number
             if (StartsWith0X(str))

@@ -37,15 +37,5 @@ namespace Sputnik.UDebugger
             if (token < methods.Count)
                 methods.RemoveRange(token, methods.Count - token);
         }
-
-        /// <summary>
-        /// The number of methods being run on this thread.
-        /// </summary>
-        public static int Depth => Methods.Count;
-
-        /// <summary>
-        /// The methods being run on this thread, innermost last, joined by " > ".
-        /// </summary>
-        public static string Trace => string.Join(" > ", Methods);
     }
 }

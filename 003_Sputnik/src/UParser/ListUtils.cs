@@ -1,8 +1,8 @@
 namespace Sputnik.UParser
 {
     /// <summary>
-    /// List helpers for the program start, imported with `using static` by Program.cs. The start
-    /// code calls none today, so this holds nothing yet.
+    /// List helpers imported with `using static` by Program.cs. It is empty: nothing of it is
+    /// called.
     /// </summary>
     public static class ListUtils
     {

@@ -1,5 +1,4 @@
 using Sputnik.LInterfaces;
-using Sputnik.LMath;
 
 namespace SputnikGame.LInterfaces;
 
@@ -9,8 +8,4 @@ namespace SputnikGame.LInterfaces;
 /// </summary>
 public interface IEntity : IUNbtSerializable, IUDisposable
 {
-	uint    Id       { get; }
-	string  Name     { get; }
-	IGame   Game     { get; }
-	UVec3   Position { get; }
 }

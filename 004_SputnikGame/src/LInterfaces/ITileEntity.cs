@@ -1,5 +1,4 @@
 using Sputnik.LInterfaces;
-using SputnikGame.LWorld;
 
 namespace SputnikGame.LInterfaces;
 
@@ -9,8 +8,4 @@ namespace SputnikGame.LInterfaces;
 /// </summary>
 public interface ITileEntity : IUNbtSerializable, IUDisposable
 {
-	uint    Id   { get; }
-	string  Name { get; }
-	int     Pos  { get; }
-	void    OnUpdate(UWorld world, int x, int y, int z);
 }

@@ -98,8 +98,7 @@ namespace SputnikGame.LInventorySystem
         public static UItemDye LightBlueDye = (UItemDye)AddItem(new UItemDye("Light Blue Dye", "lightBlueDye", 12));
         public static UItemDye MagentaDye = (UItemDye)AddItem(new UItemDye("Magenta Dye", "magentaDye", 13));
         public static UItemDye OrangeDye = (UItemDye)AddItem(new UItemDye("Orange Dye", "orangeDye", 14));
-        // White takes the last dye index, 15; it used to repeat Orange's 14, so the two dyes
-        // could not be told apart by index.
+        // White takes the last dye index, 15, so every dye has an index of its own.
         public static UItemDye WhiteDye = (UItemDye)AddItem(new UItemDye("White Dye", "white", 15));
 
         public static UItemPlan Plan = (UItemPlan)AddItem(new UItemPlan());

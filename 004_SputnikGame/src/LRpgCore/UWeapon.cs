@@ -3,7 +3,7 @@ using SputnikGame.LInventorySystem.LItemGenerator;
 namespace SputnikGame.LRpgCore {
     /// <summary>
     /// An item seen as the weapon in hand. Any item meta converts to it, so a character's
-    /// WeaponMeta can be read as a weapon; an empty hand (no meta, or the invalid type) is unarmed.
+    /// WeaponMeta can be read as a weapon.
     /// </summary>
     public class UWeapon {
         public readonly UItemMeta Meta;
@@ -11,9 +11,6 @@ namespace SputnikGame.LRpgCore {
         public UWeapon(UItemMeta meta) {
             Meta = meta;
         }
-
-        public bool IsArmed => Meta != null && Meta.Type != UItemType.Invalid;
-
 
         public static implicit operator UWeapon(UItemMeta meta) => new UWeapon(meta);
     }

@@ -24,18 +24,9 @@ namespace Sputnik.BSNParser.Grammar {
 			list.CopyTo(0, chars, 0, count);
 		}
 
-		public Int32 Index => index;
-
-		public Int32 Count => chars.Length;
-
 		public Boolean Contains(Char ch) {
 			return Array.BinarySearch(chars, ch) >= 0;
 		}
-
-		/// <summary>
-		/// The member characters in ascending order.
-		/// </summary>
-		public String Characters => new String(chars);
 
 		public override String ToString() {
 			return "{Set " + index + ": " + chars.Length + " chars}";

@@ -43,17 +43,9 @@ namespace Sputnik.BSNParser.Grammar {
 
 		public Boolean CaseSensitive { get; private set; }
 
-		public Symbol StartSymbol => symbols[startSymbolIndex];
-
 		public ReadOnlyCollection<Symbol> Symbols => Array.AsReadOnly(symbols);
 
-		public ReadOnlyCollection<CharSet> CharSets => Array.AsReadOnly(charSets);
-
 		public ReadOnlyCollection<Rule> Rules => Array.AsReadOnly(rules);
-
-		public ReadOnlyCollection<DfaState> DfaStates => Array.AsReadOnly(dfaStates);
-
-		public ReadOnlyCollection<LalrState> LalrStates => Array.AsReadOnly(lalrStates);
 
 		public DfaState DfaInitialState => dfaStates[dfaInitialIndex];
 
@@ -106,35 +98,12 @@ namespace Sputnik.BSNParser.Grammar {
 			}
 		}
 
-		public Symbol GetSymbol(Int32 index) {
-			return symbols[index];
-		}
-
 		public Rule GetRule(Int32 index) {
 			return rules[index];
 		}
 
 		public LalrState GetLalrState(Int32 index) {
 			return lalrStates[index];
-		}
-
-		/// <summary>
-		/// Finds a symbol by its written form: "&lt;Name&gt;" for a nonterminal, "(Name)" for a
-		/// special symbol, otherwise a terminal name. The exact spelling is tried first, then the
-		/// name without regard to case. Returns null when nothing matches.
-		/// </summary>
-		public Symbol GetSymbolByName(String text) {
-			if (String.IsNullOrEmpty(text)) {
-				return null;
-			}
-			foreach (StringComparison comparison in new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase }) {
-				foreach (Symbol symbol in symbols) {
-					if (String.Equals(symbol.ToString(), text, comparison)) {
-						return symbol;
-					}
-				}
-			}
-			return null;
 		}
 
 		/// <summary>
@@ -154,15 +123,6 @@ namespace Sputnik.BSNParser.Grammar {
 				throw new InvalidOperationException("The compiled grammar resource '" + resourceName + "' was not found in assembly '" + assembly.GetName().Name + "'.");
 			}
 			using (stream) {
-				return Load(stream);
-			}
-		}
-
-		public static CompiledGrammar Load(Byte[] data) {
-			if (data == null) {
-				throw new ArgumentNullException(nameof(data));
-			}
-			using (MemoryStream stream = new MemoryStream(data, false)) {
 				return Load(stream);
 			}
 		}
@@ -224,7 +184,7 @@ namespace Sputnik.BSNParser.Grammar {
 						Int32 index = reader.ReadIntegerEntry();
 						String name = reader.ReadStringEntry();
 						SymbolKind kind = (SymbolKind)reader.ReadIntegerEntry();
-						symbols[index] = new Symbol(this, index, name, kind);
+						symbols[index] = new Symbol(index, name, kind);
 						break;
 					}
 					case CgtRecordType.Charsets: {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 
 namespace Sputnik.BSNParser.Grammar {
 	/// <summary>
@@ -8,19 +7,13 @@ namespace Sputnik.BSNParser.Grammar {
 	/// </summary>
 	public sealed class LalrState {
 		private readonly Int32 index;
-		private readonly List<LalrAction> actions = new List<LalrAction>();
 		private readonly Dictionary<Int32, LalrAction> bySymbol = new Dictionary<Int32, LalrAction>();
 
 		internal LalrState(Int32 index) {
 			this.index = index;
 		}
 
-		public Int32 Index => index;
-
-		public ReadOnlyCollection<LalrAction> Actions => actions.AsReadOnly();
-
 		internal void AddAction(LalrAction action) {
-			actions.Add(action);
 			// A repeated symbol keeps its first action, as the table lists them in order.
 			if (!bySymbol.ContainsKey(action.Symbol.Index)) {
 				bySymbol.Add(action.Symbol.Index, action);

@@ -7,19 +7,15 @@ namespace Sputnik.BSNParser.Grammar {
 	/// compared by reference.
 	/// </summary>
 	public sealed class Symbol {
-		private readonly CompiledGrammar owner;
 		private readonly Int32 index;
 		private readonly String name;
 		private readonly SymbolKind kind;
 
-		internal Symbol(CompiledGrammar owner, Int32 index, String name, SymbolKind kind) {
-			this.owner = owner;
+		internal Symbol(Int32 index, String name, SymbolKind kind) {
 			this.index = index;
 			this.name = name ?? String.Empty;
 			this.kind = kind;
 		}
-
-		public CompiledGrammar Owner => owner;
 
 		/// <summary>
 		/// Position in the grammar's symbol table; LALR actions are keyed by it.
@@ -32,18 +28,6 @@ namespace Sputnik.BSNParser.Grammar {
 		public String Name => name;
 
 		public SymbolKind Kind => kind;
-
-		/// <summary>
-		/// True for the symbols the tokenizer can produce, that is every kind but Nonterminal.
-		/// </summary>
-		public Boolean IsTerminal => kind != SymbolKind.Nonterminal;
-
-		/// <summary>
-		/// True for the terminals the parser skips: whitespace, and the comment openers whose
-		/// comments the tokenizer consumes whole. A comment end outside a comment is not skipped,
-		/// so it shows as a syntax error.
-		/// </summary>
-		public Boolean IsIgnored => (kind == SymbolKind.Noise) || (kind == SymbolKind.CommentLine) || (kind == SymbolKind.CommentStart);
 
 		/// <summary>
 		/// The name turned into a valid XML element name, for exporting trees as XML.

@@ -34,11 +34,7 @@ namespace Sputnik.BSNParser.Lexer {
 			lineStarts = starts.ToArray();
 		}
 
-		public String Text => text;
-
 		public Int32 Length => text.Length;
-
-		public String FileName => fileName;
 
 		public Char this[Int32 index] => text[index];
 
@@ -101,10 +97,6 @@ namespace Sputnik.BSNParser.Lexer {
 			}
 			Int32 lineIndex = GetLineIndex(end);
 			return new LineInfo(text.Length, lineIndex + 1, end - lineStarts[lineIndex] + 1, String.Empty, GetLineText(lineIndex), fileName);
-		}
-
-		public String Substring(Int32 index, Int32 length) {
-			return text.Substring(index, length);
 		}
 	}
 }

@@ -13,10 +13,6 @@ namespace Sputnik.BSNParser.Lexer {
 		private readonly CompiledGrammar grammar;
 		private readonly SourceText source;
 		private Int32 offset;
-		private Boolean endReturned;
-
-		public Tokenizer(TextReader reader, CompiledGrammar grammar) : this(reader, grammar, null) {
-		}
 
 		public Tokenizer(TextReader reader, CompiledGrammar grammar, String fileName) {
 			if (reader == null) {
@@ -31,13 +27,6 @@ namespace Sputnik.BSNParser.Lexer {
 
 		public CompiledGrammar Grammar => grammar;
 
-		public SourceText Source => source;
-
-		/// <summary>
-		/// Offset of the next character to read.
-		/// </summary>
-		public Int64 Offset => offset;
-
 		/// <summary>
 		/// Reads the next token. TokenRead also covers whitespace and the end of input (which is
 		/// returned again on every later call); CommentLineRead and CommentBlockRead give a whole
@@ -46,7 +35,6 @@ namespace Sputnik.BSNParser.Lexer {
 		/// </summary>
 		public ParseMessage NextToken(out TextToken token) {
 			if (offset >= source.Length) {
-				endReturned = true;
 				token = new TextToken(grammar.EndSymbol, source.GetEndPosition());
 				return ParseMessage.TokenRead;
 			}
@@ -88,11 +76,6 @@ namespace Sputnik.BSNParser.Lexer {
 					return ParseMessage.TokenRead;
 			}
 		}
-
-		/// <summary>
-		/// True once the end-of-input token has been handed out.
-		/// </summary>
-		public Boolean EndReached => endReturned;
 
 		/// <summary>
 		/// The length of a comment end starting at start, or 0. The DFA run stops as soon as no

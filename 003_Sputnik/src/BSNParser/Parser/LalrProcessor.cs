@@ -1,7 +1,6 @@
 using Sputnik.BSNParser.Grammar;
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 
 namespace Sputnik.BSNParser.Parser {
 	/// <summary>
@@ -27,8 +26,6 @@ namespace Sputnik.BSNParser.Parser {
 			tokenStack.Add(null);
 		}
 
-		public CompiledGrammar Grammar => grammar;
-
 		/// <summary>
 		/// The token of the last step: the token just read, the result of the last reduction, the
 		/// root after Accept, or the token that caused an error.
@@ -41,20 +38,6 @@ namespace Sputnik.BSNParser.Parser {
 		/// The token read but not yet shifted, if any.
 		/// </summary>
 		protected T Lookahead => lookahead;
-
-		/// <summary>
-		/// Terminals that have an action in the current state, which is what the parser would
-		/// have accepted at an error.
-		/// </summary>
-		public ReadOnlyCollection<Symbol> GetExpectedSymbols() {
-			List<Symbol> expected = new List<Symbol>();
-			foreach (LalrAction action in CurrentState.Actions) {
-				if (action.Symbol.Kind != SymbolKind.Nonterminal) {
-					expected.Add(action.Symbol);
-				}
-			}
-			return expected.AsReadOnly();
-		}
 
 		/// <summary>
 		/// Builds the token for a reduction of rule over children (the tokens of its symbols in

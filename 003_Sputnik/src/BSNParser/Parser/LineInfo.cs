@@ -38,13 +38,6 @@ namespace Sputnik.BSNParser.Parser {
 		/// </summary>
 		public String FileName => fileName;
 
-		/// <summary>
-		/// A copy of this position carrying another token text.
-		/// </summary>
-		public LineInfo WithText(String newText) {
-			return new LineInfo(index, line, column, newText, lineText, fileName);
-		}
-
 		public override String ToString() {
 			String where = "(" + line + "," + column + ")";
 			return String.IsNullOrEmpty(fileName) ? where : fileName + where;

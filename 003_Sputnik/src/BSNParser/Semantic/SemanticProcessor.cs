@@ -23,8 +23,6 @@ namespace Sputnik.BSNParser.Semantic {
 			this.actions = actions;
 		}
 
-		public SemanticTypeActions<T> Actions => actions;
-
 		private static ITokenizer<T> CreateTokenizer(TextReader reader, SemanticTypeActions<T> actions, String fileName) {
 			if (reader == null) {
 				throw new ArgumentNullException(nameof(reader));

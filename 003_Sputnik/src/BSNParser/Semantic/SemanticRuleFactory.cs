@@ -33,8 +33,6 @@ namespace Sputnik.BSNParser.Semantic {
 			return new SemanticRuleFactory(rule, null, new Int32[0], trimPosition);
 		}
 
-		public Boolean IsTrim => constructor == null;
-
 		public ConstructorInfo Constructor => constructor;
 
 		public Object Create<T>(IList<T> children, out Boolean eliminated) where T : class {

@@ -3,7 +3,6 @@ using Sputnik.BSNParser.Parser;
 using Sputnik.BSNParser.Syntax;
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -33,19 +32,6 @@ namespace Sputnik.BSNParser.Semantic {
 
 		public CompiledGrammar Grammar => grammar;
 
-		public Boolean Initialized => initialized;
-
-		/// <summary>
-		/// What the binding found wrong: attributes naming symbols or rules the grammar does not
-		/// have, double bindings, constructors that cannot take the rule's symbols, and terminals
-		/// or rules left without a way to build them.
-		/// </summary>
-		public ReadOnlyCollection<String> Problems => problems.AsReadOnly();
-
-		public void Initialize() {
-			Initialize(false);
-		}
-
 		/// <summary>
 		/// Binds the classes (once). With checkBindings set, any problem found raises an
 		/// InvalidOperationException that lists them all.
@@ -72,23 +58,6 @@ namespace Sputnik.BSNParser.Semantic {
 					initialized = true;
 				}
 			}
-		}
-
-		/// <summary>
-		/// The class bound to a terminal, or null.
-		/// </summary>
-		public Type GetTerminalType(Symbol symbol) {
-			EnsureBound();
-			SemanticTerminalFactory factory = terminalFactories[symbol.Index] ?? fallbackFactory;
-			return factory?.TokenType;
-		}
-
-		/// <summary>
-		/// The constructor bound to a rule; null when the rule passes a child on or is unbound.
-		/// </summary>
-		public ConstructorInfo GetRuleConstructor(Rule rule) {
-			EnsureBound();
-			return ruleFactories[rule.Index]?.Constructor;
 		}
 
 		private void Bind() {

@@ -10,15 +10,6 @@ namespace Sputnik.BSNParser.Syntax {
 	/// amount of whitespace, line breaks included, separates the items.
 	/// </summary>
 	public static class RuleDeclarationParser {
-		public static RuleDeclaration Parse(String text) {
-			RuleDeclaration declaration;
-			String error;
-			if (!TryParse(text, out declaration, out error)) {
-				throw new FormatException(error);
-			}
-			return declaration;
-		}
-
 		public static Boolean TryParse(String text, out RuleDeclaration declaration, out String error) {
 			declaration = null;
 			error = null;

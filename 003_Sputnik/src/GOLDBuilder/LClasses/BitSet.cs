@@ -18,10 +18,6 @@ namespace GOLDBuilder.LClasses {
 			return copy;
 		}
 
-		public Boolean Contains(Int32 bit) {
-			return (words[bit >> 6] & (1UL << (bit & 63))) != 0;
-		}
-
 		/// <summary>
 		/// Adds bit; returns true when it was not there yet.
 		/// </summary>
@@ -32,10 +28,6 @@ namespace GOLDBuilder.LClasses {
 			}
 			words[bit >> 6] |= mask;
 			return true;
-		}
-
-		public void Remove(Int32 bit) {
-			words[bit >> 6] &= ~(1UL << (bit & 63));
 		}
 
 		/// <summary>
@@ -51,17 +43,6 @@ namespace GOLDBuilder.LClasses {
 				}
 			}
 			return changed;
-		}
-
-		public Boolean IsEmpty {
-			get {
-				foreach (UInt64 word in words) {
-					if (word != 0) {
-						return false;
-					}
-				}
-				return true;
-			}
 		}
 
 		/// <summary>

@@ -74,11 +74,6 @@ namespace GOLDBuilder.LClasses {
 			}
 		}
 
-		/// <summary>
-		/// The lowest character, or -1 for the empty set.
-		/// </summary>
-		public Int32 First => bounds.Length > 0 ? bounds[0] : -1;
-
 		public Boolean Contains(Int32 ch) {
 			Int32 lo = 0;
 			Int32 hi = RangeCount - 1;
@@ -93,13 +88,6 @@ namespace GOLDBuilder.LClasses {
 				}
 			}
 			return false;
-		}
-
-		/// <summary>
-		/// True when every character of other is in this set.
-		/// </summary>
-		public Boolean ContainsAll(CharRanges other) {
-			return other.Difference(this).IsEmpty;
 		}
 
 		private delegate Boolean Combine(Boolean inA, Boolean inB);
@@ -147,10 +135,6 @@ namespace GOLDBuilder.LClasses {
 
 		public CharRanges Difference(CharRanges other) {
 			return Merge(this, other, (x, y) => x && !y);
-		}
-
-		public CharRanges Intersect(CharRanges other) {
-			return Merge(this, other, (x, y) => x && y);
 		}
 
 		/// <summary>

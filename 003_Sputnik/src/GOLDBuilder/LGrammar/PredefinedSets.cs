@@ -45,11 +45,6 @@ namespace GOLDBuilder.LGrammar {
 		}
 
 		/// <summary>
-		/// The names of the predefined sets.
-		/// </summary>
-		public static IEnumerable<String> Names => sets.Keys;
-
-		/// <summary>
 		/// Resolves a predefined or numeric set name; returns null for any other name.
 		/// </summary>
 		public static CharRanges Find(String name) {

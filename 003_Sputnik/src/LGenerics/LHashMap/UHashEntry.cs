@@ -19,12 +19,4 @@ public class UHashEntry<TKey, TValue>
         HasKey = false;
         IsTombstone = false;
     }
-
-    public UHashEntry(TKey key, TValue val)
-    {
-        Key = key;
-        Val = val;
-        HasKey = true;
-        IsTombstone = false;
-    }
 }

@@ -16,8 +16,7 @@ namespace Sputnik.UParser.LSpk
         {
             None,
             Number,
-            Alpha,
-            Word
+            Alpha
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace Sputnik.UParser.LSpk
         {
             // Returned as a new string, marked as already cloned, so callers never share the
             // literal's own value.
-            stack.SetRetVar((string)Value.Clone(), true);
+            stack.SetRetVar((string)Value.Clone(), cloned:true);
         }
         public override void Serialize(UByteBuffer stream)
         {

@@ -113,9 +113,10 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream.AppendPBinaryN(VVar.ToBinary());
-            stream.AppendPBinaryN(VType.ToBinary());
-            stream.AppendPBinaryN(VPar.ToBinary());
+            stream
+                .AppendPBinaryN(VVar.ToBinary())
+                .AppendPBinaryN(VType.ToBinary())
+                .AppendPBinaryN(VPar.ToBinary());
         }
 
         public override void Unserialize(UByteBuffer stream)

@@ -584,6 +584,13 @@ namespace Sputnik.UParser.LSpk
                     nextFunc,
                     cll,
                     stackGenerator);
+                  // A script exception raised by the generator's step is handed back on its own
+                  // stack: the loop ends and the statement takes it over (USpkUnwind).
+                  if (stackGenerator.Handler.ExceptionTriggered)
+                  {
+                    USpkFuncUtils.Execute(finishFunc, cll, stackGenerator);
+                    throw new USpkUnwind(stackGenerator);
+                  }
                   if (svresult != null)
                   {
                     var arr = svresult.GetArray();
@@ -1262,6 +1269,11 @@ namespace Sputnik.UParser.LSpk
                     nextFunc,
                     cll,
                     stackGenerator);
+                  if (stackGenerator.Handler.ExceptionTriggered)
+                  {
+                    USpkFuncUtils.Execute(finishFunc, cll, stackGenerator);
+                    throw new USpkUnwind(stackGenerator);
+                  }
                   // Null results are skipped without counting toward the start position.
                   if (svresult == null || svresult.Type == USvType.Null)
                   {

@@ -338,12 +338,15 @@ public static class USpkFuncUtils
                 stack.ResetRetVar();
                 return;
             }
+            // An exception already pending on the instance's stack is not this call's (e.g. one a
+            // generator's arguments raised, still to be handed to its consumer) and stays there.
+            UStack own = instance.GetStack();
+            bool pending = own != null && own.Handler.ExceptionTriggered;
             USv ret = _func(instance, args.ToSvArray(paramStack));
             stack.SetRetVar(ret);
             // Native methods raise their errors on the instance's own stack; they are moved to the
             // calling stack so the caller's try/catch (or the uncaught report) sees them.
-            UStack own = instance.GetStack();
-            if (own != null && own != stack && own.Handler.ExceptionTriggered)
+            if (own != null && own != stack && !pending && own.Handler.ExceptionTriggered)
             {
                 if (!stack.Handler.ExceptionTriggered)
                     stack.TakeException(own);

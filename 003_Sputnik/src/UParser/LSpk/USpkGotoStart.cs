@@ -114,8 +114,10 @@ namespace Sputnik.UParser.LSpk
         {
             // Either field may be null, so the safe helpers write both. Expr comes first, then Id,
             // matching Unserialize.
-            stream.AppendPBinaryN(ToBinarySafe(Expr));
-            stream.AppendPBinaryN(ToBinarySafe(Id));
+            stream
+                .AppendPBinaryN(ToBinarySafe(Expr))
+                .AppendPBinaryN(ToBinarySafe(Id))
+                ;
         }
 
         public override void Unserialize(UByteBuffer stream)
@@ -272,8 +274,10 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream.AppendPBinaryN(ToBinarySafe(Expr));
-            stream.AppendPBinaryN(ToBinarySafe(Id));
+            stream
+                .AppendPBinaryN(ToBinarySafe(Expr))
+                .AppendPBinaryN(ToBinarySafe(Id))
+                ;
         }
 
         public override void Unserialize(UByteBuffer stream)
@@ -335,8 +339,10 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream.AppendPBinaryN(ToBinarySafe(Expr));
-            stream.AppendPBinaryN(ToBinarySafe(Id));
+            stream
+                .AppendPBinaryN(ToBinarySafe(Expr))
+                .AppendPBinaryN(ToBinarySafe(Id))
+                ;
         }
 
         public override void Unserialize(UByteBuffer stream)

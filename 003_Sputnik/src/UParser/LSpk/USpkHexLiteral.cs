@@ -19,7 +19,7 @@ namespace Sputnik.UParser.LSpk
         public USpkHexLiteral(string value)
         {
             //parse: hex
-            Value = UStringUtils.StringToInt64(value, false);
+            Value = UStringUtils.StringToInt64(value, cutSuffix:false);
         }
         //////////////
         public override BSNParser.Parser.IToken Token => this;

@@ -118,8 +118,10 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream.AppendPBinaryN(VType.ToBinary());
-            stream.AppendPBinaryN(VCmp.ToBinary());
+            stream
+                .AppendPBinaryN(VType.ToBinary())
+                .AppendPBinaryN(VCmp.ToBinary())
+                ;
             VStm.Serialize(stream);
             VElse.Serialize(stream);
         }

@@ -33,7 +33,7 @@ namespace Sputnik.UParser.LSpk
             //directly generating new objects!
             string valueUe = UStringParser.Parse(this.Value, false, true, true, true, stack);
             // The new string is handed over as already cloned.
-            stack.SetRetVar(valueUe, true);
+            stack.SetRetVar(valueUe, cloned: true);
         }
         public override void Serialize(UByteBuffer stream)
         {

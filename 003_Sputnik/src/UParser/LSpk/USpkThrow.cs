@@ -97,8 +97,9 @@ namespace Sputnik.UParser.LSpk
 
         public override void Serialize(UByteBuffer stream)
         {
-            stream.AppendPBinaryN(ThTok.ToBinary());
-            stream.AppendPBinaryN(Value.ToBinary());
+            stream
+                .AppendPBinaryN(ThTok.ToBinary())
+                .AppendPBinaryN(Value.ToBinary());
         }
 
         public override void Unserialize(UByteBuffer stream)

@@ -21,7 +21,7 @@ namespace Sputnik.UParser.LSpk
             //parse: hex, suf u
             string valueN = value.Substring(0, value.Length - 1);
 
-            Value = UStringUtils.StringToUInt64(valueN, false);
+            Value = UStringUtils.StringToUInt64(valueN, cutSuffix:false);
         }
         //////////////
         public override BSNParser.Parser.IToken Token => this;

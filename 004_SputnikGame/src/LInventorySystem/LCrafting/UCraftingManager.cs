@@ -32,13 +32,6 @@ namespace SputnikGame.LInventorySystem.LCrafting
             _recipes = new USafeList<IRecipe>();
         }
 
-        public IRecipe[] Recipes => _recipes.Content;
-
-        public void Clear()
-        {
-            _recipes.Clear();
-        }
-
         public IRecipe AddRecipe(IRecipe recipe)
         {
             _recipes.Add(recipe);

@@ -61,9 +61,8 @@ namespace SputnikGame.LInventorySystem.LItemGenerator
         public static UItemAffixType NextId { get
         {
                 // Each kind takes the next single bit: Staff 1, Sword 2 ... Diadem 0x2000, which is
-                // what the All mask assumes. The flag constructor used here before maps 0 to 0, so
-                // Staff held no bit and CheckFlag(Staff) was true for every kind. Each call also
-                // increments Count and records the new kind in Types.
+                // what the All mask and CheckFlag assume. Each call also increments Count and
+                // records the new kind in Types.
                 var j = new UItemAffixType(1 << Count++);
                 Types.Add(j);
                 return j;

@@ -572,7 +572,6 @@ namespace SputnikGame.LInventorySystem.LItemGenerator
             MinStr = itemData.MinStr;
             MinChi = itemData.MinChi;
             MinDex = itemData.MinDex;
-            // Charisma is copied here; this line used to repeat MinChi, which left MinCha unset.
             MinCha = itemData.MinCha;
             MinArc = itemData.MinArc;
             MinCon = itemData.MinCon;

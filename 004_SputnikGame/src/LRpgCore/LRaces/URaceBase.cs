@@ -178,7 +178,7 @@ namespace SputnikGame.LRpgCore.LRaces {
         public virtual int GetAbsoluteMaxElementalResist(UMagicId type) => 95;
         public virtual int CalcManaCostAdj(URpgStats stats, USpellId sn, int v) => v;
         /// <summary>
-        /// Hit points are kept in fixed point: one whole point plus a raw 1 in the fraction part.
+        /// Hit points are kept in fixed point: two whole points plus a raw 1 in the fraction part.
         /// </summary>
         public virtual int GetHitPointsPerLevel(URpgStats stats) => 1 + (2 << URpgStats.HitPointShift);
         public virtual int GetManaPerLevel(URpgStats stats) => 1 + (2 << URpgStats.ManaShift);

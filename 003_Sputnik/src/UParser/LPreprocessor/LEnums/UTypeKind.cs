@@ -5,20 +5,8 @@ namespace Sputnik.UParser.LPreprocessor.LEnums {
 	/// </summary>
 	public enum UTypeKind {
 		Void,
-		Bool,
 		Char,
-		Short,
-		Int,
 		Long,
-		Float,
-		Double,
-		LDouble,
-		Enum,
-		Ptr, // pointer to Base
-		Func, // function returning ReturnTy
-		Array, // ArrayLen elements of Base
-		Vla, // variable-length array
-		Struct,
-		Union
+		Array // ArrayLen elements of Base
 	}
 }

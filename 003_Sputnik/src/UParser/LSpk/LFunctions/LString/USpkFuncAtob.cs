@@ -6,7 +6,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function atob(str, base) parses a big integer with no offset output.
+	/// Script function atob(str, start) parses a big integer with no offset output.
 	/// </summary>
 	public class USpkFuncAtob : IUFunction {
 		public string FunctionName => "atob";
@@ -29,7 +29,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 				return;
 			}
 			string s = args[0].GetSv(paramStack).ToString();
-			// The base defaults to 0 when the second argument is omitted.
+			// The start index defaults to 0 when the second argument is omitted.
 			int b = c >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			UBigInt bi = UStringUtils.Atob(s, b);
 			// The big integer is returned as its string form.

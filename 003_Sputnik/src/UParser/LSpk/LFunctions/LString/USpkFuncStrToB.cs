@@ -6,7 +6,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function strtob(str, base, offset) parses a big integer and returns it as a string.
+	/// Script function strtob(str, start, offset) parses a big integer and returns it as a string.
 	/// </summary>
 	public class USpkFuncStrToB : IUFunction {
 		public string FunctionName => "strtob";
@@ -32,8 +32,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 			// back and the overload without an offset is used.
 			bool s3 = c is >= 3 && args[2] is not USpkNull;
 			string s = args[0].GetSv(paramStack).ToString();
-			// Without a base argument the base is 0, and that value is passed unchanged to the
-			// parser.
+			// Without a start argument reading starts at index 0, and that value is passed unchanged
+			// to the parser.
 			int b = c >= 2 ? args[1].GetSv(paramStack).ToInt32() : 0;
 			USv offSv = s3 ? args[2].GetSv(paramStack) : null;
 			int off = 0;

@@ -108,8 +108,12 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
             USv timeout = cls.GetLocalVar("timeout");
                 
             // This waits while the worker is still running the step. It stops as soon as the step
-            // ends, the generator finishes or the instance is disposed.
-            while (state.ToInt32() != 0 && (!isfinished.ToBool() && !cls.IsDisposed))
+            // ends or the instance is disposed; once the generator is finished, as soon as the
+            // worker has ended too, so its last step (the return value, a script exception it
+            // leaves on the instance's stack for the consumer) is complete before it is read.
+            Thread worker = cls.GetLocalVar("thread").GetObject<Thread>();
+            while (state.ToInt32() != 0 && !cls.IsDisposed
+                   && (!isfinished.ToBool() || (worker != null && worker.IsAlive)))
             {
                 UInt64 elp = UDateTime.Epoch(ep);
                 // The elapsed value comes from UDateTime.Epoch(ep) and is compared in the same

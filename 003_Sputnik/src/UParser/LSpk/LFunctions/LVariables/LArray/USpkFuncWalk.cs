@@ -61,7 +61,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
             if (obCode is USpkCall)
             {
                 call = obCode as USpkCall;
-                var ret1 = WalkInternal(array, flags, call, stack.Spk);
+                var ret1 = WalkInternal(array, flags, call, stack);
                 stack.SetRetVar(ret1);
                 return;
             }
@@ -76,7 +76,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
                 if (funcData.Type == USvType.Binary)
                 {
                     var cl = USpkComputableList.FromBinaryEnc(funcData.ToBinary().Data);
-                    var ret2 = WalkInternal(array, flags, cl, stack.Spk);
+                    var ret2 = WalkInternal(array, flags, cl, stack);
                     stack.SetRetVar(ret2);
                 }
                 else if (funcData.Type == USvType.String)
@@ -90,31 +90,33 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
                         stack.Spk.ThrowParseException("%s() failed to parse source:\n%s", FunctionName, errorStr);
                         return;
                     }
-                    var ret3 = WalkInternal(array, flags, check.ComputableList, stack.Spk);
+                    var ret3 = WalkInternal(array, flags, check.ComputableList, stack);
                     stack.SetRetVar(ret3);
                 }
                 else
                 {
                     using (var cl = new USpkComputableList(obCode))
                     {
-                        var ret4 = WalkInternal(array, flags, cl, stack.Spk);
+                        var ret4 = WalkInternal(array, flags, cl, stack);
                         stack.SetRetVar(ret4);
                     }
                 }
             }
             else
             {
-                var ret5 = WalkInternal(array, flags, function, stack.Spk);
+                var ret5 = WalkInternal(array, flags, function, stack);
                 stack.SetRetVar(ret5);
             }
         }
 
         /// <summary>
         /// Accepts an IUFunction, a USpkCall or a USpkComputableList; with any other object the
-        /// callback does nothing and the empty return value is written back.
+        /// callback does nothing and the empty return value is written back. A script exception
+        /// raised by the callback ends the walk there and goes to walk's caller (stack).
         /// </summary>
-        static USv WalkInternal(UAv array, UWalkFlags flags, object obj, USpk spk)
+        static USv WalkInternal(UAv array, UWalkFlags flags, object obj, UStack stack)
         {
+            var spk = stack.Spk;
             var isFunction = (obj is IUFunction);
             var function = isFunction ? obj as IUFunction : null;
 
@@ -176,6 +178,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
                         call.Execute(st, st);
                     else if (isCl)
                         spk.Execute(st, cl);
+
+                    if (st.Handler.ExceptionTriggered)
+                    {
+                        stack.TakeException(st);
+                        return new USv();
+                    }
 
                     var retVar = st.GetRetVar();
 

@@ -1,3 +1,9 @@
+// Stand-in for WPF's PresentationCore under Mono, which has no WPF: when PresentationCore cannot be
+// loaded, this builds at run time an assembly of that name holding the two types the widgets use,
+// MouseButtonState and Keyboard (IsKeyDown). It is compiled into the SputnikGame library (a
+// <Compile Link> line in SputnikGame.csproj) rather than built on its own, because the library
+// must register it before compiling any method that names those types, and its Keyboard answers
+// from the library's UKeyManager.
 using System;
 using System.Reflection;
 using System.Reflection.Emit;
