@@ -36,7 +36,7 @@ namespace Sputnik.Tests
                 "randomseedset(7); println(($a == randomint32()) . ($b == randomdouble(2, 3)) . ($b >= 2 && $b <= 3));\n" +
                 "$ok = true; $pos = 0; $m = long(9223372036854775807);\n" +
                 "for ($i = 0; $i < 40; $i++) { $v = randomint64(-5, 5); if ($v < -5 || $v >= 5) $ok = false; if (randomint64(-$m, $m) > 0) $pos++; }\n" +
-                "println($ok . ($pos > 5) . strlen(randomseedbin(4)));"));
+                "println($ok . ($pos > 5) . binarylen(randomseedbin(4)));"));
         }
 
         /// <summary>Hashes follow the values, not the value objects, so equal values hash alike.</summary>
