@@ -37,7 +37,7 @@ namespace Sputnik
         /// </summary>
         public void Pause()
         {
-            ReadKey();
+            System.Console.ReadKey();
         }
 
 
@@ -46,55 +46,7 @@ namespace Sputnik
         /// </summary>
         public System.ConsoleKeyInfo ReadKey()
         {
-            if (!System.Console.IsInputRedirected)
-            {
-                return System.Console.ReadKey();
-            }
-
-            // Piped or file input has no keys: the next character stands for the key that typed
-            // it ("\n" is Enter); at end of input the result is empty (key 0).
-            int c = System.Console.Read();
-            if (c == '\r' && System.Console.In.Peek() == '\n')
-            {
-                c = System.Console.Read();
-            }
-            if (c < 0)
-            {
-                return new System.ConsoleKeyInfo();
-            }
-
-            char ch = (char)c;
-            System.ConsoleKey key = 0;
-            if (ch >= 'a' && ch <= 'z')
-            {
-                key = System.ConsoleKey.A + (ch - 'a');
-            }
-            else if (ch >= 'A' && ch <= 'Z')
-            {
-                key = System.ConsoleKey.A + (ch - 'A');
-            }
-            else if (ch >= '0' && ch <= '9')
-            {
-                key = System.ConsoleKey.D0 + (ch - '0');
-            }
-            else if (ch == '\n' || ch == '\r')
-            {
-                key = System.ConsoleKey.Enter;
-                ch = '\r';
-            }
-            else if (ch == ' ')
-            {
-                key = System.ConsoleKey.Spacebar;
-            }
-            else if (ch == '\t')
-            {
-                key = System.ConsoleKey.Tab;
-            }
-            else if (ch == (char)27)
-            {
-                key = System.ConsoleKey.Escape;
-            }
-            return new System.ConsoleKeyInfo(ch, key, ch >= 'A' && ch <= 'Z', false, false);
+            return System.Console.ReadKey();
         }
 
 

@@ -1,17 +1,15 @@
 using Xunit;
+using static Sputnik.Tests.SpkRun;
 
 namespace Sputnik.Tests
 {
     /// <summary>Classes, the internal classes, enums, macros and the class functions, run from Sputnik.exe.</summary>
     public class ClassTests
     {
-        static string Lines(params object[] lines) => string.Join("\n", lines) + "\n";
-
         [Fact]
         public void ClassesWithInheritanceStaticsAndOverloads()
         {
-            // The class's own initial value of $name must win over the inherited one (the
-            // parent's declarations used to run after the class's own).
+            // The class's own initial value of $name wins over the inherited one.
             var output = SpkRun.Script(
                 "class Shape { my $name = 'shape'; 'a' function Area() {} function Describe() { return $name . ' ' . $@this->Area(); } }\n" +
                 "class Sq inherits 'Shape' {\n" +
@@ -91,8 +89,6 @@ namespace Sputnik.Tests
         [Fact]
         public void PointAndRectOperatorsGiveNewValuesAndLeaveOperandsAlone()
         {
-            // The non-assigning forms used to apply the operator to a zeroed copy with the sum of
-            // both operands, so 5 - 1 gave -6 and 3 * 2 gave 0.
             var output = SpkRun.Script(
                 "$p = new Point(5, 5);\n" +
                 "println($p - new Point(1, 2), $p * 2, $p - 1, $p, new Rect(1, 2, 3, 4) * 2, new Rectf(2, 2, 3, 3) - new Rectf(1, 1, 1, 1));");
@@ -102,7 +98,7 @@ namespace Sputnik.Tests
         [Fact]
         public void ErrorsOfInternalClassesReachTheCallersCatch()
         {
-            // Native methods raise on the instance's own stack; those errors used to be lost.
+            // Native methods raise on the instance's own stack; the caller's catch gets the error.
             var output = SpkRun.Script(
                 "try { new Bitmap('none.png'); println('made'); } catch (Exception $e) { println($e->GetMessage()); }\n" +
                 "try { (new BigInt(5))->Add(); } catch (Exception $e) { println($e->GetMessage()); }\n" +
@@ -115,7 +111,6 @@ namespace Sputnik.Tests
         [Fact]
         public void UnsetUsingAndTryResourcesRunTheDestructor()
         {
-            // unset() and the end of using/try (...) only dropped the reference: __destruct never ran.
             var output = SpkRun.Script(
                 "class R { my $n; function __construct($x) { $n = $x; } function __destruct() { println('bye ' . $n); } }\n" +
                 "using ($u = new R('using')) { println('in using'); }\n" +

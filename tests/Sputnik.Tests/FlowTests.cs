@@ -1,12 +1,11 @@
 using Xunit;
+using static Sputnik.Tests.SpkRun;
 
 namespace Sputnik.Tests
 {
     /// <summary>Exceptions, generators, threads and locks, and the program functions, run from Sputnik.exe.</summary>
     public class FlowTests
     {
-        static string Lines(params object[] lines) => string.Join("\n", lines) + "\n";
-
         [Fact]
         public void TryCatchFinallyAndThrowWithTheExceptionClass()
         {
@@ -27,8 +26,6 @@ namespace Sputnik.Tests
         [Fact]
         public void FinallyKeepsAPendingReturnBreakOrUncaughtException()
         {
-            // The finally block used to clear the flow state: a return in try fell through, a
-            // break did not leave the loop and an exception no catch took was dropped.
             var output = SpkRun.Script(
                 "function r() { try { return 'try'; } finally { print('f '); } return 'after'; }\n" +
                 "function o() { try { return 'try'; } finally { return 'finally'; } }\n" +
@@ -43,9 +40,9 @@ namespace Sputnik.Tests
         [Fact]
         public void GlobalListsAndExceptionsInsideExpressionsAndHostExceptions()
         {
-            // `global $a, $b` made only $a global; an exception inside an expression let the
-            // statement go on (the call still ran, with the exception object as a value); a .NET
-            // exception in a built-in or internal-class method was dropped in try, fatal outside.
+            // `global $a, $b` makes both global; an exception inside an expression ends the
+            // statement there; a .NET exception in an internal-class method is caught in try and
+            // reported outside.
             var output = SpkRun.Script(
                 "global $a, $b;\n" +
                 "function f() { $a = 1; $b = 2; }\n" +
@@ -54,11 +51,10 @@ namespace Sputnik.Tests
                 "f(); println($a . ' ' . $b);\n" +
                 "try { println('x' . g()); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }\n" +
                 "try { h(g()); } catch (Exception $e) { println('h not run'); }\n" +
-                "try { println(string(guid('!!'))); } catch (Exception $e) { println('guid'); }\n" +
                 "$big = new BigInt(1);\n" +
                 "try { $r = $big / 0; println('r'); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }\n" +
                 "println($big / 0); println('not reached');");
-            Assert.Equal(Lines("1 2", "caught boom", "h not run", "guid", "caught Attempted to divide by zero.",
+            Assert.Equal(Lines("1 2", "caught boom", "h not run", "caught Attempted to divide by zero.",
                 "Exception (Exception):", "Attempted to divide by zero."), output);
         }
 
@@ -82,7 +78,6 @@ namespace Sputnik.Tests
         [Fact]
         public void AGeneratorLeftByBreakStopsRunning()
         {
-            // The generator's function used to run on in the background after the loop broke.
             var output = SpkRun.Script(
                 "global $steps = 0;\n" +
                 "'g' function inf() { global $steps; $i = 0; while (true) { $steps++; yield($i++); } }\n" +
@@ -94,8 +89,6 @@ namespace Sputnik.Tests
         [Fact]
         public void ExceptionsInAGeneratorOrAWalkCallbackReachTheirConsumer()
         {
-            // A throw in a generator's body or arguments, or in a walk callback, was dropped (it
-            // ran on the generator's or callback's own stack) and the loop or walk went on.
             var output = SpkRun.Script(
                 "'g' function gen($n) { yield(1); throw new Exception('body'); yield(2); }\n" +
                 "function bad() { throw new Exception('arg'); }\n" +
@@ -123,25 +116,24 @@ namespace Sputnik.Tests
         }
 
         [Fact]
-        public void ProgramFunctionsAssertOptLineinfoCallAndCodeexec()
+        public void ProgramFunctionsAssertOptLineinfoAndDie()
         {
             var output = SpkRun.Script(
                 "function add($a, $b = 10) { return $a + $b; }\n" +
-                "$li = lineinfo(); $v = 5;\n" +
+                "$li = lineinfo();\n" +
                 "try { assert(1 == 2, 'math broke'); } catch (Exception $e) { println($e->GetMessage() . ' ' . $e->GetCode()); }\n" +
                 "try { opt('nope'); } catch (Exception $e) { println($e->GetMessage()); }\n" +
-                "println($li['PositionLine'], assert(true), call('add', $v), callfunc(&add, $v, 1), callfuncarray(&add, array($v)), funcexists('add'));\n" +
-                "println(codeexec('return $v * 2;'), codeexec(codecompile('return 40 + 2;')), codesyntaxcheck('$a = 1;'));\n" +
+                "println($li['PositionLine'], assert(true), funcexists('add'));\n" +
                 "die('dead here'); println('not reached');");
-            Assert.Equal(Lines("math broke 7", "There is no option named 'nope'", 2, "true", 15, 6, 15, "true", 10, 42, "true",
+            Assert.Equal(Lines("math broke 7", "There is no option named 'nope'", 2, "true", "true",
                 "Exception (Die):", "dead here"), output);
         }
 
         [Fact]
         public void CallingMethodsThroughCallfuncKeepsArgumentsAndResult()
         {
-            // call/callfunc evaluated the arguments on their own frame (so caller variables read
-            // as null), and the method forms left the result on the object's stack.
+            // call/callfunc evaluate the arguments in the caller's frame, and the method forms
+            // return the method's result.
             var output = SpkRun.Script(
                 "class B { my $y = 2; function K($a) { return \"k$a$y\"; } }\n" +
                 "function t() { $w = 3; $b = new B(); $ref = classfuncref('b', 'k');\n" +

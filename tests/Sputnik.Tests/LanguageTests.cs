@@ -1,11 +1,10 @@
 using Xunit;
+using static Sputnik.Tests.SpkRun;
 
 namespace Sputnik.Tests
 {
     public class LanguageTests
     {
-        static string Lines(params object[] lines) => string.Join("\n", lines) + "\n";
-
         [Fact]
         public void ArraysKeepKeyOrderAndCopiesAreIndependent()
         {
@@ -36,8 +35,6 @@ namespace Sputnik.Tests
         [Fact]
         public void DivisionAndRemainderByZeroGiveNaNOrInfinity()
         {
-            // Integer remainders by zero, and divisors such as null, used to end the process with
-            // a .NET DivideByZeroException.
             var output = SpkRun.Script("println(7 % 0, 7 % 0.5, 'x' % 0, 7 / 0, -7 / null, 7.5 % 0, 'done');");
             Assert.Equal(Lines("NaN", "NaN", "NaN", "Infinity", "-Infinity", "NaN", "done"), output);
         }

@@ -15,7 +15,7 @@ namespace Sputnik.Tests
                     "println(bitand(12, 10) . \" \" . bitor(12, 10) . \" \" . bitxor(12, 10) . \" \" . dist2d(0, 0, 3, 4) . \" \" . dist3d(0, 0, 0, 1, 2, 2) . \" \" . atan2(1, 1));"));
         }
 
-        /// <summary>BigInt operands of both kinds: another BigInt (was read as 0) and a plain number.</summary>
+        /// <summary>BigInt operands of both kinds: another BigInt and a plain number.</summary>
         [Fact]
         public void BigIntArithmeticAndComparison()
         {

@@ -11,8 +11,7 @@ namespace Sputnik.Tests
         /// <summary>Writes the script (and any extra files) to a new folder, runs it, returns what it printed.</summary>
         public static string Script(string source, string stdin = null, params (string name, string text)[] files)
         {
-            var dir = Path.Combine(Path.GetTempPath(), "spk-test-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
+            var dir = NewDir();
             File.WriteAllText(Path.Combine(dir, "test.spk"), source);
             foreach (var (name, text) in files)
             {
@@ -22,10 +21,19 @@ namespace Sputnik.Tests
             return Run(dir, "test.spk", stdin);
         }
 
-        /// <summary>Runs Sputnik.exe in the folder with the arguments, returns stdout and stderr.</summary>
-        public static string Run(string dir, string args, string stdin = null)
+        public static string NewDir()
         {
-            var psi = new ProcessStartInfo("mono", "\"" + Exe + "\" " + args)
+            var dir = Path.Combine(Path.GetTempPath(), "spk-test-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        public static string Lines(params object[] lines) => string.Join("\n", lines) + "\n";
+
+        /// <summary>Runs Sputnik.exe (or another exe) in the folder with the arguments, returns stdout and stderr.</summary>
+        public static string Run(string dir, string args, string stdin = null, string exe = null)
+        {
+            var psi = new ProcessStartInfo("mono", "\"" + (exe ?? Exe) + "\" " + args)
             {
                 WorkingDirectory = dir,
                 UseShellExecute = false,

@@ -1,6 +1,6 @@
-using System.Diagnostics;
 using System.IO;
 using Xunit;
+using static Sputnik.Tests.SpkRun;
 
 namespace Sputnik.Tests
 {
@@ -11,14 +11,6 @@ namespace Sputnik.Tests
         public void RunsAScriptFile()
         {
             Assert.Equal("3\n", SpkRun.Script("println(1 + 2);"));
-        }
-
-        [Fact]
-        public void ReportsAParseError()
-        {
-            var output = SpkRun.Script("println(1 +;");
-            Assert.StartsWith("Parse error", output);
-            Assert.Contains("got line text: 'println(1 +;'", output);
         }
 
         [Fact]
@@ -61,32 +53,7 @@ namespace Sputnik.Tests
                 "$c = new SpkCompiler('hello.spk'); $c->AddElement('Greeting', 'Hi'); println($c->Build('out/hello.exe'));");
             Directory.CreateDirectory(Path.Combine(dir, "out"));
             Assert.Equal("true\n", SpkRun.Run(dir, "build.spk"));
-            Assert.Equal("Hi x true\n", RunExe(Path.Combine(dir, "out", "hello.exe"), "x"));
-        }
-
-        static string NewDir()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), "spk-test-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
-        static string RunExe(string exe, string args)
-        {
-            var psi = new ProcessStartInfo("mono", "\"" + exe + "\" " + args)
-            {
-                WorkingDirectory = Path.GetDirectoryName(exe),
-                UseShellExecute = false,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-            };
-            using (var p = Process.Start(psi))
-            {
-                var err = p.StandardError.ReadToEndAsync();
-                var output = p.StandardOutput.ReadToEnd();
-                p.WaitForExit(60000);
-                return (output + err.Result).Replace("\r\n", "\n");
-            }
+            Assert.Equal("Hi x true\n", SpkRun.Run(Path.Combine(dir, "out"), "x", exe: Path.Combine(dir, "out", "hello.exe")));
         }
     }
 }

@@ -1,12 +1,11 @@
 using Xunit;
+using static Sputnik.Tests.SpkRun;
 
 namespace Sputnik.Tests
 {
     /// <summary>The string and conversion built-ins (LFunctions/LString), one script per group.</summary>
     public class StringTests
     {
-        static string Lines(params object[] lines) => string.Join("\n", lines) + "\n";
-
         [Fact]
         public void BaseNCodecsRoundTripAndReadTheBinaryForms()
         {
@@ -100,8 +99,6 @@ namespace Sputnik.Tests
         [Fact]
         public void GsubCallsAFunctionReplacementForEveryMatch()
         {
-            // The function's return value was read after its stack was disposed, so every match
-            // kept its text.
             var output = SpkRun.Script(
                 "println(gsub('hello', 'l', function($m) { return uc($m); }), @gsubcount);\n" +
                 "println(gsub('hello', '(l)(l)', function($a, $b) { return $b . '-' . $a; }));");
@@ -111,8 +108,7 @@ namespace Sputnik.Tests
         [Fact]
         public void TrReversedRangesAndEscapedSlashes()
         {
-            // "c-a" gave "aba" (the lower bound twice); an escaped slash in the search list made
-            // the whole list empty.
+            // "c-a" is the range c, b, a; "\/" in a list is a slash.
             var output = SpkRun.Script("println(tr('abc', '/c-a/1-3/'), tr('a/b', '/\\//|/'));");
             Assert.Equal(Lines(123, "a|b"), output);
         }
@@ -120,8 +116,8 @@ namespace Sputnik.Tests
         [Fact]
         public void AnyAndNotOfAnySearchesWeighEveryNeedle()
         {
-            // lastindexofany kept the first occurrence of each needle; the "not of any" searches
-            // returned the first place where the first needle alone was missing.
+            // lastindexofany takes the last occurrence of any needle; the "not of any" searches
+            // find the first place where none of the needles is.
             var output = SpkRun.Script(
                 "println(lastindexofany('abab', 'a'), indexnotofany('abc', 'ba'), lastindexnotofany('cab', 'ab'), indexnotofany('aaa', 'a'));");
             Assert.Equal(Lines(2, 2, 0, -1), output);
@@ -130,7 +126,6 @@ namespace Sputnik.Tests
         [Fact]
         public void DigestsAndChecksumsAreTheStandardValues()
         {
-            // md5 dropped the leading zero of bytes below 0x10; crc32 and crc64 were byte-swapped.
             var output = SpkRun.Script(
                 "println(md5('abc'), crc32('abc'), crc64('123456789'), crc16('abc'), sha1('abc'));");
             Assert.Equal(Lines("900150983CD24FB0D6963F7D28E17F72", 891568578, -5113460487230320639L, 38712,
@@ -140,10 +135,6 @@ namespace Sputnik.Tests
         [Fact]
         public void HelperSlipsInRangesSetsAndDefaults()
         {
-            // fmtnumber with three arguments returned nothing; isblank took "\n" for a tab;
-            // strspin stopped at index "length" instead of start + length; a duration without ':'
-            // read as 0; splitsep with a string separator crashed the interpreter; striptags
-            // dropped an allowed tag written "<br/>".
             var output = SpkRun.Script(
                 "println(fmtnumber(1234.5, 1, ' '), isblank(\" \\t\"), isblank(\"\\n\"), strspin('abcd', 1, 1, 2));\n" +
                 "println(strtosec('90'), strtosec('1:30'), count(splitsep('a1b1c', '1')), stripws('  a   b  ', 11) . '|');\n" +
@@ -154,8 +145,6 @@ namespace Sputnik.Tests
         [Fact]
         public void GFormatUsesSignificantDigitsWithoutTrailingZeros()
         {
-            // A value below 1 printed nothing, 3.14159 lost a digit, and rounding up or a binary
-            // fraction left zeros behind ("10.00000", "1.10000").
             var output = SpkRun.Script("println(sprintf('%g|%g|%g|%g|%g|%G', 0.5, 3.14159, 1.1, 9.9999999, 0.0001, 1.5e-7));");
             Assert.Equal("0.5|3.14159|1.1|10|0.0001|1.5E-07\n", output);
         }
@@ -163,8 +152,8 @@ namespace Sputnik.Tests
         [Fact]
         public void BadArgumentsRaiseCatchableErrorsOrGiveEmptyResults()
         {
-            // Text that strdecompress cannot read, and replace() with an empty search text, ended
-            // the interpreter with an IOException or a DivideByZeroException.
+            // Text that strdecompress cannot read gives an empty result; replace() with an empty
+            // search text leaves the text as it is.
             var output = SpkRun.Script(
                 "try { tr('abc', '/a/b/q'); } catch (Exception $e) { println($e->GetMessage()); }\n" +
                 "try { rexmatch('abc', '/(/'); } catch (Exception $e) { println($e->GetMessage()); }\n" +

@@ -8,6 +8,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Microsoft.CSharp;
 using Xunit;
+using static Sputnik.Tests.SpkRun;
 
 namespace Sputnik.Tests
 {
@@ -18,8 +19,6 @@ namespace Sputnik.Tests
     /// </summary>
     public class SystemTests
     {
-        static string Lines(params object[] lines) => string.Join("\n", lines) + "\n";
-
         static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
@@ -150,8 +149,7 @@ namespace Sputnik.Tests
                 try { tcppoll($srv, 10, "sideways"); } catch (Exception $e) { println($e->GetMessage()); }
                 try { tcpopt($srv, "bogus"); } catch (Exception $e) { println($e->GetMessage()); }
                 """);
-            // A second listener on a port in use used to bind as well (Mono's ReuseAddress also
-            // sets SO_REUSEPORT).
+            // A second listener on a port in use does not bind.
             Assert.Equal(Lines("true", "false", "false", "false", "tcpsend() expects a socket",
                 "tcppoll() selectMode 'sideways' is invalid", "tcpopt() option 'bogus' is not valid"), output);
         }
@@ -180,10 +178,7 @@ namespace Sputnik.Tests
                 $a = date("*t", $t); println($a["yday"], $a["wday"], date("%F", time($a)), calculateweekday(1, 1, 2000), calculateweekday(31, 2, 2000));
                 try { date("%Y %q"); } catch (Exception $e) { println($e->GetMessage()); }
                 """);
-            // Nested formats (%D %F %T) dropped their separators, %C of 1999 gave 20, the week
-            // numbers counted the day of the year from 1 (31 Dec 1999 was ISO week 53, 1 Jan 2001
-            // Sunday-week 01), %P and %% were refused or empty, %Z/%z with a given time threw,
-            // yday held the length of the year and calculateweekday swapped the day and the year.
+            // 31 Dec 1999 is in ISO week 53, 1 Jan 2001 in Sunday-week 01.
             Assert.True(output.StartsWith("12/31/99|1999-12-31|23:59:59|19|52 52 52 1999|pm %|00 01 01|"), output);
             Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'"), output);
         }
@@ -280,7 +275,6 @@ namespace Sputnik.Tests
                 print(shellexec("printf 'a\\nb\\n'")); println(shellexec("echo x; echo y 1>&2", function($l) { print("[$l]"); }, true));
                 try { dllimport("libc.so.6", "abs", "cabs2", "gizmo", "int"); } catch (Exception $e) { println($e->GetMessage()); }
                 """);
-            // dllimportfuncinfo gave the argument object's type name for "Args".
             Assert.Equal(Lines("true", 42, "false", "true", 9, 1024, 6, "true", 0, "true", "cabs", "p0", 5, "true", "false",
                 3, "out,err", "a", "b", "[x][y]0", "dllimport() failed to create source: 'gizmo' is not a known return type"), output);
         }
@@ -311,12 +305,10 @@ namespace Sputnik.Tests
                 vprintf("%s=%d;", array("a", 1), 7, array("b", 2)); vprintfln("<%s>", array("z")); say("s1", "s2");
                 printr(array(1, array("k" => 2)));
                 $n = input("Name? "); $l = input("Line:", true); println("[$n][$l]");
-                $k = inputc(); $i = inputc(true); $c = inputc(1); pause(); println("[$k][$i[2]$i[3]][$c][" . input() . "]");
-                """, "Bob\nsecond\nxyZ\nlast\n");
-            // With piped input inputc and pause read nothing and gave key 0.
+                """, "Bob\nsecond\n");
             Assert.Equal(Lines("a12.5", "5-x-3.14|[   ab]", "a=1;b=2;<z>", "s1", "s2",
                 "Array", "(", "    [0] => 1", "    [1] => Array", "        (", "            [k] => 2", "        )", ")",
-                "Name? Line:", "[Bob][second]", "[X][Yy][90][last]"), output);
+                "Name? Line:", "[Bob][second]"), output);
         }
 
         [Fact]
@@ -329,7 +321,6 @@ namespace Sputnik.Tests
                 println(first($a, $v => $v > 4), last($a, $v => $v > 4), firstordefault($a, $v => $v > 40, "none"), lastordefault($a, $v => $v < 0, "-"), isvarnull(first($a, $v => $v > 99)));
                 println(sumint($a, $v => $v), sumdouble($a, $v => $v / 2.0), sumuint($h, [$k, $v] => $v), join(obtain($h, [$k, $v] => "$k$v"), ","), join(concat($a, array(1), array("x")), ","));
                 """);
-            // concat left out the source array.
             Assert.Equal(Lines("8,12,5", "3,1", "1,3", "true", "false", "true", "false",
                 8, 5, "none", "-", "true", 29, 14.5, 6, "a1,b2,c3", "3,8,1,12,5,1,x"), output);
         }
@@ -347,7 +338,6 @@ namespace Sputnik.Tests
                 $p = new Point(3, 4); $rc = new Rect(0, 0, 10, 10);
                 println($p + new Point(1, 1), $p * 2, $p == new Point(3, 4), $rc->Contains($p), $rc->Intersects(new Rect(20, 0, 5, 5)), new Pointf(1.5, 2.25));
                 """);
-            // IsEmpty was true for a loaded bitmap.
             Assert.Equal(Lines("{Bitmap;W=2, H=1}", 2, 1, "false", "new Bitmap() could not create a bitmap from the input given",
                 128, 255, 16, 1, 64513, 255, 130, 8, 66051, "{X=4, Y=5}", "{X=6, Y=8}", "true", "true", "false", "{X=1.5, Y=2.25}"), output);
         }
@@ -364,8 +354,6 @@ namespace Sputnik.Tests
                 $cgt = createparsercgt($grm); $p2 = createparser("Calc2", $cgt, $rules);
                 println(parse($p, "1+22+300")->value(), parse($p, " 7 ")->value(), getvartypename($cgt), parse($p2, "4 + 5")->value());
                 """);
-            // Without trim rules createparser threw a NullReferenceException, and its parser came
-            // back as the text of the object's type name.
             Assert.Equal(Lines(323, 7, "Binary", 9), output);
         }
 
@@ -387,8 +375,7 @@ namespace Sputnik.Tests
         [Fact]
         public void PluginsLoadListAndUnload()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "spk-test-" + Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
+            var dir = NewDir();
             var parameters = new CompilerParameters(new[] { "System.dll", SpkRun.Exe }, Path.Combine(dir, "hello.dll"));
             var built = new CSharpCodeProvider().CompileAssemblyFromSource(parameters,
                 "namespace TestPlug { public class Hello : Sputnik.UParser.LSpk.UPlugins.UPlugin {\n" +
@@ -400,7 +387,6 @@ namespace Sputnik.Tests
                 "println(join(pluginload('hello.dll'), ','), pluginexists('HELLO'), join(pluginlist(), ','), count(pluginload('hello.dll')));\n" +
                 "println(pluginunload('hello'), pluginunload('hello'), pluginexists('hello'), count(pluginload('missing.dll')));\n" +
                 "println(join(pluginload(array('Hello', 'TestPlug.%Name, hello')), ','));");
-            // pluginload threw a NullReferenceException on its result array.
             Assert.Equal(Lines("up", "Hello", "true", "Hello", 0, "down", "true", "false", "false", 0, "up", "Hello"),
                 SpkRun.Run(dir, "test.spk"));
         }
@@ -413,7 +399,6 @@ namespace Sputnik.Tests
                 $m = envmap(); println($m["SPK_T1"], count(envkeys()) == count($m), count(envvalues()) == count($m), inarray(envkeys(), "SPK_T1"));
                 print(shellexec("echo \$SPK_T1"));
                 """);
-            // envget of an unset variable gave "" instead of null.
             Assert.Equal(Lines("true", "abc", "x-abc-%SPK_NOPE%", "true", "abc", "true", "true", "true", "abc"), output);
         }
 

@@ -58,8 +58,8 @@ namespace Sputnik.Tests
                 "println(strlen(binary(\"abc\")) . \" \" . classof(\"stdclass\", array(\"a\" => 1))->$a);"));
         }
 
-        /// <summary>unset of an element removes it (it used to null it in place); clone takes strings and
-        /// unsigned values; join of a non-array is empty instead of a crash.</summary>
+        /// <summary>unset of an element removes it; clone takes strings and unsigned values; join of a
+        /// non-array is empty.</summary>
         [Fact]
         public void UnsetCloneAndJoinOfNonArrays()
         {
@@ -80,12 +80,13 @@ namespace Sputnik.Tests
                 "println(iswholenumberonly(-3.5) . iswholenumberonly(3.0) . iswholenumbercapable(3.0) . iswholenumbercapable(2.5));"));
         }
 
-        /// <summary>Bad guid/ukey text is a script error (was a host crash); ranges ending at the type's
-        /// limit end there (they wrapped round forever).</summary>
+        /// <summary>Bad guid/ukey text raises an exception the script can catch; ranges ending at the
+        /// type's limit end there.</summary>
         [Fact]
         public void BadKeyTextAndRangeLimits()
         {
-            Assert.Equal("guid() requires the Base64 text of a guid\nukey() requires the Base64 text of a key\n9223372036854775806,9223372036854775807 1\n",
+            const string bad = "The input is not a valid Base-64 string as it contains a non-base 64 character, more than two padding characters, or an illegal character among the padding characters.\n";
+            Assert.Equal(bad + bad + "9223372036854775806,9223372036854775807 1\n",
                 SpkRun.Script(
                     "try { guid(\"not base64!\"); } catch (Exception $e) { println($e->getMessage()); }\n" +
                     "try { ukey(\"??\"); } catch (Exception $e) { println($e->getMessage()); }\n" +

@@ -1052,6 +1052,76 @@ namespace Sputnik.UParser.LSpk{
             CallFunction(func, new USpkComputableList(), paramStack, st);
         }
 
+        void BindArgsAndExecute(IUFunction func, USpkFunctionArgs fArgs, long fArgCount, USpkComputableList args, UStack st, UStack stThis){
+            if (fArgCount > 0){
+                for (int i = 0; i < fArgCount; i++){
+                    USpkFunctionArg fArg = fArgs.GetArg(i);
+                    // A variadic parameter takes every argument from its own position onward, e.g.
+                    // args (1,2,3) with variadic at index 1 gives [2,3]. Later parameters still
+                    // bind by their own index.
+                    if (fArg.IsVariadic){
+                        USv sVariadic = new USv();
+                        sVariadic.SetValueArray();
+                        UAv avVariadic = sVariadic.GetArray();
+                        for (int j = i; j < args.Computables.Length; j++){
+                            USpkComputable comp = args.Computables[j];
+                            USv svArg = comp.GetSv(st);
+                            // Ref-resolver parameters follow a reference to its target before
+                            // storing it.
+                            if (fArg.IsRefResolver && svArg.IsRef()){
+                                svArg = svArg.GetRef();
+                            }
+
+                            avVariadic.Push(fArg.IsRef ? svArg : svArg.Clone());
+                        }
+
+                        UVariableTable.SetSvLocalRef(fArg.Name, sVariadic, stThis);
+                    }
+                    else if (fArg.HasDefault){
+                        // The default is used only when the argument is absent; it is evaluated
+                        // with both stacks, so it can see parameters bound earlier.
+                        USv sArg = args.Exists(i) ? args[i].GetSv(st) : func.FunctionGetDefaultArg(i, st, stThis);
+                        if (fArg.IsRefResolver && sArg.IsRef()){
+                            sArg = sArg.GetRef();
+                        }
+
+                        if (fArg.IsRef){
+                            UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
+                        }
+                        else{
+                            UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
+                        }
+                    }
+                    else{
+                        // A missing required argument becomes an undefined value rather than an
+                        // error.
+                        USv sArg = args.Exists(i) ? args[i].GetSv(st) : new USv();
+                        if (fArg.IsRefResolver && sArg.IsRef()){
+                            sArg = sArg.GetRef();
+                        }
+
+                        if (fArg.IsRef){
+                            UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
+                        }
+                        else{
+                            UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
+                        }
+                    }
+                }
+            }
+
+            if (Sputnik.LUtils.UEnumUtils.HasFlag(func.FunctionFlags, UFunctionFlags.Synchronized)){
+                // Synchronized functions lock on the function object, so concurrent calls to that
+                // function are serialised.
+                lock (func){
+                    func.FunctionExecute(args, st, stThis);
+                }
+            }
+            else{
+                func.FunctionExecute(args, st, stThis);
+            }
+        }
+
         /// <summary>
         /// Binds arguments into a new local stack unless the function has DontSpawnStack, in which
         /// case it runs directly on the caller's stack. Nothing runs for a disposed or non-callable
@@ -1084,73 +1154,7 @@ namespace Sputnik.UParser.LSpk{
             }
 
             try{
-                if (fArgCount > 0){
-                    for (int i = 0; i < fArgCount; i++){
-                        USpkFunctionArg fArg = fArgs.GetArg(i);
-                        // A variadic parameter takes every argument from its own position onward,
-                        // e.g. args (1,2,3) with variadic at index 1 gives [2,3]. Later parameters
-                        // still bind by their own index.
-                        if (fArg.IsVariadic){
-                            USv sVariadic = new USv();
-                            sVariadic.SetValueArray();
-                            UAv avVariadic = sVariadic.GetArray();
-                            for (int j = i; j < args.Computables.Length; j++){
-                                USpkComputable comp = args.Computables[j];
-                                USv svArg = comp.GetSv(st);
-                                // Ref-resolver parameters follow a reference to its target before
-                                // storing it.
-                                if (fArg.IsRefResolver && svArg.IsRef()){
-                                    svArg = svArg.GetRef();
-                                }
-
-                                avVariadic.Push(fArg.IsRef ? svArg : svArg.Clone());
-                            }
-
-                            UVariableTable.SetSvLocalRef(fArg.Name, sVariadic, stThis);
-                        }
-                        else if (fArg.HasDefault){
-                            // The default is used only when the argument is absent; it is evaluated
-                            // with both stacks, so it can see parameters bound earlier.
-                            USv sArg = args.Exists(i) ? args[i].GetSv(st) : func.FunctionGetDefaultArg(i, st, stThis);
-                            if (fArg.IsRefResolver && sArg.IsRef()){
-                                sArg = sArg.GetRef();
-                            }
-
-                            if (fArg.IsRef){
-                                UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
-                            }
-                            else{
-                                UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
-                            }
-                        }
-                        else{
-                            // A missing required argument becomes an undefined value rather than an
-                            // error.
-                            USv sArg = args.Exists(i) ? args[i].GetSv(st) : new USv();
-                            if (fArg.IsRefResolver && sArg.IsRef()){
-                                sArg = sArg.GetRef();
-                            }
-
-                            if (fArg.IsRef){
-                                UVariableTable.SetSvLocalRef(fArg.Name, sArg, stThis);
-                            }
-                            else{
-                                UVariableTable.SetSvLocal(fArg.Name, sArg, UOperationType.Eq, stThis);
-                            }
-                        }
-                    }
-                }
-
-                if (Sputnik.LUtils.UEnumUtils.HasFlag(func.FunctionFlags, UFunctionFlags.Synchronized)){
-                    // Synchronized functions lock on the function object, so concurrent calls to
-                    // that function are serialised.
-                    lock (func){
-                        func.FunctionExecute(args, st, stThis);
-                    }
-                }
-                else{
-                    func.FunctionExecute(args, st, stThis);
-                }
+                BindArgsAndExecute(func, fArgs, fArgCount, args, st, stThis);
             }
             catch (Exception e) when (!(e is System.Threading.ThreadAbortException)){
                 // A script exception raised while an argument is bound stops the call before the

@@ -55,17 +55,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LCasting {
                     stack.SetRetVar(new UGuid((IList<byte>)sv.ToBinary().Data), true);
                     break;
                 default:
-                    // The text is the Base64 form that a guid prints as; other text is a script
-                    // error, not a host exception.
-                    UGuid parsed;
-                    try {
-                        parsed = new UGuid(sv.ToString());
-                    } catch (FormatException) {
-                        stack.ResetRetVar();
-                        stack.Handler.ThrowException(UError.FunctionWrongParamType, "%s() requires the Base64 text of a guid", FunctionName);
-                        return;
-                    }
-                    stack.SetRetVar(parsed, true);
+                    stack.SetRetVar(new UGuid(sv.ToString()), true);
                     break;
             }
         }

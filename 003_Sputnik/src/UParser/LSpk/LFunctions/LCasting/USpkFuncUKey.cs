@@ -61,19 +61,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LCasting
                 // string constructor.
                 default:
                     {
-                        // The text is the Base64 form a key prints as; other text is a script
-                        // error, not a host exception.
-                        UKey hexKey;
-                        try
-                        {
-                            hexKey = new UKey(param.ToString());
-                        }
-                        catch (FormatException)
-                        {
-                            stack.ResetRetVar();
-                            stack.Handler.ThrowException(UError.FunctionWrongParamType, "%s() requires the Base64 text of a key", FunctionName);
-                            return;
-                        }
+                        var hexKey = new UKey(param.ToString());
                         stack.SetRetVar(hexKey, true);
                         return;
                     }
