@@ -36,8 +36,9 @@ namespace Sputnik.Tests
                 "println(r(), o());\n" +
                 "for ($i = 0; $i < 3; $i++) { try { if ($i == 1) break; print($i); } finally { print('/'); } }\n" +
                 "println();\n" +
+                "try { try { throw new Exception('A'); } finally { print('fin A '); } } catch (Exception $e) { println('outer ' . $e->GetMessage()); }\n" +
                 "try { u(); } catch (Exception $e) { println('caught ' . $e->GetMessage()); }");
-            Assert.Equal("f try\nfinally\n0//\nfu caught u\n", output);
+            Assert.Equal("f try\nfinally\n0//\nfin A outer A\nfu caught u\n", output);
         }
 
         [Fact]

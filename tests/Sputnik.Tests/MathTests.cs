@@ -19,11 +19,12 @@ namespace Sputnik.Tests
         [Fact]
         public void BigIntArithmeticAndComparison()
         {
-            Assert.Equal("123456789012345678901234567900\n1234567890123456789012345678900\ntruetruetruefalse\n1000000000000000000000000000000\n445\n",
+            Assert.Equal("123456789012345678901234567900\n1234567890123456789012345678900\ntruetruetruefalse\ntrue\n1000000000000000000000000000000\n445\n",
                 SpkRun.Script(
                     "$a = new BigInt(\"123456789012345678901234567890\"); $b = new BigInt(10);\n" +
                     "println($a + $b);\nprintln($a * $b);\n" +
                     "println(($b == new BigInt(10)) . ($b == 10) . ($b < 11) . ($b > $a));\n" +
+                    "println($a <> $b);\n" +
                     "println($b->Pow(30));\nprintln(new BigInt(4)->ModPow(13, 497));"));
         }
 

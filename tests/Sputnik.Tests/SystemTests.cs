@@ -424,10 +424,11 @@ namespace Sputnik.Tests
                 $sb = objcreate("System.Text.StringBuilder"); $sb->Append("abc"); $sb->Append(42); $sb->Insert(0, "<");
                 $m = objcreate("System.Math", 2); $l = objcreate("System.Collections.Generic.List`1[System.String]"); $l->Add("x"); $l->Add("y");
                 println($sb->ToString(), $sb->$Length, $m->Max(3, 9), $m->Abs(-2.5), $m->$PI > 3.14, $l->$Count, objcreate("System.String", 1)->$FullName);
+                println($m->Max(3, 9) * 2, $m->Abs(-8) / 2);
                 foreach ($i in $l) print($i, ";"); println();
                 try { objcreate("No.Such.Type"); } catch (Exception $e) { println($e->GetMessage()); }
                 """);
-            Assert.Equal(Lines("<abc42", 6, 9, 2.5, "true", 2, "System.String", "x;y;",
+            Assert.Equal(Lines("<abc42", 6, 9, 2.5, "true", 2, "System.String", 18, 4, "x;y;",
                 "objcreate() could not create obj 'No.Such.Type'", "Reason:Type 'No.Such.Type' not found"), output);
         }
     }

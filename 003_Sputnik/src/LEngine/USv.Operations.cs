@@ -739,7 +739,8 @@ namespace Sputnik.LEngine
 		/// kind: a whole number meeting a floating value (or text with a fraction) becomes a
 		/// Double, a Float meeting a Double becomes a Double, Bool meeting another integer kind
 		/// becomes that integer, numeric text becomes Int64 or Double (text meeting text is left
-		/// alone, so + joins it), and an empty x takes y's kind with a zero value.
+		/// alone, so + joins it), an empty x takes y's kind with a zero value, and an object that
+		/// casts to y's kind (a .NET number, say) takes that value.
 		/// </summary>
 		public void ConvertToDoubleOrIntIfPossible(USv y)
 		{
@@ -826,6 +827,17 @@ namespace Sputnik.LEngine
 					else
 					{
 						ChangeToInt64();
+					}
+					return;
+				}
+
+				case USvType.Object:
+				{
+					var castable = GetObject<IUCastable>();
+					var castType = CastTypeOf(other);
+					if (castable != null && castType != UCastType.None && castable.IsCastable(castType))
+					{
+						SetValueSv(castable.CastTo(castType));
 					}
 					return;
 				}

@@ -314,6 +314,8 @@ namespace Sputnik.LEngine
 								return true;
 							}
 						}
+						// A non-zero number leaves the division to go on.
+						break;
 					}
 					x.SetValueDouble(Double.NaN);
 					return true;

@@ -107,8 +107,9 @@ public override void Execute(UStack stack)
 
 	if (exit0)
 	{
-		// With no catch clauses the exception is swallowed and only finally runs.
-		if (CatchList.Count <= 0)
+		// With neither catch clauses nor finally the exception is swallowed; with a finally alone it
+		// stays pending through the finally.
+		if (CatchList.Count <= 0 && Finally == null)
 		{
 			stack.Handler.ResetException();
 		}

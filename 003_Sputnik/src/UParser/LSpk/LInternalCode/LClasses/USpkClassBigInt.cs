@@ -918,7 +918,7 @@ public class USpkClassBigInt : USpkClass
 	{
 		USv uSv = args.Index(0);
 		GetValues(cls, uSv, out var bigInt, out var bigInt2);
-		return new USv(bigInt < bigInt2);
+		return new USv(bigInt != bigInt2);
 	}
 
 	/// <summary>
