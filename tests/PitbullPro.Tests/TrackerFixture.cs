@@ -65,10 +65,10 @@ namespace PitbullPro.Tests
 		/// A server's UDP update: action 1, port, users, flags, pass id, name, description, then
 		/// the login parts the auth type asks for.
 		/// </summary>
-		public static void Register(string name, int port = 5500, string from = "127.0.0.1", int toPort = RegisterPort, params string[] auth)
+		public static void Register(string name, int port = 5500, string from = "127.0.0.1", int toPort = RegisterPort, int passId = 7, params string[] auth)
 		{
 			var ms = new MemoryStream();
-			N16(ms, 1); N16(ms, port); N16(ms, 3); N16(ms, 0); N16(ms, 0); N16(ms, 7);
+			N16(ms, 1); N16(ms, port); N16(ms, 3); N16(ms, 0); N16(ms, passId >> 16); N16(ms, passId);
 			PString(ms, name); PString(ms, "about " + name);
 			foreach (var a in auth) { PString(ms, a); }
 			using (var u = new UdpClient(new IPEndPoint(IPAddress.Parse(from), 0)))

@@ -178,9 +178,18 @@ namespace PitbullPro.Tests
 				db.Open(); // MariaDB on 127.0.0.1 with that database and user (.ci/run makes them)
 				Core.AssignMySql();
 				Register("Mirrored");
-				var sql = new MySqlCommand("SELECT COUNT(*) FROM TrackerList WHERE Name='Mirrored' AND Port=5500 AND Fake=0", db);
+				var sql = new MySqlCommand("SELECT COUNT(*) FROM TrackerList WHERE Name=@name AND Port=@port AND Fake=@fake", db);
+				sql.Parameters.AddWithValue("@name", "Mirrored");
+				sql.Parameters.AddWithValue("@port", 5500);
+				sql.Parameters.AddWithValue("@fake", 0);
 				Assert.True(WaitFor(() => Convert.ToInt32(sql.ExecuteScalar()) == 1));
 				Core.DisableMySql();
+				// A wrong password at the start: the window's timer ticks under the error box while
+				// HTracker is still null; once the box is closed the tracker goes on.
+				var running = Core;
+				using (With(("TrackerSqlPassword", "wrong"))) { _f.Form.BeginInvoke(new Action(() => { WTracker.HTracker = null; new TrackerCore(_f.Form); WTracker.HTracker = running; })); Thread.Sleep(2500); }
+				_f.Ui(() => { Application.OpenForms.Cast<Form>().First(w => w.Text == "Error").Close(); return 0; });
+				Assert.True(WaitFor(() => Core == running) && List() != null);
 			}
 		}
 
@@ -209,6 +218,8 @@ namespace PitbullPro.Tests
 			{
 				Register("LogMe");
 				Assert.True(WaitFor(() => Text("Logs/Tracker.txt").Contains("Added to tracker with name LogMe")));
+				Register("LogMe", from: "127.0.0.2", passId: 8);
+				Assert.True(WaitFor(() => Text("Logs/Tracker.txt").Contains("Added to tracker with name LogMe2")));
 			}
 		}
 

@@ -63,8 +63,7 @@ namespace Pitbull {
 			// The timestamp is added here, so the file and the box get the same line, newline
 			// included.
 			s = String.Format("{0} {1}", Utils.GetFullTimeOnly(), s);
-			// LogToFile ends the line itself, so the box's "\r\n" is left off the file's copy
-			// (it gave an empty line after every entry).
+			// LogToFile ends the line itself, so the file's copy leaves off the box's "\r\n".
 			Utils.LogToFile("Tracker.txt", s.TrimEnd('\r', '\n'), true, false);
 			c.AppendText(s);
 			c.SelectionStart = c.TextLength;
@@ -75,6 +74,8 @@ namespace Pitbull {
 		/// Runs every 1000 ms on the UI thread, so HandleUpdates runs there too.
 		/// </summary>
 		void trackerTimer_Tick(object sender, EventArgs e) {
+			// It also ticks under a box that TrackerCore's constructor opens, before HTracker is set.
+			if (HTracker == null) return;
 			long totServers, totUsers, totListings, totUpdates, totViews;
 			HTracker.GetStats(out totServers, out totUsers, out totListings, out totUpdates, out totViews);
 			lTrackerTotalServers.Text = totServers.ToString(CultureInfo.InvariantCulture);

@@ -474,10 +474,6 @@ namespace PitbullPro
 
                 long umsize = msize;
                 long usentSize = 0;
-                // Nothing queued yet gives an empty non-error result: wait a little, and give up
-                // after MinRecvTime seconds without data instead of spinning forever on a peer
-                // that sent less than it announced.
-                var idle = System.Diagnostics.Stopwatch.StartNew();
 
                 while (usentSize < msize)
                 {
@@ -486,14 +482,6 @@ namespace PitbullPro
                         false, HSocket.MinRecvTime);
 
                     if (sdataH.Error) return false;
-                    if (sdataH.Size == 0)
-                    {
-                        if (idle.ElapsedMilliseconds > HSocket.MinRecvTime * 1000) return false;
-                        Thread.Sleep(1);
-                        continue;
-                    }
-                    idle.Restart();
-                    // Only the bytes received are kept; the buffer past Size is unused.
                     ms.Write(sdataH.Data, 0, (int)sdataH.Size);
 
                     usentSize += sdataH.Size;
@@ -1253,7 +1241,7 @@ namespace PitbullPro
                         if (!dontLog)
                         {
                             if (WMain.P.GetBoolean("TrackerHostLogRegister"))
-                                MyServer.LogTracker("{0}, Added to tracker with name {1}", ip, name);
+                                MyServer.LogTracker("{0}, Added to tracker with name {1}", ip, newName);
                         }
 
                         _listings++;
