@@ -96,53 +96,13 @@ namespace SputnikWin.LApplication
         }
 
         /// <summary>
-        /// WPF key to WinForms key. WPF's own KeyInterop is not implemented on Mono, so the ranges
-        /// and the usual single keys are mapped here; the modifier keys map to the plain Shift,
-        /// Control and Menu keys that key messages report.
+        /// WPF key to WinForms key, for the number keys 1 to 9 that the inventory window asks
+        /// about; any other key is Keys.None. WPF's own KeyInterop is not implemented on Mono.
         /// </summary>
         private static Keys ToKeys(Key key)
         {
-            if (key >= Key.D0 && key <= Key.D9)
-            { return Keys.D0 + (key - Key.D0); }
-
-            if (key >= Key.A && key <= Key.Z)
-            { return Keys.A + (key - Key.A); }
-
-            if (key >= Key.NumPad0 && key <= Key.NumPad9)
-            { return Keys.NumPad0 + (key - Key.NumPad0); }
-
-            if (key >= Key.F1 && key <= Key.F24)
-            { return Keys.F1 + (key - Key.F1); }
-
-            switch (key)
-            {
-                case Key.Back:       return Keys.Back;
-                case Key.Tab:        return Keys.Tab;
-                case Key.Return:     return Keys.Return;
-                case Key.Escape:     return Keys.Escape;
-                case Key.Space:      return Keys.Space;
-                case Key.PageUp:     return Keys.PageUp;
-                case Key.PageDown:   return Keys.PageDown;
-                case Key.End:        return Keys.End;
-                case Key.Home:       return Keys.Home;
-                case Key.Left:       return Keys.Left;
-                case Key.Up:         return Keys.Up;
-                case Key.Right:      return Keys.Right;
-                case Key.Down:       return Keys.Down;
-                case Key.Insert:     return Keys.Insert;
-                case Key.Delete:     return Keys.Delete;
-                case Key.Multiply:   return Keys.Multiply;
-                case Key.Add:        return Keys.Add;
-                case Key.Subtract:   return Keys.Subtract;
-                case Key.Decimal:    return Keys.Decimal;
-                case Key.Divide:     return Keys.Divide;
-                case Key.LeftShift:
-                case Key.RightShift: return Keys.ShiftKey;
-                case Key.LeftCtrl:
-                case Key.RightCtrl:  return Keys.ControlKey;
-                case Key.LeftAlt:
-                case Key.RightAlt:   return Keys.Menu;
-            }
+            if (key >= Key.D1 && key <= Key.D9)
+            { return Keys.D1 + (key - Key.D1); }
 
             return Keys.None;
         }

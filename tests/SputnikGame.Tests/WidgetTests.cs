@@ -31,7 +31,7 @@ namespace SputnikGame.Tests
             UMsgBoxResult? answer = null;
             var (box, form) = _f.Ui(() =>
             {
-                var b = new UWindowMsgBox(Game, "Test", "Question", "Close this box?", UMsgBoxIconType.Question, UMsgBoxButtonType.OkCancel,
+                var b = new UWindowMsgBox(Game, "Test", "Question", "Close this box?" + new string('\n', 30), UMsgBoxIconType.Question, UMsgBoxButtonType.OkCancel,
                     (w, text, result) => { answer = result; return true; });
                 var wrapper = new WWidgitWrapper();
                 wrapper.Init(Game, b);
@@ -39,6 +39,8 @@ namespace SputnikGame.Tests
                 return (b, wrapper);
             });
             Assert.True(WidgetFixture.WaitFor(() => box.Visible));
+            // The box is taller than the form's designer size; its back buffer takes the form's size.
+            Assert.Equal(_f.Ui(() => form.ClientSize), _f.Ui(() => ((PictureBox)form.Controls[0]).Image.Size));
 
             // Button1 is the rightmost button, OK for OkCancel.
             X11Input.Click(form, Centre(box.Controls.GetWidgit("Button1").Bounds));
@@ -46,6 +48,9 @@ namespace SputnikGame.Tests
             Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
             Assert.Equal(UMsgBoxResult.Ok, answer);
             Assert.False(box.Visible);
+
+            // A box without an icon draws its header with the prompt alone.
+            _f.Ui(() => new UWindowMsgBox(Game, "Test", "Note", "No icon here", UMsgBoxIconType.None, UMsgBoxButtonType.Ok, null).DrawHeaderArea(Graphics.FromImage(new Bitmap(400, 120))));
         }
 
         [Fact]

@@ -186,15 +186,16 @@ namespace SputnikGame.LInventorySystem {
                 for (int i = start; i < start + count && i < inv.Size; i++) {
                     if (inv.GetStack(i) == null) {
                         // The caller's stack object itself is stored in the slot, not a clone.
-                        if (inv.MaxStackSize >= stack.StackSize) {
+                        long max = Math.Min(stack.MaxStackSize, inv.MaxStackSize);
+                        if (max >= stack.StackSize) {
                             inv.SetStack(i, stack);
                             return true;
                         }
                         else {
-                            // SplitStack is expected to take off inv.MaxStackSize items and shrink
-                            // the caller's stack. The loop keeps filling empty slots, and if it
-                            // returns false part of the stack may already have been placed.
-                            inv.SetStack(i, stack.SplitStack(inv.MaxStackSize));
+                            // SplitStack takes off the smaller of the item's and the inventory's limit
+                            // and shrinks the caller's stack. The loop keeps filling empty slots, and
+                            // if it returns false part of the stack may already have been placed.
+                            inv.SetStack(i, stack.SplitStack(max));
                         }
                     }
                 }

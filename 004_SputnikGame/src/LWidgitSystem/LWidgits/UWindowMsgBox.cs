@@ -100,8 +100,8 @@ public sealed class UWindowMsgBox : UWindow
     if ( _stopIcon == null )
       _stopIcon = UBitmapUtils.ByteArrayToBitmap( UResourceGrabber.GetResource( "./LImages/Interface/MsgBox/Stop.png", false, false ) );
 
-    // Any icon type not listed leaves _mainIcon null. DrawHeader draws _mainIcon without a null
-    // check.
+    // Any icon type not listed leaves _mainIcon null, and DrawHeader then draws the prompt
+    // without an icon.
     switch ( type )
       {
       case UMsgBoxIconType.Alert:
@@ -224,10 +224,10 @@ public sealed class UWindowMsgBox : UWindow
     {
     // draw icon and window title
     int x = rect.X + 1, y = rect.Y + 1;
-    g.DrawImage( _mainIcon!, x, y );
+    if ( _mainIcon != null ) g.DrawImage( _mainIcon, x, y );
 
     Size size = USpriteFont.MeasureString( USpriteFont.FontArial10B, Prompt );
-    x += _mainIcon!.Width + 3;
+    if ( _mainIcon != null ) x += _mainIcon.Width + 3;
     y += rect.Height / 2 - size.Height / 2;
     USpriteFont.DrawString( g, USpriteFont.FontArial10B, Prompt, x, y, Color.White );
     }

@@ -7,8 +7,8 @@ namespace SputnikWin.LGraphics
     /// <summary>
     /// A picture box whose Image is a back buffer drawn by a callback: each paint clears the image
     /// to the background colour, lets the callback draw the frame into it, and then shows it.
-    /// The owner assigns the Image (and replaces it when the size changes) and calls Invalidate to
-    /// get a new frame.
+    /// The owner assigns the first Image and calls Invalidate to get a new frame; on every resize
+    /// the box replaces the Image with one of its own size.
     /// </summary>
     public class WCtrlPictureBoxEx : PictureBox
     {
@@ -30,6 +30,12 @@ namespace SputnikWin.LGraphics
         {
             _paint = paint;
             Invalidate();
+        }
+
+        protected override void OnResize(EventArgs e)
+        {
+            if (Width > 0 && Height > 0) { Image = new Bitmap(Width, Height); }
+            base.OnResize(e);
         }
 
         protected override void OnPaint(PaintEventArgs pe)

@@ -41,7 +41,7 @@ namespace SputnikGame.LWorld.LTileEntities.LTypes
 
         public override void OnUpdate(UWorld world, int x, int y, int z)
         {
-            if (Game != null && Game.Side == USide.Server)
+            if (Game.Side == USide.Server)
                 Inventory.OnUpdateItems(Game);
 
             base.OnUpdate(world, x, y, z);
