@@ -17,6 +17,8 @@ namespace Sputnik.Tests
                 "println(decryptaes(decryptpass($k, encryptpass($pub, $p)), $a));\n" +
                 "println(binarylen(decryptchunk($k, encryptchunk($pub, 'z' x 300))));\n");
             Assert.Equal("secret\ntruefalse\naes text\naes text\n300\n", output);
+            // strencrypt(key, text) and strdecrypt(text, key) give the text back.
+            Assert.Equal("secret\n", SpkRun.Script("println(strdecrypt(strencrypt('pw', 'secret'), 'pw'));"));
         }
 
         [Fact]

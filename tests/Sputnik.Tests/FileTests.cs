@@ -17,6 +17,8 @@ namespace Sputnik.Tests
                 "filesavebinary(file('c.bin'), op('00ff10'));\n" +
                 "println(fileistext($f) . fileistext(file('c.bin')) . binarylen(fileloadbinary(file('c.bin'))));\n");
             Assert.Equal("truetrue\none\ntwo!|8|2\ntruetruefalse\ntruefalse3\n", output);
+            // UTF-16 files with either byte-order mark are text.
+            Assert.Equal("truetrue\n", SpkRun.Script("filesave(file('u.txt'), 'hi', 'unicode'); filesave(file('b.txt'), 'hi', 'bigendianunicode'); println(fileistext(file('u.txt')) . fileistext(file('b.txt')));"));
         }
 
         [Fact]

@@ -54,6 +54,7 @@ namespace Sputnik.Tests
             Assert.Contains("Could not parse: \t\n'$x = (2 +;'\n", output);
             Assert.Contains("Error type: 'SyntaxError'\nat line: '2'\nat column: '10'\ngot symbol: ';'\n", output);
             Assert.DoesNotContain("\n1\n", output);
+            Assert.Contains("\nexpected symbols: '!', '&', '(', '*', '-', 'BigDecLiteral', ", output);
         }
     }
 }

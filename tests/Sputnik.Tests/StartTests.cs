@@ -62,6 +62,8 @@ namespace Sputnik.Tests
             Directory.CreateDirectory(Path.Combine(dir, "out"));
             Assert.Equal("true\n", SpkRun.Run(dir, "build.spk"));
             Assert.Equal("Hi x true\n", RunExe(Path.Combine(dir, "out", "hello.exe"), "x"));
+            Assert.Equal("false\nFile not found: nothere.spk\nfalse\n", SpkRun.Script(
+                "$c = new SpkCompiler('nothere.spk'); println($c->Build('n.exe')); println($c->GetError()); println(fileexists(file('n.exe')));"));
         }
 
         static string NewDir()

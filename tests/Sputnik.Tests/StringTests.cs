@@ -125,6 +125,7 @@ namespace Sputnik.Tests
             var output = SpkRun.Script(
                 "println(lastindexofany('abab', 'a'), indexnotofany('abc', 'ba'), lastindexnotofany('cab', 'ab'), indexnotofany('aaa', 'a'));");
             Assert.Equal(Lines(2, 2, 0, -1), output);
+            Assert.Equal("2\n2\n", SpkRun.Script("println(indexofany('hello', 'ol')); println(indexofany('hello', array('o', 'l')));"));
         }
 
         [Fact]

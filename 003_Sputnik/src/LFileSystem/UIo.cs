@@ -1920,6 +1920,10 @@ namespace Sputnik.LFileSystem
                     }
                     else if (size >= 2 && buffer[0] == 0xfe && buffer[1] == 0xff)
                     {
+                        encoding = Encoding.BigEndianUnicode;
+                    }
+                    else if (size >= 2 && buffer[0] == 0xff && buffer[1] == 0xfe)
+                    {
                         encoding = Encoding.Unicode;
                     }
                     else if (size >= 4 && buffer[0] == 0 && buffer[1] == 0 && buffer[2] == 0xfe && buffer[3] == 0xff)

@@ -620,15 +620,16 @@ namespace Sputnik.LUtils
         public static int IndexOfAny(string haystack, string[] needle, int startIndex, int length,
             bool ignoreCase, bool useLength)
         {
-            // Needles are tried in array order and the first one found wins, so with needles "b"
-            // and "a" in "ab" the result is 1, not 0.
+            // The first occurrence of each needle is looked up and the smallest position is kept,
+            // so with needles "b" and "a" in "ab" the result is 0.
+            var first = -1;
             foreach (var check in needle)
             {
                 var index = IndexOf(haystack, check, startIndex, length, ignoreCase, useLength);
-                if (index >= 0) return index;
+                if (index >= 0 && (first < 0 || index < first)) first = index;
             }
 
-            return -1;
+            return first;
         }
 
         public static int IndexOfAny(string haystack, UAv needle)
@@ -664,8 +665,7 @@ namespace Sputnik.LUtils
         public static int IndexOfAny(string haystack, UAv needle, int startIndex, int length,
             bool ignoreCase, bool useLength)
         {
-            // The array's values are converted to strings and searched in the order they are
-            // listed.
+            // The array's values are converted to strings and searched as the needles.
             return IndexOfAny(haystack, needle.ValuesAsString, startIndex, length, ignoreCase, useLength);
         }
         #endregion

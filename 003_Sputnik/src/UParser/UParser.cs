@@ -203,7 +203,7 @@ namespace Sputnik.UParser
                         }
 
                         sb.AppendLine(@"Error type: '" + message + @"'");
-                        sb.Append(GetTokenErrorInfo(tok));
+                        sb.Append(GetTokenErrorInfo(tok, spk.CurrentState));
                         sb.AppendLine(@"Source name: '" + (string)UParserInfo.UniqueName + @"'");
                         _lastError = sb.ToString();
                     }
@@ -227,7 +227,7 @@ namespace Sputnik.UParser
             }
         }
 
-        private static string GetTokenErrorInfo(IToken token)
+        private static string GetTokenErrorInfo(IToken token, LalrState state)
         {
             using (var sb = new UStringBuilder())
             {
@@ -237,9 +237,8 @@ namespace Sputnik.UParser
                 sb.AppendLine(@"got text: '" + token.Position.Text + @"'");
                 sb.AppendLine(@"got line text: '" + token.Position.LineText.Trim() + @"'");
                 sb.AppendLine(@"at position: '" + token.Position.Index + @"'");
-                // This line prints the same token symbol again; no separate set of expected
-                // symbols is printed here.
-                sb.AppendLine(@"expected symbols: '" + token.Symbol + @"'");
+                // The symbols the parser state at the error has an action for.
+                sb.AppendLine(@"expected symbols: '" + string.Join(@"', '", state.ExpectedSymbols) + @"'");
                 return sb.ToString();
             }
         }

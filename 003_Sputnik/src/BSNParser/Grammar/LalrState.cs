@@ -28,6 +28,19 @@ namespace Sputnik.BSNParser.Grammar {
 			return bySymbol.TryGetValue(symbol.Index, out action) ? action : null;
 		}
 
+		/// <summary>
+		/// The symbols that may come next here: those of every action but the gotos.
+		/// </summary>
+		public IEnumerable<Symbol> ExpectedSymbols {
+			get {
+				foreach (LalrAction action in bySymbol.Values) {
+					if (action.Action != LalrActionType.Goto) {
+						yield return action.Symbol;
+					}
+				}
+			}
+		}
+
 		public override String ToString() {
 			return "LALR " + index;
 		}

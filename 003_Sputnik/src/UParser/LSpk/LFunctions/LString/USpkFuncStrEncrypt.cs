@@ -47,12 +47,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
                 return;
             }
 
-            // The argument order here must match UStringUtils.Encrypt(key, src). Swapping them
-            // would encrypt the key with the text.
+            // UStringUtils.Encrypt takes the text first and the password second, so the text is
+            // encrypted with the key.
             string key = args[0].GetSv(paramStack).ToString();
             string src = args[1].GetSv(paramStack).ToString();
 
-            stack.SetRetVar(UStringUtils.Encrypt(key, src), true);
+            stack.SetRetVar(UStringUtils.Encrypt(src, key), true);
         }
     }
 }
