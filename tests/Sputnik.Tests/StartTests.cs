@@ -54,6 +54,8 @@ namespace Sputnik.Tests
             Directory.CreateDirectory(Path.Combine(dir, "out"));
             Assert.Equal("true\n", SpkRun.Run(dir, "build.spk"));
             Assert.Equal("Hi x true\n", SpkRun.Run(Path.Combine(dir, "out"), "x", exe: Path.Combine(dir, "out", "hello.exe")));
+            Assert.Equal("false\nFile not found: nothere.spk\nfalse\n", SpkRun.Script(
+                "$c = new SpkCompiler('nothere.spk'); println($c->Build('n.exe')); println($c->GetError()); println(fileexists(file('n.exe')));"));
         }
     }
 }
