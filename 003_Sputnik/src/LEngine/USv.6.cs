@@ -39,8 +39,8 @@ namespace Sputnik.LEngine
             if (CorrectDivideByZero(x, x2)) {
                 return x;
             }
-            // A divisor that CorrectDivideByZero does not check (null, an array, text that is no
-            // number ...) and that is 0 as an integer gives the same NaN or infinity, instead of
+            // A divisor that CorrectDivideByZero does not check (null, an array ...)
+            // and that is 0 as an integer gives the same NaN or infinity, instead of
             // failing the integer division.
             var integer = x.Type == USvType.Bool || x.Type == USvType.Char || x.Type == USvType.Int64 || x.Type == USvType.UInt64 ||
                           x.Type == USvType.IntPtr || x.Type == USvType.UIntPtr || (x.Type == USvType.String && !x.IsFloatCapable());
