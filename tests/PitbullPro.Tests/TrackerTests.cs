@@ -235,6 +235,25 @@ namespace PitbullPro.Tests
 				return w.IsDisposed;
 			});
 			Assert.Contains("\"TrackerCloneInterval\": 45", Text("Data/ConfigTracker.dat"));
+
+			// An emptied number box is refused with a message, which is closed here; nothing is
+			// written and the window stays open.
+			Assert.True(_f.Ui(() =>
+			{
+				var w = new WProperties();
+				w.Show();
+				w.Controls.Find("tTrackerCloneInterval", true)[0].Text = "46";
+				w.Controls.Find("tTrackerHostRefreshSeconds", true)[0].Text = "";
+				var t = new System.Windows.Forms.Timer { Interval = 100 };
+				t.Tick += (s, e) => { var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal); if (box != null) { t.Stop(); box.Close(); } };
+				t.Start();
+				((Button) w.Controls.Find("btnSave", true)[0]).PerformClick();
+				t.Dispose();
+				var open = !w.IsDisposed;
+				w.Close();
+				return open;
+			}));
+			Assert.Equal(45, WMain.P.GetInteger("TrackerCloneInterval"));
 		}
 	}
 }

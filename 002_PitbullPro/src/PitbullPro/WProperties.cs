@@ -231,12 +231,20 @@ namespace PitbullPro
             #endregion
         }
         /// <summary>
-        /// Writes preferences and lists in order, then persists and closes. int.Parse throws on
-        /// empty text, on a '.' or on a number past int range. Anything written before the throw
-        /// stays written, and SavePrefs and Close are not reached.
+        /// Writes preferences and lists in order, then persists and closes. If any numeric box
+        /// does not hold a whole number in int range, a message is shown and nothing is written.
         /// </summary>
         private void btnSave_Click(object sender, EventArgs e)
         {
+            int n;
+            if (!int.TryParse(tHostTrackerPortClient.Text, out n) || !int.TryParse(tHostTrackerPortRegister.Text, out n)
+                || !int.TryParse(tHostTrackerExpire.Text, out n) || !int.TryParse(tTrackerSqlPort.Text, out n)
+                || !int.TryParse(tTrackerCloneInterval.Text, out n) || !int.TryParse(cTrackerHostAntiSpamBanTime.Text, out n)
+                || !int.TryParse(tTrackerHostRefreshSeconds.Text, out n))
+            {
+                MessageBox.Show("Numeric fields must contain whole numbers", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             #region Tracker
             WMain.P.SetInteger("HostTrackerPortClient", int.Parse(tHostTrackerPortClient.Text));
             WMain.P.SetInteger("HostTrackerPortRegister", int.Parse(tHostTrackerPortRegister.Text));
@@ -370,8 +378,8 @@ namespace PitbullPro
         }
         /// <summary>
         /// Filters typed keys for the numeric boxes. Control characters pass, so pasted text is not
-        /// filtered and can still reach int.Parse with non-digits. A single '.' is allowed, but
-        /// int.Parse later rejects it.
+        /// filtered and can still reach Save with non-digits. A single '.' is allowed, but Save
+        /// later refuses it.
         /// </summary>
         private void NumericOnly_KeyPress(object sender, KeyPressEventArgs e)
         {
