@@ -13,9 +13,15 @@ namespace Sputnik.Tests
                 "println(binaryexpand($b));\n" +
                 "$u = unpack('nbe/Vle/a3txt/C2c', $b);\n" +
                 "println($u['be'] . ' ' . $u['le'] . ' ' . $u['txt'] . ' ' . $u['c1'] . ' ' . $u['c2']);\n" +
-                "println(unpacksingle('N', packsingle('N', 305419896)));\n");
+                "println(unpacksingle('N', packsingle('N', 305419896)));\n" +
+                // Uuencoded text without its last newline, a 'z' after a repeated 'C', padding past the string.
+                "$q = pack('u', 'hi'); $q = binarymid($q, 0, binarylen($q) - 1);\n" +
+                "println(binarylen(pack('C2z1', 1, 2, 'abc')) . ' ' . binarylen(packsingle('a5', 'ab')) . ' ' . unpack('us', $q)['s'] . unpacksingle('u', $q));\n" +
+                // A bit string's repeater counts bits; Y and R are big-endian float and double.
+                "$u = unpack('B8x/Yf/Rd', pack('B8YR', '10110001', 1.5, 2.25));\n" +
+                "println($u['x'] . ' ' . unpacksingle('B8', packsingle('B8', '10110001')) . ' ' . $u['f'] . ' ' . $u['d']);\n");
             Assert.Equal("00000000  01 02 07 00 00 00 61 62  00 FA FB                 |......ab...|\n\n" +
-                "258 7 ab 250 251\n305419896\n", output);
+                "258 7 ab 250 251\n305419896\n6 5 hihi\n10110001 10110001 1.5 2.25\n", output);
         }
 
         [Fact]

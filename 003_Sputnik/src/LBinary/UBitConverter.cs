@@ -336,7 +336,7 @@ namespace Sputnik.LBinary
                             i -= rep;
                         break;
                     case 'u':
-                        i += args[a].ToString().Length;
+                        i += rep;
                         break;
                     case 'B':
                     case 'b':
@@ -398,7 +398,7 @@ namespace Sputnik.LBinary
                         i += rep * UIntPtr.Size;
                         break;
                     case 'z':
-                        i += args[a].ToBinary().Data.Length + rep;
+                        i += args[GetArgumentIndex(specifiers, repeaters, a)].ToBinary().Data.Length + rep;
                         break;
                 }
                 if (i > 0x7FFFFFFF)
@@ -409,6 +409,42 @@ namespace Sputnik.LBinary
             }
 
             resultLength = (int)i;
+        }
+
+        /// <summary>
+        /// Gets the index of the argument used by the specifier at the given position.
+        /// </summary>
+        /// <param name="specifiers">The specifiers.</param>
+        /// <param name="repeaters">The repeaters.</param>
+        /// <param name="count">The position of the specifier.</param>
+        private static int GetArgumentIndex(IList<char> specifiers, IList<int> repeaters, int count)
+        {
+            int n = 0;
+            for (int k = 0; k < count; k++)
+            {
+                switch (specifiers[k])
+                {
+                    case '@':
+                    case 'X':
+                    case 'x':
+                        break;
+                    case 'u':
+                    case 'B':
+                    case 'b':
+                    case 'A':
+                    case 'H':
+                    case 'Z':
+                    case 'a':
+                    case 'h':
+                    case 'z':
+                        n++;
+                        break;
+                    default:
+                        n += repeaters[k];
+                        break;
+                }
+            }
+            return n;
         }
 
         /// <summary>
@@ -805,7 +841,7 @@ namespace Sputnik.LBinary
                                     if (startU < value.Length && value[startU] >= 32) startU++;
                                     if (startU < value.Length && value[startU] >= 32) startU++;
                                 }
-                                if (value[startU] == 10)
+                                if (startU < value.Length && value[startU] == 10)
                                     startU++;
                                 else if (startU + 1 < value.Length && value[startU + 1] == 10)
                                     startU += 2;
@@ -823,13 +859,13 @@ namespace Sputnik.LBinary
                         case 'B':
                         case 'b':
                         {
-                            int t = 0, bi1 = j;
+                            int t = 0, bi1 = j, bn = (rep != -1) ? rep : size * 8;
 
                             using (var sb = new UStringBuilder(size * 8))
                             {
                                 if (spec == 'b')
                                 {
-                                    for (int i2 = 0; i2 < size * 8; i2++)
+                                    for (int i2 = 0; i2 < bn; i2++)
                                     {
                                         if ((i2 & 7) > 0)
                                             t >>= 1;
@@ -840,7 +876,7 @@ namespace Sputnik.LBinary
                                 }
                                 else
                                 {
-                                    for (int i2 = 0; i2 < size * 8; i2++)
+                                    for (int i2 = 0; i2 < bn; i2++)
                                     {
                                         if ((i2 & 7) > 0)
                                             t <<= 1;
@@ -966,6 +1002,22 @@ namespace Sputnik.LBinary
                             break;
                         case 'd':
                             val = new USv(ToDouble(value, j));
+                            break;
+                        case 'Y':
+                            val = IsLittleEndian ?
+                                new USv(ToSingle(value, UEndian.Big, j)) : new USv(ToSingle(value, j));
+                            break;
+                        case 'y':
+                            val = !IsLittleEndian ?
+                                new USv(ToSingle(value, UEndian.Little, j)) : new USv(ToSingle(value, j));
+                            break;
+                        case 'R':
+                            val = IsLittleEndian ?
+                                new USv(ToDouble(value, UEndian.Big, j)) : new USv(ToDouble(value, j));
+                            break;
+                        case 'r':
+                            val = !IsLittleEndian ?
+                                new USv(ToDouble(value, UEndian.Little, j)) : new USv(ToDouble(value, j));
                             break;
                         case 'P':
                         case 'p':
@@ -1161,7 +1213,7 @@ namespace Sputnik.LBinary
                     break;
                 case 'B':
                 case 'b':
-                    size = (repeater != -1) ? repeater : remains;
+                    size = (repeater != -1) ? ((repeater + 7) >> 3) : remains;
                     opCount = 1;
                     break;
                 case 'A':
@@ -1231,7 +1283,7 @@ namespace Sputnik.LBinary
                     opCount = repeater;
                     break;
                 case 'P':
-                    size = 0;
+                    size = IntPtr.Size;
                     opCount = 1;
                     break;
                 case 'z':
@@ -1659,9 +1711,9 @@ namespace Sputnik.LBinary
                         repeater = type == 'Z' ? as1.Length + 1 : as1.Length;
 
                     int l1 = Math.Min((type == 'Z') ? as1.Length + 1 : as1.Length, repeater);
-                    if (l1 <= 0) return new byte[0];
+                    if (repeater <= 0) return new byte[0];
 
-                    byte[] result1 = new byte[l1];
+                    byte[] result1 = new byte[repeater];
                     byte filler = (byte)((type == 'a' || type == 'Z') ? '\x00' : '\x20');
 
                     if (repeater > l1)
@@ -2198,7 +2250,7 @@ namespace Sputnik.LBinary
                             if (jj < buffer.Length && buffer[jj] >= 32) jj++;
                             if (jj < buffer.Length && buffer[jj] >= 32) jj++;
                         }
-                        if (buffer[jj] == 10)
+                        if (jj < buffer.Length && buffer[jj] == 10)
                             jj++;
                         else if (jj + 1 < buffer.Length && buffer[jj + 1] == 10)
                             jj += 2;
@@ -2245,14 +2297,14 @@ namespace Sputnik.LBinary
                     }
                 case 'B':
                 case 'b':
-                    long tl = l != -1 ? l : remains;
+                    long tl = l != -1 ? l : remains * 8;
                     int t = 0;
                     uint i1 = pos;
-                    using (UStringBuilder sb = new UStringBuilder((int)(tl * 8)))
+                    using (UStringBuilder sb = new UStringBuilder((int)tl))
                     {
                         if (type == 'b')
                         {
-                            for (int i2 = 0; i2 < tl * 8; i2++)
+                            for (int i2 = 0; i2 < tl; i2++)
                             {
                                 if ((i2 & 7) > 0)
                                     t >>= 1;
@@ -2263,7 +2315,7 @@ namespace Sputnik.LBinary
                         }
                         else
                         {
-                            for (int i2 = 0; i2 < tl * 8; i2++)
+                            for (int i2 = 0; i2 < tl; i2++)
                             {
                                 if ((i2 & 7) > 0)
                                     t <<= 1;
