@@ -45,8 +45,14 @@ namespace Sputnik.Tests
                 // 64-bit tags keep all eight bytes.
                 "$b->AppendBt64(0x4142434445464748); $b->AppendTb64(0x0102030405060708);\n" +
                 "println($b->Size() . ' ' . $b->ReadInt() . ' ' . $b->ReadPString() . ' ' . $b->ReadDouble());\n" +
-                "println($b->ReadBt64() . ' ' . $b->ReadTb64() . ' ' . $b->CanReadByte());\n");
-            Assert.Equal("31 -7 hi 2.5\nABCDEFGH 72623859790382856 false\n", output);
+                "println($b->ReadBt64() . ' ' . $b->ReadTb64() . ' ' . $b->CanReadByte());\n" +
+                // Peeking a length-prefixed value gives what reading it gives.
+                "$c = new ByteBuffer(); $c->AppendPString('hi'); $c->AppendPStringn('yo'); $c->AppendString('ok');\n" +
+                "println($c->PeekPString() . $c->ReadPString() . ' ' . $c->PeekPStringn() . $c->ReadPStringn() . ' ' . $c->PeekString());\n" +
+                // Inserting into a buffer filled to its capacity grows it.
+                "$d = new ByteBuffer(binnew(2048)); $d->InsertInt(0, 5);\n" +
+                "println($d->Size() . ' ' . $d->ReadInt());\n");
+            Assert.Equal("31 -7 hi 2.5\nABCDEFGH 72623859790382856 false\nhihi yoyo ok\n2052 5\n", output);
         }
 
         [Fact]

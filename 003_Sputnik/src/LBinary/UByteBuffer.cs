@@ -641,9 +641,9 @@ namespace Sputnik.LBinary
             // reads outside data.
             length = Math.Max(0, Math.Min(length, data.Length));
 
-            // One spare byte beyond the inserted range is reserved; the tail copy below still
-            // relies on capacity covering the old length plus length.
-            EnsureCapacity(index + length + 1);
+            // One spare byte beyond the inserted range is reserved; capacity also covers the old
+            // length plus length, so the tail copy below stays inside the buffer.
+            EnsureCapacity(Math.Max(_length, index) + length + 1);
             int tempPos = _pos;
             _pos = index;
             byte[] tail = PeekAll();
@@ -1294,8 +1294,8 @@ namespace Sputnik.LBinary
         }
 
         /// <summary>
-        /// The size byte is peeked but not skipped, so the payload bytes peeked next start at that
-        /// prefix byte, with the prefix included in the result.
+        /// The size byte is peeked but not consumed; the payload is peeked from just after that
+        /// prefix byte, so the prefix is not included in the result.
         /// </summary>
         public byte[] PeekPBinary()
         {
@@ -1303,10 +1303,10 @@ namespace Sputnik.LBinary
                 return UBinaryUtils.EmptyArray;
 
             byte size = Peek(1)[0];
-            if (Size() < size)
+            if (Size() - 1 < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Peek((int)size);            
+            var buffuer1 = Peek(_pos + 1, (int)size);            
             if (buffuer1.Length != size)
                 return UBinaryUtils.EmptyArray;
 
@@ -1319,10 +1319,10 @@ namespace Sputnik.LBinary
                 return UBinaryUtils.EmptyArray;
 
             ushort size = (ushort)UBitConverter.UnpackSingle("n", 0, Peek(2));
-            if (Size() < size)
+            if (Size() - 2 < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Peek((int)size);
+            var buffuer1 = Peek(_pos + 2, (int)size);
             if (buffuer1.Length != size)
                 return UBinaryUtils.EmptyArray;
 
@@ -1335,10 +1335,10 @@ namespace Sputnik.LBinary
                 return UBinaryUtils.EmptyArray;
 
             uint size = (uint)UBitConverter.UnpackSingle("N", 0, Peek(4));
-            if (Size() < size)
+            if (Size() - 4 < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Peek((int)size);
+            var buffuer1 = Peek(_pos + 4, (int)size);
             if (buffuer1.Length != size)
                 return UBinaryUtils.EmptyArray;
 
