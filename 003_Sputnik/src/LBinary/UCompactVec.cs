@@ -97,7 +97,7 @@ namespace Sputnik.LBinary
 		public void Set(byte[] data)
 		{
 			if (data.Length > _data.Length) _data.Length = data.Length;
-			if (data.Length < _data.Length) _data = new UByteString(Math.Min(_minimalSize, data.Length));
+			if (data.Length < _data.Length) _data = new UByteString(Math.Max(_minimalSize, data.Length));
 			for (var i = 0; i < _data.Length; i++) _data[i] = 0;
 			for (var i = 0; i < _data.Length && i < data.Length; i++) _data[i] = data[i];
 			Compact();
