@@ -1926,7 +1926,8 @@ namespace Sputnik.LBinary
         /// <summary>
         /// Loading always clears the current fields first, so a failed load (returns false) leaves
         /// the object empty, not in its prior state. A leading magic tag switches the object into
-        /// removed-limits mode for the rest of the read and stays set afterwards.
+        /// removed-limits mode for the rest of the read and stays set afterwards; data without it
+        /// restores the limits.
         /// </summary>
         public bool FromBinary(byte[] bin)
         {
@@ -1941,6 +1942,11 @@ namespace Sputnik.LBinary
                 buffer.ReadBt64();
                 RemoveLimits();
                 hasMagic = true;
+            }
+
+            if (!hasMagic)
+            {
+                RestoreLimits();
             }
 
             var sizeField = hasMagic ? 'N' : 'n';
