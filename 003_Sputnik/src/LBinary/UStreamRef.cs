@@ -384,6 +384,6 @@ namespace Sputnik.LBinary
 		/// </summary>
 		public object CloneObj() => new UStreamRef(_stream);
 
-		public Type CloneType() => typeof(LFileSystem.UFileRef);
+		public Type CloneType() => typeof(UStreamRef);
 	}
 }
