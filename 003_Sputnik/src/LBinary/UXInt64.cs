@@ -34,7 +34,7 @@ namespace Sputnik.LBinary
         public byte[] ToBinary()
         {
             // The first byte's high bits mark the length: 0xxxxxxx is one byte, 10 two, 110 four,
-            // 111 eight. A 0xF0 marker byte then eight raw bytes covers the rest.
+            // 1110 eight. A 0xF0 marker byte then eight raw bytes covers the rest.
             if (Value <= 0x7F) // 7bit
             {
                 return UBitConverter.Pack("C", 0 + Value);
@@ -49,13 +49,13 @@ namespace Sputnik.LBinary
                 // For example, 0x12345 becomes C0 01 23 45.
                 return UBitConverter.Pack("N", 0xC0000000 | Value);
             }
-            else if (Value <= 0x1FFFFFFFFFFFFFFF) // 61bit
+            else if (Value <= 0x0FFFFFFFFFFFFFFF) // 60bit
             {
                 return UBitConverter.Pack("K", 0xE000000000000000 | Value);
             }
             else
             {
-                // Values above 61 bits cannot share a word with the prefix, so they take nine
+                // Values above 60 bits cannot share a word with the prefix, so they take nine
                 // bytes.
                 using (UByteBuffer buffer = new UByteBuffer())
                 {
