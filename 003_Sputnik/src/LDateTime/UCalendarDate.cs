@@ -299,7 +299,7 @@ namespace Sputnik.LDateTime
                     WeekDay = (short)(gmtst.wDayOfWeek == 0 ? 7 : gmtst.wDayOfWeek)
                 };
 
-            return cdnow - gmtdnow;
+            return cdnow < gmtdnow ? unchecked((ulong)(-(long)(gmtdnow - cdnow))) : cdnow - gmtdnow;
         }
 
         /// <summary>

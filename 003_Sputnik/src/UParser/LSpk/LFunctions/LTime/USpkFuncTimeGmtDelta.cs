@@ -55,9 +55,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LTime
 
             UCalendarDate calendarDate = UCalendarDate.FromTicks(ticks);
 
-            // The delta is unsigned, so it carries no sign of its own to mark zones behind GMT.
+            // The delta is returned signed, so zones behind GMT give a negative number of seconds.
             ulong value = calendarDate.GetGmtDelta();
-            stack.SetRetVar(value);
+            stack.SetRetVar((long)value);
         }
     }
 }
