@@ -177,10 +177,11 @@ namespace Sputnik.Tests
                 println(date("%D|%F|%T|%C|%U %W %V %G|%P %%|", $t) . date("%U %W %V", timefromunix(978307200)) . "|" . strlen(date("%Z %z", $t)));
                 $a = date("*t", $t); println($a["yday"], $a["wday"], date("%F", time($a)), calculateweekday(1, 1, 2000), calculateweekday(31, 2, 2000));
                 try { date("%Y %q"); } catch (Exception $e) { println($e->GetMessage()); }
+                println(date("%-", timefromunix(946684800)));
                 """);
             // 31 Dec 1999 is in ISO week 53, 1 Jan 2001 in Sunday-week 01.
             Assert.True(output.StartsWith("12/31/99|1999-12-31|23:59:59|19|52 52 52 1999|pm %|00 01 01|"), output);
-            Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'"), output);
+            Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'", "Sat, Jan 1, 2000, 12:00:00 AM"), output);
         }
 
         [Fact]

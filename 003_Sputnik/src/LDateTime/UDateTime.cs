@@ -186,6 +186,7 @@ namespace Sputnik.LDateTime
                     ampm = "PM";
                     hour -= 12;
                 }
+                if(hour == 0) hour = 12;
 
                 if(((int)inOptions & (int)UCalendarDateToText.TimeWithSecsText) > 0)
                 {
