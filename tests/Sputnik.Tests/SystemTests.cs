@@ -292,10 +292,12 @@ namespace Sputnik.Tests
                 $f = new Foo(); $f->$p = 5;
                 $g = unserialize(serialize($f)); $h = unserializebinary(serializebinary($f));
                 println($g->$p, $h->$q, serializejson($f), isvarnull(unserialize("garbage")), isvarnull(unserializejson("{bad")));
+                $f->$q = $f; println(serializejson($f), unserializejson('["2020-01-02T03:04:05"]')[0]);
                 """);
             Assert.Equal(Lines("a:2:0:0:{s:1:\"x\";i:1;s:1:\"y\";a:4:0:4:{i:0;d:1.5;i:1;s:3:\"two\";i:2;b:1;i:3;N;}}", "true",
                 "{\"x\":1,\"y\":[1.5,\"two\",true,null]}", "two", "\"a\\\"\\/\\u00E9\"", "two", 2,
-                5, "z", "{\"p\":5,\"q\":\"z\"}", "true", "true"), output);
+                5, "z", "{\"p\":5,\"q\":\"z\"}", "true", "true",
+                "{\"p\":5,\"q\":{\"p\":5,\"q\":null}}", "2020-01-02T03:04:05"), output);
         }
 
         [Fact]

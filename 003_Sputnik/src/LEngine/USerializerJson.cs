@@ -345,7 +345,15 @@ public class USerializerJson : IUDisposable
                 var obj = graph.GetObject<IUClass>();
                 if (obj != null && obj.IsClass())
                 {
-                    WriteClass(obj);
+                    if (PushObject(obj))
+                    {
+                        WriteClass(obj);
+                        PopObject();
+                    }
+                    else
+                    {
+                        WriteNull();
+                    }
                 }
                 else
                 {
@@ -668,7 +676,7 @@ public class USerializerJson : IUDisposable
         try
         {
             _lastError = JsonLastError.None;
-            using var stream = new JsonTextReader(new StringReader(serialized));
+            using var stream = new JsonTextReader(new StringReader(serialized)) { DateParseHandling = DateParseHandling.None };
             var tList = new SjTokenList();
             while (stream.Read())
             {
@@ -744,7 +752,7 @@ public class USerializerJson : IUDisposable
             case JsonToken.Float:
             case JsonToken.Integer:
             {
-                var str = currentToken.Value.ToString();
+                var str = Convert.ToString(currentToken.Value, CultureInfo.InvariantCulture);
                 var n = UStringUtils.StringToNumber(str, out var inttype, out var longtype, out var doubletype) &
                         UStringUtils.NumberInfo.TypeMask;
                 switch (n)
