@@ -101,9 +101,9 @@ namespace Sputnik.LEngine
                     return true;
             }
 
-            // Asking for USv itself goes through the value's conversion to bool, so the answer
-            // follows that conversion's result rather than always being true.
-            if (t == typeof(USv)) return (bool)this;
+            // Asking for USv itself always matches, since every value is already a USv, whatever
+            // its truth value.
+            if (t == typeof(USv)) return true;
             if (t == typeof(UAv)) return Type == USvType.Array;
             if (t == typeof(UOv)) return Type == USvType.Object;
 
