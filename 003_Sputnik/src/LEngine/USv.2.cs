@@ -97,7 +97,7 @@ namespace Sputnik.LEngine
             if (Type == USvType.Object)
             {
                 UOv obj = GetObject();
-                if (obj.Object().GetType() == t)
+                if (obj.Object() != null && obj.Object().GetType() == t)
                     return true;
             }
 

@@ -29,7 +29,7 @@ namespace Sputnik.LEngine
             {
                 UOv op = GetObject();
 
-                if (op.Object().GetType() == t)
+                if (op.IsDisposed == false && op.Object() != null && op.Object().GetType() == t)
                 {
                     // Reads the wrapped object again through GetObject(), which gives the same
                     // result as op here.
