@@ -1043,7 +1043,7 @@ namespace Sputnik.LEngine
 
         case USvType.Bool:
         {
-          return true;
+          return x.ToBool() == true || y.ToBool() == false;
         }
 
         case USvType.Char:
@@ -1138,7 +1138,7 @@ namespace Sputnik.LEngine
           
         case USvType.Bool:
         {
-          return true;
+          return x.ToBool() == false || y.ToBool() == true;
         }
 
         case USvType.Char:
