@@ -252,6 +252,7 @@ namespace Sputnik.LEngine
             // Local, so Any never falls through to globals here. This runs before DelSv, so the
             // delete and the set act on the same table.
             if (scope != USpkVarScope.Global && stack.UseStackVariables) scope = USpkVarScope.Local;
+            if (scope == USpkVarScope.Any) scope = LocalExists(name, stack) ? USpkVarScope.Local : USpkVarScope.Global;
             // The old entry is removed before the new value is stored, so a reference to the old
             // value no longer points at the variable. A global constant is not deleted here, and
             // SetSvGlobalRef then refuses to overwrite it.
@@ -301,7 +302,9 @@ namespace Sputnik.LEngine
                 // Plain assignment discards the old entry first, so the value is stored fresh as a
                 // clone instead of being combined with the old value. Compound operations keep the
                 // existing entry and apply DoOperation to it.
+                bool wasLocal = scope == USpkVarScope.Any && action == UOperationType.Eq && LocalExists(name, stack);
                 if (action == UOperationType.Eq) DelSv(scope, name, stack);
+                if (wasLocal && !LocalExists(name, stack)) scope = USpkVarScope.Local;
                 switch (scope)
                 {
                     case USpkVarScope.N_A:
