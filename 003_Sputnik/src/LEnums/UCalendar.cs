@@ -54,10 +54,9 @@ namespace Sputnik.LEnums {
 		TicksPerMinutes     = 600000000,
 		TicksPerHour        = 36000000000,
 		/// <summary>
-		/// This equals TicksPerHour × 60, not × 24. A day of 100 ns ticks is 864000000000, so check
-		/// before deriving from it.
+		/// This equals TicksPerHour × 24. A day of 100 ns ticks is 864000000000.
 		/// </summary>
-		TicksPerDay         = 2160000000000,
+		TicksPerDay         = 864000000000,
 
 		DaysPerYear    = 365,
 		/// <summary>
