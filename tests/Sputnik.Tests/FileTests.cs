@@ -56,8 +56,9 @@ namespace Sputnik.Tests
                 "$p = dircreate(dir('srv/data')) . 'log.old.txt'; filesave($p, '');\n" +
                 "println(filegetname($p) . '|' . filegetextension($p) . '|' . filegetnamewithoutextension($p));\n" +
                 "println(pathgetsegmentcount($p) . pathgetsegment($p, 1) . '|' . $p[2]);\n" +
-                "$p[1] = 'opt'; println(filegetpath($p));\n");
-            Assert.Equal("log.old.txt|.txt|log.old\n3data|log.old.txt\nsrv/opt/log.old.txt\n", output);
+                "$p[1] = 'opt'; println(filegetpath($p));\n" +
+                "println(file('/'));\n");
+            Assert.Equal("log.old.txt|.txt|log.old\n3data|log.old.txt\nsrv/opt/log.old.txt\n{DirectoryRef;Path=/}\n", output);
         }
 
         [Fact]

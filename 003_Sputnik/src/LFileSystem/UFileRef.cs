@@ -113,9 +113,15 @@ namespace Sputnik.LFileSystem
         {
             IsDisposed = false;
             // Alternate separators become the primary one and trailing separators are cut off. For
-            // example, "dir/sub/" is stored as "dir\sub" on Windows, so splitting never yields a
-            // trailing empty segment.
-            SetLocation(loc.Replace(SeparatorAlt, Separator).TrimEnd(Separator, SeparatorAlt));
+            // example, "dir/sub/" is stored as "dir\sub" on Windows. A root such as "/" or "C:\"
+            // keeps one separator so it still names the root.
+            string normalized = loc.Replace(SeparatorAlt, Separator);
+            string trimmed = normalized.TrimEnd(Separator, SeparatorAlt);
+            if (trimmed.Length < normalized.Length && (trimmed.Length == 0 || (trimmed.Length == 2 && trimmed[1] == ':')))
+            {
+                trimmed += Separator;
+            }
+            SetLocation(trimmed);
         }
         public void Assign(string root, string fileName)
         {
@@ -440,7 +446,7 @@ namespace Sputnik.LFileSystem
         }
 
         /// <summary>
-        /// The 64-bit hash of the path string is truncated to int. Equals relies on this same
+        /// The 64-bit hash of the path string is truncated to int. Equal paths give the same
         /// value.
         /// </summary>
         public override int GetHashCode()
@@ -461,9 +467,8 @@ namespace Sputnik.LFileSystem
             {
                 return true;
             }
-            // Two references count as equal when the truncated hashes of their path strings match.
-            // The strings themselves are not compared.
-            return Equals(other.GetHashCode(), GetHashCode());
+            // Two references count as equal when their path strings match exactly.
+            return string.Equals(other.GetAbsolutePath(), GetAbsolutePath(), StringComparison.Ordinal);
         }
         public override bool Equals(object obj)
         {

@@ -1975,9 +1975,9 @@ namespace Sputnik.LFileSystem
             public static char VolumeSeparatorChar = System.IO.Path.VolumeSeparatorChar;
             /// <summary>
             /// Expands only a leading "./" or ".\" against the process current directory. Other
-            /// separators become '\' and trailing ones are trimmed. With current directory C:\work,
-            /// ./logs/ becomes C:\work\logs. Other ".." or "." segments are left as they are. A
-            /// null path comes back as null through the catch.
+            /// separators become '\' and trailing ones are trimmed, except the one a root keeps.
+            /// With current directory C:\work, ./logs/ becomes C:\work\logs. Other ".." or "."
+            /// segments are left as they are. A null path comes back as null through the catch.
             /// </summary>
             public static string ResolvePath(string path)
             {
@@ -1995,8 +1995,13 @@ namespace Sputnik.LFileSystem
                     }
 
                     path = path.Replace(AltDirectorySeparatorChar, DirectorySeparatorChar);
-                    path = path.TrimEnd(AltDirectorySeparatorChar, DirectorySeparatorChar);
-                    return path;
+                    // A root such as "/" or "C:\" keeps one separator so it still names the root.
+                    string trimmed = path.TrimEnd(AltDirectorySeparatorChar, DirectorySeparatorChar);
+                    if (trimmed.Length < path.Length && (trimmed.Length == 0 || (trimmed.Length == 2 && trimmed[1] == ':')))
+                    {
+                        trimmed += DirectorySeparatorChar;
+                    }
+                    return trimmed;
                 }
                 catch
                 {
