@@ -40,6 +40,7 @@ namespace Sputnik.LGenerics.LHashMap
         public void Clear()
         {
             Buckets = new UHashEntryArray<TKey, TValue>();
+            Buckets.EnsureCapacity(InitSize);
             Used = 0;
         }
 
