@@ -47,7 +47,16 @@ namespace Sputnik.LGenerics
         /// <summary>
         /// Returns an array of all items within the USafeArray
         /// </summary>
-        public T[] Items => _list.ToArray();
+        public T[] Items
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _list.ToArray();
+                }
+            }
+        }
 
         /// <summary>
         /// Gets or sets the Item at the specified Index
