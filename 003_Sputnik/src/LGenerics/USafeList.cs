@@ -5,7 +5,7 @@ using System.Linq;
 namespace Sputnik.LGenerics
 {
     /// <summary>
-    /// List wrapper whose members all take _lock, except Sort and UFunctorComparer. _cachedList
+    /// List wrapper whose members all take _lock, except UFunctorComparer. _cachedList
     /// holds an array snapshot of _list for Content, and every change sets it back to null so the
     /// next read rebuilds it.
     /// </summary>
@@ -95,14 +95,17 @@ namespace Sputnik.LGenerics
                 return;
             }
 
-            // Sorts the snapshot array and rebuilds _list from it. The sorted array is then kept
+            // Sorts a fresh copy of _list and rebuilds _list from it. The sorted array is then kept
             // as the cache, so Content returns it without another copy.
-            var array = Content;
-            var comparer = new UFunctorComparer<TValue>(comparison);
-            Array.Sort(array, 0, array.Length, comparer);
-            _list.Clear();
-            _list.AddRange(array);
-            _cachedList = array;
+            lock (_lock)
+            {
+                var array = _list.ToArray();
+                var comparer = new UFunctorComparer<TValue>(comparison);
+                Array.Sort(array, 0, array.Length, comparer);
+                _list.Clear();
+                _list.AddRange(array);
+                _cachedList = array;
+            }
         }
 
         public bool Any(Predicate<TValue> match)
