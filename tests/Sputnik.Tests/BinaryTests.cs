@@ -102,8 +102,9 @@ namespace Sputnik.Tests
                 "$lx = nbtnew(24); nbtlistexappendtag($lx, nbt(1.5)); nbtlistexappendtag($lx, nbt('x')); nbtcompoundset($c, 'x', $lx);\n" +
                 "println(nbttostring($c));\n" +
                 "$r = nbtcompoundread(nbtcompoundwrite($c)); $z = nbtcompounddecompress(nbtcompoundcompress($c));\n" +
-                "println(nbtcompare($c, $r) . nbtcompare($c, $z) . ' ' . nbtcompoundget($z, 's') . nbtcompoundget($r, 'l')[2] . nbtcompoundget($r, 'x')[0]);\n");
-            Assert.Equal("root:[n:5,s:hi,l:[3 longs],x:2 entries]\ntruetrue hi31.5\n", output);
+                "println(nbtcompare($c, $r) . nbtcompare($c, $z) . ' ' . nbtcompoundget($z, 's') . nbtcompoundget($r, 'l')[2] . nbtcompoundget($r, 'x')[0]);\n" +
+                "println(nbttovar(nbt(array('k' => array(1, 'x'))))['k'][1]);\n");
+            Assert.Equal("root:[n:5,s:hi,l:[3 longs],x:2 entries]\ntruetrue hi31.5\nx\n", output);
         }
 
         [Fact]

@@ -101,17 +101,14 @@ namespace Sputnik.LNbt
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash covers the full named serialization, so two tags with equal values but
-            // different names hash differently.
+            // The hash covers only the payload bytes from Write, matching what Equals compares.
             using (UByteBuffer stream = new UByteBuffer())
             {
-                WriteNamedTag(this, stream);
+                this.Write(stream);
+                stream.Rewind();
                 byte[] data = stream.ReadAll();
                 int dataHash = UBinaryUtils.Crc32(data);
-                // The id and name are folded in a second time on top of the CRC of the serialized
-                // bytes, which already contain them.
-                int headHash = GetCoreHash();
-                return UMathUtils.CombineHash32(headHash, dataHash);
+                return dataHash;
             }
         }
 
@@ -229,7 +226,7 @@ namespace Sputnik.LNbt
         public bool Equals(NbtBase other)
         {
             // Equality compares only the payload bytes from Write, without id or name, so two tags
-            // with different names can be equal while their hash codes differ.
+            // with different names can be equal; GetHashCode hashes the same bytes.
             if (other is null) return false;
             if (ReferenceEquals(this, other)) return true;
             using (var us0 = new UByteBuffer())
@@ -464,9 +461,9 @@ namespace Sputnik.LNbt
                         var sameType = avValue.SameType;
                         if (sameType != USvType.Null) return ConvSameTypeArrayToTag(key, avValue, sameType);
                     }
-                    // The ListEx is built without the key, so the name of the array itself is not
-                    // kept on this path.
-                    var tagList = new NbtTagListEx();
+                    // The ListEx is built with the key, so the name of the array itself is kept
+                    // on this path.
+                    var tagList = new NbtTagListEx(key);
                     foreach (var element in avValue.GetHash())
                     {
                         NbtBase tag = ConvSvToTag(element.Key, element.Value);
