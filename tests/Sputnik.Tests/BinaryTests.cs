@@ -103,8 +103,10 @@ namespace Sputnik.Tests
                 "println(nbttostring($c));\n" +
                 "$r = nbtcompoundread(nbtcompoundwrite($c)); $z = nbtcompounddecompress(nbtcompoundcompress($c));\n" +
                 "println(nbtcompare($c, $r) . nbtcompare($c, $z) . ' ' . nbtcompoundget($z, 's') . nbtcompoundget($r, 'l')[2] . nbtcompoundget($r, 'x')[0]);\n" +
+                "$ml = nbtnew(23, 'ml'); nbtlistappendtag($ml, nbt(1)); nbtlistappendtag($ml, nbt('x')); nbtcompoundset($c, 'ml', $ml); nbtcompoundset($c, 't', 'tail');\n" +
+                "println(nbtcompoundget(nbtcompoundread(nbtcompoundwrite($c)), 't'));\n" +
                 "println(nbttovar(nbt(array('k' => array(1, 'x'))))['k'][1]);\n");
-            Assert.Equal("root:[n:5,s:hi,l:[3 longs],x:2 entries]\ntruetrue hi31.5\nx\n", output);
+            Assert.Equal("root:[n:5,s:hi,l:[3 longs],x:2 entries]\ntruetrue hi31.5\ntail\nx\n", output);
         }
 
         [Fact]

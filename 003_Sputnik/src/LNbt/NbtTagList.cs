@@ -58,9 +58,10 @@ namespace Sputnik.LNbt
             lock (this._lock)
             {
                 this._tagType = this._tagList.Length > 0 ? this._tagList[0].GetId() : (byte)0x01;
+                NbtBase[] tags = this._tagList.Where(t => t.GetId() == this._tagType).ToArray();
                 stream.AppendPack('C', this._tagType);
-                stream.AppendPack('i', this._tagList.Length);
-                foreach (var tag in this._tagList)
+                stream.AppendPack('i', tags.Length);
+                foreach (var tag in tags)
                 {
                     tag.Write(stream);
                 }
