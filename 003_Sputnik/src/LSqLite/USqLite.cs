@@ -880,10 +880,10 @@ namespace Sputnik.LSqLite
                     }
                     else
                     {
-                        string str = val.ToString();
+                        string str = val?.ToString();
                         string x = "@" + i;
                         parameterValues.Add(x);
-                        cmd.Parameters.Add(x, DbType.String).Value = str;
+                        cmd.Parameters.Add(x, DbType.String).Value = (object)str ?? DBNull.Value;
                         i++;
                     }
                 }
