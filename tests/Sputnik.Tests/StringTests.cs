@@ -38,6 +38,7 @@ namespace Sputnik.Tests
                 "$r = rexref(s/o/0/g);\n" +
                 "println(rexreplace('foo boo', $r), rexreplace('john smith', '/(\\w+) (\\w+)/$2 $1/'));");
             Assert.Equal(Lines("true", "k", "v", "false", "true", 2, 22, "f00 b00", "smith john"), output);
+            Assert.Equal("true\n2\n", SpkRun.Script("println(rexmatch('a1b2', '/(\\d)/t'), $1);"));
         }
 
         [Fact]

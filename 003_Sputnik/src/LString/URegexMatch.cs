@@ -288,7 +288,7 @@ namespace Sputnik.LString
                 {
                     // 'gd' form: the groups of all matches are pushed one after another into a
                     // single flat array.
-                    MatchCollection mmc = RegexObj.Matches(sText, StartAt);
+                    MatchCollection mmc = RegexObj.Matches(sText, RegexObj.RightToLeft && StartAt == 0 ? sText.Length : StartAt);
                     ret = true;
 
                     if (mmc.Count == 0)
@@ -364,7 +364,7 @@ namespace Sputnik.LString
                 {
                     // 'g' form: each match adds one sub-array of its numbered groups, group 0
                     // first unless 'k' is set.
-                    MatchCollection mmc = RegexObj.Matches(sText, StartAt);
+                    MatchCollection mmc = RegexObj.Matches(sText, RegexObj.RightToLeft && StartAt == 0 ? sText.Length : StartAt);
                     ret = true;
 
                     if (mmc.Count == 0)
@@ -441,7 +441,7 @@ namespace Sputnik.LString
                 return ret;
             }
 
-            Match mc = RegexObj.Match(sText, StartAt);
+            Match mc = RegexObj.Match(sText, RegexObj.RightToLeft && StartAt == 0 ? sText.Length : StartAt);
             Success = mc.Success;
             GroupCollection gc = mc.Groups;
             bool            g0 = false;
