@@ -187,9 +187,9 @@ public class UStringBuilder : IUDisposable, IUCastable, IUIndexAccessor, IUConca
 
   public char Get(int index)
   {
-    // Indices before the read cursor count as consumed and read as '\0'; index equal to length is
-    // also allowed and returns whatever the buffer holds there.
-    if (index < _pos || index > _length) return '\0';
+    // Indices before the read cursor count as consumed and read as '\0'; index at or past length
+    // also reads as '\0'.
+    if (index < _pos || index >= _length) return '\0';
     var ch = _buffer[index];
     return ch;
   }
@@ -658,11 +658,11 @@ public class UStringBuilder : IUDisposable, IUCastable, IUIndexAccessor, IUConca
   }
 
   /// <summary>
-  /// This overload appends no line break.
+  /// This overload appends the value's text followed by the line break.
   /// </summary>
   public void AppendLine(object value)
   {
-    Append(value.ToString());
+    AppendLine(value.ToString());
   }
 
   public void AppendLine(char value)
