@@ -97,10 +97,9 @@ namespace Sputnik.LString
         public bool MoveTo(string s, bool ignoreCase = false)
         {
             Position = Text.IndexOf(s, Position, ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
-            // When the target is not found, the cursor parks at the end, so the check below always
-            // returns true.
-            if (Position < 0) Position = Text.Length;
-            return Position >= 0;
+            // When the target is not found, the cursor parks at the end and false is returned.
+            if (Position < 0) { Position = Text.Length; return false; }
+            return true;
         }
         public bool MoveTo(string[] s, bool ignoreCase = false)
         {
@@ -112,14 +111,14 @@ namespace Sputnik.LString
         public bool MoveTo(char c)
         {
             Position = Text.IndexOf(c, Position);
-            if (Position < 0) Position = Text.Length;
-            return Position >= 0;
+            if (Position < 0) { Position = Text.Length; return false; }
+            return true;
         }
         public bool MoveTo(char[] chars)
         {
             Position = Text.IndexOfAny(chars, Position);
-            if (Position < 0) Position = Text.Length;
-            return Position >= 0;
+            if (Position < 0) { Position = Text.Length; return false; }
+            return true;
         }
 
         public void MoveToEndOfLine()
