@@ -52,15 +52,15 @@ namespace Sputnik.LUtils
 
         public static char[] Copy(char[] data, int start)
         {
-            var array = new char[data.Length];
-            Array.Copy(data, 0, array, start, data.Length);
+            var array = new char[data.Length - start];
+            Array.Copy(data, start, array, 0, data.Length - start);
             return array;
         }
 
         public static char[] Copy(char[] data, int start, int length)
         {
-            var array = new char[data.Length];
-            Array.Copy(data, 0, array, start, length);
+            var array = new char[length];
+            Array.Copy(data, start, array, 0, length);
             return array;
         }
 
