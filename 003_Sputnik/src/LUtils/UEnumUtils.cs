@@ -172,7 +172,9 @@ namespace Sputnik.LUtils
             var result = SetFlag(value, iflag, state);
             // The long result is converted back to the runtime type of opt, so an enum opt gets an
             // enum result. If that conversion fails, the cast of a null to a value type T throws.
-            var castedvalue = (T)CastBoxedValue(result, opt.GetType());
+            var castedvalue = (T)(GetEnumType(opt.GetType()) != null
+                ? CastBoxedValue(result, opt.GetType())
+                : Convert.ChangeType(result, opt.GetType()));
             return castedvalue;
         }
 
