@@ -68,16 +68,16 @@ namespace Sputnik.LUtils
                     strBuffer.Append('0');
 
                 // Write it out
-                while (workingVal > 0)
+                while (workingVal != 0)
                 {
-                    long hexDigit = workingVal % 0x10;
+                    long hexDigit = (long)((ulong)workingVal % 0x10);
                     if (hexDigit < 0 || hexDigit >= HexData.Length)
                         break;
 
                     /* Write to back */
                     strBuffer.Insert(0, HexData[hexDigit]);
 
-                    workingVal /= 0x10;
+                    workingVal = (long)((ulong)workingVal / 0x10);
                 }
             }
             else
