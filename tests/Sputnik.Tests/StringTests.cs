@@ -39,6 +39,7 @@ namespace Sputnik.Tests
                 "println(rexreplace('foo boo', $r), rexreplace('john smith', '/(\\w+) (\\w+)/$2 $1/'));");
             Assert.Equal(Lines("true", "k", "v", "false", "true", 2, 22, "f00 b00", "smith john"), output);
             Assert.Equal("true\n2\n", SpkRun.Script("println(rexmatch('a1b2', '/(\\d)/t'), $1);"));
+            Assert.Equal("x1x2\n", SpkRun.Script("println(rexreplace('a1b2', '/\\p{L}/x/g'));"));
         }
 
         [Fact]

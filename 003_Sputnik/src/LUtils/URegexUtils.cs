@@ -62,7 +62,7 @@ namespace Sputnik.LUtils
                 {
                     // Names are lowered first, so \p{Alpha} and \p{ALPHA} both expand to [a-zA-Z].
                     string charSet = m.Groups[1].Value.ToLower();
-                    string output = "";
+                    string output = m.Value;
 
                     switch (charSet)
                     {
@@ -114,7 +114,7 @@ namespace Sputnik.LUtils
                     }
 
                     // Replacing the whole match with output always yields output, so an unknown
-                    // name such as \p{L} turns into an empty string rather than staying a Unicode
+                    // name such as \p{L} keeps its original text and stays a Unicode
                     // category.
                     return m.Value.Replace(m.Value, output);
                 }
