@@ -1689,7 +1689,7 @@ namespace Sputnik.LUtils
 
             System.Text.Encoding encoding = USpk.SpkEncoding;
 
-            byte[] buffer = new byte[encoding.GetMaxByteCount(1)];
+            byte[] buffer = new byte[encoding.GetMaxByteCount(2)];
 
             int i = 0;
             int strLen = 0;
@@ -1713,7 +1713,9 @@ namespace Sputnik.LUtils
                             strLen = 3;
                         }
 
-                        int bytes = encoding.GetBytes(str, i, 1, buffer, 0);
+                        int charCount = char.IsHighSurrogate(c) && i + 1 < str.Length && char.IsLowSurrogate(str[i + 1]) ? 2 : 1;
+                        int bytes = encoding.GetBytes(str, i, charCount, buffer, 0);
+                        i += charCount - 1;
                         for (int j = 0; j < bytes; j++)
                         {
                             ret.Append('=');
