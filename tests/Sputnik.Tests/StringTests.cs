@@ -73,6 +73,7 @@ namespace Sputnik.Tests
                 "println(wordwrap('The quick brown fox', 10, '|', true), ucwords('hello world'), lcwords('HELLO WORLD'));");
             Assert.Equal(Lines(4, "three", 8, "true", 2, 3, "there", "you", "The quick|brown fox",
                 "Hello World", "hELLO wORLD"), output);
+            Assert.Equal("The quick<br>brown fox\n", SpkRun.Script("println(wordwrap('The quick<br>brown fox', 10, '<br>', true));"));
         }
 
         [Fact]

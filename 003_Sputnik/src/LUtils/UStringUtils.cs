@@ -917,8 +917,8 @@ namespace Sputnik.LUtils
                     }
 
                     //Custom breaking char
-                    if (input[iPos] == breakStr[0] && iPos + breakStr.Length < input.Length &&
-                        !StartsWith(input, breakStr, iPos))
+                    if (input[iPos] == breakStr[0] && iPos + breakStr.Length <= input.Length &&
+                        StartsWith(input, breakStr, iPos))
                     {
                         strResult.Append(SubStr(input, iStartOfLine, iPos - iStartOfLine + breakStr.Length));
                         iSoFar += iPos - iStartOfLine + breakStr.Length;
