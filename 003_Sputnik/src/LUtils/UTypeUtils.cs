@@ -296,7 +296,7 @@ namespace Sputnik.LUtils
                 {
                     break;
                 }
-                var ret = interfaces.Select(tType => IsTypeAssignableFrom(tType, from)).Any(r => r);
+                var ret = interfaces.Select(tType => tType == from || IsTypeAssignableFrom(tType, from)).Any(r => r);
                 if (ret)
                 {
                     return true;
