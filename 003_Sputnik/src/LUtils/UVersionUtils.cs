@@ -75,9 +75,8 @@ namespace Sputnik.LUtils
 
         public static void UnpackVersion(uint version, out int major, out int minor, out int insignificant, out UVersionType state, out int hotfix, out int revision)
         {
-            var v = version.ToString();
-            // Fewer than six digits cannot hold all fields, so every output is zero and the state
-            // is None.
+            var v = version.ToString().PadLeft(6, '0');
+            // A major of 0 drops the leading digit, so the number is padded back to six digits.
             if (v.Length < 6)
             {
                 major = 0; minor = 0; insignificant = 0; state = UVersionType.None; hotfix = 0; revision = 0;
