@@ -33,7 +33,7 @@ namespace Sputnik.LSqLite
         {
             lock (_lock)
             {
-                var read = _sql.SelectSafe("Data", "where Name = @1", name);
+                using var read = _sql.SelectSafe("Data", "where Name = @1", name);
                 if (read == null)
                     return false;
                 // Only the first row for a name is read; SetData keeps at most one row per name.
@@ -47,7 +47,7 @@ namespace Sputnik.LSqLite
         {
             lock (_lock)
             {
-                var read = _sql.SelectSafe("Data", "where Name = @1", name);
+                using var read = _sql.SelectSafe("Data", "where Name = @1", name);
                 // A failed query and a missing row both give an empty array, so callers cannot
                 // tell these apart from empty stored data.
                 if (read == null)
@@ -96,7 +96,7 @@ namespace Sputnik.LSqLite
         {
             lock (_lock)
             {
-                var read = _sql.SelectSafe("Data", "where Name = @1", name);
+                using var read = _sql.SelectSafe("Data", "where Name = @1", name);
                 if (read == null)
                 {
                     data = UBinaryUtils.EmptyArray; return false;

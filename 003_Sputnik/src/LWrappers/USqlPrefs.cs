@@ -82,7 +82,7 @@ namespace Sputnik.LWrappers
             lock (_lock)
             {
                 // A null reader is treated the same as a key that is not found.
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return false;
@@ -111,7 +111,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return new USv();
@@ -140,7 +140,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return new UAv();
@@ -165,7 +165,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return "";
@@ -196,7 +196,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return "";
@@ -222,7 +222,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return 0;
@@ -250,7 +250,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return 0L;
@@ -277,7 +277,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return 0;
@@ -302,7 +302,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return 0L;
@@ -327,7 +327,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return 0f;
@@ -352,7 +352,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     // Returns a float literal that widens to 0.0.
@@ -378,7 +378,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return false;
@@ -415,7 +415,7 @@ namespace Sputnik.LWrappers
         {
             lock (_lock)
             {
-                SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
+                using SQLiteDataReader sqlResult = _sql.SelectSafe("Data", "where Name = @1", new object[] { name });
                 if (sqlResult == null)
                 {
                     return UBinaryUtils.EmptyArray;
