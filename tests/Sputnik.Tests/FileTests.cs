@@ -33,6 +33,8 @@ namespace Sputnik.Tests
                 "fileclose($s);\n" +
                 "try { fileread($s, 1); } catch (Exception $e) { println($e->getMessage()); }\n");
             Assert.Equal("truetrue6\ntruell1115\n2he\n-1\nfileread() expects a file stream\n", output);
+            // A write-only mode alone opens for writing.
+            Assert.Equal("ok\n", SpkRun.Script("$w = fileopen(file('w.txt'), 'c'); filewrite($w, 'ok'); fileclose($w); println(fileload(file('w.txt')));"));
         }
 
         [Fact]

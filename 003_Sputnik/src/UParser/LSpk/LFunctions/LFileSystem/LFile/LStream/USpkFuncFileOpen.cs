@@ -78,8 +78,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
             string auiModes;
             auiModes = (args.Count >= 2) ? args[1].GetSv(paramStack).ToString() : "o/r/r";
             string[] auiModesSplitted;
-            // Any missing segment keeps its default, so "c" alone means Create, Read access and
-            // share Read.
+            // Any missing segment keeps its default, except that a write-only mode defaults to
+            // Write access, so "c" alone means Create, Write access and share Read.
             auiModesSplitted = auiModes.Split('/');
             if (auiModesSplitted.Length >= 1)
             {
@@ -89,12 +89,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile.LStream
                 {
                     // Mode tokens: a is Append, c is Create, cn is CreateNew, o is Open, oc is
                     // OpenOrCreate and t is Truncate.
-                    case "a": aiFileMode = System.IO.FileMode.Append; break;
-                    case "c": aiFileMode = System.IO.FileMode.Create; break;
-                    case "cn": aiFileMode = System.IO.FileMode.CreateNew; break;
+                    case "a": aiFileMode = System.IO.FileMode.Append; aiFileAccess = System.IO.FileAccess.Write; break;
+                    case "c": aiFileMode = System.IO.FileMode.Create; aiFileAccess = System.IO.FileAccess.Write; break;
+                    case "cn": aiFileMode = System.IO.FileMode.CreateNew; aiFileAccess = System.IO.FileAccess.Write; break;
                     case "o": aiFileMode = System.IO.FileMode.Open; break;
                     case "oc": aiFileMode = System.IO.FileMode.OpenOrCreate; break;
-                    case "t": aiFileMode = System.IO.FileMode.Truncate; break;
+                    case "t": aiFileMode = System.IO.FileMode.Truncate; aiFileAccess = System.IO.FileAccess.Write; break;
                 }
             }
             if (auiModesSplitted.Length >= 2)
