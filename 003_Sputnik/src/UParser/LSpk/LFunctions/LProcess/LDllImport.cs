@@ -434,6 +434,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProcess
 		//////////////////////////////////////////////////
 		public static Dictionary<string, bool>	OnceDlLs = new Dictionary<string, bool>();
 		//////////////////////////////////////////////////
+		private static int FlagColon(string s)
+		{
+			int		start	= (s.Length > 2 && s[1] == ':' && (s[2] == '\\' || s[2] == '/')) ? 2 : 0;
+			return (s.IndexOf(':', start));
+		}
+		//////////////////////////////////////////////////
 		public string FunctionName
 		{
 			get { return ("dllimport"); }
@@ -504,10 +510,10 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProcess
 					String		fileN	= "";
 
 					// Check if there is a flag
-					if (file.IndexOf(':') > 0)
+					if (FlagColon(file) > 0)
 					{
-						String		flagS	= file.Split(':')[1].Trim().ToLower();
-						fileN	= file.Split(':')[0].Trim();
+						String		flagS	= file.Substring(FlagColon(file) + 1).Trim().ToLower();
+						fileN	= file.Substring(0, FlagColon(file)).Trim();
 
 						// Depending on flag
 						switch (flagS)
@@ -667,15 +673,15 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProcess
 						else
 						{
 							found	= true;
-							// Only text up to the second colon is kept, so "out.dll:src.cs" gives
-							// mkDll "out.dll" and mkFile "src.cs".
+							// "out.dll:src.cs" gives mkDll "out.dll" and mkFile "src.cs"; a drive
+							// colon at the start of a path is not a separator.
 							mkDll	= (String)pair.Value;
 
 							// Check if there is a flag
-							if (mkDll.IndexOf(':') > 0)
+							if (FlagColon(mkDll) > 0)
 							{
-								mkFile	= mkDll.Split(':')[1].Trim();
-								mkDll	= mkDll.Split(':')[0].Trim();
+								mkFile	= mkDll.Substring(FlagColon(mkDll) + 1).Trim();
+								mkDll	= mkDll.Substring(0, FlagColon(mkDll)).Trim();
 
 								flagOut	= true;
 							}
@@ -812,16 +818,16 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProcess
 					Boolean		writeNo	= false;
 
 					// Check if this has a flag for return dllimport or dllcall
-					if (name.IndexOf(':') > 0)
+					if (FlagColon(name) > 0)
 					{
 						// The only allowed flag on the name is FlagReturnFunction, which
 						// dllimportfunc adds. Any other text after a colon is an invalid name.
-						String		flag	= name.Split(':')[1].Trim();
+						String		flag	= name.Substring(FlagColon(name) + 1).Trim();
 
 						if (flag == FlagReturnFunction)
 						{
 							dllCall	= true;
-							name	= name.Split(':')[0].Trim();
+							name	= name.Substring(0, FlagColon(name)).Trim();
 						}
 
 						// Invalid flag
@@ -834,12 +840,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProcess
 					}
 
 					// Check if we append a filename to save the source to
-					if (writeFile.IndexOf(':') > 0)
+					if (FlagColon(writeFile) > 0)
 					{
 						// Here the text after the first colon is the target path, and only the
 						// part before it is passed to the constructor.
-						writeFlag	= writeFile.Split(':')[1].Trim();
-						writeFile	= writeFile.Split(':')[0].Trim();
+						writeFlag	= writeFile.Substring(FlagColon(writeFile) + 1).Trim();
+						writeFile	= writeFile.Substring(0, FlagColon(writeFile)).Trim();
 						writeNo	= true;
 					}
 
