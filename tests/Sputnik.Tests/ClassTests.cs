@@ -84,6 +84,12 @@ namespace Sputnik.Tests
                 "println($b->H(3), join(getclassvarlist($b), ','), join(getclassinherited($b), ','), hasclassinherited($b, 'a'),\n" +
                 "  getclassname($c) . $c->F(), classfuncexists('b', 'h'), unsetclassfunc('a', 'f'), classfuncexists('a', 'f'), classexists('point'));");
             Assert.Equal(Lines("h3", "x,y", "a", "true", "bA55", "true", "true", "false", "true"), output);
+            // Arguments after the field array go to the constructor; __wakeup runs on the new object;
+            // unsetclass finds a class named with capitals.
+            Assert.Equal(Lines("A1 woken", "true"), SpkRun.Script(
+                "class P { my $a; my $x; function __construct($p) { $a = $p; } function __wakeup() { $x = 'woken'; } }\n" +
+                "$o = newclassfromarray('p', array('x' => 1), 'A'); $n = convertclass($o, 'p', true); println($o->$a . $o->$x . ' ' . $n->$x);\n" +
+                "class Foo { } println(unsetclass('Foo'));"));
         }
 
         [Fact]

@@ -192,9 +192,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LClass
 
 			// transfer extra constructor args to new call list
 			USpkComputableList ctorArgs = new USpkComputableList();
-			// Starts at 1, so the field array is itself passed as the first constructor argument,
-			// followed by any further arguments.
-			for (int i = 1; i < args.Count; i++)
+			// Starts at 2, so only the arguments after the field array reach the constructor.
+			for (int i = 2; i < args.Count; i++)
 			{
 				ctorArgs.Add(args[i]);
 			}
@@ -379,9 +378,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LClass
 					IUFunction func = prov.ProviderGetFunction("__wakeup");
 					if (func != null)
 					{
-						// __wakeup runs with the old object's stack, not the new one, and only
+						// __wakeup runs with the new object's stack, and only
 						// when the third argument is true and the class provides that function.
-						stack.Spk.CallFunction(func, new USpkComputableList(), oldObj.GetStack(), stack);
+						stack.Spk.CallFunction(func, new USpkComputableList(), obj.GetStack(), stack);
 					}
 				}
 			}
@@ -726,9 +725,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LProgram.LClass
 				return;
 			}
 
-			// Unlike the other lookups here the name is not lowercased, so a name with uppercase
-			// letters will not match a stored lowercase key.
-			string name = args[0].GetSv(paramStack).ToString();
+			// Like the other lookups here the name is lowercased to match the stored keys.
+			string name = args[0].GetSv(paramStack).ToStringLc();
 
 			// Reserved names are only protected while CheckReserveClassNames is on.
 			if (stack.Spk.CheckReserveClassNames && stack.Spk.ReservedClassNames.KeyExists(name))
