@@ -7,7 +7,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
 {
     /// <summary>
     /// Script function removevalue(array, value, allValues = false, reindex = true): deletes the
-    /// first element matching the value.
+    /// first element matching the value, or every matching element when allValues is set.
     /// </summary>
     public class USpkFuncRemoveValue : IUFunction
     {
@@ -54,18 +54,24 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
             var allValues = args.Count >= 3 && args[2].GetSv(paramStack).ToBool();
             var reindex = args.Count < 4 || args[3].GetSv(paramStack).ToBool();
 
-            // The loop stops after the first delete, so even with allValues set at most one
-            // element is removed.
-            foreach (var item in array.GetHash())
+            // The loop stops after the first delete unless allValues is set; then it starts
+            // again on the keys as they are after that delete, until no element matches.
+            bool again = true;
+            while (again)
             {
-                // When allValues is set, loose equality (Equate) is used; otherwise strict
-                // equality (EquateStrict).
-                if (allValues && !USv.Compare(UCompareType.Equate, item.Value, value).ToBool())
-                    continue;
-                if (!allValues && !USv.Compare(UCompareType.EquateStrict, item.Value, value).ToBool())
-                    continue;
-                array.Delete(item.Key, reindex);
-                break;
+                again = false;
+                foreach (var item in array.GetHash())
+                {
+                    // When allValues is set, loose equality (Equate) is used; otherwise strict
+                    // equality (EquateStrict).
+                    if (allValues && !USv.Compare(UCompareType.Equate, item.Value, value).ToBool())
+                        continue;
+                    if (!allValues && !USv.Compare(UCompareType.EquateStrict, item.Value, value).ToBool())
+                        continue;
+                    array.Delete(item.Key, reindex);
+                    again = allValues;
+                    break;
+                }
             }
 
             // True is returned whenever the input is an array, even if no element matched.
