@@ -74,7 +74,7 @@ public class USpkFuncUnset : IUFunction
 					// the function returns at once without a return value.
 					if(unsetable != null && unsetable.IsUnsetable())
 					{
-						USv indexVal = arrayIndex.ComputableList.Computables[0].GetSv(stack);
+						USv indexVal = arrayIndex.ComputableList.Computables[0].GetSv(paramStack);
 						unsetable.Unset(indexVal);
 						return;
 					}
