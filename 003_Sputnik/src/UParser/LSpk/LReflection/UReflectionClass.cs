@@ -155,7 +155,7 @@ public class UReflectionClass<T> : USpkClass
 	/// </summary>
 	public USv IsDisposed(USpkClassInstance cls, params USv[] args)
 	{
-		var obj = GetObject(cls);
+		var obj = cls.GetLocalVar("@data").GetObject<T>();
 		if(obj is IUDisposable dis && dis.IsDisposed)
 		{
 			return new(true);
@@ -204,16 +204,21 @@ public class UReflectionMethod<T>
 		var obj = uCls.GetObject(cls);
 		object[] oargs = new object[MethodParameters.Length];
 
-		// Arguments left out by the script stay null, while those that fail conversion become
-		// Type.Missing.
-		for(int i = 0; i < MethodParameters.Length && i < args.Length; i++)
+		// Arguments left out by the script, or that fail conversion, take the declared default
+		// when there is one and are null otherwise.
+		for(int i = 0; i < MethodParameters.Length; i++)
 		{
 			var cparam = MethodParameters[i];
+			if(i >= args.Length)
+			{
+				oargs[i] = cparam.HasDefaultValue ? Type.Missing : null;
+				continue;
+			}
 			oargs[i] = args[i].ToObject(cparam.ParameterType, out bool failed);
 			if(failed)
 			{
 				/* DEFAULT -- in reflection class */
-				oargs[i] = Type.Missing;
+				oargs[i] = cparam.HasDefaultValue ? Type.Missing : null;
 			}
 		}
 
