@@ -28,6 +28,9 @@ namespace Sputnik.Tests
                 "println($a->Describe(), 'c=' . $c, $c == new Sq(5), $a->Missing(1), $b(10), $a ~~ Shape, Sq:$made);\n" +
                 "unset($a);");
             Assert.Equal(Lines("sq 4", "c=Sq5", "true", "missing(1)", 30, "true", 4, "bye 2"), output);
+            // A replaced class that inherits its own child makes a loop; it is reported, not recursed into.
+            Assert.Equal(Lines("Exception (ClassNotDefined):", "Class 'c' has a circular inheritance through class 'a'!"),
+                SpkRun.Script("class A { } class B inherits 'A' { } 'r' class A inherits 'B' { } class C inherits 'A' { }"));
         }
 
         [Fact]

@@ -7,6 +7,7 @@ using Sputnik.BSNParser.Semantic;
 using Sputnik.BSNParser.Parser;
 using Sputnik.BSNParser.Lexer;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace Sputnik.UParser.LSpk
@@ -28,6 +29,7 @@ namespace Sputnik.UParser.LSpk
         public bool DoneInit;
         public bool DonePostInit;
         public UAv StaticVars;
+        private readonly HashSet<string> InheritPath = new HashSet<string>();
 
         public override IToken Token => this;
         public override USpkComputableType Type => USpkComputableType.Class;
@@ -195,6 +197,11 @@ namespace Sputnik.UParser.LSpk
         /// </summary>
         public void HandleInherit(UStack stack, string name, USpkClass cls)
         {
+            if (name == CName.ToLower() || !InheritPath.Add(name))
+            {
+                stack.Handler.ThrowException(UError.ClassNotDefined, "Class '%s' has a circular inheritance through class '%s'!", CName, name);
+                return;
+            }
             int at = 0;
             foreach (USpkComputable computable in cls.Decls.Computables)
             {
@@ -273,6 +280,7 @@ namespace Sputnik.UParser.LSpk
                     HandleInherit(stack, kvp.Key, cls2);
                 }
             }
+            InheritPath.Remove(name);
         }
         /// <summary>
         /// Declaring a class does nothing at run time; setup happens through Init and PostInit.
