@@ -2,6 +2,7 @@ using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LExtensions;
 using Sputnik.BSNParser.Semantic;
+using System.Globalization;
 
 namespace Sputnik.UParser.LSpk
 {
@@ -17,7 +18,7 @@ namespace Sputnik.UParser.LSpk
         /// </summary>
         public USpkFloatingPointLiteral(string value)
         {
-            bool res = double.TryParse(value.Replace("_", ""), out Value);
+            bool res = double.TryParse(value.Replace("_", ""), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Value);
 
             // Invalid text becomes 0.
             if(!res)
