@@ -2,6 +2,7 @@ using Sputnik.LBinary;
 using Sputnik.LEngine;
 using Sputnik.LExtensions;
 using Sputnik.BSNParser.Semantic;
+using System.Globalization;
 
 namespace Sputnik.UParser.LSpk
 {
@@ -19,7 +20,7 @@ namespace Sputnik.UParser.LSpk
         public USpkFloatLiteral(string value)
         {
             string valueN = value.Substring(0, value.Length - 1);
-            bool res = float.TryParse(valueN.Replace("_", ""), out Value);
+            bool res = float.TryParse(valueN.Replace("_", ""), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out Value);
 
             // Invalid text becomes 0.
             if(!res)
