@@ -2057,7 +2057,7 @@ namespace Sputnik.UParser.LSpk
           break;
         }
         var sv = new USv(o);
-        var svType = o.GetType();
+        var svType = o != null ? o.GetType() : null;
         bool redo;
         do
         {
@@ -2080,8 +2080,8 @@ namespace Sputnik.UParser.LSpk
           // A reference loop variable writes the body's value back into the host array. It does
           // this only when converting to the element's original .NET type gives exactly that type;
           // otherwise the element is left as it was. svType is taken before the body runs, so a
-          // null element would already have thrown at o.GetType().
-          if (this.RefMainVar)
+          // null element has no type and is not written back.
+          if (this.RefMainVar && svType != null)
           {
             var newObj = sv.ToObject(svType);
             if (newObj.GetType() == svType)
