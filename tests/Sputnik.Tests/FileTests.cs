@@ -19,6 +19,8 @@ namespace Sputnik.Tests
             Assert.Equal("truetrue\none\ntwo!|8|2\ntruetruefalse\ntruefalse3\n", output);
             // UTF-16 files with either byte-order mark are text.
             Assert.Equal("truetrue\n", SpkRun.Script("filesave(file('u.txt'), 'hi', 'unicode'); filesave(file('b.txt'), 'hi', 'bigendianunicode'); println(fileistext(file('u.txt')) . fileistext(file('b.txt')));"));
+            // The -z file test is true for an empty file only.
+            Assert.Equal("truefalse\n", SpkRun.Script("filesave(file('e.txt'), '', 'ascii'); filesave(file('f.txt'), 'x', 'ascii'); println((-z 'e.txt') . (-z 'f.txt'));"));
         }
 
         [Fact]

@@ -85,7 +85,7 @@ namespace Sputnik.UParser.LSpk
                         if(!UIo.File.Exists(value))             result = false;
                         else            result = UIo.File.IsBinary(out _, value);     break;
                     case 'z':   if(!UIo.File.Exists(value) 
-                                    || UIo.File.GetSize(value) <= 0)
+                                    || UIo.File.GetSize(value) > 0)
                                     result = false;         break;
                     // 's' returns the size itself on success and ends evaluation, so later letters
                     // are skipped; a missing or empty file gives false.
