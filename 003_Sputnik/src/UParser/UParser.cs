@@ -79,8 +79,9 @@ namespace Sputnik.UParser
                 try
                 {
                     _grammar = CompiledGrammar.Load(typeof(T), _cgtFile);
-                    _actions = new SemanticTypeActions<T>(_grammar);
-                    _actions.Initialize(true);
+                    var actions = new SemanticTypeActions<T>(_grammar);
+                    actions.Initialize(true);
+                    _actions = actions;
                 }
                 catch (InvalidOperationException ex)
                 {
@@ -113,7 +114,7 @@ namespace Sputnik.UParser
                 // A disposed or uninitialised parser returns an empty result with error left null.
                 if (IsDisposed)
                     return ret;
-                if (!_bInitalized)
+                if (!_bInitalized || _actions == null)
                     return ret;
 
                 // Only USpkDecls parses with a USpk run through the preprocessor, so includes and
