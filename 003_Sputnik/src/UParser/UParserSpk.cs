@@ -456,7 +456,7 @@ namespace Sputnik.UParser
 				Results = Compiler.CompileAssemblyFromSource(Parameters, new[] { SourceCode });
 				// A single error is reported without the divider; with several errors, the divider
 				// is written between them and never before the first.
-				switch (Results.Errors.Count)
+				switch (Results.Errors.HasErrors ? Results.Errors.Count : 0)
 				{
 					case 0:
 						Asm = Results.CompiledAssembly;
