@@ -184,7 +184,7 @@ namespace Sputnik
                     key <<= 8;
 
                     if (a < subString.Length)
-                        key |= subString[a];
+                        key |= subString[a] & 0xffU;
                 }
 
                 return key;
@@ -343,7 +343,7 @@ namespace Sputnik
                     key <<= 8;
 
                     if (a < subString.Length)
-                        key |= subString[a];
+                        key |= subString[a] & 0xffU;
                 }
 
                 return key;
@@ -581,7 +581,7 @@ namespace Sputnik
                     key <<= 8;
 
                     if (a < subString.Length)
-                        key |= subString[a];
+                        key |= subString[a] & 0xffU;
                 }
 
                 return key;
