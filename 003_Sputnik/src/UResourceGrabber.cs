@@ -31,7 +31,7 @@ namespace Sputnik
         /// <returns>The resource names.</returns>
         public static string[] GetResourceNames()
         {
-            return Assembly.GetExecutingAssembly().GetManifestResourceNames();
+            return SputnikAssembly.GetManifestResourceNames();
         }
 
 
