@@ -87,6 +87,20 @@ namespace Sputnik
                 }
                 else if (deleteIfExists)
                 {
+                    if (_dbs.KeyExists(dbName))
+                    {
+                        var oldConnection = _dbs.Get(dbName).GetObject<SQLiteConnection>();
+                        if (oldConnection != null)
+                        {
+                            if (_currentDatabase == oldConnection)
+                            {
+                                _currentDatabase = null;
+                                CurrentDatabase = "";
+                            }
+                            oldConnection.Close();
+                            oldConnection.Dispose();
+                        }
+                    }
                     UIo.File.Delete(file);
                     SQLiteConnection.CreateFile(file);
                 }
@@ -620,19 +634,21 @@ namespace Sputnik
                     return 0;
                 }
 
-                var results = Read("select * from " + QuoteIdentifier(tableName) + " " + args);
-                if (results == null)
+                using (var results = Read("select * from " + QuoteIdentifier(tableName) + " " + args))
                 {
-                    return 0;
-                }
+                    if (results == null)
+                    {
+                        return 0;
+                    }
 
-                var index = 0;
-                while(results.Read())
-                {
-                    index++;
-                }
+                    var index = 0;
+                    while(results.Read())
+                    {
+                        index++;
+                    }
 
-                return index;
+                    return index;
+                }
             }
             catch
             {
@@ -650,19 +666,21 @@ namespace Sputnik
                 }
 
                 // The placeholders in args are bound through ReadSafe, numbered from @1.
-                var results = ReadSafe("select * from " + QuoteIdentifier(tableName) + " " + args, values);
-                if (results == null)
+                using (var results = ReadSafe("select * from " + QuoteIdentifier(tableName) + " " + args, values))
                 {
-                    return 0;
-                }
+                    if (results == null)
+                    {
+                        return 0;
+                    }
 
-                var index = 0;
-                while (results.Read())
-                {
-                    index++;
-                }
+                    var index = 0;
+                    while (results.Read())
+                    {
+                        index++;
+                    }
 
-                return index;
+                    return index;
+                }
             }
             catch
             {
@@ -841,11 +859,11 @@ namespace Sputnik
                 }
                 else
                 {
-                    var iv = val.ToString();
+                    var iv = val == null ? null : val.ToString();
                     var key = "@" + current.ToString();
                     lobjs.Add(key);
 
-                    cmd.Parameters.Add(key, DbType.String).Value = iv;
+                    cmd.Parameters.Add(key, DbType.String).Value = (object)iv ?? DBNull.Value;
                     current = current + 1;
                 }
             }

@@ -83,7 +83,7 @@ namespace Sputnik.LSqLite
                     }
                     else if(deleteIfExists)
                     {
-                        UIo.File.Delete(fpath);
+                        DeleteDatabase(dbName);
                         SQLiteConnection.CreateFile(fpath);
                     }
 
@@ -654,19 +654,21 @@ namespace Sputnik.LSqLite
                         return 0;
                     }
 
-                    var reader = Read("select * from " + QuoteIdentifier(tableName) + " " + args);
-                    if (reader == null)
+                    using (var reader = Read("select * from " + QuoteIdentifier(tableName) + " " + args))
                     {
-                        return 0;
-                    }
+                        if (reader == null)
+                        {
+                            return 0;
+                        }
 
-                    int count = 0;
-                    while (reader.Read())
-                    {
-                        count++;
-                    }
+                        int count = 0;
+                        while (reader.Read())
+                        {
+                            count++;
+                        }
 
-                    return count;
+                        return count;
+                    }
                 }
                 catch
                 {
@@ -686,19 +688,21 @@ namespace Sputnik.LSqLite
                         return 0;
                     }
 
-                    var reader = ReadSafe("select * from " + QuoteIdentifier(tableName) + " " + args, values);
-                    if (reader == null)
+                    using (var reader = ReadSafe("select * from " + QuoteIdentifier(tableName) + " " + args, values))
                     {
-                        return 0;
-                    }
+                        if (reader == null)
+                        {
+                            return 0;
+                        }
 
-                    int count = 0;
-                    while (reader.Read())
-                    {
-                        count++;
-                    }
+                        int count = 0;
+                        while (reader.Read())
+                        {
+                            count++;
+                        }
 
-                    return count;
+                        return count;
+                    }
                 }
                 catch
                 {
