@@ -137,8 +137,9 @@ namespace SputnikGame.Tests
             });
             var (bar, form) = _f.Ui(() =>
             {
-                var host = new Form { FormBorderStyle = FormBorderStyle.None, ClientSize = new Size(533, 32), StartPosition = FormStartPosition.CenterScreen };
-                var hotBar = new WHotBarCtrl { Dock = DockStyle.Fill };
+                // The bar sits below the host's top, away from its origin.
+                var host = new Form { FormBorderStyle = FormBorderStyle.None, ClientSize = new Size(533, 64), StartPosition = FormStartPosition.CenterScreen };
+                var hotBar = new WHotBarCtrl { Dock = DockStyle.Bottom };
                 host.Controls.Add(hotBar);
                 hotBar.Init(Game, new ChatLine());
                 host.Show();
@@ -159,6 +160,8 @@ namespace SputnikGame.Tests
 
             Assert.Equal(3, _f.Client.Player.HeldStack?.StackSize);
             Assert.Null(_f.Client.Player.InventoryHotBar.GetStack(2));
+            // The pointer over the bar counts as over it.
+            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => bar.HasMouse)));
 
             _f.Ui(() =>
             {

@@ -125,13 +125,13 @@ namespace SputnikGame.LForms {
                 return;
             }
             // Hover is tracked only while the chat-enter control has focus and the cursor position
-            // (screen coordinates, converted to client) lies within Bounds.
+            // (screen coordinates, converted to client) lies within the client area.
             if (!_chatEnter.HasFocus) {
                 return;
             }
             UNativeWin.Point mousePoint = default;
             UNativeWin.GetCursorPos(ref mousePoint);
-            if (!Bounds.Contains(PointToClient((Point)mousePoint))) {
+            if (!ClientRectangle.Contains(PointToClient((Point)mousePoint))) {
                 return;
             }
             HasMouse = true;
@@ -178,7 +178,7 @@ namespace SputnikGame.LForms {
             }
             UNativeWin.Point mousePoint = default;
             UNativeWin.GetCursorPos(ref mousePoint);
-            if (!Bounds.Contains(PointToClient((Point)mousePoint))) {
+            if (!ClientRectangle.Contains(PointToClient((Point)mousePoint))) {
                 return;
             }
             _widgit.HasFocus = true;
@@ -199,7 +199,7 @@ namespace SputnikGame.LForms {
             }
             UNativeWin.Point mousePoint = default;
             UNativeWin.GetCursorPos(ref mousePoint);
-            if (!Bounds.Contains(PointToClient((Point)mousePoint))) {
+            if (!ClientRectangle.Contains(PointToClient((Point)mousePoint))) {
                 return;
             }
             _widgit.HasFocus = true;
@@ -233,7 +233,7 @@ namespace SputnikGame.LForms {
             _widgit.Update();
             UNativeWin.Point mousePoint = default;
             UNativeWin.GetCursorPos(ref mousePoint);
-            if (!Bounds.Contains(PointToClient((Point)mousePoint))) {
+            if (!ClientRectangle.Contains(PointToClient((Point)mousePoint))) {
                 HasMouse = false;
             }
         }
