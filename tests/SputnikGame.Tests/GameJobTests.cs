@@ -1,5 +1,6 @@
 using SputnikGame.LGraphics;
 using SputnikGame.LInventorySystem;
+using SputnikGame.LInventorySystem.LContainers;
 using SputnikGame.LMath.LDice;
 using SputnikGameExample;
 using Xunit;
@@ -29,6 +30,11 @@ namespace SputnikGame.Tests
             // A given stack fills empty slots up to the item's own limit: one Klein star a slot.
             _client.ServerPlayer.GiveStack(new UItemStack(UItems.KleinStarEin, 3));
             Assert.All(new[] { 0, 1, 2 }, i => Assert.Equal(1, _client.ServerPlayer.InventoryHotBar.GetStack(i)?.StackSize));
+
+            // Shift-moving the held stack's kind from an empty slot moves nothing.
+            _client.ServerPlayer.SetItemStack(new UItemStack(UItems.Coal, 2));
+            _client.ServerPlayer.SlotClick(5, UContainer.ArgLeftClick, UContainer.FuncShiftHeldTypesToTargetInventory, _client.ServerPlayer.Container, false);
+            Assert.Equal(2, _client.ServerPlayer.HeldStack?.StackSize);
         }
 
         [Fact]

@@ -359,7 +359,7 @@ public class UContainer
 							if (player.HeldStack != null)
 							{
 								USlot slot2 = _inventorySlots[slotIndex];
-								UItemStack itemStack = slot2.GetStack().Clone;
+								UItemStack itemStack = slot2.GetStack()?.Clone;
 								
 								if (itemStack != null)
 								{
