@@ -448,7 +448,7 @@ namespace SputnikGame.LInventorySystem.LContainers
                     UItemStack stack = slot.GetStack();
                     // If the merge fails or only partly works, the shift-click route is tried for
                     // whatever remains.
-                    if (MergeItemStack(player, stack, _provider.MainInvStart, _provider.MainInvEnd, false) == false)
+                    if (MergeItemStack(player, stack, _provider.MainInvStart + 1, _provider.MainInvEnd + 1, false) == false)
                     {
                         TransferStackInSlot(player, i);
                     }
