@@ -82,9 +82,11 @@ namespace SputnikGame.LInventorySystem.LCrafting.LOreDictionary
                 return id;
 
             // Asking for an unknown name registers it: ids are handed out in order starting at 0,
-            // so the first new name gets 0, the next 1, and so on. A plain lookup therefore always
+            // skipping any id that already has a list. A plain lookup therefore always
             // returns an id and never -1.
-            id = _maxId++;
+            do
+                id = _maxId++;
+            while (_oreStacks.ContainsKey(id));
             _oreIds.Add(name, id);
             _oreStacks.Add(id, new Sputnik.LGenerics.USafeList<UItemStack>());
             return id;
