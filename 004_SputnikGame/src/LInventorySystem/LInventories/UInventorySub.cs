@@ -1,3 +1,4 @@
+using System.Linq;
 using SputnikGame.LEnums;
 using SputnikGame.LInterfaces;
 
@@ -30,7 +31,7 @@ public class UInventorySub : IInventory
     }
 
     /// <summary>
-    /// Size comes from the slot list, so it is only set when the sided constructor is used.
+    /// Size comes from the slot list, which both constructors set.
     /// </summary>
     public int Size => _invSlots.Length;
 
@@ -61,8 +62,8 @@ public class UInventorySub : IInventory
         _start = offset;
         _sidedInv = false;
         _invSide = UDirection.Unknown;
-        // This constructor fills only the slot map, leaving _invSlots null for Size, Used, Clear
-        // and PutStack.
+        // The slot list holds local indices, which _start turns into parent indices.
+        _invSlots = Enumerable.Range(0, length).ToArray();
         _invSlotsMap = UInventoryUtils.GetSlots(offset, length);
     }
 
