@@ -17,9 +17,8 @@ public class UInventorySubCraft : UInventoryCrafting
 
     public override UItemStack GetStackInRowAndColumn(int x, int y)
     {
-        // Only the column is bounds-checked, and an out-of-range row is handled by the slot check
-        // in GetStack.
-        if (x < 0 || x >= Width)
+        // Both the column and the row are bounds-checked against this grid.
+        if (x < 0 || x >= Width || y < 0 || y >= Size / Width)
         {
             return null;
         }
