@@ -66,8 +66,11 @@ public class UInventorySubUpdate : IInventory
 
     public void Clear()
     {
-        // This clears the entire parent, not just the slots in this slice.
-        _parent.Clear();
+        // This clears only the slots in this slice.
+        for (var i = 0; i < Size; i++)
+        {
+            _parent.SetStack(i + _start, null);
+        }
         _linked.OnCraftMatrixChanged(this);
     }
 
