@@ -343,7 +343,7 @@ namespace SputnikGame.LInventorySystem.LItemGenerator {
 
             USafeList<UUniqueItemData> lst = new USafeList<UUniqueItemData>();
             foreach (UUniqueItemData item in UItemDatabase.UniqueItems.Values) {
-                if (item.BaseId != i.ItemId || lvl < item.MinLvl || !recreate) continue;
+                if (item.BaseId != i.ItemId || lvl < item.MinLvl) continue;
                 lst.Add(item);
             }
 
