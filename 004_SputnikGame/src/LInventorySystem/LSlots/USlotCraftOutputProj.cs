@@ -153,7 +153,12 @@ namespace SputnikGame.LInventorySystem.LSlots
 
                     UItemStack newStack = match.GetContainerItemStack().ValidatedStack;
 
-                    _allSlots.SetStack(index, newStack?.Clone);
+                    // The container item takes the slot only once its stack is used up; while
+                    // units remain, it is dropped at the player, as the grid does.
+                    if (_allSlots.GetStack(index) == null)
+                        _allSlots.SetStack(index, newStack?.Clone);
+                    else if (newStack != null)
+                        player.DropItemStack(newStack.Clone);
                 }
             }
 
