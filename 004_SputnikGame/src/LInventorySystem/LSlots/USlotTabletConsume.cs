@@ -32,7 +32,7 @@ namespace SputnikGame.LInventorySystem.LSlots
                 if (stack.StackSize <= 0) break;
 
                 long emcValue = emcRegistry.GetEmc(stack);
-                long spaceLeft = _container.TransData.GetSpaceLeft();
+                long spaceLeft = _container.TransData.GetSpaceLeft() - emcAdd;
 
                 if (spaceLeft <= emcValue) break;
 
