@@ -77,6 +77,11 @@ namespace SputnikGame.Tests
         public void StackRoundTripsThroughNbt()
         {
             Assert.True(Program.Nbt());
+
+            // A tagged stack and its clone are equal, so a hash set finds one by the other.
+            var named = new UItemStack(UItems.KleinStarZwei);
+            named.SetDisplayName("Spare Star");
+            Assert.Contains(named.Clone, new System.Collections.Generic.HashSet<UItemStack> { named });
         }
 
         [Fact]

@@ -668,6 +668,15 @@ namespace SputnikGame.LInventorySystem
 			return Equals((UItemStackTagDefault)obj);
 		}
 
+		public override int GetHashCode()
+		{
+			// Hashes the same compressed bytes that Equals compares, so equal tags share a hash code.
+			int hash = 17;
+			foreach (var b in this.GetTagSerializeData())
+				hash = unchecked(hash * 31 + b);
+			return hash;
+		}
+
 		public static bool operator ==(UItemStackTagDefault left, UItemStackTagDefault right) => object.Equals(left, right);
 
 		public static bool operator !=(UItemStackTagDefault left, UItemStackTagDefault right) => !object.Equals(left, right);
