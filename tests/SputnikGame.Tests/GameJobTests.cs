@@ -2,6 +2,7 @@ using SputnikGame.LGraphics;
 using SputnikGame.LInventorySystem;
 using SputnikGame.LInventorySystem.LContainers;
 using SputnikGame.LMath.LDice;
+using SputnikGame.LNetwork;
 using SputnikGameExample;
 using Xunit;
 
@@ -88,6 +89,13 @@ namespace SputnikGame.Tests
         public void ClientAndServerPacketsAreBuiltAndReadBack()
         {
             Assert.True(Program.Packets(_client));
+
+            // Two held items dragged over three empty slots give no share, so nothing moves.
+            _client.ServerPlayer.Inventory.Clear();
+            _client.ServerPlayer.SetItemStack(new UItemStack(UItems.Coal, 2));
+            _client.SendPacket(UGameClientPackets.CreatePacketShiftDrag(_client, new[] { 1, 2, 3 }, 0));
+            Assert.Equal(2, _client.ServerPlayer.HeldStack?.StackSize);
+            Assert.Null(_client.ServerPlayer.Inventory.GetStack(0));
         }
 
         [Fact]

@@ -187,8 +187,8 @@ namespace SputnikGame.LNetwork
 										long num = heldAmt / clicks.Length;
 										// This break leaves the foreach, not the switch, so the
 										// remaining slots are skipped once the held stack runs
-										// out.
-										if (heldStack.StackSize < num) break;
+										// out, and all of them when the share is zero.
+										if (num <= 0 || heldStack.StackSize < num) break;
 										UItemStack i = heldStack.Clone;
 										i.StackSize = num;
 										if (slot.IsItemValid(player, i)) {
