@@ -387,7 +387,7 @@ namespace SputnikGame.LWidgitSystem.LWidgits
                 // Dragging can only start from a press inside the title and header areas.
                 var rect = new Rectangle(
                     X, Y,
-                    (_titleAreaTextureFocused?.Width ?? 0) + (_headerAreaTexture?.Width ?? 0),
+                    (_titleAreaTextureFocused?.Width ?? 0),
                     (_titleAreaTextureFocused?.Height ?? 0) + (_headerAreaTexture?.Height ?? 0));
 
                 if (rect.Contains(state.X, state.Y))
