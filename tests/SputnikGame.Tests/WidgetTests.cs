@@ -73,6 +73,21 @@ namespace SputnikGame.Tests
             Assert.True(WidgetFixture.WaitFor(() => typed != null));
             Assert.Equal("sput 1", typed);
             Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
+
+            // Escape cancels the box, and the callback is told so.
+            bool? cancelled = null;
+            var (box2, form2) = _f.Ui(() =>
+            {
+                var b = new UWindowInputBox(Game, "Test", "Your name?", (w, submitted, text) => { cancelled = !submitted; return true; });
+                var wrapper = new WWidgitWrapper();
+                wrapper.Init(Game, b);
+                wrapper.Show();
+                return (b, wrapper);
+            });
+            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => form2.Focused) && box2.HasFocus));
+            X11Input.Key(form2, 0xff1b); // Escape
+            Assert.True(WidgetFixture.WaitFor(() => form2.IsDisposed));
+            Assert.True(cancelled);
         }
 
         [Fact]

@@ -160,6 +160,7 @@ namespace SputnikGame.LWidgitSystem.LWidgits
             // Escape
             if (keyArgs.KeyCode == Keys.Escape)
             {
+                if (!_callBack(this, false, "")) return;
                 Hide();
                 return;
             }

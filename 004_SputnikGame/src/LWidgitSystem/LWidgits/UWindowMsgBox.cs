@@ -247,7 +247,7 @@ public sealed class UWindowMsgBox : UWindow
     }
 
   /// <summary>
-  /// Escape hides the box without calling the callback, so callers get no result on that path.
+  /// Escape answers the callback with Cancel and hides the box unless the callback returns false.
   /// </summary>
   public override void KeyUp( UKeyEventArgs keyArgs )
     {
@@ -258,6 +258,7 @@ public sealed class UWindowMsgBox : UWindow
     // escape closes menu
     if ( keyArgs.KeyCode == Keys.Escape )
       {
+      if ( _callBack != null && !_callBack( this, "", UMsgBoxResult.Cancel ) ) return;
       Hide();
       return;
       }
