@@ -180,7 +180,7 @@ namespace SputnikGame.LWidgitSystem
         public UWidgitBase()
         {
             // The parameterless constructor leaves Controls null, so Update, Draw and the input
-            // methods would throw if called on such a widgit.
+            // methods have no children to pass on to for such a widgit.
             Game = null;
             Controls = null;
             DestroyWhenNotVisible = false;
@@ -207,7 +207,7 @@ namespace SputnikGame.LWidgitSystem
         {
             // Hidden or unfocused widgits skip updating themselves and all their children.
             if (!Visible || !HasFocus) return;
-            Controls.Update();
+            Controls?.Update();
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace SputnikGame.LWidgitSystem
         {
             // Draw checks only Visible, so a visible widgit that has lost focus is still drawn.
             if (!Visible) return;
-            Controls.Draw(g);
+            Controls?.Draw(g);
         }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace SputnikGame.LWidgitSystem
         public virtual void KeyUp(UKeyEventArgs keyArgs)
         {
             if (!Visible || !HasFocus) return;
-            Controls.KeyUp(keyArgs);
+            Controls?.KeyUp(keyArgs);
         }
 
         /// <summary>
@@ -235,7 +235,7 @@ namespace SputnikGame.LWidgitSystem
         public virtual void KeyDown(UKeyEventArgs keyArgs)
         {
             if (!Visible || !HasFocus) return;
-            Controls.KeyDown(keyArgs);
+            Controls?.KeyDown(keyArgs);
         }
 
         /// <summary>
@@ -257,7 +257,7 @@ namespace SputnikGame.LWidgitSystem
                     OnClick.Invoke(this, state);
 
             // Children still receive the press even when it falls outside this widgit's bounds.
-            Controls.MousePress(state);
+            Controls?.MousePress(state);
         }
         
         /// <summary>
@@ -266,7 +266,7 @@ namespace SputnikGame.LWidgitSystem
         public virtual void MouseMove(UMouseState state)
         {
             if (!Visible || !HasFocus) return;
-            Controls.MouseMove(state);
+            Controls?.MouseMove(state);
         }
 
         /// <summary>
