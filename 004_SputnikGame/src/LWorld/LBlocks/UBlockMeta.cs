@@ -51,8 +51,9 @@ namespace SputnikGame.LWorld.LBlocks
         /// </summary>
         public static bool operator ==(UBlockMeta first, UBlockMeta second)
         {
-            // Any null operand yields false, including two nulls, and the matching != then yields
-            // true.
+            // Two nulls are equal; a single null operand yields false, and the matching != then
+            // yields true.
+            if (first is null || second is null) return first is null && second is null;
             return first is not null && 
                    second is not null && 
                    first.Meta == second.Meta;
