@@ -1,8 +1,11 @@
+using Sputnik.LNbt;
 using SputnikGame.LGraphics;
 using SputnikGame.LInventorySystem;
 using SputnikGame.LInventorySystem.LContainers;
 using SputnikGame.LMath.LDice;
 using SputnikGame.LNetwork;
+using SputnikGame.LWorld;
+using SputnikGame.LWorld.LTileEntities;
 using SputnikGameExample;
 using Xunit;
 
@@ -114,6 +117,20 @@ namespace SputnikGame.Tests
         public void WorldKeepsBlocksTileEntitiesAndEntitiesThroughASave()
         {
             Assert.True(Program.World(_client));
+
+            // A saved machine whose kind is no longer registered is skipped; the others still load.
+            var world = new UWorld(_client.ServerGame, 4, 2, 2);
+            world.TileEntities.Set(0, UTileEntities.CreateTileEntity(_client.ServerGame, world, 0, UTileEntities.Furnace.Id));
+            var nbt = new NbtTagCompound();
+            world.TileEntities.WriteToNbt(nbt);
+            var stale = new NbtTagCompound();
+            stale.SetUInt("Id", 12345u);
+            stale.SetInt("Pos", 1);
+            stale.SetTag("Data", new NbtTagCompound());
+            nbt.GetTagList("TileEntities").AppendTag(stale);
+            var loaded = new UWorld(_client.ServerGame, 4, 2, 2);
+            loaded.TileEntities.ReadFromNbt(nbt);
+            Assert.NotNull(loaded.TileEntities.Get(0));
         }
 
         [Fact]

@@ -345,7 +345,10 @@ namespace SputnikGame.LWorld.LTileEntities
         {
             // Builds a new instance through the public parameterless constructor of the registered
             // type. The prototype in TileEntityList is never handed out.
-            var te = Activator.CreateInstance(TileEntityTypeList[id]) as UTileEntity;
+            if (!TileEntityTypeList.TryGetValue(id, out var type))
+                return null;
+
+            var te = Activator.CreateInstance(type) as UTileEntity;
 
             if (te == null)
                 return null;
