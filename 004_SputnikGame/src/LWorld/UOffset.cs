@@ -285,6 +285,7 @@ public class UOffset : IComparable<UOffset>
 
 	public void Step(UDirection dir, int value)
 	{
+		this.Direction = UDirection.Unknown;
 		switch (dir)
 		{
 		case UDirection.Down:
@@ -668,7 +669,11 @@ public class UOffset : IComparable<UOffset>
 
 	public static bool operator ==(UOffset first, UOffset second)
 	{
-		return (object)first != null && (object)second != null && first.X == second.X && first.Y == second.Y && first.Z == second.Z;
+		if ((object)first == null || (object)second == null)
+		{
+			return (object)first == (object)second;
+		}
+		return first.X == second.X && first.Y == second.Y && first.Z == second.Z;
 	}
 
 	public static bool operator !=(UOffset first, UOffset second)
