@@ -13,9 +13,15 @@ namespace Sputnik.Tests
                 "println(binaryexpand($b));\n" +
                 "$u = unpack('nbe/Vle/a3txt/C2c', $b);\n" +
                 "println($u['be'] . ' ' . $u['le'] . ' ' . $u['txt'] . ' ' . $u['c1'] . ' ' . $u['c2']);\n" +
-                "println(unpacksingle('N', packsingle('N', 305419896)));\n");
+                "println(unpacksingle('N', packsingle('N', 305419896)));\n" +
+                // Uuencoded text without its last newline, a 'z' after a repeated 'C', padding past the string.
+                "$q = pack('u', 'hi'); $q = binarymid($q, 0, binarylen($q) - 1);\n" +
+                "println(binarylen(pack('C2z1', 1, 2, 'abc')) . ' ' . binarylen(packsingle('a5', 'ab')) . ' ' . unpack('us', $q)['s'] . unpacksingle('u', $q));\n" +
+                // A bit string's repeater counts bits; Y and R are big-endian float and double.
+                "$u = unpack('B8x/Yf/Rd', pack('B8YR', '10110001', 1.5, 2.25));\n" +
+                "println($u['x'] . ' ' . unpacksingle('B8', packsingle('B8', '10110001')) . ' ' . $u['f'] . ' ' . $u['d']);\n");
             Assert.Equal("00000000  01 02 07 00 00 00 61 62  00 FA FB                 |......ab...|\n\n" +
-                "258 7 ab 250 251\n305419896\n", output);
+                "258 7 ab 250 251\n305419896\n6 5 hihi\n10110001 10110001 1.5 2.25\n", output);
         }
 
         [Fact]
@@ -39,8 +45,14 @@ namespace Sputnik.Tests
                 // 64-bit tags keep all eight bytes.
                 "$b->AppendBt64(0x4142434445464748); $b->AppendTb64(0x0102030405060708);\n" +
                 "println($b->Size() . ' ' . $b->ReadInt() . ' ' . $b->ReadPString() . ' ' . $b->ReadDouble());\n" +
-                "println($b->ReadBt64() . ' ' . $b->ReadTb64() . ' ' . $b->CanReadByte());\n");
-            Assert.Equal("31 -7 hi 2.5\nABCDEFGH 72623859790382856 false\n", output);
+                "println($b->ReadBt64() . ' ' . $b->ReadTb64() . ' ' . $b->CanReadByte());\n" +
+                // Peeking a length-prefixed value gives what reading it gives.
+                "$c = new ByteBuffer(); $c->AppendPString('hi'); $c->AppendPStringn('yo'); $c->AppendString('ok');\n" +
+                "println($c->PeekPString() . $c->ReadPString() . ' ' . $c->PeekPStringn() . $c->ReadPStringn() . ' ' . $c->PeekString());\n" +
+                // Inserting into a buffer filled to its capacity grows it.
+                "$d = new ByteBuffer(binnew(2048)); $d->InsertInt(0, 5);\n" +
+                "println($d->Size() . ' ' . $d->ReadInt());\n");
+            Assert.Equal("31 -7 hi 2.5\nABCDEFGH 72623859790382856 false\nhihi yoyo ok\n2052 5\n", output);
         }
 
         [Fact]
@@ -90,8 +102,11 @@ namespace Sputnik.Tests
                 "$lx = nbtnew(24); nbtlistexappendtag($lx, nbt(1.5)); nbtlistexappendtag($lx, nbt('x')); nbtcompoundset($c, 'x', $lx);\n" +
                 "println(nbttostring($c));\n" +
                 "$r = nbtcompoundread(nbtcompoundwrite($c)); $z = nbtcompounddecompress(nbtcompoundcompress($c));\n" +
-                "println(nbtcompare($c, $r) . nbtcompare($c, $z) . ' ' . nbtcompoundget($z, 's') . nbtcompoundget($r, 'l')[2] . nbtcompoundget($r, 'x')[0]);\n");
-            Assert.Equal("root:[n:5,s:hi,l:[3 longs],x:2 entries]\ntruetrue hi31.5\n", output);
+                "println(nbtcompare($c, $r) . nbtcompare($c, $z) . ' ' . nbtcompoundget($z, 's') . nbtcompoundget($r, 'l')[2] . nbtcompoundget($r, 'x')[0]);\n" +
+                "$ml = nbtnew(23, 'ml'); nbtlistappendtag($ml, nbt(1)); nbtlistappendtag($ml, nbt('x')); nbtcompoundset($c, 'ml', $ml); nbtcompoundset($c, 't', 'tail');\n" +
+                "println(nbtcompoundget(nbtcompoundread(nbtcompoundwrite($c)), 't'));\n" +
+                "println(nbttovar(nbt(array('k' => array(1, 'x'))))['k'][1]);\n");
+            Assert.Equal("root:[n:5,s:hi,l:[3 longs],x:2 entries]\ntruetrue hi31.5\ntail\nx\n", output);
         }
 
         [Fact]

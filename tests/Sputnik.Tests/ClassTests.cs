@@ -28,6 +28,9 @@ namespace Sputnik.Tests
                 "println($a->Describe(), 'c=' . $c, $c == new Sq(5), $a->Missing(1), $b(10), $a ~~ Shape, Sq:$made);\n" +
                 "unset($a);");
             Assert.Equal(Lines("sq 4", "c=Sq5", "true", "missing(1)", 30, "true", 4, "bye 2"), output);
+            // A replaced class that inherits its own child makes a loop; it is reported, not recursed into.
+            Assert.Equal(Lines("Exception (ClassNotDefined):", "Class 'c' has a circular inheritance through class 'a'!"),
+                SpkRun.Script("class A { } class B inherits 'A' { } 'r' class A inherits 'B' { } class C inherits 'A' { }"));
         }
 
         [Fact]
@@ -84,6 +87,12 @@ namespace Sputnik.Tests
                 "println($b->H(3), join(getclassvarlist($b), ','), join(getclassinherited($b), ','), hasclassinherited($b, 'a'),\n" +
                 "  getclassname($c) . $c->F(), classfuncexists('b', 'h'), unsetclassfunc('a', 'f'), classfuncexists('a', 'f'), classexists('point'));");
             Assert.Equal(Lines("h3", "x,y", "a", "true", "bA55", "true", "true", "false", "true"), output);
+            // Arguments after the field array go to the constructor; __wakeup runs on the new object;
+            // unsetclass finds a class named with capitals.
+            Assert.Equal(Lines("A1 woken", "true"), SpkRun.Script(
+                "class P { my $a; my $x; function __construct($p) { $a = $p; } function __wakeup() { $x = 'woken'; } }\n" +
+                "$o = newclassfromarray('p', array('x' => 1), 'A'); $n = convertclass($o, 'p', true); println($o->$a . $o->$x . ' ' . $n->$x);\n" +
+                "class Foo { } println(unsetclass('Foo'));"));
         }
 
         [Fact]

@@ -19,6 +19,8 @@ namespace Sputnik.Tests
             Assert.Equal("truetrue\none\ntwo!|8|2\ntruetruefalse\ntruefalse3\n", output);
             // UTF-16 files with either byte-order mark are text.
             Assert.Equal("truetrue\n", SpkRun.Script("filesave(file('u.txt'), 'hi', 'unicode'); filesave(file('b.txt'), 'hi', 'bigendianunicode'); println(fileistext(file('u.txt')) . fileistext(file('b.txt')));"));
+            // The -z file test is true for an empty file only.
+            Assert.Equal("truefalse\n", SpkRun.Script("filesave(file('e.txt'), '', 'ascii'); filesave(file('f.txt'), 'x', 'ascii'); println((-z 'e.txt') . (-z 'f.txt'));"));
         }
 
         [Fact]
@@ -33,6 +35,8 @@ namespace Sputnik.Tests
                 "fileclose($s);\n" +
                 "try { fileread($s, 1); } catch (Exception $e) { println($e->getMessage()); }\n");
             Assert.Equal("truetrue6\ntruell1115\n2he\n-1\nfileread() expects a file stream\n", output);
+            // A write-only mode alone opens for writing.
+            Assert.Equal("ok\n", SpkRun.Script("$w = fileopen(file('w.txt'), 'c'); filewrite($w, 'ok'); fileclose($w); println(fileload(file('w.txt')));"));
         }
 
         [Fact]
@@ -56,8 +60,9 @@ namespace Sputnik.Tests
                 "$p = dircreate(dir('srv/data')) . 'log.old.txt'; filesave($p, '');\n" +
                 "println(filegetname($p) . '|' . filegetextension($p) . '|' . filegetnamewithoutextension($p));\n" +
                 "println(pathgetsegmentcount($p) . pathgetsegment($p, 1) . '|' . $p[2]);\n" +
-                "$p[1] = 'opt'; println(filegetpath($p));\n");
-            Assert.Equal("log.old.txt|.txt|log.old\n3data|log.old.txt\nsrv/opt/log.old.txt\n", output);
+                "$p[1] = 'opt'; println(filegetpath($p));\n" +
+                "println(file('/'));\n");
+            Assert.Equal("log.old.txt|.txt|log.old\n3data|log.old.txt\nsrv/opt/log.old.txt\n{DirectoryRef;Path=/}\n", output);
         }
 
         [Fact]

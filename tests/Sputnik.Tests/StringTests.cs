@@ -38,6 +38,8 @@ namespace Sputnik.Tests
                 "$r = rexref(s/o/0/g);\n" +
                 "println(rexreplace('foo boo', $r), rexreplace('john smith', '/(\\w+) (\\w+)/$2 $1/'));");
             Assert.Equal(Lines("true", "k", "v", "false", "true", 2, 22, "f00 b00", "smith john"), output);
+            Assert.Equal("true\n2\n", SpkRun.Script("println(rexmatch('a1b2', '/(\\d)/t'), $1);"));
+            Assert.Equal("x1x2\n", SpkRun.Script("println(rexreplace('a1b2', '/\\p{L}/x/g'));"));
         }
 
         [Fact]
@@ -71,6 +73,7 @@ namespace Sputnik.Tests
                 "println(wordwrap('The quick brown fox', 10, '|', true), ucwords('hello world'), lcwords('HELLO WORLD'));");
             Assert.Equal(Lines(4, "three", 8, "true", 2, 3, "there", "you", "The quick|brown fox",
                 "Hello World", "hELLO wORLD"), output);
+            Assert.Equal("The quick<br>brown fox\n", SpkRun.Script("println(wordwrap('The quick<br>brown fox', 10, '<br>', true));"));
         }
 
         [Fact]

@@ -177,10 +177,11 @@ namespace Sputnik.Tests
                 println(date("%D|%F|%T|%C|%U %W %V %G|%P %%|", $t) . date("%U %W %V", timefromunix(978307200)) . "|" . strlen(date("%Z %z", $t)));
                 $a = date("*t", $t); println($a["yday"], $a["wday"], date("%F", time($a)), calculateweekday(1, 1, 2000), calculateweekday(31, 2, 2000));
                 try { date("%Y %q"); } catch (Exception $e) { println($e->GetMessage()); }
+                println(date("%-", timefromunix(946684800)));
                 """);
             // 31 Dec 1999 is in ISO week 53, 1 Jan 2001 in Sunday-week 01.
             Assert.True(output.StartsWith("12/31/99|1999-12-31|23:59:59|19|52 52 52 1999|pm %|00 01 01|"), output);
-            Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'"), output);
+            Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'", "Sat, Jan 1, 2000, 12:00:00 AM"), output);
         }
 
         [Fact]
@@ -291,10 +292,12 @@ namespace Sputnik.Tests
                 $f = new Foo(); $f->$p = 5;
                 $g = unserialize(serialize($f)); $h = unserializebinary(serializebinary($f));
                 println($g->$p, $h->$q, serializejson($f), isvarnull(unserialize("garbage")), isvarnull(unserializejson("{bad")));
+                $f->$q = $f; println(serializejson($f), unserializejson('["2020-01-02T03:04:05"]')[0]);
                 """);
             Assert.Equal(Lines("a:2:0:0:{s:1:\"x\";i:1;s:1:\"y\";a:4:0:4:{i:0;d:1.5;i:1;s:3:\"two\";i:2;b:1;i:3;N;}}", "true",
                 "{\"x\":1,\"y\":[1.5,\"two\",true,null]}", "two", "\"a\\\"\\/\\u00E9\"", "two", 2,
-                5, "z", "{\"p\":5,\"q\":\"z\"}", "true", "true"), output);
+                5, "z", "{\"p\":5,\"q\":\"z\"}", "true", "true",
+                "{\"p\":5,\"q\":{\"p\":5,\"q\":null}}", "2020-01-02T03:04:05"), output);
         }
 
         [Fact]

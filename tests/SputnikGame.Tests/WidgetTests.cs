@@ -73,6 +73,21 @@ namespace SputnikGame.Tests
             Assert.True(WidgetFixture.WaitFor(() => typed != null));
             Assert.Equal("sput 1", typed);
             Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
+
+            // Escape cancels the box, and the callback is told so.
+            bool? cancelled = null;
+            var (box2, form2) = _f.Ui(() =>
+            {
+                var b = new UWindowInputBox(Game, "Test", "Your name?", (w, submitted, text) => { cancelled = !submitted; return true; });
+                var wrapper = new WWidgitWrapper();
+                wrapper.Init(Game, b);
+                wrapper.Show();
+                return (b, wrapper);
+            });
+            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => form2.Focused) && box2.HasFocus));
+            X11Input.Key(form2, 0xff1b); // Escape
+            Assert.True(WidgetFixture.WaitFor(() => form2.IsDisposed));
+            Assert.True(cancelled);
         }
 
         [Fact]
@@ -137,8 +152,9 @@ namespace SputnikGame.Tests
             });
             var (bar, form) = _f.Ui(() =>
             {
-                var host = new Form { FormBorderStyle = FormBorderStyle.None, ClientSize = new Size(533, 32), StartPosition = FormStartPosition.CenterScreen };
-                var hotBar = new WHotBarCtrl { Dock = DockStyle.Fill };
+                // The bar sits below the host's top, away from its origin.
+                var host = new Form { FormBorderStyle = FormBorderStyle.None, ClientSize = new Size(533, 64), StartPosition = FormStartPosition.CenterScreen };
+                var hotBar = new WHotBarCtrl { Dock = DockStyle.Bottom };
                 host.Controls.Add(hotBar);
                 hotBar.Init(Game, new ChatLine());
                 host.Show();
@@ -159,6 +175,8 @@ namespace SputnikGame.Tests
 
             Assert.Equal(3, _f.Client.Player.HeldStack?.StackSize);
             Assert.Null(_f.Client.Player.InventoryHotBar.GetStack(2));
+            // The pointer over the bar counts as over it.
+            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => bar.HasMouse)));
 
             _f.Ui(() =>
             {

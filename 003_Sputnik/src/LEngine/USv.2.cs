@@ -97,13 +97,13 @@ namespace Sputnik.LEngine
             if (Type == USvType.Object)
             {
                 UOv obj = GetObject();
-                if (obj.Object().GetType() == t)
+                if (obj.Object() != null && obj.Object().GetType() == t)
                     return true;
             }
 
-            // Asking for USv itself goes through the value's conversion to bool, so the answer
-            // follows that conversion's result rather than always being true.
-            if (t == typeof(USv)) return (bool)this;
+            // Asking for USv itself always matches, since every value is already a USv, whatever
+            // its truth value.
+            if (t == typeof(USv)) return true;
             if (t == typeof(UAv)) return Type == USvType.Array;
             if (t == typeof(UOv)) return Type == USvType.Object;
 
