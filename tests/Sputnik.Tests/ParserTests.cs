@@ -9,7 +9,7 @@ namespace Sputnik.Tests
     public class ParserTests
     {
         static string GrammarFile([CallerFilePath] string here = "") =>
-            Path.Combine(Path.GetDirectoryName(here), "..", "..", "003_Sputnik", "src", "UParser", "LSpk", "Spk.grm");
+            Path.Combine(Path.GetDirectoryName(here), "..", "..", "Sputnik", "src", "UParser", "LSpk", "Spk.grm");
 
         [Fact]
         public void EmbeddedTablesAreCompiledFromSpkGrm()
