@@ -11,7 +11,8 @@ namespace Sputnik.LEngine
 	/// <summary>
 	/// Operations on values: the assignment operators (DoOperation), the comparison operators
 	/// (Compare) and the vector operations (HandleVops) that arrays, strings, binary data and
-	/// objects take over from the scalar operators of USv.5 and USv.6.
+	/// objects take over from the scalar operators in USv.ConversionsAndArithmetic and
+	/// USv.DivisionBitwiseAndNumericCasts.
 	/// </summary>
 	public partial class USv
 	{
