@@ -73,7 +73,7 @@ namespace Sputnik.LWrappers
         {
             using (var json = new USerializerJson())
             {
-                // Objects are decoded with the ObjectAsArray option set to false; any top-level
+                // Objects are decoded as arrays (the ObjectAsArray option); any top-level
                 // result that is not an array empties the store instead of keeping old values.
                 json.SetDecodeOptions(USerializerJson.JsonDecodeOptions.ObjectAsArray, false);
                 var raw = json.Unserialize(str);

@@ -96,10 +96,10 @@ namespace Sputnik.UParser.LSpk
                         args[i] = vCheckFn.ComputableList[i].GetSv(stack).ToObject();
                     }
 
-                    // 'exists' decides the outcome when no valid result comes back. If it is
+                    // 'failed' decides the outcome when no valid result comes back. If it is
                     // false, execution falls through to the end with the return value reset and no
                     // exception.
-                    UDynamic result = dObj.InvokeMethod(out bool exists, s_fname, args); //this is dynamic
+                    UDynamic result = dObj.InvokeMethod(out bool failed, s_fname, args); //this is dynamic
                     if (result != null && result.IsValid())
                     {
                         stack.SetRetVar(result, true);
@@ -107,7 +107,7 @@ namespace Sputnik.UParser.LSpk
                     }
                     stack.ResetRetVar();
 
-                    if (exists)
+                    if (failed)
                     {
                         if (AllowNulls) return;
                         stack.Handler.ThrowException(UError.ObjectNull, "Cannot find function '%s' on the obj", s_fname);
