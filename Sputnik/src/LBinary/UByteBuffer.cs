@@ -1104,11 +1104,11 @@ namespace Sputnik.LBinary
             if (Size() < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Read((int)size);
-            if (buffuer1.Length != size)
+            var buffer = Read((int)size);
+            if (buffer.Length != size)
                 return UBinaryUtils.EmptyArray;
 
-            return buffuer1;
+            return buffer;
         }
 
         public byte[] ReadPBinaryn()
@@ -1120,11 +1120,11 @@ namespace Sputnik.LBinary
             if (Size() < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Read((int)size);
-            if (buffuer1.Length != size)
+            var buffer = Read((int)size);
+            if (buffer.Length != size)
                 return UBinaryUtils.EmptyArray;
 
-            return buffuer1;
+            return buffer;
         }
 
         public byte[] ReadPBinaryN()
@@ -1136,11 +1136,11 @@ namespace Sputnik.LBinary
             if (Size() < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Read((int)size);
-            if (buffuer1.Length != size)
+            var buffer = Read((int)size);
+            if (buffer.Length != size)
                 return UBinaryUtils.EmptyArray;
 
-            return buffuer1;
+            return buffer;
         }
 
         public string ReadPString()
@@ -1306,11 +1306,11 @@ namespace Sputnik.LBinary
             if (Size() - 1 < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Peek(_pos + 1, (int)size);            
-            if (buffuer1.Length != size)
+            var buffer = Peek(_pos + 1, (int)size);
+            if (buffer.Length != size)
                 return UBinaryUtils.EmptyArray;
 
-            return buffuer1;
+            return buffer;
         }
 
         public byte[] PeekPBinaryn()
@@ -1322,11 +1322,11 @@ namespace Sputnik.LBinary
             if (Size() - 2 < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Peek(_pos + 2, (int)size);
-            if (buffuer1.Length != size)
+            var buffer = Peek(_pos + 2, (int)size);
+            if (buffer.Length != size)
                 return UBinaryUtils.EmptyArray;
 
-            return buffuer1;
+            return buffer;
         }
 
         public byte[] PeekPBinaryN()
@@ -1338,11 +1338,11 @@ namespace Sputnik.LBinary
             if (Size() - 4 < size)
                 return UBinaryUtils.EmptyArray;
 
-            var buffuer1 = Peek(_pos + 4, (int)size);
-            if (buffuer1.Length != size)
+            var buffer = Peek(_pos + 4, (int)size);
+            if (buffer.Length != size)
                 return UBinaryUtils.EmptyArray;
 
-            return buffuer1;
+            return buffer;
         }
 
         public string PeekPString()
