@@ -385,10 +385,10 @@ namespace SputnikGame.LInventorySystem {
                     LWorld.LBlocks.UBlockInfo ABlock = a.BlockInfo;
                     LWorld.LBlocks.UBlockInfo BBlock = b.BlockInfo;
 
-                    long slotA = ABlock.Id;
-                    long slotB = BBlock.Id;
-                    if (slotA != slotB)
-                        return slotA - slotB;
+                    long idA = ABlock.Id;
+                    long idB = BBlock.Id;
+                    if (idA != idB)
+                        return idA - idB;
 
                     long meta1 = ABlock.Meta;
                     long meta2 = BBlock.Meta;

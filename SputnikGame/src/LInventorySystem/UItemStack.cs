@@ -362,7 +362,7 @@ namespace SputnikGame.LInventorySystem
 
 		public static bool IsCraftingItemEqual(UItemStack target, UItemStack input) => IsCraftingItemEqual(target, input, false);
 
-		public static bool IsCraftingItemEqual(UItemStack target, UItemStack input, bool strict)
+		public static bool IsCraftingItemEqual(UItemStack target, UItemStack input, bool ignoreMetadata)
 		{
 			// Two null stacks never match; a recipe slot must hold a target to compare against.
 			if (input == null && target == null)
@@ -380,9 +380,9 @@ namespace SputnikGame.LInventorySystem
 			switch (target.Type)
 			{
 				case UStackType.Item:
-					// A wildcard target metadata accepts any input; strict mode also skips the
+					// A wildcard target metadata accepts any input; ignoreMetadata also skips the
 					// metadata comparison.
-					if (target.Metadata != UGameConstants.ItemWildcardValue && !strict && target.Metadata != input.Metadata)
+					if (target.Metadata != UGameConstants.ItemWildcardValue && !ignoreMetadata && target.Metadata != input.Metadata)
 						return false;
 					break;
 				case UStackType.Block:
@@ -390,7 +390,7 @@ namespace SputnikGame.LInventorySystem
 						return false;
 					// Only the meta part of the packed block info is compared, so the wildcard
 					// matches any variant of the same block.
-					if (target.BlockInfo.Meta != UGameConstants.BlockWildcardValue && !strict && target.BlockInfo.Meta != input.BlockInfo.Meta)
+					if (target.BlockInfo.Meta != UGameConstants.BlockWildcardValue && !ignoreMetadata && target.BlockInfo.Meta != input.BlockInfo.Meta)
 						return false;
 					break;
 			}

@@ -72,7 +72,7 @@ public class UPlanUtils
             if (stack == null || stack.StackSize == 0) continue;
             // Each inventory stack can cover as many still-unsatisfied cells as it has items; a
             // stack of 2 matching a plan with 3 identical cells marks only the first 2.
-            long maxStackSize = stack.StackSize;
+            long itemsLeft = stack.StackSize;
             for (int i = 0; i < craftMatrix.Length; i++)
             {
                 int slot2 = craftMatrix[i];
@@ -88,8 +88,8 @@ public class UPlanUtils
                 if (stack2 == null) continue;
                 if (!UItemStack.IsCraftingItemEqual(stack2, stack)) continue;
                 mask |= (1 << i);
-                maxStackSize--;
-                if (maxStackSize == 0) break;
+                itemsLeft--;
+                if (itemsLeft == 0) break;
             }
         }
         return mask;

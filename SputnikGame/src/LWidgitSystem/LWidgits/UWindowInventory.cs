@@ -800,9 +800,9 @@ public sealed class UWindowInventory : UWindow
             var slot = container.GuiHasSlotOverride(i)
                 ? container.GuiGetSlotOverride(i)
                 : container.GetSlot(i);
-            // The name is kept as it stands; it is true only when the slot exists and can take a
-            // stack from the player, and all click and drag handling below requires it.
-            var skip = slot is not null && slot.CanTakeStack(Game.Player);
+            // All click and drag handling below requires a slot that can take a stack from the
+            // player.
+            var canTake = slot is not null && slot.CanTakeStack(Game.Player);
 
             // Offset
             var slotStack = slot.GetStack();
@@ -840,7 +840,7 @@ public sealed class UWindowInventory : UWindow
             {
                 // A dragged slot is dropped from the drag set once it holds a stack, becomes
                 // inaccessible, or can no longer take the held stack.
-                if (slotStack != null || !accessible || !skip)
+                if (slotStack != null || !accessible || !canTake)
                 {
                     _draggedSlots.Remove(iId);
                 }
@@ -850,7 +850,7 @@ public sealed class UWindowInventory : UWindow
             {
                 if (accessible)
                 {
-                    if (skip)
+                    if (canTake)
                     {
                         if (tileRect.Contains(mState.X, mState.Y))
                         {
@@ -930,7 +930,7 @@ public sealed class UWindowInventory : UWindow
                 {
                     if (accessible)
                     {
-                        if (skip && tileRect.Contains(mState.X, mState.Y) &&
+                        if (canTake && tileRect.Contains(mState.X, mState.Y) &&
                             ((slotStack != null && slotItem != null) || heldStack != null))
                         {
                             var performClick = false;
@@ -1038,7 +1038,7 @@ public sealed class UWindowInventory : UWindow
                     if (accessible)
                     {
                         // Click detection
-                        if (skip)
+                        if (canTake)
                         {
                             if (tileRect.Contains(mState.X, mState.Y) &&
                                 ((slotStack != null && slotItem != null) || heldStack != null))

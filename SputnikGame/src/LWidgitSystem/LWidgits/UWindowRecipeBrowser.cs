@@ -251,22 +251,21 @@ namespace SputnikGame.LWidgitSystem.LWidgits {
 
             {
                 int i = 0;
-                // The outer loop walks columns (y against recW) and the inner walks rows (x
-                // against recH); px comes from y and py from x, so the names swap their usual
-                // roles.
-                for (int y = 0; y < recW && i < recLength; y++) {
-                    for (int x = 0; x < recH && i < recLength; x++, i++) {
-                        int px = _scrollLeftRect.Width + 2 + posX + y * TileSize;
+                // The outer loop walks columns (against recW) and the inner walks rows (against
+                // recH).
+                for (int column = 0; column < recW && i < recLength; column++) {
+                    for (int row = 0; row < recH && i < recLength; row++, i++) {
+                        int px = _scrollLeftRect.Width + 2 + posX + column * TileSize;
                         px += TileSize * 2;
-                        int py = posY + x * TileSize;
+                        int py = posY + row * TileSize;
 
                         Rectangle tileRect = new Rectangle(px, py, TileSize, TileSize);
 
-                        if (y >= 0 && x >= 0 && y < recW && x < recH) {
-                            // Shaped items are stored row by row: column y and row x map to y + x
-                            // * recW, so in a 2-wide recipe column 1, row 2 is index 5. Shapeless
-                            // items keep their running order.
-                            int index = shapeless ? i : y + x * recW;
+                        if (column >= 0 && row >= 0 && column < recW && row < recH) {
+                            // Shaped items are stored row by row: column and row map to column +
+                            // row * recW, so in a 2-wide recipe column 1, row 2 is index 5.
+                            // Shapeless items keep their running order.
+                            int index = shapeless ? i : column + row * recW;
                             UItemStack stack = items[index];
                             _tilePallet.Add(tileRect, stack);
 

@@ -290,16 +290,16 @@ namespace SputnikGame.LInventorySystem.LCrafting.LOreDictionary
         }
 
         /// <summary>
-        /// True when any input is crafting-equal to any target; strict is passed through to the
-        /// equality check. Empty inputs or targets give false.
+        /// True when any input is crafting-equal to any target; ignoreMetadata is passed through to
+        /// the equality check. Empty inputs or targets give false.
         /// </summary>
-        private bool ContainsMatch(bool strict, UItemStack[] inputs, params UItemStack[] targets)
+        private bool ContainsMatch(bool ignoreMetadata, UItemStack[] inputs, params UItemStack[] targets)
         {
             foreach (var input in inputs)
             {
                 foreach (var target in targets)
                 {
-                    if (UItemStack.IsCraftingItemEqual(target, input, strict))
+                    if (UItemStack.IsCraftingItemEqual(target, input, ignoreMetadata))
                         return true;
                 }
             }

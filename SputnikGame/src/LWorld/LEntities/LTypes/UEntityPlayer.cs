@@ -760,7 +760,7 @@ namespace SputnikGame.LWorld.LEntities.LTypes
 
             // Slot 999 is the eject target and 997 the creative trash. Either counts when the
             // carried stack vanished or shrank.
-            bool wasTrashed = slotIndex == 999 && ((previousItem != null && currentItem == null) || previousItemTotal > currentItemTotal);
+            bool wasDropped = slotIndex == 999 && ((previousItem != null && currentItem == null) || previousItemTotal > currentItemTotal);
             bool wasEjected = function == 4 && assignedStack != null && assignedStack2 == null;
 
             bool wasTrashedByCreative = slotIndex == 997 && ((previousItem != null && currentItem == null) || previousItemTotal > currentItemTotal);
@@ -768,7 +768,7 @@ namespace SputnikGame.LWorld.LEntities.LTypes
 
             // The checks are ordered by priority: eject or trash first, then picking up or putting
             // down, then a change of item id, then a change of count. Place is the default.
-            if (wasTrashed || wasEjected)
+            if (wasDropped || wasEjected)
             {
                 playedSound = UGameSoundType.InventoryEjectItem;
                 Game.Server.ClientSendPacket(Client, UGameServerPackets.CreatePacketPlaySound(Client, playedSound));
