@@ -103,9 +103,9 @@ namespace SputnikGame.LForms {
 
         public Bitmap CreateFloaty() {
             var game = _client;
-            var pref = _client.Player;
-            var name = _stack.GetDisplayName(game, pref);
-            var desc = _stack.GetDescription(game, pref);
+            var player = _client.Player;
+            var name = _stack.GetDisplayName(game, player);
+            var desc = _stack.GetDescription(game, player);
 
             var lines = new Sputnik.LGenerics.USafeArray<string>();
             // The name line is always present, as "???" when the name is empty; the description is
@@ -118,7 +118,7 @@ namespace SputnikGame.LForms {
             if (!string.IsNullOrEmpty(desc)) {
                 lines.Add("&b" + desc);
             }
-            _stack.GetInfoText(game, pref,lines);
+            _stack.GetInfoText(game, player,lines);
 
             var array = lines.Items;
             var size = USpriteFont.MeasureStringC(USpriteFont.FontArial8B, array);

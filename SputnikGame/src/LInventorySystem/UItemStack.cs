@@ -79,10 +79,10 @@ namespace SputnikGame.LInventorySystem
 				// Metadata doubles as the packed block info for block stacks; the id is read back
 				// out of it and checked against the block list, falling back to the error block
 				// when it is unknown.
-				var humMask = (UBlockInfo)Metadata;
-				if (!UBlocks.BlockList.ContainsKey(humMask.Id))
+				var blockInfo = (UBlockInfo)Metadata;
+				if (!UBlocks.BlockList.ContainsKey(blockInfo.Id))
 					return UBlocks.Error.BlockInfo;
-				return humMask;
+				return blockInfo;
 			}
 		}
 

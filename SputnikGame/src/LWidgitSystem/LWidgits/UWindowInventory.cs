@@ -546,15 +546,15 @@ public sealed class UWindowInventory : UWindow
         {
             // Rows needed for the bag, counting at least one row so an empty bag still gets a row;
             // for example 31 slots over 15 columns is 3 rows.
-            var a = (int) Math.Ceiling((float) (container.SlotCount <= 0 ? 1 : container.SlotCount) / MaxColumns);
-            var a2 = 48;
-            a2 += container2.SlotMaxY;
-            a2 += TileSize;
-            a2 += container2.GuiGetExtraSpace();
+            var rows = (int) Math.Ceiling((float) (container.SlotCount <= 0 ? 1 : container.SlotCount) / MaxColumns);
+            var openHeight = 48;
+            openHeight += container2.SlotMaxY;
+            openHeight += TileSize;
+            openHeight += container2.GuiGetExtraSpace();
 
             // The height adds the bag rows, one tile for the hotbar, and the opened container's
             // slot extent plus its extra GUI space.
-            InitWindow(MaxColumns * TileSize + 2, 48, a * TileSize + TileSize + 2 + a2, 20);
+            InitWindow(MaxColumns * TileSize + 2, 48, rows * TileSize + TileSize + 2 + openHeight, 20);
 
             // Get the rect
             var rect = RectBody;
