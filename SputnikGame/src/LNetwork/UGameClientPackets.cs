@@ -15,9 +15,7 @@ public class UGameClientPackets
     public static UParameters CreatePacketRefreshInventory(IClient client, uint id)
     {
         UParameters Parameters = new();
-        // The packet id is the literal 4 instead of a UGamePacketType member, so it must stay
-        // equal to the type the receiver expects for a refresh.
-        Parameters.AddUInt32((ushort)UGamePacketField.Id, 4);
+        Parameters.AddUInt32((ushort)UGamePacketField.Id, (uint)UGamePacketType.RefreshInventory);
         Parameters.AddUInt32((ushort)UGamePacketField.InventoryId, id);
         return Parameters;
     }

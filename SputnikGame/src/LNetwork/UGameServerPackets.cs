@@ -251,7 +251,7 @@ namespace SputnikGame.LNetwork
 					// Codes below 980 are 1-based and get shifted down by one. Codes of 980 and up
 					// pass through unchanged. For example, -4 becomes slot 3 of the open
 					// container, 5003 becomes hotbar slot 2, and 985 stays 985.
-					if (idx < 980) idx--;
+					if (idx < UContainer.ReservedSlotStart) idx--;
 					
 					player.SlotClick(idx, button, mode, cont, true);
 				} break;
@@ -267,7 +267,7 @@ namespace SputnikGame.LNetwork
 						if (cont != null && cont.CanInteractWith(player)) {
 							int idx = Math.Abs(clickVal);
 							if (idx >= 5000) idx -= 5000;
-							if (idx < 980) idx--;
+							if (idx < UContainer.ReservedSlotStart) idx--;
                             
 							player.SlotClick(idx, button, mode, cont, false, out _);
 						}

@@ -625,7 +625,7 @@ public class UContainer
 	
 	public virtual void RetrySlotClick(Int32 slotIndex, Int32 argument, Boolean function, UEntityPlayer player)
 	{
-		SlotClick(slotIndex, argument, function ? 1 : 0, player);
+		SlotClick(slotIndex, argument, function ? FuncShiftToTargetInventory : FuncNone, player);
 	}
 	
 	public virtual Boolean MergeItemStack(UEntityPlayer player, UItemStack stack) { return MergeItemStack(player, stack, 0, SlotCount, false); }

@@ -936,7 +936,7 @@ public sealed class UWindowInventory : UWindow
                             var performClick = false;
                             var id2 = iId;
                             var button = 0;
-                            var mode = 0;
+                            var mode = UContainer.FuncNone;
 
                             var allowSingleClick = slotStack is null || slotItem is null;
 
@@ -958,55 +958,55 @@ public sealed class UWindowInventory : UWindow
                                 {
                                     performClick = true;
                                     button = 1;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D2))
                                 {
                                     performClick = true;
                                     button = 2;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D3))
                                 {
                                     performClick = true;
                                     button = 3;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D4))
                                 {
                                     performClick = true;
                                     button = 4;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D5))
                                 {
                                     performClick = true;
                                     button = 5;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D6))
                                 {
                                     performClick = true;
                                     button = 6;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D7))
                                 {
                                     performClick = true;
                                     button = 7;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D8))
                                 {
                                     performClick = true;
                                     button = 8;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
                                 else if (Keyboard.IsKeyDown(Key.D9))
                                 {
                                     performClick = true;
                                     button = 9;
-                                    mode = allowSingleClick is false && !mState.IsControlPressed ? 7 : 8;
+                                    mode = allowSingleClick is false && !mState.IsControlPressed ? UContainer.FuncPickupXOfStack : UContainer.FuncDropXOfStack;
                                 }
 
                                 // Validate shift key and etc is needed
@@ -1064,12 +1064,12 @@ public sealed class UWindowInventory : UWindow
                                     var performClick = false;
                                     var id2 = iId;
                                     var button = 0;
-                                    var mode = 0;
+                                    var mode = UContainer.FuncNone;
 
                                     if (mState.LeftButton == MouseButtonState.Pressed)
                                     {
                                         performClick = true;
-                                        button = 0;
+                                        button = UContainer.ArgLeftClick;
 
                                         // Modifier priority is shift, then control with a held
                                         // stack, then alt, then control with an empty hand;
@@ -1077,27 +1077,27 @@ public sealed class UWindowInventory : UWindow
                                         // then also sends the click.
                                         if (mState.IsShiftPressed)
                                         {
-                                            mode = 1;
+                                            mode = UContainer.FuncShiftToTargetInventory;
                                         }
                                         else if (mState.IsControlPressed && heldStack != null)
                                         {
-                                            mode = 2;
+                                            mode = UContainer.FuncShiftHeldTypesToTargetInventory;
                                         }
                                         else if (mState.IsAltPressed)
                                         {
-                                            mode = 3;
+                                            mode = UContainer.FuncCreative;
                                         }
                                         else if (mState.IsControlPressed && heldStack == null)
                                         {
                                             // Use the item if possible
-                                            mode = 6;
+                                            mode = UContainer.FuncUseItem;
                                             Game.Player.SlotClick(i, button, mode, container, true);
                                         }
                                     }
                                     else if (mState.RightButton == MouseButtonState.Pressed)
                                     {
                                         performClick = true;
-                                        button = 1;
+                                        button = UContainer.ArgRightClick;
                                     }
 
                                     if (performClick)
@@ -1712,12 +1712,12 @@ public sealed class UWindowInventory : UWindow
 
             if (_trashCheckBox.Checked)
             {
-                Game.Client.SendPacket(UGameClientPackets.CreatePacketSlotsClick(Game.Client, slots, 0, 5));
+                Game.Client.SendPacket(UGameClientPackets.CreatePacketSlotsClick(Game.Client, slots, UContainer.ArgLeftClick, UContainer.FuncTrashSlotStack));
             }
 
             if (_dropCheckBox.Checked)
             {
-                Game.Client.SendPacket(UGameClientPackets.CreatePacketSlotsClick(Game.Client, slots, 0, 4));
+                Game.Client.SendPacket(UGameClientPackets.CreatePacketSlotsClick(Game.Client, slots, UContainer.ArgLeftClick, UContainer.FuncDropSlotStack));
             }
         }
 

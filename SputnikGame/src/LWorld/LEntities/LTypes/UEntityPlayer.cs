@@ -702,9 +702,8 @@ namespace SputnikGame.LWorld.LEntities.LTypes
             playedSound = UGameSoundType.None;
             if (container == null) { return; }
 
-            // Creative function 3 goes through before the CanInteractWith check and without any
-            // sound.
-            if (Game.Side == USide.Server && function == 3 && IsInventoryCreativeMode)
+            // FuncCreative goes through before the CanInteractWith check and without any sound.
+            if (Game.Side == USide.Server && function == UContainer.FuncCreative && IsInventoryCreativeMode)
             {
                 container.SlotClick(slotIndex, argument, function, this);
                 return;
@@ -712,9 +711,9 @@ namespace SputnikGame.LWorld.LEntities.LTypes
             
             if (!container.CanInteractWith(this)) { return; }
             var slot = container.GetSlot(slotIndex);
-            // Function 6 uses an item in place. An emptied or null result clears the slot, and it
+            // FuncUseItem uses an item in place. An emptied or null result clears the slot, and it
             // runs on either side.
-            if (function == 6)
+            if (function == UContainer.FuncUseItem)
             {
                 // The player can perform this function without it being sent to the server, because this functions only sign is to exist on the client.
                 if (slot == null || !slot.GetHasStack() || !slot.CanTakeStack(this))
@@ -758,13 +757,13 @@ namespace SputnikGame.LWorld.LEntities.LTypes
             var currentItemTotal = currentItem != null ? currentItem.StackSize : 0;
             var currentItemId = currentItem != null ? currentItem.ItemId : 0;
 
-            // Slot 999 is the eject target and 997 the creative trash. Either counts when the
+            // SlotDrop is the eject target and SlotTrash the creative trash. Either counts when the
             // carried stack vanished or shrank.
-            bool wasDropped = slotIndex == 999 && ((previousItem != null && currentItem == null) || previousItemTotal > currentItemTotal);
-            bool wasEjected = function == 4 && assignedStack != null && assignedStack2 == null;
+            bool wasDropped = slotIndex == UContainer.SlotDrop && ((previousItem != null && currentItem == null) || previousItemTotal > currentItemTotal);
+            bool wasEjected = function == UContainer.FuncDropSlotStack && assignedStack != null && assignedStack2 == null;
 
-            bool wasTrashedByCreative = slotIndex == 997 && ((previousItem != null && currentItem == null) || previousItemTotal > currentItemTotal);
-            bool wasTrashedByCreative2 = function == 5 && assignedStack != null && assignedStack2 == null;
+            bool wasTrashedByCreative = slotIndex == UContainer.SlotTrash && ((previousItem != null && currentItem == null) || previousItemTotal > currentItemTotal);
+            bool wasTrashedByCreative2 = function == UContainer.FuncTrashSlotStack && assignedStack != null && assignedStack2 == null;
 
             // The checks are ordered by priority: eject or trash first, then picking up or putting
             // down, then a change of item id, then a change of count. Place is the default.
