@@ -41,7 +41,7 @@ public class UGameClientPackets
         UParameters Parameters = new();
         Parameters.AddUInt32((ushort)UGamePacketField.Id, (uint)UGamePacketType.OpenInventory);
         // SetUInt32 here where the other builders use AddUInt32 for their fields.
-        Parameters.SetUInt32((ushort)UGamePacketField.InventoryId, (uint)id);
+        Parameters.SetUInt32((ushort)UGamePacketField.InventoryId, id);
         return Parameters;
     }
 
@@ -57,8 +57,8 @@ public class UGameClientPackets
         UParameters Parameters = new();
         Parameters.AddUInt32((ushort)UGamePacketField.Id, (uint)UGamePacketType.SlotClick);
         Parameters.AddInt32((ushort)UGamePacketField.Value, slot);
-        Parameters.AddInt32((ushort)UGamePacketField.Argument, (int)argument);
-        Parameters.AddInt32((ushort)UGamePacketField.Function, (int)function);
+        Parameters.AddInt32((ushort)UGamePacketField.Argument, argument);
+        Parameters.AddInt32((ushort)UGamePacketField.Function, function);
         return Parameters;
     }
 
@@ -67,8 +67,8 @@ public class UGameClientPackets
         UParameters Parameters = new();
         Parameters.AddUInt32((ushort)UGamePacketField.Id, (uint)UGamePacketType.SlotsClick);
         Parameters.AddInt32Array((ushort)UGamePacketField.Values, slots);
-        Parameters.AddInt32((ushort)UGamePacketField.Argument, (int)argument);
-        Parameters.AddInt32((ushort)UGamePacketField.Function, (int)function);
+        Parameters.AddInt32((ushort)UGamePacketField.Argument, argument);
+        Parameters.AddInt32((ushort)UGamePacketField.Function, function);
         return Parameters;
     }
 

@@ -19,7 +19,7 @@ namespace SputnikGame.LUtils {
         /// that to "12.", and the trailing dot is then dropped, giving "12K".
         /// </summary>
         public static String FormatEmc(long value, int digits, int maxSize) {
-            double valueDouble = (double)value;
+            double valueDouble = value;
             // The sign is removed before formatting and added back at the end, so the divisor
             // comparisons only ever see a non-negative magnitude.
             bool isNegative = valueDouble < 0;

@@ -592,7 +592,7 @@ public class UOffset : IComparable<UOffset>
 
 	public UVec3 ToVec3()
 	{
-		return new UVec3((float)this.X, (float)this.Y, (float)this.Z);
+		return new UVec3(this.X, this.Y, this.Z);
 	}
 
 	/// <summary>

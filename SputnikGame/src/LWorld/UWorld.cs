@@ -201,11 +201,11 @@ namespace SputnikGame.LWorld {
         /// only for real cells.
         /// </summary>
         public virtual UBlockInfo GetTile(int pos) {
-            if (!IsCoordinateValid(pos)) return (UBlockInfo)(UBlock)UBlocks.Error;
+            if (!IsCoordinateValid(pos)) return (UBlockInfo)UBlocks.Error;
 
             var (x, y, z) = IntToPos(pos);
             if (!IsCoordinateValid(x, y, z)) {
-                return (UBlockInfo)(UBlock)UBlocks.Error;
+                return (UBlockInfo)UBlocks.Error;
             }
 
             var ret = (UBlockInfo)Blocks[pos];

@@ -216,7 +216,7 @@ namespace SputnikGame.LInventorySystem.LItemGenerator {
                 lst.Add(e);
             }
 
-            uint id = (uint)(lst.Count > 0 ? Rng.ItemWeighted(lst.Content).Id : 0);
+            uint id = lst.Count > 0 ? Rng.ItemWeighted(lst.Content).Id : 0;
             return (false, id);
         }
 
@@ -260,7 +260,7 @@ namespace SputnikGame.LInventorySystem.LItemGenerator {
                 }
             }
 
-            uint id = (uint)(lst.Count > 0 ? Rng.ItemWeighted(lst.Content).Id : 0);
+            uint id = lst.Count > 0 ? Rng.ItemWeighted(lst.Content).Id : 0;
             return (false, id);
         }
 
@@ -351,7 +351,7 @@ namespace SputnikGame.LInventorySystem.LItemGenerator {
                 return (false, 0);
             }
 
-            uint uid = (uint)(lst.Count > 0 ? Rng.ItemWeighted(lst.Content).Id : 0);
+            uint uid = lst.Count > 0 ? Rng.ItemWeighted(lst.Content).Id : 0;
             return (true, uid);
         }
 
@@ -902,7 +902,7 @@ namespace SputnikGame.LInventorySystem.LItemGenerator {
 
         public UItemMeta CreateTypeItem(int onlyGood, UItemType type, UItemMiscId misc, bool pregen) {
             // Gold requests and empty results both become the plain gold item.
-            uint id = (uint)(type != UItemType.Gold ? RndTypeItems(type, misc) : 0);
+            uint id = type != UItemType.Gold ? RndTypeItems(type, misc) : 0;
             if (id == 0) {
                 id = UGameConstants.GoldItemId;
             }

@@ -146,7 +146,7 @@ public sealed class UWindowItemBrowser : UWindow
       rect.Y + rect.Height - size2.Height - 4, Color.White );
 
     // lay out the items of this page
-    int index = (int)( ( TileColumns * TileRows ) * ( _tilePage - 1 ) );
+    int index = ( TileColumns * TileRows ) * ( _tilePage - 1 );
     // The pallet is rebuilt on every draw, so it only ever holds the tiles of the visible page.
     // Mouse and key handlers hit-test against whatever was last drawn.
     _tilePallet.Clear();
