@@ -410,8 +410,7 @@ namespace SputnikGame.LInventorySystem {
         public static int[] GetSlots(int start, int size) {
             if (size <= 0) return new int[0];
             int[] arr = new int[size];
-            int a = start;
-            for (int i = 0; i < arr.Length; i++) arr[i] = a + i;
+            for (int i = 0; i < arr.Length; i++) arr[i] = start + i;
             return arr;
         }
 

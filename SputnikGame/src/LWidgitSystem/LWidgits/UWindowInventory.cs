@@ -296,7 +296,6 @@ public sealed class UWindowInventory : UWindow
 
         // Draw object
         var xx2 = MainIconBig.Width;
-        var yy2 = MainIconBig.Height;
         g.DrawImage(MainIconBig, xx, yy);
 
         // Offsets
