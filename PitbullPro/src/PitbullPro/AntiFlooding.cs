@@ -62,16 +62,16 @@ namespace PitbullPro
 
 		/// <summary>
 		/// Whether the address is already watched. With clientOnly, only a record already marked
-		/// by a client listing (Extra) counts, so a client coming after a mere server update
-		/// starts a fresh record.
+		/// by a client listing (ListingRequested) counts, so a client coming after a mere server
+		/// update starts a fresh record.
 		/// </summary>
-		public bool IsBanned(string ip, bool clientOnly = false)
+		public bool IsWatched(string ip, bool clientOnly = false)
 		{
 			lock (_consLock)
 			{
 				ConInfo info;
 				if (!_cons.TryGetValue(ip, out info)) { return false; }
-				return !clientOnly || info.Extra;
+				return !clientOnly || info.ListingRequested;
 			}
 		}
 	}

@@ -687,7 +687,7 @@ namespace PitbullPro
                 foreach (var s in oldConList)
                     ServerCons.Remove(s);
 
-                if (!ServerCons.IsBanned(ip, true))
+                if (!ServerCons.IsWatched(ip, true))
                 {
                     var info = new ConInfo { LastConnectAddress = ip, LastConnectTime = curSecs, LastConnectCount = 0 };
                     ServerCons.Add(ip,info);
@@ -710,13 +710,13 @@ namespace PitbullPro
                         if (WMain.P.GetBoolean("TrackerHostRefreshLimit"))
                         {
                             int refreshSec = WMain.P.GetInteger("TrackerHostRefreshSeconds");
-                            if (conInfo.Extra == true)
+                            if (conInfo.ListingRequested == true)
                                 if (curSecs - conInfo.LastConnectTime < (uint)(refreshSec))
                                 {
                                     client.SafeClose();
                                     return;
                                 }
-                            conInfo.Extra = true;
+                            conInfo.ListingRequested = true;
                         }
                             
 
@@ -1052,7 +1052,7 @@ namespace PitbullPro
                 foreach (var s in oldConList)
                     ServerCons.Remove(s);
 
-                if (!ServerCons.IsBanned(ip))
+                if (!ServerCons.IsWatched(ip))
                 {
                     ConInfo c = new ConInfo { LastConnectAddress = ip, LastConnectTime = curSecs, LastConnectCount = 0 };
                     ServerCons.Add(ip, c);
