@@ -443,9 +443,9 @@ namespace PitbullPro {
 				return new SocketData(false);
 
 			try {
-				// the number of seconds to wait before giving up.
+				// when the wait began, in seconds; it gives up timeOut seconds after that.
 				// (we put the force check up here as an optimisation)
-				var totalTimeout = (force ? Utils.GetSeconds() : 0);
+				var waitStart = (force ? Utils.GetSeconds() : 0);
 
 				// wait for the data to arrive
 				if (force) {
@@ -468,7 +468,7 @@ namespace PitbullPro {
 
 
 						// check timeout:
-						if (Utils.GetSeconds() - totalTimeout > timeOut)
+						if (Utils.GetSeconds() - waitStart > timeOut)
 							return new SocketData(true);
 
 						Thread.Sleep(1);

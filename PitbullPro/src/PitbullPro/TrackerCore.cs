@@ -473,9 +473,9 @@ namespace PitbullPro
                 var ms = new MemoryStream((int)msize);
 
                 long umsize = msize;
-                long usentSize = 0;
+                long receivedSize = 0;
 
-                while (usentSize < msize)
+                while (receivedSize < msize)
                 {
                     sdataH = sock.SocketReceive(
                         (uint)(umsize > HSocket.RecvSize ? HSocket.RecvSize : umsize),
@@ -484,7 +484,7 @@ namespace PitbullPro
                     if (sdataH.Error) return false;
                     ms.Write(sdataH.Data, 0, (int)sdataH.Size);
 
-                    usentSize += sdataH.Size;
+                    receivedSize += sdataH.Size;
                     umsize -= sdataH.Size;
                 }
 

@@ -360,8 +360,8 @@ namespace PitbullPro {
 				}
 				case HotlineEncoding.ISO_8859_1: {
 					var utf8 = Utf8Encoding.GetBytes(value);
-					var jap = Encoding.Convert(Utf8Encoding, Iso8859Encoding, utf8);
-					return jap;
+					var latin1 = Encoding.Convert(Utf8Encoding, Iso8859Encoding, utf8);
+					return latin1;
 				}
 				case HotlineEncoding.UTF8:
 					var utf8x = Utf8Encoding.GetBytes(value);
