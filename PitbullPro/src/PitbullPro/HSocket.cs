@@ -389,7 +389,7 @@ namespace PitbullPro {
 				// instead of sending everything all at once, we cycle through the sends until we know we've send
 				// enough
 				while (currentlySent < totalSendSize) {
-					var remaining = totalSendSize - (long) currentlySent;
+					var remaining = totalSendSize - currentlySent;
 					// Data is sent in pieces of at most RecvSize (102400) bytes with a 1 ms pause
 					// between them. For example, 250000 bytes go as 102400, 102400 and 45600.
 					var sendamt = (uint) Math.Min(remaining, RecvSize);

@@ -470,7 +470,7 @@ namespace PitbullPro
 
                 var msize = dsize - 4;
 
-                var ms = new MemoryStream((int)msize);
+                var ms = new MemoryStream(msize);
 
                 long umsize = msize;
                 long receivedSize = 0;
