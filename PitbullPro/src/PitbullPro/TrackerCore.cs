@@ -882,9 +882,7 @@ namespace PitbullPro
                         return false;
                     }
 
-                    var count = scount;
-
-                    if (c.SocketSend(UBitConverter.Pack("nn", count, count)) == -1)
+                    if (c.SocketSend(UBitConverter.Pack("nn", scount, scount)) == -1)
                     {
                         if (WMain.P.GetBoolean("TrackerHostLogErrors"))
                             MyServer.LogTrackerError("{0}, Failed to send Server List Count", ip);
@@ -1090,8 +1088,6 @@ namespace PitbullPro
 
             if ((IsBanned(ip)) || (_tempBans.IsBanned(ip))) return;
 
-            var dlen = data.Length;
-
             if (data.Length >= 2)
             {
                 uint rpos = 0;
@@ -1102,7 +1098,7 @@ namespace PitbullPro
                 switch (action.ToUInt16())
                 {
                     case 1: //Add or Modify Server
-                        if (dlen > 14)
+                        if (data.Length > 14)
                         {
                             var port = UBitConverter.UnpackSingle("n", rpos, data).ToUInt16(); //Port
                             rpos += 2;
