@@ -502,7 +502,7 @@ namespace PitbullPro {
 		/// </summary>
 		/// <param name="timeOut"></param>
 		/// <returns></returns>
-		public SocketData SocketReceivePString(uint timeOut = 60) {
+		public SocketData SocketReceivePString(uint timeOut = TimeOut) {
 			var sd = SocketReceive(1, true, timeOut);
 			if (sd.Size != 1 || sd.Error)
 				return new SocketData(true);
