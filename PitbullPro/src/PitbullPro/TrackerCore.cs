@@ -633,7 +633,7 @@ namespace PitbullPro
             var mSocket = new HSocket();
             mSocket.InitSocket();
             // The listener waits for clients without end: the 30 s receive timeout InitSocket sets
-            // made Accept throw (ending the program) after half a minute without a client.
+            // would make Accept throw (ending the program) after half a minute without a client.
             mSocket.MySocket.ReceiveTimeout = 0;
             mSocket.MySocket.Bind(new IPEndPoint(IPAddress.Any, listenPort));
             mSocket.MySocket.Listen(10);
