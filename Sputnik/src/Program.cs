@@ -176,10 +176,10 @@ namespace Sputnik
 
 
             // Check if its a compiled executable
-            var compiledSparkSpk = UResourceGrabber.GetResourceText(null, $"UParser.LSpk.LInternalCode.LSource.CompiledHandler.spk");
+            var compiledHandlerSpk = UResourceGrabber.GetResourceText(null, $"UParser.LSpk.LInternalCode.LSource.CompiledHandler.spk");
             // The handler script sets IsCompiled for a payload build. Such a build ignores the
             // command line and stops here.
-            spk.Execute(frame, compiledSparkSpk);
+            spk.Execute(frame, compiledHandlerSpk);
             if(spk.IsCompiled)
             {
                 // Output uncaught errors
