@@ -42,9 +42,9 @@ public class UNode
     public UObj? AtomicAddr; // Source address of atomic operation
     public UNode? AtomicExpr; // Value of atomic value load/update rvalue
 
-    public UObj? Var; // Variable (for NdVar)
-    public long Val; // Literal value (for NdNum)
-    public double FVal; // Literal value (for NdNum)
+    public UObj? Var; // Variable (for kind Var)
+    public long Val; // Literal value (for kind Num)
+    public double FVal; // Literal value (for kind Num)
 
     public UNode()
     {
@@ -71,9 +71,9 @@ public class UNode
         CasNew = null;        // New scalar/reference value
         AtomicAddr = null;    // Source address of atomic operation
         AtomicExpr = null;    // Value of atomic value load/update rvalue
-        Var = null;           // Variable (for NdVar)
-        Val = 0;              // Literal value (for NdNum)
-        FVal = 0.0;           // Literal value (for NdNum)
+        Var = null;           // Variable (for kind Var)
+        Val = 0;              // Literal value (for kind Num)
+        FVal = 0.0;           // Literal value (for kind Num)
     }
 
     /// <summary>

@@ -12,11 +12,11 @@ public class UToken
 {
     public UTokenKind Kind;   // Token kind
     public UToken? Next;   // Next token
-    public long     Val;    // If kind is TokNum, its value
-    public double   FVal;   // If kind is TokNum, its value
+    public long     Val;    // If kind is Num, its value
+    public double   FVal;   // If kind is Num, its value
     public UCharStar Loc;    // Token location
     public int      Len;    // Token length
-    public UType? Ty;     // Used if TokStr
+    public UType? Ty;     // Used if Str
     public UCharStar? Str;    // String literal contents including terminating '\0'
     public UStringKind StrKind;   // String kind
 
@@ -28,7 +28,7 @@ public class UToken
     public bool AtBol;      // True if this token is at beginning of line
     public bool HasSpace;   // True if this token follows a space character
 
-    // Used if TokIdent
+    // Used if Ident
     public UHideset Hideset; // For macro expansion
     public UToken? Origin; // Original token before macro expansion
 
