@@ -93,7 +93,7 @@ public partial class UPreprocessor
         _condIncl = null;
         _startTime = DateTime.Now;
 
-        UTokenFile file = NewFile(name ?? UCharStar.Null, input is null || input.IsNull ? (UCharStar)"" : input);
+        UTokenFile file = NewFile(name ?? UCharStar.Null, input is null || input.IsNull ? "" : input);
         _baseFile = file;
         _includeDepth[file] = 0;
         return Tokenize(file);
