@@ -29,14 +29,13 @@ public partial class UPreprocessor
     /// </summary>
     private long EvalConstExpr(UToken tok, out UToken rest)
     {
-        UToken directive = tok;
         UToken expr = CopyLine(tok.Next!, out rest);
         expr = ReadDefined(expr);
         expr = ExpandMacros(expr);
 
         if (expr.Kind == UTokenKind.Eof)
         {
-            throw Error(directive, "#" + Text(directive) + " with no expression");
+            throw Error(tok, "#" + Text(tok) + " with no expression");
         }
 
         for (UToken t = expr; t.Kind != UTokenKind.Eof; t = t.Next!)
@@ -59,7 +58,7 @@ public partial class UPreprocessor
         UNode node = ParseExpr();
         if (_exprTok.Kind != UTokenKind.Eof)
         {
-            throw Error(_exprTok, "extra token in #" + Text(directive) + " expression");
+            throw Error(_exprTok, "extra token in #" + Text(tok) + " expression");
         }
 
         return Eval(node);

@@ -530,12 +530,11 @@ public partial class UPreprocessor
     /// </summary>
     private UToken IncludeFile(UToken start, UToken tok)
     {
-        UToken nameTok = tok;
         string name = ReadIncludeName(start, tok, out bool angle, out UToken rest);
         string? path = FindIncludeFile(name, angle, start);
         if (path == null)
         {
-            throw Error(nameTok, "include file not found: \"" + name + "\"");
+            throw Error(tok, "include file not found: \"" + name + "\"");
         }
 
         if (_pragmaOnce.Contains(FullPath(path)))
@@ -546,7 +545,7 @@ public partial class UPreprocessor
         int depth = DepthOf(start.File) + 1;
         if (depth > MaxIncludeDepth)
         {
-            throw Error(nameTok, "#include nested too deeply");
+            throw Error(tok, "#include nested too deeply");
         }
 
         string text;
@@ -556,7 +555,7 @@ public partial class UPreprocessor
         }
         catch (Exception e)
         {
-            throw Error(nameTok, "cannot read include file \"" + path + "\": " + e.Message);
+            throw Error(tok, "cannot read include file \"" + path + "\": " + e.Message);
         }
 
         UTokenFile file = NewFile(path, text);
