@@ -58,7 +58,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 				</param>
 
 				<param name="$ref" type="bool" default="false">
-					If set to false case insencitive comparison is performed, if set to true case sencitive comparison is performed
+					If set to true case insencitive comparison is performed, if set to false case sencitive comparison is performed
 				</param>
 
 				<param name="$pos1" type="int" default="0">
@@ -115,8 +115,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 			bool pos2Set = args.Count >= 5;
 			string text = args[0].GetSv( paramStack ).ToString();
 			USv chars = args[1].GetSv( paramStack );
-			// Comparison is case-insensitive unless the third argument is true.
-			bool caseSensitive = args.Count >= 3 ? (bool) args[2].GetSv( paramStack ) : false;
+			// Comparison is case-sensitive unless the third argument is true.
+			bool ignoreCase = args.Count >= 3 ? (bool) args[2].GetSv( paramStack ) : false;
 			// Without a fourth argument the search starts at offset 0.
 			int pos1 = args.Count >= 4 ? (int) args[3].GetSv( paramStack ) : 0;
 			int pos2 = (pos2Set == true) ? ((int) args[4].GetSv( paramStack )) : 0;
@@ -128,7 +128,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 				UAv arr = chars.GetArray();
 				bool result = UStringUtils.ContainsAny( text,  arr,
 																pos1, pos2,
-																caseSensitive, pos2Set );
+																ignoreCase, pos2Set );
 				stack.SetRetVar( result );
 			}
 			else
@@ -136,7 +136,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 				char[] arr = ( chars.ToString()).ToCharArray();
 				bool result = UStringUtils.ContainsAny( text,  arr,
 																pos1, pos2,
-																caseSensitive, pos2Set );
+																ignoreCase, pos2Set );
 				stack.SetRetVar( result );
 			}
 		}

@@ -7,7 +7,7 @@ using Sputnik.LUtils;
 namespace Sputnik.UParser.LSpk.LFunctions.LString
 {
     /// <summary>
-    /// indexnotof(string, substring, [reverse = false, offset = 0, end])
+    /// indexnotof(string, substring, [ignoreCase = false, offset = 0, end])
     /// 给出 end 时按 end 限制查找范围
     /// </summary>
     public class USpkFuncIndexNotOf : IUFunction
@@ -45,13 +45,13 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 
 			string str = args[0].GetSv(paramStack).ToString();
 			string search = args[1].GetSv(paramStack).ToString();
-			// Reverse defaults to false and offset to 0 when those arguments are omitted.
-			bool reverse = args.Count >= 3 && (bool)args[2].GetSv(paramStack);
+			// ignoreCase defaults to false and offset to 0 when those arguments are omitted.
+			bool ignoreCase = args.Count >= 3 && (bool)args[2].GetSv(paramStack);
 			int offset = args.Count >= 4 ? (int)args[3].GetSv(paramStack) : 0;
 			int end = hasLimit ? (int)args[4].GetSv(paramStack) : 0;
 
 			// The result is returned as an integer position from UStringUtils.
-			int ret = UStringUtils.IndexNotOf(str, search, offset, end, reverse, hasLimit);
+			int ret = UStringUtils.IndexNotOf(str, search, offset, end, ignoreCase, hasLimit);
 
 			stack.SetRetVar(ret);
 		}

@@ -7,7 +7,7 @@ using Sputnik.LUtils;
 namespace Sputnik.UParser.LSpk.LFunctions.LString
 {
 	/// <summary>
-	/// lastindexofany(string, chars, [reverse = false, offset = 0, end])
+	/// lastindexofany(string, chars, [ignoreCase = false, offset = 0, end])
 	/// chars 可以是字符串或数组；给出 end 时按 end 限制查找范围
 	/// </summary>
 	public class USpkFuncLastIndexOfAny : IUFunction
@@ -45,8 +45,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 
 			string str = args[0].GetSv(paramStack).ToString();
 			USv params2 = args[1].GetSv(paramStack);
-			// Reverse defaults to false and offset to 0 when those arguments are omitted.
-			bool reverse = args.Count >= 3 && (bool)args[2].GetSv(paramStack);
+			// ignoreCase defaults to false and offset to 0 when those arguments are omitted.
+			bool ignoreCase = args.Count >= 3 && (bool)args[2].GetSv(paramStack);
 			int offset = args.Count >= 4 ? (int)args[3].GetSv(paramStack) : 0;
 			int end = hasLimit ? (int)args[4].GetSv(paramStack) : 0;
 
@@ -55,7 +55,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 			{
 				var uav = params2.GetArray();
 
-				int ret1 = UStringUtils.LastIndexOfAny(str, uav, offset, end, reverse, hasLimit);
+				int ret1 = UStringUtils.LastIndexOfAny(str, uav, offset, end, ignoreCase, hasLimit);
 				stack.SetRetVar(ret1);
 				return;
 			}
@@ -64,7 +64,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 			// string gives an empty set.
 			char[] chars = params2.ToString().ToCharArray();
 
-			int ret = UStringUtils.LastIndexOfAny(str, chars, offset, end, reverse, hasLimit);
+			int ret = UStringUtils.LastIndexOfAny(str, chars, offset, end, ignoreCase, hasLimit);
 			stack.SetRetVar(ret);
 		}
 	}
