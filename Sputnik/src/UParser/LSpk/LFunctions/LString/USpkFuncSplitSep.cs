@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 
 namespace Sputnik.UParser.LSpk.LFunctions.LString {
 	/// <summary>
-	/// Script function splitsep(str, separators, value, asRef) splits a string by an array of
+	/// Script function splitsep(str, separators, spacers, keepNulls) splits a string by an array of
 	/// separators and returns the result of UStringUtils.Split.
 	/// </summary>
 	public class USpkFuncSplitSep : IUFunction {
@@ -32,12 +32,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
 			// A value that is not an array is one separator (or one spacer) on its own.
 			USv sepSv = args[1].GetSv(paramStack);
 			UAv sep = sepSv.GetArray() ?? new UAv(new[] { sepSv.ToString() });
-			// When no third argument is given, an empty array is passed as value.
-			USv valueSv = c >= 3 ? args[2].GetSv(paramStack) : null;
-			UAv value = valueSv == null ? new() : valueSv.GetArray() ?? new UAv(new[] { valueSv.ToString() });
-			// asRef is false unless a fourth argument converts to true.
-			bool asRef = c >= 4 && args[3].GetSv(paramStack).ToBool();
-			stack.SetRetVar(UStringUtils.Split(s, sep, value, asRef));
+			// When no third argument is given, an empty array is passed as spacers.
+			USv spacersSv = c >= 3 ? args[2].GetSv(paramStack) : null;
+			UAv spacers = spacersSv == null ? new() : spacersSv.GetArray() ?? new UAv(new[] { spacersSv.ToString() });
+			// keepNulls is false unless a fourth argument converts to true.
+			bool keepNulls = c >= 4 && args[3].GetSv(paramStack).ToBool();
+			stack.SetRetVar(UStringUtils.Split(s, sep, spacers, keepNulls));
 		}
 	}
 }

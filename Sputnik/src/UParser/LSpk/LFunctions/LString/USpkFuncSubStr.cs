@@ -6,8 +6,8 @@ using Sputnik.LUtils;
 namespace Sputnik.UParser.LSpk.LFunctions.LString
 {
     /// <summary>
-    /// Script function substr(str, start [, length [, end]]). The start, length and end can also be
-    /// passed as an array in place of start.
+    /// Script function substr(str, start [, length [, replacement]]). The start, length and
+    /// replacement can also be passed as an array in place of start.
     /// </summary>
     public class USpkFuncSubStr : IUFunction
 	{
@@ -42,15 +42,15 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 			string str = strV.ToString();
 
 			bool hasLength =				(args.Count >= 3);
-			bool hasStringDampner =			(args.Count >= 4);
+			bool hasReplacement =			(args.Count >= 4);
 			var startV = args[1].GetSv(paramStack);
 			int start = 0;
 			int length = (hasLength) ? args[2].GetSv(paramStack).ToInt32() : 0;
-			var endFuncV = (hasStringDampner) ? args[3].GetSv(paramStack) : null;
+			var replacementV = (hasReplacement) ? args[3].GetSv(paramStack) : null;
 
 			string res;
 			// The array form applies only with exactly two arguments; [start], [start, length] and
-			// [start, length, end] map to the same values as separate arguments.
+			// [start, length, replacement] map to the same values as separate arguments.
 			if (args.Count == 2 && startV.Type == USvType.Array)
 			{
 				var arr = startV.GetArray();
@@ -70,9 +70,9 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 					case 2: // 3 inputs
 						start = (int)arr.Get("0");
 						length = (int)arr.Get("1");
-						endFuncV = arr.Get("2");
+						replacementV = arr.Get("2");
 						hasLength = true; 
-						hasStringDampner = true;
+						hasReplacement = true;
 						break;
 				}
 			}
@@ -81,12 +81,12 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 				start = args[1].GetSv(paramStack).ToInt32();
 			}
 
-			if (!hasStringDampner)
+			if (!hasReplacement)
 			{
 				res = UStringUtils.SubStr(str, start,
 					hasLength, length, false, "");
 			}
-			else if (endFuncV.GetObject<IUFunction>() is IUFunction func && func.IsFunction && !func.IsFunctionDisposed)
+			else if (replacementV.GetObject<IUFunction>() is IUFunction func && func.IsFunction && !func.IsFunctionDisposed)
 			{
 				res = UStringUtils.SubStr(str, start,
 					hasLength, length, func, paramStack);
@@ -94,7 +94,7 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString
 			else
 			{
 				res = UStringUtils.SubStr(str, start, 
-					hasLength, length, true, (string)endFuncV);
+					hasLength, length, true, (string)replacementV);
 			}
 
 			stack.SetRetVar(res, true);

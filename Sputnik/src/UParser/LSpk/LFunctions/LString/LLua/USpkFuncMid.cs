@@ -5,7 +5,7 @@ using Sputnik.LUtils;
 namespace Sputnik.UParser.LSpk.LFunctions.LString.LLua {
 
 	/// <summary>
-	/// mid takes either (text, begin [, end [, delimiter]]) or (text, array), where the array holds
+	/// mid takes either (text, begin [, end [, replacement]]) or (text, array), where the array holds
 	/// one to three elements in that same order.
 	/// </summary>
 	public class USpkFuncMid : LInterfaces.IUFunction {
@@ -44,13 +44,13 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString.LLua {
 			int endIndex = 0;
 
 			// The argument count decides which parts apply. A third argument turns on the end
-			// bound, and a fourth turns on delimiter trimming.
-			bool trimBegMatch = args.Count >= 3;
-			bool trimAllMatch = args.Count >= 4;
+			// bound, and a fourth gives the replacement.
+			bool hasEnd = args.Count >= 3;
+			bool hasReplacement = args.Count >= 4;
 
 			// This is read only when four arguments are given. Otherwise it stays null unless the
 			// array form below fills it.
-			USv delimRodv = trimAllMatch ? args[3].GetSv(paramStack) : null;
+			USv replacementRodv = hasReplacement ? args[3].GetSv(paramStack) : null;
 
 			USv arg1 = args[1].GetSv(paramStack);
 
@@ -73,37 +73,37 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString.LLua {
 					case 1: {
 						begIndex = (int) arg1Arr.Get("0");
 						endIndex = (int) arg1Arr.Get("1");
-						trimBegMatch = true;
+						hasEnd = true;
 						break;
 					}
 
 					case 2: {
 						begIndex = (int) arg1Arr.Get("0");
 						endIndex = (int) arg1Arr.Get("1");
-						delimRodv = arg1Arr.Get("2");
-						trimBegMatch = true;
-						trimAllMatch = true;
+						replacementRodv = arg1Arr.Get("2");
+						hasEnd = true;
+						hasReplacement = true;
 						break;
 					}
 				}
 			} else {
 				begIndex = args[1].GetSv(paramStack).ToInt32();
 				// When only begin is given, -1 is passed as the end.
-				endIndex = trimBegMatch ? args[2].GetSv(paramStack).ToInt32() : -1;
+				endIndex = hasEnd ? args[2].GetSv(paramStack).ToInt32() : -1;
 			}
 
 			string mid;
 
-			if (!trimAllMatch) {
-				mid = UStringUtils.Mid(str1, begIndex, trimBegMatch, endIndex, false, "");
+			if (!hasReplacement) {
+				mid = UStringUtils.Mid(str1, begIndex, hasEnd, endIndex, false, "");
 			} else {
-				// A delimiter that holds a live, undisposed script function is passed to Mid as
+				// A replacement that holds a live, undisposed script function is passed to Mid as
 				// that function. Any other value is used by its string form.
-				LInterfaces.IUFunction func = delimRodv.GetObject<LInterfaces.IUFunction>();
+				LInterfaces.IUFunction func = replacementRodv.GetObject<LInterfaces.IUFunction>();
 				if (func != null && func.IsFunction && !func.IsFunctionDisposed) {
-					mid = UStringUtils.Mid(str1, begIndex, trimBegMatch, endIndex, func, paramStack);
+					mid = UStringUtils.Mid(str1, begIndex, hasEnd, endIndex, func, paramStack);
 				} else {
-					mid = UStringUtils.Mid(str1, begIndex, trimBegMatch, endIndex, true, (string) delimRodv);
+					mid = UStringUtils.Mid(str1, begIndex, hasEnd, endIndex, true, (string) replacementRodv);
 				}
 			}
 
@@ -184,11 +184,11 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString.LLua {
 
 			string str1 = args[0].GetSv(paramStack).ToString();
 			string pattern = args[1].GetSv(paramStack).ToString();
-			// gmatch takes the plain flag third and init fourth, which is the reverse of find().
-			bool plain = args.Count >= 3 && args[2].GetSv(paramStack).ToBool();
+			// gmatch takes the keypair flag third and init fourth; find() takes init third.
+			bool asKeypair = args.Count >= 3 && args[2].GetSv(paramStack).ToBool();
 			int init = args.Count >= 4 ? (int) args[3].GetSv(paramStack) : 0;
 
-			Sputnik.LString.ULua.ULuaRet match = UStringUtils.GMatch(str1, pattern, plain, init);
+			Sputnik.LString.ULua.ULuaRet match = UStringUtils.GMatch(str1, pattern, asKeypair, init);
 			stack.SetRetVar(match.ToSv());
 
 			match.Dispose();
