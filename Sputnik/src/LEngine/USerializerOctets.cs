@@ -135,10 +135,10 @@ namespace Sputnik.LEngine
         {
             using (var sb = new UByteBuffer())
             {
-                // This is false only for a type the switch does not handle; the caller then gets
-                // an empty array rather than a partial buffer.
-                bool isBreak = !Serialize(sb, iSv);
-                var v = isBreak ? LUtils.UBinaryUtils.EmptyArray : sb.ReadAll();
+                // Serialize gives false only for a type the switch does not handle; the caller then
+                // gets an empty array rather than a partial buffer.
+                bool failed = !Serialize(sb, iSv);
+                var v = failed ? LUtils.UBinaryUtils.EmptyArray : sb.ReadAll();
                 return new UOctets(v);
             }
         }

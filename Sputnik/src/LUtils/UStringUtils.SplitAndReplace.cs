@@ -316,8 +316,8 @@ namespace Sputnik.LUtils
                 return ret;
             }
 
-            var notIgnoreCase = separators.GetHash().Select(c => c.Value.ToString()).ToArray();
-            var notIgnoreCase2 = spacers.GetHash().Select(c => c.Value.ToString()).ToArray();
+            var separatorTexts = separators.GetHash().Select(c => c.Value.ToString()).ToArray();
+            var spacerTexts = spacers.GetHash().Select(c => c.Value.ToString()).ToArray();
 
             using (var sb = new UStringBuilder())
             {
@@ -329,7 +329,7 @@ namespace Sputnik.LUtils
                     // Separators are tried in the order GetHash yields them, and the first one
                     // starting at i wins. A shorter one listed first therefore shadows a longer
                     // one with the same start.
-                    foreach (var st in notIgnoreCase)
+                    foreach (var st in separatorTexts)
                     {
                         // Empty entries are skipped because they would match at every position.
                         if (string.IsNullOrEmpty(st)) continue;
@@ -352,7 +352,7 @@ namespace Sputnik.LUtils
                             break;
                         }
                     }
-                    foreach (var st2 in notIgnoreCase2)
+                    foreach (var st2 in spacerTexts)
                     {
                         if (string.IsNullOrEmpty(st2)) continue;
                         if (StartsWith(src, st2, i))

@@ -52,7 +52,7 @@ namespace Sputnik.LUtils
             var min = (UInt64)(chunks.Length >= 2 ? StringToUInt64(chunks[chunks.Length - 2]) : 0);
             // Up to seven fields are read: year, month, week, day, hour, minute, second. Extra
             // fields further to the left are ignored.
-            var house = (UInt64)(chunks.Length >= 3 ? StringToUInt64(chunks[chunks.Length - 3]) : 0);
+            var hour = (UInt64)(chunks.Length >= 3 ? StringToUInt64(chunks[chunks.Length - 3]) : 0);
             var day = (UInt64)(chunks.Length >= 4 ? StringToUInt64(chunks[chunks.Length - 4]) : 0);
             var week = (UInt64)(chunks.Length >= 5 ? StringToUInt64(chunks[chunks.Length - 5]) : 0);
             var month = (UInt64)(chunks.Length >= 6 ? StringToUInt64(chunks[chunks.Length - 6]) : 0);
@@ -65,7 +65,7 @@ namespace Sputnik.LUtils
             // Unsigned products and sums wrap around on overflow, because the method runs in an
             // unchecked context by default.
             iTime += min * 60;
-            iTime += house * 3600;
+            iTime += hour * 3600;
             iTime += day * 86400;
             iTime += week * 604800;
             iTime += month * 2419200;

@@ -130,27 +130,27 @@ namespace Sputnik.UParser.LSpk
                 // evaluated, so its side effects do not happen.
                 case UOperationType.OrEq:
                 {
-                    bool belankProcessor = left.IsTrue() || Right.GetSv( stack ).IsTrue();
+                    bool result = left.IsTrue() || Right.GetSv( stack ).IsTrue();
                     if(Op.ModifyLeft )
                     {
                         // The compound form turns left into a bool, whatever type it held before.
-                        left.SetValueBool( belankProcessor );
+                        left.SetValueBool( result );
                         stack.SetRetVar( left.Clone() );
                     } else 
-                       stack.SetRetVar( new USv( belankProcessor ) );
+                       stack.SetRetVar( new USv( result ) );
                 } break;
 
                 // "&&" and "&&=" short-circuit: when left is false the right expression is never
                 // evaluated.
                 case UOperationType.AndEq:
                 {
-                    bool belankProcessor = left.IsTrue() && Right.GetSv( stack ).IsTrue();
+                    bool result = left.IsTrue() && Right.GetSv( stack ).IsTrue();
                     if(Op.ModifyLeft )
                     {
-                        left.SetValueBool( belankProcessor );
+                        left.SetValueBool( result );
                         stack.SetRetVar( left.Clone() );
                     } else 
-                       stack.SetRetVar( new USv( belankProcessor ) );
+                       stack.SetRetVar( new USv( result ) );
 
                 } break;
 
