@@ -979,7 +979,7 @@ namespace Sputnik.LEngine
             switch (x.Type) {
                 case USvType.Bool: {
                     bool xd = (bool)x.Data;
-                    return xd ? (int)1 : (int)0;
+                    return xd ? 1 : 0;
                 }
                 case USvType.Char: {
                     return (char)x.Data;
@@ -1252,7 +1252,7 @@ namespace Sputnik.LEngine
             switch (x.Type) {
                 case USvType.Bool: {
                     bool xd = (bool)x.Data;
-                    return xd ? (int)1 : (int)0;
+                    return xd ? 1 : 0;
                 }
                 case USvType.Char: {
                     return (char)x.Data;

@@ -334,7 +334,7 @@ namespace Sputnik.LString
 
                 // The shortened form switches to exponent output when the exponent is below -4 or
                 // at least the precision, as C %g does.
-                if (exponent < -(int)4 || exponent >= precision)
+                if (exponent < -4 || exponent >= precision)
                 {
                     withExp = 1;
                 }

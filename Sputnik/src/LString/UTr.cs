@@ -204,7 +204,7 @@ namespace Sputnik.LString
                             // Both bounds are written here and the second one is skipped, so a
                             // reversed range gives the same characters. That is why appendChar is
                             // false here.
-                            for (int j = (int)u; j <= (int)v; j++)
+                            for (int j = u; j <= v; j++)
                                 b.Append(((char)j).ToString(CultureInfo.InvariantCulture));
                             i++;
                         }

@@ -48,15 +48,15 @@ namespace Sputnik.LUtils
             }
 
             // A value with no ':' is a count of seconds.
-            var sec = (UInt64)(chunks.Length >= 1 ? StringToUInt64(chunks[chunks.Length - 1]) : 0);
-            var min = (UInt64)(chunks.Length >= 2 ? StringToUInt64(chunks[chunks.Length - 2]) : 0);
+            var sec = chunks.Length >= 1 ? StringToUInt64(chunks[chunks.Length - 1]) : 0;
+            var min = chunks.Length >= 2 ? StringToUInt64(chunks[chunks.Length - 2]) : 0;
             // Up to seven fields are read: year, month, week, day, hour, minute, second. Extra
             // fields further to the left are ignored.
-            var hour = (UInt64)(chunks.Length >= 3 ? StringToUInt64(chunks[chunks.Length - 3]) : 0);
-            var day = (UInt64)(chunks.Length >= 4 ? StringToUInt64(chunks[chunks.Length - 4]) : 0);
-            var week = (UInt64)(chunks.Length >= 5 ? StringToUInt64(chunks[chunks.Length - 5]) : 0);
-            var month = (UInt64)(chunks.Length >= 6 ? StringToUInt64(chunks[chunks.Length - 6]) : 0);
-            var year = (UInt64)(chunks.Length >= 7 ? StringToUInt64(chunks[chunks.Length - 7]) : 0);
+            var hour = chunks.Length >= 3 ? StringToUInt64(chunks[chunks.Length - 3]) : 0;
+            var day = chunks.Length >= 4 ? StringToUInt64(chunks[chunks.Length - 4]) : 0;
+            var week = chunks.Length >= 5 ? StringToUInt64(chunks[chunks.Length - 5]) : 0;
+            var month = chunks.Length >= 6 ? StringToUInt64(chunks[chunks.Length - 6]) : 0;
+            var year = chunks.Length >= 7 ? StringToUInt64(chunks[chunks.Length - 7]) : 0;
 
             // Fixed unit lengths are used: a month is 4 weeks (2419200 s) and a year is 12 such
             // months (29030400 s). For example "1:0:0:0:0:0" is 1 month, or 2419200 seconds.

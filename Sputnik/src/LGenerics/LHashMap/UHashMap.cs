@@ -73,15 +73,15 @@ namespace Sputnik.LGenerics.LHashMap
         {
             var len = str.Length;
             // FNV-1 64-bit offset basis and prime, multiplying before the xor for each char.
-            var h = (ulong)14695981039346656037UL;
+            var h = 14695981039346656037UL;
 
             for (var i = 0; i < len; i++)
             {
-                h *= (ulong)1099511628211UL;
+                h *= 1099511628211UL;
                 h ^= str[i];
             }
 
-            return (ulong)h;
+            return h;
         }
 
         public void Rehash()

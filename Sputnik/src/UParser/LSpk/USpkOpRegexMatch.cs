@@ -88,7 +88,7 @@ namespace Sputnik.UParser.LSpk
         public override void Unserialize(UByteBuffer stream)
         {
             Expr = (USpkComputable)FromBinary(stream.ReadPBinaryN());
-            Regex = (USpkRegexMatch)FromBinary<USpkRegexMatch>(stream.ReadPBinaryN());
+            Regex = FromBinary<USpkRegexMatch>(stream.ReadPBinaryN());
         }
     }
 }

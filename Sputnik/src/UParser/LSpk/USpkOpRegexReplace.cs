@@ -80,7 +80,7 @@ namespace Sputnik.UParser.LSpk
         public override void Unserialize(UByteBuffer stream)
         {
             Expr = (USpkComputable)FromBinary(stream.ReadPBinaryN());
-            Regex = (USpkRegexReplace)FromBinary<USpkRegexReplace>(stream.ReadPBinaryN());
+            Regex = FromBinary<USpkRegexReplace>(stream.ReadPBinaryN());
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Sputnik.UParser.LSpk
         public override void Unserialize(UByteBuffer stream)
         {
             Expr = (USpkComputable)FromBinary(stream.ReadPBinaryN());
-            Trans = (USpkTranslation)FromBinary<USpkTranslation>(stream.ReadPBinaryN());
+            Trans = FromBinary<USpkTranslation>(stream.ReadPBinaryN());
         }
     }
 }
