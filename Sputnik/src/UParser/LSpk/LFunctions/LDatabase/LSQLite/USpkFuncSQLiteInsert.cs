@@ -5,9 +5,9 @@ using Sputnik.LEnums;
 namespace Sputnik.UParser.LSpk.LFunctions.LDatabase.LSQLite;
 
 /// <summary>
-/// Script function sqliteinsert(db, command, values...): runs the command on the given database
-/// with every argument after the second passed as a bound value, and returns the integer code from
-/// InsertSafe.
+/// Script function sqliteinsert(db, table, values...): inserts a row into the table of the given
+/// database, with every argument after the second passed as a bound value, and returns the integer
+/// code from InsertSafe.
 /// </summary>
 public class USpkFuncSqLiteInsert : IUFunction
 {
@@ -30,7 +30,7 @@ public class USpkFuncSqLiteInsert : IUFunction
 
     public void FunctionExecute(USpkComputableList args, UStack paramStack, UStack stack)
     {
-        // The database ref and the command are required, so at least 3 arguments are needed. Each
+        // The database ref and the table are required, so at least 3 arguments are needed. Each
         // failure path raises the script error, clears the return value and stops before touching
         // the database.
         if (args.Count < 3)
@@ -48,7 +48,7 @@ public class USpkFuncSqLiteInsert : IUFunction
             return;
         }
 
-        string commandString = args[1].GetSv(paramStack).ToString()!;
+        string tableName = args[1].GetSv(paramStack).ToString()!;
         // The bound values are copied in call order starting at the third argument. For example, 5
         // arguments give an array of 3 with objs[0] taken from args[2].
         object[] objs = new object[args.Count - 2];
@@ -61,7 +61,7 @@ public class USpkFuncSqLiteInsert : IUFunction
             j++;
         }
 
-        int code = sqlite.InsertSafe(commandString, objs);
+        int code = sqlite.InsertSafe(tableName, objs);
         stack.SetRetVar(code);
     }
 }
