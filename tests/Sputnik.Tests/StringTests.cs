@@ -144,6 +144,9 @@ namespace Sputnik.Tests
                 "println(strtosec('90'), strtosec('1:30'), count(splitsep('a1b1c', '1')), stripws('  a   b  ', 11) . '|');\n" +
                 "println(striptags('<p>x<br/></p>', '<br>'));");
             Assert.Equal(Lines("1 234.5", "true", "false", "acdd", 90, 90, 3, "ab|", "x<br/>"), output);
+            // A negative start in startswith counts from the end of the text.
+            Assert.Equal(Lines("true", "false", "false"), SpkRun.Script(
+                "println(startswith('hello world', 'world', false, -5), startswith('hello world', 'xyz', false, -5), startswith('hello', 'xyz', false, -50));"));
         }
 
         [Fact]

@@ -327,10 +327,9 @@ namespace Sputnik.LUtils
             // A needle longer than the text left after the start can never match.
             if (needle.Length > haystack.Length - elem.Start) return false;
 
-            // The raw start is used here instead of the resolved elem.Start, so this bound and the
-            // loop start agree only when start is already non-negative.
-            var max = Math.Min(haystack.Length - start, needle.Length);
-            max = max + start;
+            // The bound counts from the resolved elem.Start, the same index the loop starts at.
+            var max = Math.Min(haystack.Length - elem.Start, needle.Length);
+            max = max + elem.Start;
 
             int j;
             var i = elem.Start;
