@@ -164,9 +164,14 @@ namespace Sputnik.Tests
                 $s = timetostamp($t); println($s["year"], date("%T", stamptotime($s)), date("%T", timefrombinary(timetobinary($t))), date("%T", timefrombinarystamp(timetobinarystamp($t))));
                 $e = epoch(); $m = epochmil(); $x = tickcount(); sleep(30);
                 println($m / 1000 - $e < 2, tickcount($x) >= 25);
+                $S = objcreate("Sputnik.LDateTime.UDateTimeStamp", 2); $a = $S->FromUnixTime(978307210); $b = $S->FromUnixTime(946684800);
+                $c = $S->op_Addition($a, 5); $d = $S->op_Subtraction($a, 20);
+                println($S->op_Subtraction($a, $b), $a->$Year . " " . $a->$Seconds . " " . $b->$Year . " " . $b->$Seconds, $c->$Year . " " . $c->$Seconds . " " . $d->$Year . " " . $d->$Seconds);
                 """);
+            // Stamp arithmetic leaves its operands as they were: 2001 with 10 s stays so.
             Assert.Equal(Lines("1999-12-31 23:59:59 365 Friday Dec", 946684800, "31 22",
-                -1, "true", "true", "false", 1999, "23:59:59", "23:59:59", "23:59:59", "true", "true"), output);
+                -1, "true", "true", "false", 1999, "23:59:59", "23:59:59", "23:59:59", "true", "true",
+                31622410, "2001 10 2000 0", "2001 15 2000 31622390"), output);
         }
 
         [Fact]

@@ -678,8 +678,7 @@ public partial class UDateTimeStamp
 	}
 
 	/// <summary>
-	/// This changes the passed instance and returns it, so other references to the same object see
-	/// the new value.
+	/// This works on a copy, so the passed instance and other references to it keep their value.
 	/// </summary>
 	public static UDateTimeStamp operator +(UDateTimeStamp us, int seconds)
 	{
@@ -692,6 +691,7 @@ public partial class UDateTimeStamp
 			us -= -seconds;
 			return us;
 		}
+		us = us.Clone();
 		while ((long)us.Seconds + seconds < seconds)
 		{
 			uint num = (UDateTime.IsLeapYear(us.Year) ? 31622400u : 31536000u);
@@ -719,6 +719,7 @@ public partial class UDateTimeStamp
 		}
 		// Borrows whole years from the previous year until Seconds covers the amount. At Year 1 it
 		// returns without subtracting.
+		us = us.Clone();
 		while ((long)us.Seconds < seconds)
 		{
 			if (us.Year <= 1)
@@ -734,14 +735,15 @@ public partial class UDateTimeStamp
 	}
 
 	/// <summary>
-	/// Both locals are references to the operands, so the year folding below changes the callers'
-	/// objects. The later stamp's year is folded into its Seconds until both share a year. For
-	/// example, 2001 with 10 s minus 2000 with 0 s folds the leap year 2000 and gives 31622410.
+	/// Both locals are copies of the operands, so the year folding below leaves the callers'
+	/// objects as they were. The later stamp's year is folded into its Seconds until both share a
+	/// year. For example, 2001 with 10 s minus 2000 with 0 s folds the leap year 2000 and gives
+	/// 31622410.
 	/// </summary>
 	public static uint operator -(UDateTimeStamp us, UDateTimeStamp dts)
 	{
-		UDateTimeStamp uDateTimeStamp = us;
-		UDateTimeStamp uDateTimeStamp2 = dts;
+		UDateTimeStamp uDateTimeStamp = us.Clone();
+		UDateTimeStamp uDateTimeStamp2 = dts.Clone();
 		while (uDateTimeStamp.Year > uDateTimeStamp2.Year)
 		{
 			if (UDateTime.IsLeapYear(uDateTimeStamp.Year - 1u))
