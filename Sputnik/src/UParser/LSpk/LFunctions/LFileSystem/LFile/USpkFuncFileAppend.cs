@@ -77,10 +77,8 @@ namespace Sputnik.UParser.LSpk.LFunctions.LFileSystem.LFile
             {
                 // Save binary
                 case USvType.Binary:
-                    // Binary data is turned into a raw string so that the selected encoding is
-                    // applied when it is written.
-                    string bin_to_string = Sputnik.LUtils.UBinaryUtils.BinToRawString(fileData.ToBinary().Data);
-                    stack.SetRetVar(Sputnik.LFileSystem.UIo.File.AppendAllText(fileRef.GetAbsolutePath(), bin_to_string, encoding));
+                    // Binary data is appended as its bytes; the encoding applies to text only.
+                    stack.SetRetVar(Sputnik.LFileSystem.UIo.File.AppendAllBinary(fileRef.GetAbsolutePath(), fileData.ToBinary().Data));
                     return;
 
                 // Save unpacking an array
