@@ -13,6 +13,8 @@ namespace Sputnik.Tests
                 "println(join($a, \",\") . \" \" . count($a) . \" \" . pop($a) . \" \" . shift($a) . \" \" . join($a, \",\"));\n" +
                 "println(join(rev($a), \",\") . \" \" . inarray($a, 4) . inarray($a, 9) . \" \" . join(range(0, 10, 5), \",\") . \" \" . join(range(\"a\", \"c\"), \"\"));\n" +
                 "println(join(pop(array(1, 2, 3), 2), \",\") . \" \" . join(keypair(array(\"k\" => 7), 0), \"=\") . \" \" . lbound($a) . ubound($a));"));
+            // A descending character range stops at its low bound, even when the step passes it.
+            Assert.Equal("c cba\n", SpkRun.Script("println(join(range(\"c\", \"a\", 200), \",\") . \" \" . join(range(\"c\", \"a\"), \"\"));"));
             // removevalue with allValues set removes every match.
             Assert.Equal("2,3\n", SpkRun.Script("$r = array(1, 2, 1, 3, 1); removevalue($r, 1, true); println(join($r, \",\"));"));
         }
