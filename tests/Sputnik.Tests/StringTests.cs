@@ -147,6 +147,10 @@ namespace Sputnik.Tests
             // A negative start in startswith counts from the end of the text.
             Assert.Equal(Lines("true", "false", "false"), SpkRun.Script(
                 "println(startswith('hello world', 'world', false, -5), startswith('hello world', 'xyz', false, -5), startswith('hello', 'xyz', false, -50));"));
+            // strindex with a character gives the changed text and leaves the variable passed in as it was.
+            Assert.Equal(Lines("1x3", "e!", "true", "true", 2, 2), SpkRun.Script(
+                "$n = 123; $a = array(1, 2); println(strindex($n, 1, 'x'), strindex('ee', -1, '!')); strindex($a, 0, 'z');\n" +
+                "println(isvarint64($n), isarray($a), count($a), $a[1]);"));
         }
 
         [Fact]

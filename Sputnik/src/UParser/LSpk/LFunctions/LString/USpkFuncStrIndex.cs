@@ -48,8 +48,6 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
                 return;
             }
 
-            // arg0 is kept as a USv, not just its text, because the three-argument branch changes
-            // its type.
             USv arg0 = args[0].GetSv(paramStack);
             string str = arg0.ToString();
             int offset = args[1].GetSv(paramStack).ToInt32();
@@ -59,9 +57,6 @@ namespace Sputnik.UParser.LSpk.LFunctions.LString {
                 stack.SetRetVar(UStringUtils.StrIndex(str, offset));
                 break;
             case 3:
-                // This converts the caller's first argument itself to a string. str was captured
-                // earlier, so the call below still works on the same text.
-                arg0.ChangeToString();
                 char c = args[2].GetSv(paramStack).ToChar();
                 stack.SetRetVar(UStringUtils.StrIndex(str, offset, c));
                 break;
