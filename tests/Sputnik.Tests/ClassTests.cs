@@ -47,6 +47,10 @@ namespace Sputnik.Tests
                 "println($p, $r->Contains(new Point(5, 5)), $n * 2, $n->IsEven(), $sb . '|' . $sb->Size(),\n" +
                 "  $bb->Size() . ':' . $bb->ReadShort() . $bb->ReadString(2), $back->$filename . '=' . $back->$datafork);");
             Assert.Equal(Lines("{X=7, Y=9}", "true", "246913578024691357802469135780", "true", ">abcd|5", "8:515hi", "a.txt=Hello"), output);
+            // Offset returns the moved instance itself, so its result can be used or chained.
+            Assert.Equal(Lines("{X=3, Y=4, W=3, H=4}", "{X=2, Y=3, W=3, H=4}", "{X=2, Y=3}", "{X=2.5, Y=2}"), SpkRun.Script(
+                "$r = new Rect(1, 2, 3, 4);\n" +
+                "println($r->Offset(1, 1)->Offset(new Rect(1, 1, 0, 0)), (new Rectf(1, 2, 3, 4))->Offset(1, 1), (new Point(1, 2))->Offset(1, 1), (new Pointf(1, 1))->Offset(1.5, 1));"));
         }
 
         [Fact]

@@ -377,8 +377,8 @@ public class USpkClassPoint : USpkClass
 					xVarCls += (object)GetX(xVarClass);
 					yVarCls += (object)GetY(xVarClass);
 
-					// The result wraps this template object, not the instance that was offset.
-					return new(new UOv(this));
+					// The result wraps the instance that was offset.
+					return new(new UOv(cls));
 				}
 				
 				var valueCls = xVar.ToInt64();
@@ -398,7 +398,7 @@ public class USpkClassPoint : USpkClass
 			} break;
 		}
 
-		return new(new UOv(this));
+		return new(new UOv(cls));
 	}
 
 	public USv ToBinary(USpkClassInstance cls, params USv[] args)

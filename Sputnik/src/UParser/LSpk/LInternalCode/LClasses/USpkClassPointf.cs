@@ -304,7 +304,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
 						{
 							x += GetX(objclass);
 							y += GetY(objclass);
-							return new USv(new UOv(this));
+							return new USv(new UOv(cls));
 						}
 						else
 						{
@@ -324,7 +324,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
 					break;
 			}
 
-			return new USv(new UOv(this));
+			return new USv(new UOv(cls));
 		}
 
 		/// <summary>

@@ -387,7 +387,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                         {
                             newX += GetX(uCls);
                             newY += GetY(uCls);
-                            return new USv(new UOv(this));
+                            return new USv(new UOv(cls));
                         }
                         else
                         {
@@ -427,7 +427,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     }
                     break;
             }
-            return new USv(new UOv(this));
+            return new USv(new UOv(cls));
         }
         /// <summary>
         /// Edges are half-open, so rects that only touch do not intersect. Example: {0,0,10,10} and

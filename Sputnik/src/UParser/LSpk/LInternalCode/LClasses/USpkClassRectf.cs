@@ -420,13 +420,13 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     {
                         x += GetX(a0);
                         y += GetY(a0);
-                        return new USv(new UOv(this));
+                        return new USv(new UOv(cls));
                     }
                     else
                     {
                         var a0Double = arg0.ToDouble();
                         x += a0Double;
-                        return new USv(new UOv(this));
+                        return new USv(new UOv(cls));
                     }
                 }
 
@@ -436,7 +436,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     var y2 = args.Index(1).ToDouble();
                     x += x2;
                     y += y2;
-                    return new USv(new UOv(this));
+                    return new USv(new UOv(cls));
                 }
 
                 case 3:
@@ -447,7 +447,7 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     x += x2;
                     y += y2;
                     w += w2;
-                    return new USv(new UOv(this));
+                    return new USv(new UOv(cls));
                 }
 
                 case 4:
@@ -460,10 +460,10 @@ namespace Sputnik.UParser.LSpk.LInternalCode.LClasses
                     y += y2;
                     w += w2;
                     h += h2;
-                    return new USv(new UOv(this));
+                    return new USv(new UOv(cls));
                 }
             }
-            return new USv(new UOv(this));
+            return new USv(new UOv(cls));
         }
 
         /// <summary>
