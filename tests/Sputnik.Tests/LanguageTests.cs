@@ -74,6 +74,12 @@ namespace Sputnik.Tests
                 "switch (0) { case 0: $n++; if ($n < 3) goto start; print(\"n=$n \"); goto default; default: print('end'); }\n" +
                 "select { case 1 > 2: print('no'); case 2 > 1: println(' yes'); }");
             Assert.Equal("one last two-three x-word last x-word last def last n=3 end yes\n", output);
+
+            // goto start tests the cases again against the value the body changed.
+            output = SpkRun.Script(
+                "$v = 1;\n" +
+                "switch ($v) { case 1: print('one '); $v = 2; goto start; case 2: println('two'); }");
+            Assert.Equal("one two\n", output);
         }
 
         [Fact]

@@ -378,6 +378,7 @@ namespace Sputnik.UParser.LSpk
                             string continueTo = stack.Handler.ContinueTo;
                             if (continueTo == "_case@start")
                             {
+                                stack.Handler.ResetContinue();
                                 step = ExecuteStep.Restart;
                                 break;
                             }
