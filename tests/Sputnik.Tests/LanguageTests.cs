@@ -80,6 +80,12 @@ namespace Sputnik.Tests
                 "$v = 1;\n" +
                 "switch ($v) { case 1: print('one '); $v = 2; goto start; case 2: println('two'); }");
             Assert.Equal("one two\n", output);
+
+            // goto end leaves the switch only: the loop and the script go on after it.
+            output = SpkRun.Script(
+                "for ($i = 0; $i < 2; $i++) { switch (1) { case 1: print('end '); goto end; case 2: print('no '); } print($i . ' '); }\n" +
+                "println('done');");
+            Assert.Equal("end 0 end 1 done\n", output);
         }
 
         [Fact]

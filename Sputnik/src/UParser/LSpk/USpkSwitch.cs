@@ -122,13 +122,13 @@ namespace Sputnik.UParser.LSpk
         public override void Execute(UStack stack)
         {
             this.ExecuteActual(stack);
-            // Jumps aimed at this switch ("_case...") are used up here; any other ContinueTo
-            // target is left for enclosing statements.
+            // Jumps aimed at this switch ("_case...") are used up here, with the continue flag
+            // they set; any other ContinueTo target is left for enclosing statements.
             if (!string.IsNullOrEmpty(stack.Handler.ContinueTo))
             {
                 if (stack.Handler.ContinueTo.StartsWith("_case"))
                 {
-                    stack.Handler.ContinueTo = "";
+                    stack.Handler.ResetContinue();
                 }
             }
         }
