@@ -74,6 +74,24 @@ namespace SputnikGame.Tests
             Assert.Equal("sput 1", typed);
             Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
 
+            // Mixed-case text submitted with Return reaches the callback as typed, as with Submit.
+            string typedCase = null;
+            var (boxCase, formCase) = _f.Ui(() =>
+            {
+                var b = new UWindowInputBox(Game, "Test", "Your name?", (w, submitted, text) => { typedCase = submitted ? text : null; return true; });
+                var wrapper = new WWidgitWrapper();
+                wrapper.Init(Game, b);
+                wrapper.Show();
+                return (b, wrapper);
+            });
+            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => formCase.Focused) && boxCase.HasFocus));
+            _f.Ui(() => boxCase.KeyUp(new SputnikWin.LInput.UKeyEventArgs(Keys.S, 'S', Keys.Shift)));
+            foreach (var c in "put") { X11Input.Key(formCase, c); }
+            X11Input.Key(formCase, 0xff0d); // Return
+            Assert.True(WidgetFixture.WaitFor(() => typedCase != null));
+            Assert.Equal("Sput", typedCase);
+            Assert.True(WidgetFixture.WaitFor(() => formCase.IsDisposed));
+
             // Escape cancels the box, and the callback is told so.
             bool? cancelled = null;
             var (box2, form2) = _f.Ui(() =>

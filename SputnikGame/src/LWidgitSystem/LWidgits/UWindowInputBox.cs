@@ -166,16 +166,13 @@ namespace SputnikGame.LWidgitSystem.LWidgits
             }
 
             // Submit
-            string lower;
             switch (keyArgs.KeyCode)
             {
                 case Keys.Return:
                     // An empty Return is ignored, so the callback is never sent an empty submit
                     // this way.
                     if (string.IsNullOrEmpty(_input)) return;
-                    // Text submitted with Return is lowercased first.
-                    lower = _input.ToLower();
-                    Submit(lower);
+                    Submit(_input);
                     break;
                 case Keys.Back:
                     if (_input.Length > 0)
