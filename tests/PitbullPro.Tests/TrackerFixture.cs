@@ -79,8 +79,8 @@ namespace PitbullPro.Tests
 		}
 
 		/// <summary>
-		/// A client's listing: "HTRK" and version (then login parts), the reply header, then the
-		/// records. Null when the tracker closes the connection instead.
+		/// A client's listing: "HTRK" and version (then login parts), then each reply header with
+		/// its records. Null when the tracker closes the connection instead.
 		/// </summary>
 		public static List<(string Ip, int Port, int Users, string Name, string Desc)> List(string from = "127.0.0.1", int port = ClientPort, int version = 1, params string[] auth)
 		{
@@ -97,20 +97,25 @@ namespace PitbullPro.Tests
 					s.Write(ms.ToArray(), 0, (int) ms.Length);
 					var head = Read(s, 14);
 					if (head == null) { return null; }
-					var count = (head[10] << 8) | head[11];
-					var d = Read(s, ((head[8] << 8) | head[9]) - 4);
 					var list = new List<(string, int, int, string, string)>();
-					for (int i = 0, p = 0; i < count; i++)
+					// A longer list comes in batches, each with its own header, until the tracker
+					// closes the connection.
+					for (var h = head.Skip(6).ToArray(); h != null; h = Read(s, 8))
 					{
-						var ip = string.Join(".", d.Skip(p).Take(4));
-						var srvPort = (d[p + 4] << 8) | d[p + 5];
-						var users = (d[p + 6] << 8) | d[p + 7];
-						p += 10;
-						var name = Encoding.ASCII.GetString(d, p + 1, d[p]);
-						p += 1 + d[p];
-						var desc = Encoding.ASCII.GetString(d, p + 1, d[p]);
-						p += 1 + d[p];
-						list.Add((ip, srvPort, users, name, desc));
+						var count = (h[4] << 8) | h[5];
+						var d = Read(s, ((h[2] << 8) | h[3]) - 4);
+						for (int i = 0, p = 0; i < count; i++)
+						{
+							var ip = string.Join(".", d.Skip(p).Take(4));
+							var srvPort = (d[p + 4] << 8) | d[p + 5];
+							var users = (d[p + 6] << 8) | d[p + 7];
+							p += 10;
+							var name = Encoding.ASCII.GetString(d, p + 1, d[p]);
+							p += 1 + d[p];
+							var desc = Encoding.ASCII.GetString(d, p + 1, d[p]);
+							p += 1 + d[p];
+							list.Add((ip, srvPort, users, name, desc));
+						}
 					}
 					return list;
 				}

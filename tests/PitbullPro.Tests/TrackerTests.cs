@@ -77,6 +77,14 @@ namespace PitbullPro.Tests
 			Register("Alpha", 5500);
 			Assert.True(WaitFor(() => Listed("Alpha")));
 			Assert.Contains(("127.0.0.1", 5500, 3, "Alpha", "about Alpha"), List());
+
+			// A list past the header's 16-bit size (300 servers of about 270 bytes) still reaches
+			// the client whole.
+			for (var i = 0; i < 300; i++) { Core.AddFakeServer("127.0.0.9", "Many" + i, new string('d', 250), 5500, 1); }
+			var many = List();
+			Core.ClearFakeServers();
+			Assert.Equal(300, many.Count(s => s.Name.StartsWith("Many") && s.Desc.Length == 250));
+			Assert.Contains(("127.0.0.1", 5500, 3, "Alpha", "about Alpha"), many);
 		}
 
 		[Fact]

@@ -873,41 +873,55 @@ namespace PitbullPro
 
                     uint scount;
                     var slistbin = GetServerListBin(out scount);
-                    var ssize = slistbin.Length + 4;
-
-                    if (c.SocketSend(UBitConverter.Pack("nn", 1, ssize)) == -1)
-                    {
-                        if (WMain.P.GetBoolean("TrackerHostLogErrors"))
-                            MyServer.LogTrackerError("{0}, Failed to send Server Information Header", ip);
-                        return false;
-                    }
-
-                    if (c.SocketSend(UBitConverter.Pack("nn", scount, scount)) == -1)
-                    {
-                        if (WMain.P.GetBoolean("TrackerHostLogErrors"))
-                            MyServer.LogTrackerError("{0}, Failed to send Server List Count", ip);
-                        return false;
-                    }
-
                     long nsent = 0;
-                    long rs = HSocket.RecvSize;
-                    var sendData = new byte[HSocket.RecvSize];
-                    var mssize = slistbin.Length;
 
-                    while (nsent < mssize)
+                    // The header's size field is 16 bits, so a longer list goes out in batches of
+                    // whole records, each with its own header counting the records it holds.
+                    do
                     {
-                        var rM1 = mssize - nsent;
-                        if (rM1 <= 0) break;
-                        if (rM1 < HSocket.RecvSize) rs = rM1;
-                        Array.Copy(slistbin, nsent, sendData, 0, rs);
-                        if (c.SocketSend(sendData, (int)rs) == -1)
+                        long mssize = nsent;
+                        uint bcount = 0;
+                        while (mssize < slistbin.Length)
+                        {
+                            var rlen = 12 + slistbin[mssize + 10] + slistbin[mssize + 11 + slistbin[mssize + 10]];
+                            if (mssize + rlen - nsent + 4 > ushort.MaxValue) break;
+                            mssize += rlen;
+                            bcount++;
+                        }
+                        var ssize = (int)(mssize - nsent) + 4;
+
+                        if (c.SocketSend(UBitConverter.Pack("nn", 1, ssize)) == -1)
                         {
                             if (WMain.P.GetBoolean("TrackerHostLogErrors"))
-                                MyServer.LogTrackerError("{0}, Failed to send Server List", ip);
+                                MyServer.LogTrackerError("{0}, Failed to send Server Information Header", ip);
                             return false;
                         }
-                        nsent += rs;
-                    }
+
+                        if (c.SocketSend(UBitConverter.Pack("nn", bcount, bcount)) == -1)
+                        {
+                            if (WMain.P.GetBoolean("TrackerHostLogErrors"))
+                                MyServer.LogTrackerError("{0}, Failed to send Server List Count", ip);
+                            return false;
+                        }
+
+                        long rs = HSocket.RecvSize;
+                        var sendData = new byte[HSocket.RecvSize];
+
+                        while (nsent < mssize)
+                        {
+                            var rM1 = mssize - nsent;
+                            if (rM1 <= 0) break;
+                            if (rM1 < HSocket.RecvSize) rs = rM1;
+                            Array.Copy(slistbin, nsent, sendData, 0, rs);
+                            if (c.SocketSend(sendData, (int)rs) == -1)
+                            {
+                                if (WMain.P.GetBoolean("TrackerHostLogErrors"))
+                                    MyServer.LogTrackerError("{0}, Failed to send Server List", ip);
+                                return false;
+                            }
+                            nsent += rs;
+                        }
+                    } while (nsent < slistbin.Length);
 
                     c.MySocket.LingerState = new LingerOption(true, 3);
                     c.MySocket.Close();
