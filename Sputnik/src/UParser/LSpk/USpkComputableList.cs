@@ -608,8 +608,8 @@ namespace Sputnik.UParser.LSpk
 			return true;
 		}
 		/// <summary>
-		/// Returns true as soon as one expression is NOT true, and false when all are true; empty
-		/// is false and a single empty argument is true.
+		/// Returns true as soon as one expression is true, and false when none is; empty is false
+		/// and a single empty argument is true.
 		/// </summary>
 		public bool IsAnyTrue(UStack stack)
 		{
@@ -626,7 +626,7 @@ namespace Sputnik.UParser.LSpk
 			foreach (USpkComputable exp in Computables)
 			{
 				exp.Execute(stack);
-				if (!stack.GetRetVar().IsTrue())
+				if (stack.GetRetVar().IsTrue())
 				{
 					return true;
 				}
