@@ -40,13 +40,18 @@ namespace Sputnik.UParser.LSpk
 
         public override void Execute(UStack stack)
         {
+            // Every dollar after the first takes the next name from the variable read so far.
+            string name = ValueLower;
+            for (int i = 1; i < SymCount; i++)
+                name = UVariableTable.GetSv(USpkVarScope.Any, name, stack).ToString().ToLower();
+
             // Reading an undefined variable creates it empty in the scope, so the reference always
             // returns an object.
-            if(!UVariableTable.Exists(Scope, ValueLower, stack))
-                UVariableTable.SetSv(Scope, ValueLower, new USv(), UOperationType.Eq, stack);
+            if(!UVariableTable.Exists(Scope, name, stack))
+                UVariableTable.SetSv(Scope, name, new USv(), UOperationType.Eq, stack);
 
             //-------------------------------------------
-            USv val = UVariableTable.GetSv(Scope, ValueLower, stack);
+            USv val = UVariableTable.GetSv(Scope, name, stack);
             // Returns the stored variable object, not a copy.
             stack.SetRetVar(val);
         }
