@@ -139,11 +139,12 @@ namespace SputnikGame.Tests
             });
 
             X11Input.Click(form, Slot(0));
-            _f.Ui(() => _f.Client.Sync());
+            // A busy machine may take a moment over the click; Sync until it has landed.
+            WidgetFixture.WaitFor(() => _f.Ui(() => { _f.Client.Sync(); return _f.Client.Player.HeldStack != null; }));
             Assert.Equal(5, _f.Client.Player.HeldStack?.StackSize);
 
             X11Input.Click(form, Slot(3));
-            _f.Ui(() => _f.Client.Sync());
+            WidgetFixture.WaitFor(() => _f.Ui(() => { _f.Client.Sync(); return _f.Client.Player.HeldStack == null; }));
             Assert.Null(_f.Client.Player.HeldStack);
             Assert.Null(_f.Client.Player.Inventory.GetStack(0));
             Assert.Equal(5, _f.Client.Player.Inventory.GetStack(3)?.StackSize);
@@ -189,7 +190,7 @@ namespace SputnikGame.Tests
             Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => bar.IsHandleCreated && bar.Visible)));
 
             X11Input.Click(bar, at);
-            _f.Ui(() => _f.Client.Sync());
+            WidgetFixture.WaitFor(() => _f.Ui(() => { _f.Client.Sync(); return _f.Client.Player.HeldStack != null; }));
 
             Assert.Equal(3, _f.Client.Player.HeldStack?.StackSize);
             Assert.Null(_f.Client.Player.InventoryHotBar.GetStack(2));
