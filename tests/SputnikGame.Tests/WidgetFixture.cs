@@ -16,7 +16,8 @@ namespace SputnikGame.Tests
     /// <summary>
     /// A WinForms UI thread with its message loop, a connected player from the example's host
     /// classes, and an X display for the example's X11Input, which works the windows with real X
-    /// clicks and keys. Without a DISPLAY (no xvfb-run) it starts an Xvfb of its own.
+    /// clicks and keys. It starts an Xvfb of its own, so that no other test project's window (the
+    /// tracker's, under the same xvfb-run) lies under the pointer that it warps.
     /// </summary>
     public class WidgetFixture : IDisposable
     {
@@ -67,11 +68,6 @@ namespace SputnikGame.Tests
 
         private static void EnsureDisplay()
         {
-            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-            {
-                return;
-            }
-
             for (var n = 71; n < 99; n++)
             {
                 if (File.Exists("/tmp/.X" + n + "-lock") || File.Exists("/tmp/.X11-unix/X" + n))
