@@ -67,30 +67,14 @@ namespace SputnikGame.Tests
             });
             Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => form.Focused) && box.HasFocus));
 
-            foreach (var c in "sput 1") { X11Input.Key(form, c); }
+            // Mixed-case text submitted with Return reaches the callback as typed, as with Submit.
+            _f.Ui(() => box.KeyUp(new SputnikWin.LInput.UKeyEventArgs(Keys.S, 'S', Keys.Shift)));
+            foreach (var c in "put 1") { X11Input.Key(form, c); }
             X11Input.Key(form, 0xff0d); // Return
 
             Assert.True(WidgetFixture.WaitFor(() => typed != null));
-            Assert.Equal("sput 1", typed);
+            Assert.Equal("Sput 1", typed);
             Assert.True(WidgetFixture.WaitFor(() => form.IsDisposed));
-
-            // Mixed-case text submitted with Return reaches the callback as typed, as with Submit.
-            string typedCase = null;
-            var (boxCase, formCase) = _f.Ui(() =>
-            {
-                var b = new UWindowInputBox(Game, "Test", "Your name?", (w, submitted, text) => { typedCase = submitted ? text : null; return true; });
-                var wrapper = new WWidgitWrapper();
-                wrapper.Init(Game, b);
-                wrapper.Show();
-                return (b, wrapper);
-            });
-            Assert.True(WidgetFixture.WaitFor(() => _f.Ui(() => formCase.Focused) && boxCase.HasFocus));
-            _f.Ui(() => boxCase.KeyUp(new SputnikWin.LInput.UKeyEventArgs(Keys.S, 'S', Keys.Shift)));
-            foreach (var c in "put") { X11Input.Key(formCase, c); }
-            X11Input.Key(formCase, 0xff0d); // Return
-            Assert.True(WidgetFixture.WaitFor(() => typedCase != null));
-            Assert.Equal("Sput", typedCase);
-            Assert.True(WidgetFixture.WaitFor(() => formCase.IsDisposed));
 
             // Escape cancels the box, and the callback is told so.
             bool? cancelled = null;
