@@ -28,10 +28,11 @@ namespace Sputnik.Tests
                 "println(2 <=> 1, 'a' cmp 'b', 'A' eqi 'a', (int)'12' + (int)3.9, (bool)'0', (string)1.5 . '!');\n" +
                 "$i = 5; $i += 2; $i .= 'x'; $z = null; $z ??= 4;\n" +
                 "println($i, $z, true && '', 0 || 2);\n" +
-                "println((false >= true) . (true <= false) . (true >= false));");
+                "println((false >= true) . (true <= false) . (true >= false));\n" +
+                "$s = 'ab'; $t = $s; $u = ~$t; println($s . ~true . ~false);");
             Assert.Equal(Lines(5, 3, 3.5, 3, 8, -1, 5, 5, "za1", "abab", 11, 8,
                 "true", "false", "false", "true", "false", "true",
-                1, -1, "true", 15, "false", "1.5!", "7x", 4, "false", "true", "falsefalsetrue"), output);
+                1, -1, "true", 15, "false", "1.5!", "7x", 4, "false", "true", "falsefalsetrue", "abfalsetrue"), output);
         }
 
         [Fact]

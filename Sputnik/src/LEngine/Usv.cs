@@ -918,7 +918,7 @@ namespace Sputnik.LEngine
 			switch (this.Type)
 			{
 				case USvType.Bool:
-					this.Data = ~((bool)this.Data ? 1 : 0);
+					this.Data = !(bool)this.Data;
 					break;
 
 				case USvType.Char:
@@ -953,11 +953,10 @@ namespace Sputnik.LEngine
 
 				case USvType.String:
 					string sV = (string)this.Data;
-					// Each character is complemented in the string's own buffer.
-					using (UCharPtr cptr = new UCharPtr(sV))
-					{
-						for (int i = 0; i < sV.Length; i++) cptr[i] = (char)~cptr[i];
-					}
+					// Each character is complemented in a new string, so other holders keep theirs.
+					char[] sC = sV.ToCharArray();
+					for (int i = 0; i < sC.Length; i++) sC[i] = (char)~sC[i];
+					this.Data = new string(sC);
 					break;
 
 				case USvType.Binary:
