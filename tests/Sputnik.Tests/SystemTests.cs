@@ -199,11 +199,11 @@ namespace Sputnik.Tests
                 println(call("add", 2, 3), callarray("add", array(4, 5)), callfunc(funcref("add"), 6, 7), callfuncarray(funcref("add"), array(8, 9)));
                 println(call(array($k, "Plus"), 5), callarray(array($k, "other"), array(1)), call("strlen", "four"));
                 $x = 5; println(codeexec("return \$x * 2;")); codeexec("\$y = \$x + 1;"); println($y);
-                $bin = codecompile("return count(\$@elements) . \$@elements[1];", array("a", "b")); println(getvartypename($bin), codeexec($bin));
+                $bin = codecompile("return count(\$@elements) . \$@elements[1];", array("a", "b")); println(getvartypename($bin), codeexec($bin), codeexec(codecompile("return (int)c'Ω';")));
                 codeexec("function keep() { return 'kept'; }", 4); println(keep(), codeexec(codecompile("return 'obj';", true)), codesyntaxcheck("return 1;"));
                 try { callfunc("add", 1, 2); } catch (Exception $e) { println($e->GetMessage()); }
                 """);
-            Assert.Equal(Lines(5, 9, 13, 17, 15, "no other", 4, 10, 6, "Binary", "2b", "kept", "obj", "true",
+            Assert.Equal(Lines(5, 9, 13, 17, 15, "no other", 4, 10, 6, "Binary", "2b", 937, "kept", "obj", "true",
                 "callfunc() could not find a function"), output);
         }
 

@@ -40,12 +40,11 @@ namespace Sputnik.UParser.LSpk
         }
         public override void Serialize(UByteBuffer stream)
         {
-            // Packed with 'C', so only values that fit one byte survive a save and load.
-            stream.AppendPack('C', Value);
+            stream.AppendPack('W', Value);
         }
         public override void Unserialize(UByteBuffer stream)
         {
-            Value = stream.ReadUnpack('C').ToChar();
+            Value = stream.ReadUnpack('W').ToChar();
         }
     }
 }
