@@ -53,6 +53,8 @@ namespace Sputnik.Tests
                 // Without the recursive flag a folder that still holds files stays.
                 "println(dirdelete(dir('top')) . dirdelete(dir('top'), true) . direxists(dir('top')));\n");
             Assert.Equal("121\n1a.txt\ntruetrue\nfalsetruefalse\n", output);
+            // A folder that cannot be made two levels down fails the whole copy.
+            Assert.Equal("false\n", SpkRun.Script("dircreate(dir('t/s/d')); dircreate(dir('c/s')); filesave(file('c/s/d'), 'x'); println(dircopy(dir('t'), dir('c')));"));
         }
 
         [Fact]

@@ -614,7 +614,8 @@ namespace Sputnik.LFileSystem
                     {
                         DirectoryInfo nextTargetSubDir =
                             target.CreateSubdirectory(diSourceSubDir.Name);
-                        CopyAll(diSourceSubDir, nextTargetSubDir);
+                        if (!CopyAll(diSourceSubDir, nextTargetSubDir))
+                            return false;
                     }
                     return true;
                 }
