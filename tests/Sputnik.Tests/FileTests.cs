@@ -19,6 +19,8 @@ namespace Sputnik.Tests
             Assert.Equal("truetrue\none\ntwo!|8|2\ntruetruefalse\ntruefalse3\n", output);
             // Binary content given to filecreate and fileappend is written as its bytes.
             Assert.Equal("4true\n", SpkRun.Script("filecreate(file('d.bin'), op('00ff10')); fileappend(file('d.bin'), op('ff')); println(filesize(file('d.bin')) . (fileloadbinary(file('d.bin')) == op('00ff10ff')));"));
+            // Hashing a file lets it go, so it can be written to afterwards.
+            Assert.Equal("true\n", SpkRun.Script("$f = file('h.txt'); filesave($f, 'a', 'ascii'); filesha1($f); println(fileappend($f, 'b'));"));
             // UTF-16 files with either byte-order mark are text.
             Assert.Equal("truetrue\n", SpkRun.Script("filesave(file('u.txt'), 'hi', 'unicode'); filesave(file('b.txt'), 'hi', 'bigendianunicode'); println(fileistext(file('u.txt')) . fileistext(file('b.txt')));"));
             // The -z file test is true for an empty file only.

@@ -1104,6 +1104,7 @@ namespace Sputnik.LFileSystem
                     var stream = OpenRead(path);
                     if (stream == null)
                         return "";
+                    using (stream)
                     using (SHA1Managed sha1 = new SHA1Managed())
                     {
                         var hash = sha1.ComputeHash(stream);
