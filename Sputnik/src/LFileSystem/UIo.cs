@@ -1888,7 +1888,8 @@ namespace Sputnik.LFileSystem
             }
             public static bool IsBinary(out Encoding encoding, string fileName)
             {
-                var r = !IsText(out encoding, fileName);
+                // A missing file leaves encoding null and is neither text nor binary.
+                var r = !IsText(out encoding, fileName) && encoding != null;
                 return r;
             }
 
@@ -1908,6 +1909,11 @@ namespace Sputnik.LFileSystem
             {
                 using (var re = OpenRead(fileName))
                 {
+                    if (re == null)
+                    {
+                        encoding = null;
+                        return false;
+                    }
                     var length = Math.Min(GetSize(fileName), 1000);
                     byte[] buffer = new byte[length];
                     char[] ans = new char[length];
