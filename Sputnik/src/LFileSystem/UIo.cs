@@ -2208,9 +2208,10 @@ namespace Sputnik.LFileSystem
                     {
                     }
 
-                    // The mismatch fell inside the base path, so index steps back onto the last
+                    // The mismatch fell inside the base path, or the target's name runs on past
+                    // the base's last name (C:\a\b and C:\a\bc), so index steps back onto the last
                     // matching character.
-                    if (index < sourceLength)
+                    if (index < sourceLength || (index < targetLength && target[index] != '\\'))
                         index--;
                     target = pathToMakeRelative;
                     if (index <= 0)
