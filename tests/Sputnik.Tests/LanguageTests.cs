@@ -87,6 +87,9 @@ namespace Sputnik.Tests
                 "for ($i = 0; $i < 2; $i++) { switch (1) { case 1: print('end '); goto end; case 2: print('no '); } print($i . ' '); }\n" +
                 "println('done');");
             Assert.Equal("end 0 end 1 done\n", output);
+
+            // A default before the last case runs once and falls into that case, which ends the switch.
+            Assert.Equal("def two\n", SpkRun.Script("switch (5) { case 1: print('one'); break; default: print('def '); case 2: println('two'); }"));
         }
 
         [Fact]

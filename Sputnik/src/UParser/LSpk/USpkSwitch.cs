@@ -140,6 +140,7 @@ namespace Sputnik.UParser.LSpk
             bool breakOut = false;
             bool matched = false;
             bool forced = false;
+            bool defaultRan = false;
             int index = 0;
             string jumpName = null;
             ExecuteStep step = ExecuteStep.Restart;
@@ -155,6 +156,7 @@ namespace Sputnik.UParser.LSpk
                             breakOut = false;
                             matched = false;
                             forced = false;
+                            defaultRan = false;
                             cmpSv = (this.SwitchType == USpkSwitchType.Switch) ? this.Cmp.GetSv(stack) : null;
                             index = 0;
                             jumpName = null;
@@ -305,9 +307,10 @@ namespace Sputnik.UParser.LSpk
                                 step = ExecuteStep.Jump;
                                 break;
                             }
-                            // A matched case that ended with break finishes the switch; without a
-                            // match, or if fall-through reached the end, the default runs.
-                            if (matched && !fallThrough && string.IsNullOrEmpty(stack.Handler.ContinueTo))
+                            // A matched case that ended with break finishes the switch, as does the
+                            // end after the default has run; without a match, or if fall-through
+                            // reached the end, the default runs.
+                            if ((defaultRan || matched && !fallThrough) && string.IsNullOrEmpty(stack.Handler.ContinueTo))
                             {
                                 return;
                             }
@@ -323,6 +326,7 @@ namespace Sputnik.UParser.LSpk
                             }
                             stack.Handler.Breaks = 0;
                             stack.Handler.Flag = UStackFlag.None;
+                            defaultRan = true;
                             stack.Spk.Execute(stack, this.Def.StmList.ComputableList);
                             if (!string.IsNullOrEmpty(stack.Handler.ContinueTo))
                             {
