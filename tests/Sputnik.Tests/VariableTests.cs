@@ -33,12 +33,13 @@ namespace Sputnik.Tests
         [Fact]
         public void Sorting()
         {
-            Assert.Equal("a,b,C C,a,b\n2,3,10\ntrue 1,2,3\na=2,z=1 p,q\n10,20\n", SpkRun.Script(
+            Assert.Equal("a,b,C C,a,b\n2,3,10\ntrue 1,2,3\na=2,z=1 p,q\n10,20\nDoubleArray4\n", SpkRun.Script(
                 "println(join(sort(array(\"b\", \"C\", \"a\")), \",\") . \" \" . join(sort(array(\"b\", \"C\", \"a\"), 8), \",\"));\n" +
                 "println(join(sort(array(3, 10, 2), 0, function($x, $y) { return $x - $y; }), \",\"));\n" +
                 "$t = array(3, 1, 2); println(sort($t, 1) . \" \" . join($t, \",\"));\n" +
                 "println(joinkv(sort(array(\"z\" => 1, \"a\" => 2), 2), \",\", \"=\") . \" \" . join(order(array(5 => \"p\", 9 => \"q\"), true), \",\"));\n" +
-                "$w = array(1, 2); walk($w, function($k, $v) { return $v * 10; }); println(join($w, \",\"));"));
+                "$w = array(1, 2); walk($w, function($k, $v) { return $v * 10; }); println(join($w, \",\"));\n" +
+                "$o = order(array(5 => 1.5, 9 => array(3, 4)), true); println(getvartypename($o[0]) . getvartypename($o[1]) . $o[1][1]);"));
         }
 
         [Fact]

@@ -64,11 +64,11 @@ namespace Sputnik.UParser.LSpk.LFunctions.LVariables.LArray
                 foreach (var item in array.GetHash())
                 {
                     // Digit keys are pushed so that they are renumbered in sequence, while all
-                    // other keys keep their names.
+                    // other keys keep their names; each value is cloned with its own type.
                     if (UStringUtils.IsDigit(item.Key))
-                        ret.Push(new USv((string)item.Value, false));
+                        ret.Push(item.Value.Clone());
                     else
-                        ret.Set(item.Key, new USv((string)item.Value, false));
+                        ret.Set(item.Key, item.Value.Clone());
                 }
                 stack.SetRetVar(ret);
             }
