@@ -107,8 +107,7 @@ namespace SputnikGame.LInventorySystem.LItemGenerator
             {
                 var damage = CurrentDamage;
 
-                return damage + damage * CurrentBonusDamage / 100 +
-                       (CurrentBonusDamageMod + CurrentBonusDamage);
+                return damage + damage * CurrentBonusDamage / 100 + CurrentBonusDamageMod;
             }
         }
 
