@@ -547,7 +547,7 @@ public class UOffset : IComparable<UOffset>
 
 	public int CompareTo(UOffset other)
 	{
-		return this.X - other.X + (this.Y - other.Y) + (this.Z - other.Z);
+		return this.X != other.X ? this.X.CompareTo(other.X) : this.Y != other.Y ? this.Y.CompareTo(other.Y) : this.Z.CompareTo(other.Z);
 	}
 
 	/// <summary>
@@ -571,7 +571,7 @@ public class UOffset : IComparable<UOffset>
 		case UDirection.East:
 			return other.X - this.X;
 		default:
-			return this.X - other.X + (this.Y - other.Y) + (this.Z - other.Z);
+			return this.CompareTo(other);
 		}
 	}
 
