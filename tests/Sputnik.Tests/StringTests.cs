@@ -82,9 +82,11 @@ namespace Sputnik.Tests
             var output = SpkRun.Script(
                 "println(sprintf(\"%05d|%-4s|%x|%.2f|%'*6s|%c\", 42, 'ab', 255, 3.14159, 'x', 65));\n" +
                 "println(vsprintf('%s-%s', array('a', 'b')), fmtnumber(1234567.891, 2), fmtnumber(1234.5, 1, '.', ','));\n" +
-                "println(padleft('5', 3, '0'), padright('5', 3, '0'), strpad('ab', 7, '*', 2), padsep('ab', '-', 3), decpad(-42, 5));");
+                "println(padleft('5', 3, '0'), padright('5', 3, '0'), strpad('ab', 7, '*', 2), padsep('ab', '-', 3), decpad(-42, 5));\n" +
+                // Separator and begin markers in an array argument: one separator between each pair of values.
+                "$a = array(1, 2, 3); $a[bt64(tb64(\"\\0SepSpr@\"))] = ','; $a[bt64(tb64(\"\\0BegSpr@\"))] = '['; println(sprintf('%d', $a));");
             Assert.Equal(Lines("00042|ab  |ff|3.14|*****x|A", "a-b", "1,234,567.89", "1.234,5",
-                "005", "500", "**ab***", "ab-ab-ab", "-0042"), output);
+                "005", "500", "**ab***", "ab-ab-ab", "-0042", "[1,[2,[3"), output);
         }
 
         [Fact]

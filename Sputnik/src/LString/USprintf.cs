@@ -1102,17 +1102,14 @@ namespace Sputnik.LString
                                                 USv end = uav.KeyExists(End) ? uav.Get(End) : null;
 
                                                 int sfx = 1;
-                                                long sfc = uav.Count - 1;
+                                                long sfc = uav.Count - (sep != null ? 1 : 0) - (beg != null ? 1 : 0) - (end != null ? 1 : 0);
 
                                                 foreach (var t in uav.GetHash())
                                                 {
                                                     // The marker keys are stored in the same array, so
-                                                    // they are skipped as content. They still advance
-                                                    // sfx, which moves the separator cutoff.
+                                                    // they are skipped as content and do not advance sfx.
                                                     if (t.Key == Sep || t.Key == Begin || t.Key == End)
                                                     {
-                                                        sfx++;
-
                                                         continue;
                                                     }
 
@@ -1142,11 +1139,11 @@ namespace Sputnik.LString
                                                         len += PrintString(output, tmp.String, w, p, ops, customPadChar, customPadLeftChar);
                                                     }
 
-                                                    // sfx counts entries from 1, marker keys included,
-                                                    // and the separator is printed only while sfx <
-                                                    // Count - 1. Example: 3 values plus a Sep key gives
-                                                    // Count 4 and sfc 3. Separators follow values 1 and
-                                                    // 2 (sfx 1 and 2) but not value 3 (sfx 3).
+                                                    // sfx counts values from 1, and the separator is
+                                                    // printed only while sfx < sfc, the number of
+                                                    // values. Example: 3 values plus a Sep key gives
+                                                    // sfc 3. Separators follow values 1 and 2 (sfx 1
+                                                    // and 2) but not value 3 (sfx 3).
                                                     if (sep != null && sfx < sfc)
                                                     {
                                                         tmp.String = sep.ToString();
