@@ -183,10 +183,10 @@ namespace Sputnik.Tests
                 $a = date("*t", $t); println($a["yday"], $a["wday"], date("%F", time($a)), calculateweekday(1, 1, 2000), calculateweekday(31, 2, 2000));
                 try { date("%Y %q"); } catch (Exception $e) { println($e->GetMessage()); }
                 println(date("%-", timefromunix(946684800)));
-                """);
-            // 31 Dec 1999 is in ISO week 53, 1 Jan 2001 in Sunday-week 01.
+                """ + $"print(shellexec(\"LC_ALL=de_DE.UTF-8 mono '{Exe}' de.spk\"));", null, ("de.spk", "println(date('%c|%L', timefromunix(946684799)));"));
+            // 31 Dec 1999 is in ISO week 53, 1 Jan 2001 in Sunday-week 01. A German locale leaves the formatter's culture alone.
             Assert.True(output.StartsWith("12/31/99|1999-12-31|23:59:59|19|52 52 52 1999|pm %|00 01 01|"), output);
-            Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'", "Sat, Jan 1, 2000, 12:00:00 AM"), output);
+            Assert.EndsWith(Lines(365, 5, "1999-12-31", 6, 0, "invalid conversion specifier '%q'", "Sat, Jan 1, 2000, 12:00:00 AM", "Fri, 31 Dec 1999 23:59:59|12/31/1999"), output);
         }
 
         [Fact]

@@ -245,16 +245,16 @@ namespace Sputnik.LDateTime
 							// %c uses abbreviated day and month names. The replacement only
 							// shortens full names, so already-short patterns are unaffected.
 							fmt = fmt.Replace( "dddd", "ddd" ).Replace( "MMMM", "MMM" );
-							AddString( t.ToString( fmt ) );
+							AddString( t.ToString( fmt, Culture ) );
 							break;
 						case 'o':
-							AddString( t.ToString( Culture.DateTimeFormat.ShortTimePattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.ShortTimePattern, Culture ) );
 							break;
 						case 'O':
-							AddString( t.ToString( Culture.DateTimeFormat.LongTimePattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.LongTimePattern, Culture ) );
 							break;
 						case 'J':
-							AddString( t.ToString( Culture.DateTimeFormat.LongDatePattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.LongDatePattern, Culture ) );
 							break;
 						case 'D':
 							AddFormat( "%m/%d/%y", cd, t );
@@ -266,13 +266,13 @@ namespace Sputnik.LDateTime
 							AddFormattedNumber( t.Day, "%2d" );
 							break;
 						case 'E':
-							AddString( t.ToString( Culture.DateTimeFormat.RFC1123Pattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.RFC1123Pattern, Culture ) );
 							break;
 						case 'F':
 							AddFormat( "%Y-%m-%d", cd, t );
 							break;
 						case 'f':
-							AddString( t.ToString( Culture.DateTimeFormat.FullDateTimePattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.FullDateTimePattern, Culture ) );
 							break;
 						case 'H':
 							AddFormattedNumber( t.Hour, "%02d" );
@@ -281,19 +281,19 @@ namespace Sputnik.LDateTime
 							AddFormattedNumber( ( ( t.Hour % 12 ) > 0 ? ( t.Hour % 12 ) : 12 ), "%02d" );
 							break;
 						case 'i':
-							AddString( t.ToString( Culture.DateTimeFormat.MonthDayPattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.MonthDayPattern, Culture ) );
 							break;
 						case 'j':
 							AddFormattedNumber( t.DayOfYear, "%03d" );
 							break;
 						case 'K':
-							AddString( t.ToString( Culture.DateTimeFormat.YearMonthPattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.YearMonthPattern, Culture ) );
 							break;
 						case 'k':
 							AddFormattedNumber( t.Hour, "%2d" );
 							break;
 						case 'L':
-							AddString( t.ToString( Culture.DateTimeFormat.ShortDatePattern ) );
+							AddString( t.ToString( Culture.DateTimeFormat.ShortDatePattern, Culture ) );
 							break;
 						case 'l':
 							AddFormattedNumber( ( ( t.Hour % 12 ) > 0 ? ( t.Hour % 12 ) : 12 ), "%2d" );
@@ -320,14 +320,17 @@ namespace Sputnik.LDateTime
 							// 24-hour form of the short time pattern, made by forcing every
 							// 12-hour 'h' to 'H'.
 							var timeFormat = Culture.DateTimeFormat.ShortTimePattern.Replace( "h", "H" );
-							AddString( t.ToString( timeFormat ) );
+							AddString( t.ToString( timeFormat, Culture ) );
 							break;
 						case 'r':
 							// 12-hour form of the long time pattern, followed by an uppercase
-							// AM/PM designator.
+							// AM/PM designator unless the pattern places its own ('t').
 							var timeFormatLong = Culture.DateTimeFormat.LongTimePattern.Replace( "H", "h" );
-							AddString( t.ToString( timeFormatLong ) );
-							AddFormat( " %p", cd, t );
+							AddString( t.ToString( timeFormatLong, Culture ) );
+							if ( timeFormatLong.IndexOf( 't' ) < 0 )
+							{
+								AddFormat( " %p", cd, t );
+							}
 							break;
 						case 'S':
 							AddFormattedNumber( t.Second, "%02d" );
@@ -434,10 +437,10 @@ namespace Sputnik.LDateTime
 							AddFormattedNumber( (int) t.DayOfWeek, "%d" );
 							break;
 						case 'X':
-							AddString( t.ToString( Culture.DateTimeFormat.LongTimePattern.Replace( "h", "H" ) ) );
+							AddString( t.ToString( Culture.DateTimeFormat.LongTimePattern.Replace( "h", "H" ), Culture ) );
 							break;
 						case 'x':
-							AddString( t.ToString( Culture.DateTimeFormat.ShortDatePattern.Replace( "yyyy", "yy" ) ) );
+							AddString( t.ToString( Culture.DateTimeFormat.ShortDatePattern.Replace( "yyyy", "yy" ), Culture ) );
 							break;
 						case 'y':
 							AddFormattedNumber( t.Year % 100, "%02d" );
