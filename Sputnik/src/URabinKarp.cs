@@ -94,11 +94,11 @@ namespace Sputnik
             }
 
             /// <summary>
-            /// Feeds a space with null positions, used to flush the window after input ends.
+            /// Feeds a '\0' with null positions, used to flush the window after input ends.
             /// </summary>
             public bool Step(out TV data, out TK start, out TK end)
             {
-                return Step(' ', null, null, out data, out start, out end);
+                return Step('\0', null, null, out data, out start, out end);
             }
 
             public bool Step(char simbol, TK simbolStart, TK simbolEnd, out TV data, out TK start, out TK end)
@@ -276,7 +276,7 @@ namespace Sputnik
             public bool Step(out TV data, out int start, out int end)
             {
                 // Padding steps report position 0.
-                return Step(' ', 0, 0, out data, out start, out end);
+                return Step('\0', 0, 0, out data, out start, out end);
             }
 
             public bool Step(char simbol, int simbolStart, int simbolEnd, out TV data, out int start, out int end)
@@ -513,7 +513,7 @@ namespace Sputnik
 
             public bool Step(out string data, out int start, out int end)
             {
-                return Step(' ', 0, 0, out data, out start, out end);
+                return Step('\0', 0, 0, out data, out start, out end);
             }
 
             public bool Step(char simbol, int simbolStart, int simbolEnd, out string data, out int start, out int end)
