@@ -44,9 +44,9 @@ namespace Sputnik.Tests
                 "$bb = new ByteBuffer(); $bb->AppendShort(515); $bb->AppendString('hi'); $bb->SetPos(0);\n" +
                 "$bh = new BinHex(); $bh->$filename = 'a.txt'; $bh->$datafork = 'Hello';\n" +
                 "$back = new BinHex(); $back->Decode($bh->Encode());\n" +
-                "println($p, $r->Contains(new Point(5, 5)), $n * 2, $n->IsEven(), $sb . '|' . $sb->Size(),\n" +
+                "println($p, $r->Contains(new Point(5, 5)), $n * 2, $n->IsEven(), $sb . '|' . $sb->Size() . '|' . $sb->Peek(9) . $sb->ToString(1, 9),\n" +
                 "  $bb->Size() . ':' . $bb->ReadShort() . $bb->ReadString(2), $back->$filename . '=' . $back->$datafork);");
-            Assert.Equal(Lines("{X=7, Y=9}", "true", "246913578024691357802469135780", "true", ">abcd|5", "8:515hi", "a.txt=Hello"), output);
+            Assert.Equal(Lines("{X=7, Y=9}", "true", "246913578024691357802469135780", "true", ">abcd|5|>abcdabcd", "8:515hi", "a.txt=Hello"), output);
             // Offset returns the moved instance itself, so its result can be used or chained.
             Assert.Equal(Lines("{X=3, Y=4, W=3, H=4}", "{X=2, Y=3, W=3, H=4}", "{X=2, Y=3}", "{X=2.5, Y=2}"), SpkRun.Script(
                 "$r = new Rect(1, 2, 3, 4);\n" +

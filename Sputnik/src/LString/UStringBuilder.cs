@@ -892,13 +892,12 @@ public class UStringBuilder : IUDisposable, IUCastable, IUIndexAccessor, IUConca
 
   public string Peek(int size)
   {
-    // The early return only detects nothing left to read; Read still gets the full size, so the
-    // result may carry trailing '\0' padding.
+    // Only the chars left are read, so the result carries no '\0' padding.
     var n = Math.Min(size, Size());
     if (n <= 0) return "";
 
     var oldpos = GetPos();
-    var r = Read(size);
+    var r = Read(n);
 
     // Restores the cursor so peeking consumes nothing.
     SetPos(oldpos);
