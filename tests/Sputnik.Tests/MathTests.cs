@@ -28,16 +28,19 @@ namespace Sputnik.Tests
                     "println($b->Pow(30));\nprintln(new BigInt(4)->ModPow(13, 497));"));
         }
 
-        /// <summary>Seeding repeats the sequence; int64 ranges wider than long.MaxValue are spread over the whole span.</summary>
+        /// <summary>Seeding repeats the sequence; int64 ranges wider than long.MaxValue are spread over the whole span; inclusive maxima and byte 255 come up.</summary>
         [Fact]
         public void RandomGenerator()
         {
-            Assert.Equal("truetruetrue\ntruetrue4\n", SpkRun.Script(
+            Assert.Equal("truetruetrue\ntruetrue4\ntruetrue\n", SpkRun.Script(
                 "randomseedset(7); $a = randomint32(); $b = randomdouble(2, 3);\n" +
                 "randomseedset(7); println(($a == randomint32()) . ($b == randomdouble(2, 3)) . ($b >= 2 && $b <= 3));\n" +
                 "$ok = true; $pos = 0; $m = long(9223372036854775807);\n" +
                 "for ($i = 0; $i < 40; $i++) { $v = randomint64(-5, 5); if ($v < -5 || $v >= 5) $ok = false; if (randomint64(-$m, $m) > 0) $pos++; }\n" +
-                "println($ok . ($pos > 5) . binarylen(randomseedbin(4)));"));
+                "println($ok . ($pos > 5) . binarylen(randomseedbin(4)));\n" +
+                "randomseedset(7); $hit = 0; $bin = randombytes(2000); $ff = false; for ($i = 0; $i < 2000; $i++) if ($bin[$i] == 255) $ff = true;\n" +
+                "for ($i = 0; $i < 20; $i++) if (randombyte(0, 1) == 1 && randomint32(5, 6) == 6 && randomuint32(1) == 1) $hit++;\n" +
+                "println($ff . ($hit > 0));"));
         }
 
         /// <summary>Hashes follow the values, not the value objects, so equal values hash alike.</summary>

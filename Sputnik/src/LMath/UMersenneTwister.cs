@@ -105,10 +105,9 @@ public sealed class UMersenneTwister
         }
 
         var maxInc = (ulong)max;
-        var rand = NextDouble();
-        // NextDouble can return exactly 1.0, so max itself is reachable, but only when
-        // NextUnsigned returns uint.MaxValue. For example, max = 10 with rand = 0.5 gives 5.
-        return (uint)(ulong)((double)rand * maxInc);
+        // The draw is scaled to [0, max + 1), so each value from 0 to max is equally likely. For
+        // example, max = 10 with a draw of half uint.MaxValue gives 5.
+        return (uint)(ulong)(NextUnsigned() * ((maxInc + 1.0) / 4294967296.0));
     }
 
 	/// <summary>
@@ -121,10 +120,9 @@ public sealed class UMersenneTwister
             return min;
         }
 
-        // The span is computed in ulong before being scaled by the double in [0,1].
+        // The span is computed in ulong before the draw is scaled to [0, span + 1).
         var maxInc = max - (ulong)min;
-        var rand = NextDouble();
-        return (uint)((ulong)((double)rand * maxInc) + min);
+        return (uint)((ulong)(NextUnsigned() * ((maxInc + 1.0) / 4294967296.0)) + min);
     }
 
 	/// <summary>
@@ -153,10 +151,10 @@ public sealed class UMersenneTwister
         if (maxInc < 0)
         {
             var longMaxInc = max - (long)-2147483648L;
-            return (int)((long)((double)NextDouble() * longMaxInc) + -2147483648L);
+            return (int)((long)(NextUnsigned() * ((longMaxInc + 1.0) / 4294967296.0)) + -2147483648L);
         }
 
-        return (int)((double)NextDouble() * maxInc) + int.MinValue;
+        return (int)(NextUnsigned() * ((maxInc + 1.0) / 4294967296.0)) + int.MinValue;
     }
 
 	/// <summary>
@@ -175,10 +173,10 @@ public sealed class UMersenneTwister
         if (maxInc < 0)
         {
             var longMaxInc = max - (long)min;
-            return (int)((long)((double)NextDouble() * longMaxInc) + min);
+            return (int)((long)(NextUnsigned() * ((longMaxInc + 1.0) / 4294967296.0)) + min);
         }
 
-        return (int)((double)NextDouble() * maxInc) + min;
+        return (int)(NextUnsigned() * ((maxInc + 1.0) / 4294967296.0)) + min;
     }
 
 	/// <summary>
