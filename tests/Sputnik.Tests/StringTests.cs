@@ -84,9 +84,12 @@ namespace Sputnik.Tests
                 "println(vsprintf('%s-%s', array('a', 'b')), fmtnumber(1234567.891, 2), fmtnumber(1234.5, 1, '.', ','));\n" +
                 "println(padleft('5', 3, '0'), padright('5', 3, '0'), strpad('ab', 7, '*', 2), padsep('ab', '-', 3), decpad(-42, 5));\n" +
                 // Separator and begin markers in an array argument: one separator between each pair of values.
-                "$a = array(1, 2, 3); $a[bt64(tb64(\"\\0SepSpr@\"))] = ','; $a[bt64(tb64(\"\\0BegSpr@\"))] = '['; println(sprintf('%d', $a));");
+                "$a = array(1, 2, 3); $a[bt64(tb64(\"\\0SepSpr@\"))] = ','; $a[bt64(tb64(\"\\0BegSpr@\"))] = '['; println(sprintf('%d', $a));\n" +
+                "$h = array('a' => 1, 'b' => 2); $h[bt64(tb64(\"\\0SepSpr@\"))] = ','; println(sprintf(array('%s=%s'), $h));\n" +
+                // randstr gives lowercase letters and digits only.
+                "println(strlen(rexreplace(randstr(400), '/[a-z0-9]//g')));");
             Assert.Equal(Lines("00042|ab  |ff|3.14|*****x|A", "a-b", "1,234,567.89", "1.234,5",
-                "005", "500", "**ab***", "ab-ab-ab", "-0042", "[1,[2,[3"), output);
+                "005", "500", "**ab***", "ab-ab-ab", "-0042", "[1,[2,[3", "a=1,b=2", 0), output);
         }
 
         [Fact]

@@ -1047,11 +1047,11 @@ namespace Sputnik.LUtils
                 for (var i = 0; i < length; ++i)
                 {
                     // Each character has an even chance of being a lowercase letter 'a'-'z'
-                    // (97..122) or a digit '0'-'9' (48..57); the upper bounds are exclusive. This
+                    // (97..122) or a digit '0'-'9' (48..57); the upper bounds are inclusive. This
                     // generator is not cryptographic.
-                    var iType = UMathUtils.Random.Next(1, 3) == 1
-                                    ? UMathUtils.Random.Next(97, 123)
-                                    : UMathUtils.Random.Next(48, 58);
+                    var iType = UMathUtils.Random.Next(1, 2) == 1
+                                    ? UMathUtils.Random.Next(97, 122)
+                                    : UMathUtils.Random.Next(48, 57);
 
                     nextRandom += ((char)iType).ToString();
                 }
@@ -1256,15 +1256,14 @@ namespace Sputnik.LUtils
                 var end   = arr.KeyExists(USprintf.End)   ? arr.Get(USprintf.End) : null;
 
                 var cur = 1;
-                var max = arr.Count;
+                var max = arr.Count - ((USv) sep != null ? 1 : 0) - ((USv) begin != null ? 1 : 0) - ((USv) end != null ? 1 : 0);
 
                 foreach (var item in arr.GetHash())
                 {
                     if (item.Key == USprintf.Sep || item.Key == USprintf.Begin || item.Key == USprintf.End)
                     {
-                        // The position counter still advances for option keys, so cur < max
-                        // depends on where the options appear among the entries.
-                        cur++;
+                        // Option keys do not advance the position counter, so cur < max holds
+                        // for every entry but the last wherever the options appear.
                         continue;
                     }
 
