@@ -14,13 +14,14 @@ namespace Sputnik.Tests
                 "function f($a) { if ($a > 1) throw new MyErr('deep', 7); return 1; }\n" +
                 "try { f(5); println('no'); } catch (MyErr $e) { println($e->GetMessage() . $e->Extra() . $e->GetCode()); } finally { println('fin'); }\n" +
                 "try { f(2); } catch (Exception $e) { println('parent ' . $e); }\n" +
+                "class SubErr inherits 'MyErr' { }\ntry { throw new SubErr('sub'); } catch (MyErr $e) { println('grandchild ' . $e->GetMessage()); }\n" +
                 "try { throw new Exception('w', 2); } catch (Exception $e) when ($e->GetCode() == 1) { println('w1'); }\n" +
                 "  catch (Exception $e) when ($e->GetCode() == 2) { println('w2'); }\n" +
                 "try { try { throw new Exception('in'); } catch (Exception $e) { throw new Exception('re ' . $e->GetMessage()); } }\n" +
                 "  catch (Exception $e) { println($e->GetMessage()); }\n" +
                 "try { throw 5; } catch (Exception $e) { println($e->GetMessage()); }\n" +
                 "try { println('bare'); throw new Exception('x'); } println('after bare');");
-            Assert.Equal(Lines("deep!7", "fin", "parent Exception (7): deep", "w2", "re in", "No exception class found on variable", "bare", "after bare"), output);
+            Assert.Equal(Lines("deep!7", "fin", "parent Exception (7): deep", "grandchild sub", "w2", "re in", "No exception class found on variable", "bare", "after bare"), output);
         }
 
         [Fact]

@@ -273,10 +273,13 @@ namespace Sputnik.UParser.LSpk
             foreach (var kvp in cls.InheritList.GetHash())
             {
                 // Unknown grandparent names are skipped silently here, unlike direct parents in
-                // Init(stack).
+                // Init(stack). A known one is listed as inherited too, so is-a checks such as
+                // throw and catch see the whole chain; one listed already is merged again only
+                // when it lies on the current path, so that a loop is still reported.
                 var cls2 = stack.Spk.ClassList.Get(kvp.Key).GetObject<USpkClass>();
-                if (cls2 != null)
+                if (cls2 != null && (!InheritList.KeyExists(kvp.Key) || InheritPath.Contains(kvp.Key)))
                 {
+                    InheritList.Set(kvp.Key, true);
                     HandleInherit(stack, kvp.Key, cls2);
                 }
             }
