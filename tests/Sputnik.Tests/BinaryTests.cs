@@ -19,9 +19,12 @@ namespace Sputnik.Tests
                 "println(binarylen(pack('C2z1', 1, 2, 'abc')) . ' ' . binarylen(packsingle('a5', 'ab')) . ' ' . unpack('us', $q)['s'] . unpacksingle('u', $q));\n" +
                 // A bit string's repeater counts bits; Y and R are big-endian float and double.
                 "$u = unpack('B8x/Yf/Rd', pack('B8YR', '10110001', 1.5, 2.25));\n" +
-                "println($u['x'] . ' ' . unpacksingle('B8', packsingle('B8', '10110001')) . ' ' . $u['f'] . ' ' . $u['d']);\n");
+                "println($u['x'] . ' ' . unpacksingle('B8', packsingle('B8', '10110001')) . ' ' . $u['f'] . ' ' . $u['d']);\n" +
+                // A pointer specifier takes a plain number as the pointer, and what follows comes after it.
+                "$u = unpack('tp/Cc', pack('pC', 5, 7));\n" +
+                "println($u['p'] . ' ' . $u['c']);\n");
             Assert.Equal("00000000  01 02 07 00 00 00 61 62  00 FA FB                 |......ab...|\n\n" +
-                "258 7 ab 250 251\n305419896\n6 5 hihi\n10110001 10110001 1.5 2.25\n", output);
+                "258 7 ab 250 251\n305419896\n6 5 hihi\n10110001 10110001 1.5 2.25\n5 7\n", output);
         }
 
         [Fact]

@@ -683,6 +683,7 @@ namespace Sputnik.LBinary
                                     }
                                     break;
                                 case USvType.IntPtr:
+                                default:
                                     IntPtr ipt = val.ToIntPtr();
                                     switch (IntPtr.Size)
                                     {
