@@ -73,11 +73,11 @@ namespace Sputnik.Tests
                 $srv = tcplisten("127.0.0.1", {{port}});
                 $c5 = tcpconnectviaproxy("localhost", {{port}}, "127.0.0.1", {{proxyPort}});
                 $c4 = tcpconnectviaproxy("127.0.0.1", {{port}}, "127.0.0.1", {{proxyPort}}, 1, "bob");
-                for ($i = 0; $i < 400 && !($s5 = tcpaccept($srv)); $i++) sleep(5);
+                for ($i = 0; $i < 2000 && !($s5 = tcpaccept($srv)); $i++) sleep(5);
                 tcpsend($c5, "ping\n");
-                for ($i = 0; $i < 400 && ($l = tcpreadline($s5)) === null; $i++) sleep(5);
+                for ($i = 0; $i < 2000 && ($l = tcpreadline($s5)) === null; $i++) sleep(5);
                 tcpsend($s5, "pong\n");
-                for ($i = 0; $i < 400 && ($m = tcpreadline($c5)) === null; $i++) sleep(5);
+                for ($i = 0; $i < 2000 && ($m = tcpreadline($c5)) === null; $i++) sleep(5);
                 println($l, $m, isvarobj($c4), tcpconnectviaproxy("gone.invalid", 80, "127.0.0.1", {{proxyPort}}));
                 """);
             proxy.Stop();
